@@ -1,0 +1,9 @@
+namespace App.Codecs
+{
+	public class RoleHandle
+	{
+		public PackedDbId RoleId;
+
+		public Key ExtraData;
+	}
+}

@@ -1,0 +1,9 @@
+using App.Codecs;
+
+namespace App.Display
+{
+    public class LogHandle
+    {
+        public PackedDbId Owner;
+    }
+}

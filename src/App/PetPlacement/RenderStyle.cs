@@ -1,0 +1,8 @@
+namespace App.PetPlacement
+{
+    public class RenderStyle
+    {
+        public UnityEngine.Material Material;
+        public UnityEngine.Shader ShaderProgram;
+    }
+}

@@ -1,0 +1,19 @@
+using App.Codecs;
+
+namespace App.PetPlacement {
+
+    public class StoreSlot {
+        /// <summary>
+        ///  物品ID
+        /// </summary>
+        public ushort ItemId;
+        /// <summary>
+        /// 品质
+        /// </summary>
+        public PackedDbId Currency;
+        /// <summary>
+        /// 物品信息 
+        /// </summary>
+        public Spread Info;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	public class KeyInfoPair
+	{
+		public global::App.Codecs.PackedDbId DbId;
+
+		public Slot Info;
+	}
+}

@@ -1,0 +1,624 @@
+/*
+ * Models an inventory item, converts it to and from a compact form, and works out what it adds to
+ * a creature's combat values. Each Calc method wraps the item in a one-element array and builds a
+ * base from the creature's attributes through IconResolver's weighted table, plus a PetRow column
+ * for some values. It then applies the item's flat and percent bonuses reported by BagManager.
+ * CalcTotalScore weights and sums these results. ReadFrom, TryDecode and Encode share one field
+ * order, and a set bit in the mask means that field is absent. ItemEffectEntry splits an effect
+ * code into a kind and an effect id and formats its description from BuffData.
+ */
+using System;
+using System.Text;
+using System.Linq;
+using UnityEngine;
+using Game;
+using App.Net;
+using App.PetPlacement;
+using App.Display;
+using App.Codecs;
+
+namespace Game
+{
+	/// <summary>
+	/// Holds one bonus entry; the serializers always handle First before Second.
+	/// </summary>
+	public struct StatPair
+	{
+		public ushort First;
+		public ushort Second;
+
+		public StatPair(ushort first, ushort second)
+		{
+			First = first;
+			Second = second;
+		}
+	}
+
+	public class ItemInstance
+	{
+		public ushort Level;
+		public byte Grade;
+		public bool IsLocked;
+		public StatPair[] Bonuses;
+		public ushort Durability;
+		public uint ExpireTime;
+		/// <summary>
+		/// SetTempCount keeps the current count between 0 and this maximum; both values start at 1.
+		/// </summary>
+		public ushort MaxTempCount = 1;
+		private int _tempCount = 1;
+		public byte Tier;
+		public ushort Strength;
+		public ushort Agility;
+		public ushort Intellect;
+		/// <summary>
+		/// Bonuses is copied into a new array, and since StatPair is a struct, the clone's bonuses
+		/// can change without touching the original's.
+		/// </summary>
+		public ItemInstance Clone()
+		{
+			ItemInstance item = new ItemInstance();
+			item.Level = Level;
+			item.Grade = Grade;
+			item.IsLocked = IsLocked;
+			if (Bonuses != null)
+			{
+				item.Bonuses = (StatPair[])Bonuses.Clone();
+			}
+			item.Durability = Durability;
+			item.ExpireTime = ExpireTime;
+			item.MaxTempCount = MaxTempCount;
+			item._tempCount = _tempCount;
+			item.Tier = Tier;
+			item.Strength = Strength;
+			item.Agility = Agility;
+			item.Intellect = Intellect;
+			return item;
+		}
+		/// <summary>
+		/// An ExpireTime of 0 makes this false at any time; otherwise the item counts as expired
+		/// once the current server time passes ExpireTime.
+		/// </summary>
+		public bool IsExpired()
+		{
+			return ExpireTime > 0 && ExpireTime < MonoSingleton<NetMng>.A.CurServerTime32;
+		}
+		public int TempCount()
+		{
+			return _tempCount;
+		}
+		/// <summary>
+		/// Clamps the count into 0..MaxTempCount: with MaxTempCount 1, a count of 5 stores 1 and a
+		/// count of -2 stores 0.
+		/// </summary>
+		public void SetTempCount(int count)
+		{
+			if (count < 0)
+			{
+				_tempCount = 0;
+			}
+			else if (count > MaxTempCount)
+			{
+				_tempCount = MaxTempCount;
+			}
+			else
+			{
+				_tempCount = count;
+			}
+		}
+		/// <summary>
+		/// The base is not added to the result. The base is the PetRow column for the creature's
+		/// form (0 when the form id is 0 or has no row) plus the weighted attributes for
+		/// Mask.Attack. The result is base × percent / 100, truncated, plus the flat bonus. With
+		/// base 250, percent 12 and flat 5, that is 30 + 5 = 35.
+		/// </summary>
+		public ushort CalcAttackPower(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = 0u;
+			ushort formId = creature.FormId();
+			if (formId > 0)
+			{
+				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				if (row != null)
+				{
+					baseValue = (uint)row.anf;
+				}
+			}
+			baseValue += Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Attack);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.AttackPower, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			// The cast to ushort keeps only the low 16 bits of the sum.
+			return (ushort)total;
+		}
+		/// <summary>
+		/// Uses the same scheme as CalcAttackPower, with a different PetRow column and
+		/// Mask.Defense.
+		/// </summary>
+		public ushort CalcDefensePower(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = 0u;
+			ushort formId = creature.FormId();
+			if (formId > 0)
+			{
+				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				if (row != null)
+				{
+					baseValue = (uint)row.ang;
+				}
+			}
+			baseValue += Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Defense);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.DefensePower, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		/// <summary>
+		/// There is no PetRow part here; the base comes only from attributes. The AllRate bonus is
+		/// applied to the same base on top of the CritRate bonus: 5% CritRate and 10% AllRate on a
+		/// base of 200 give 10 + 20 = 30, plus the flat parts.
+		/// </summary>
+		public ushort CalcCritRate(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritRate);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.CritRate, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			Singleton<BagManager>.A.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		/// <summary>
+		/// Mirrors CalcCritRate, using DodgeRate together with the same AllRate bonus.
+		/// </summary>
+		public ushort CalcDodgeRate(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.DodgeRate);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.DodgeRate, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			Singleton<BagManager>.A.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		public ushort CalcHitRate(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.HitRate);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.HitRate, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		public ushort CalcSpeed(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Speed);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.Speed, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		public ushort CalcCritDamage(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritDamage);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.CritDamage, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		public ushort CalcMoveSpeed(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.MoveSpeed);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.MoveSpeed, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		/// <summary>
+		/// Uses only the PetRow column for the form and no attribute part, so a creature with form
+		/// id 0 gets just the flat bonus.
+		/// </summary>
+		public ushort CalcAttackRange(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = 0u;
+			ushort formId = creature.FormId();
+			if (formId > 0)
+			{
+				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				if (row != null)
+				{
+					baseValue = (uint)row.anh;
+				}
+			}
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.AttackRange, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		public ushort CalcAccuracy(Creature creature)
+		{
+			ItemInstance[] items = new ItemInstance[]
+			{
+				this
+			};
+			uint total = 0u;
+			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Accuracy);
+			int flatBonus;
+			int percentBonus;
+			Singleton<BagManager>.A.SumStats(items, Frame.Accuracy, out flatBonus, out percentBonus);
+			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
+			return (ushort)total;
+		}
+		/// <summary>
+		/// Attack, defense, hit and speed count once. The larger of crit and dodge, crit damage,
+		/// move speed and accuracy count twice, and attack range counts five times. For example,
+		/// 35, 20, crit 4, dodge 6, hit 3, speed 2, crit damage 1, move 0, range 1 and accuracy 2
+		/// give 35+20+12+3+2+2+0+5+4 = 83.
+		/// </summary>
+		public uint CalcTotalScore(Creature creature)
+		{
+			int score = 0;
+			score += CalcAttackPower(creature);
+			score += CalcDefensePower(creature);
+			score += Mathf.Max((int)CalcCritRate(creature), (int)CalcDodgeRate(creature)) * 2;
+			score += CalcHitRate(creature);
+			score += CalcSpeed(creature);
+			score += CalcCritDamage(creature) * 2;
+			score += CalcMoveSpeed(creature) * 2;
+			score += CalcAttackRange(creature) * 5;
+			return (uint)(score + CalcAccuracy(creature) * 2);
+		}
+		/// <summary>
+		/// Reads the fields in the shared order and skips each field whose bit is set in mask, so
+		/// that field keeps its default. ExpireTime is passed through NetMng's amendWithTimeZone,
+		/// which TryDecode does not do.
+		/// </summary>
+		public static ItemInstance ReadFrom(L reader, Sequence mask)
+		{
+			ItemInstance item = new ItemInstance();
+			if ((mask & Sequence.B) == 0)
+			{
+				item.Grade = reader.A();
+			}
+			if ((mask & Sequence.a) == 0)
+			{
+				item.Level = (ushort)reader.a();
+			}
+			if ((mask & Sequence.b) == 0)
+			{
+				item.IsLocked = (reader.A() > 0);
+			}
+			if ((mask & Sequence.C) == 0)
+			{
+				// A count of 0 leaves Bonuses null rather than an empty array.
+				int count = (int)reader.A();
+				if (count > 0)
+				{
+					item.Bonuses = new StatPair[count];
+					for (int i = 0; i < count; i++)
+					{
+						item.Bonuses[i] = new StatPair(reader.A(), (ushort)reader.a());
+					}
+				}
+			}
+			if ((mask & Sequence.c) == 0)
+			{
+				item.Durability = (ushort)reader.a();
+			}
+			if ((mask & Sequence.D) == 0)
+			{
+				item.ExpireTime = MonoSingleton<NetMng>.A.amendWithTimeZone((uint)reader.B());
+			}
+			if ((mask & Sequence.d) == 0)
+			{
+				// The temp count starts full, equal to the maximum just read.
+				item.MaxTempCount = (ushort)reader.a();
+				item.SetTempCount((int)item.MaxTempCount);
+			}
+			if ((mask & Sequence.E) == 0)
+			{
+				item.Tier = reader.A();
+			}
+			if ((mask & Sequence.e) == 0)
+			{
+				item.Strength = (ushort)reader.a();
+				item.Agility = (ushort)reader.a();
+				item.Intellect = (ushort)reader.a();
+			}
+			return item;
+		}
+		/// <summary>
+		/// Each field is one character minus offset, except ExpireTime (two characters) and the
+		/// three attributes (three characters). The bonus list is a count followed by two
+		/// characters per pair. Returns the number of characters used from start, or 0 as soon as
+		/// the data runs short, in which case result is left partly filled.
+		/// </summary>
+		public static int TryDecode(string data, int start, Sequence mask, int offset, out ItemInstance result)
+		{
+			result = new ItemInstance();
+			int length = data.Length;
+			int i = start;
+			if ((mask & Sequence.B) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.Grade = (byte)((int)data[i++] - offset);
+			}
+			if ((mask & Sequence.a) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.Level = (ushort)((int)data[i++] - offset);
+			}
+			if ((mask & Sequence.b) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.IsLocked = ((int)data[i++] - offset > 0);
+			}
+			if ((mask & Sequence.C) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				int count = (int)data[i++] - offset;
+				if (count > 0)
+				{
+					if (i + count * 2 >= length)
+					{
+						return 0;
+					}
+					result.Bonuses = new StatPair[count];
+					for (int j = 0; j < count; j++)
+					{
+						result.Bonuses[j] = new StatPair((ushort)((int)data[i++] - offset), (ushort)((int)data[i++] - offset));
+					}
+				}
+			}
+			if ((mask & Sequence.c) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.Durability = (ushort)((int)data[i++] - offset);
+			}
+			if ((mask & Sequence.D) == 0)
+			{
+				if (i + 1 >= length)
+				{
+					return 0;
+				}
+				uint high = (uint)((int)data[i++] - offset);
+				uint low = (uint)((int)data[i++] - offset);
+				result.ExpireTime = (high << 16 | low);
+			}
+			if ((mask & Sequence.d) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.MaxTempCount = (ushort)((int)data[i++] - offset);
+				result.SetTempCount((int)result.MaxTempCount);
+			}
+			if ((mask & Sequence.E) == 0)
+			{
+				if (i >= length)
+				{
+					return 0;
+				}
+				result.Tier = (byte)((int)data[i++] - offset);
+			}
+			if ((mask & Sequence.e) == 0)
+			{
+				if (i + 2 >= length)
+				{
+					return 0;
+				}
+				result.Strength = (ushort)((int)data[i++] - offset);
+				result.Agility = (ushort)((int)data[i++] - offset);
+				result.Intellect = (ushort)((int)data[i++] - offset);
+			}
+			return i - start;
+		}
+		/// <summary>
+		/// Writes the layout that TryDecode reads, so decoding with the same mask and offset gives
+		/// the values back. Each value plus offset is cast to char, so it must stay below 65536
+		/// minus offset. For example, Grade 3 with offset 32 becomes character code 35.
+		/// </summary>
+		public static string Encode(ItemInstance item, Sequence mask, int offset)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			if ((mask & Sequence.B) == 0)
+			{
+				stringBuilder.Append((char)(item.Grade + offset));
+			}
+			if ((mask & Sequence.a) == 0)
+			{
+				stringBuilder.Append((char)(item.Level + offset));
+			}
+			if ((mask & Sequence.b) == 0)
+			{
+				stringBuilder.Append((char)((item.IsLocked ? 1 : 0) + offset));
+			}
+			if ((mask & Sequence.C) == 0)
+			{
+				// A null Bonuses still writes a count of 0, which decodes back to null.
+				int count = (item.Bonuses != null) ? item.Bonuses.Length : 0;
+				stringBuilder.Append((char)(count + offset));
+				for (int i = 0; i < count; i++)
+				{
+					stringBuilder.Append((char)(item.Bonuses[i].First + offset));
+					stringBuilder.Append((char)(item.Bonuses[i].Second + offset));
+				}
+			}
+			if ((mask & Sequence.c) == 0)
+			{
+				stringBuilder.Append((char)(item.Durability + offset));
+			}
+			if ((mask & Sequence.D) == 0)
+			{
+				// Splits ExpireTime into its high and low 16-bit halves, so 70000 becomes 1 and
+				// 4464 before the offset is added.
+				stringBuilder.Append((char)((item.ExpireTime >> 16) + offset));
+				stringBuilder.Append((char)((item.ExpireTime & 65535u) + offset));
+			}
+			if ((mask & Sequence.d) == 0)
+			{
+				stringBuilder.Append((char)(item.MaxTempCount + offset));
+			}
+			if ((mask & Sequence.E) == 0)
+			{
+				stringBuilder.Append((char)(item.Tier + offset));
+			}
+			if ((mask & Sequence.e) == 0)
+			{
+				stringBuilder.Append((char)(item.Strength + offset));
+				stringBuilder.Append((char)(item.Agility + offset));
+				stringBuilder.Append((char)(item.Intellect + offset));
+			}
+			return stringBuilder.ToString();
+		}
+	}
+
+	public class ItemNotice
+	{
+		public Tier Value;
+		public ItemInstance Stats;
+	}
+}
+namespace Game
+{
+	public class ItemEffectEntry
+	{
+		public enum EffectKind : byte
+		{
+			FixAdd,
+			FixReduce,
+			PercentAdd,
+			PercentReduce,
+			MaxPercentAdd,
+			MaxPercentReduce
+		}
+		public ushort EffectCode;
+		public byte Flags;
+		public uint Amount;
+		public ushort Extra;
+		/// <summary>
+		/// The hundreds digit of EffectCode picks the kind, so 312 gives 3, PercentReduce. Digits 6
+		/// to 9 match no kind, and GetDescription then returns an empty string.
+		/// </summary>
+		public EffectKind Kind()
+		{
+			return (EffectKind)(byte)(EffectCode / 100 % 10);
+		}
+		/// <summary>
+		/// The last two digits give the effect id, so 312 gives 12.
+		/// </summary>
+		public Frame EffectId()
+		{
+			return (Frame)(ushort)(EffectCode % 100);
+		}
+		/// <summary>
+		/// Looks up the BuffData row for the effect id and formats Amount into the template chosen
+		/// by kind; the Max kinds share the plain percent templates. A missing row gives an empty
+		/// string.
+		/// </summary>
+		public string GetDescription()
+		{
+			BuffData buff = Singleton<TableLoader>.A.GetRow<BuffData>((ushort)EffectId());
+			if (buff != null)
+			{
+				switch (Kind())
+				{
+				case EffectKind.FixAdd:
+					return string.Format(buff.Hint, Amount);
+				case EffectKind.FixReduce:
+					return string.Format(buff.Note, Amount);
+				case EffectKind.PercentAdd:
+				case EffectKind.MaxPercentAdd:
+					return string.Format(buff.Footer, Amount);
+				case EffectKind.PercentReduce:
+				case EffectKind.MaxPercentReduce:
+					return string.Format(buff.Extra, Amount);
+				}
+			}
+			return string.Empty;
+		}
+		/// <summary>
+		/// Decided by kind alone: true for the three adding kinds, whether flat or percent.
+		/// </summary>
+		public bool IsAdditive()
+		{
+			return Kind() == EffectKind.FixAdd || Kind() == EffectKind.PercentAdd || Kind() == EffectKind.MaxPercentAdd;
+		}
+		/// <summary>
+		/// True only for the two flat kinds, false for the percent and max-percent kinds.
+		/// </summary>
+		public bool IsFixed()
+		{
+			return Kind() == EffectKind.FixAdd || Kind() == EffectKind.FixReduce;
+		}
+	}
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using App.Codecs;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using StringResources;
+using UnityEngine;
+
+[AddComponentMenu("Scripts/GUI/Single/UISocial")]
+public class UISocial : IBaseUI<UISocial>
+{
+    public UIGroupSelectTab m_socialTab;
+    public UIDraggablePanel m_memberListPanel;
+    public UILabel m_capcityText;
+    private Switch m_curSocialType;
+    private List<NormalMenuItem> m_listMemberMenu = new List<NormalMenuItem>();
+
+    private void onClickMemberMenu(PackedDbId roleId)
+    {
+        if (IBaseUI<UIShare>.isSimpleShow())
+        {
+            RoleInfoSync role = Singleton<SceneRoleManager>.A.GetRoleEntry(roleId, true);
+            switch (this.m_curSocialType)
+            {
+                case Switch.A:
+                    UIPopMenu.A.reset();
+                    UIPopMenu.A.addOption(StringTable.FV(), MonoSingleton<UIShare>.A.gameObject, StringTable.Fv(), roleId, true, true, false);
+                    UIPopMenu.A.addOption(StringTable.FW(), MonoSingleton<UIShare>.A.gameObject, StringTable.Fw(), role.Data.alp, true, true, false);
+                    UIPopMenu.A.addOption(StringTable.fl(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fM(), role.Data.alp, true, true, false);
+                    UIPopMenu.A.addOption(StringTable.fA(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fa(), role.Data.alp, true, true, false);
+                    UIPopMenu.A.addOption(StringTable.fB(), MonoSingleton<UIShare>.A.gameObject, StringTable.fb(), roleId, true, true, false);
+                    IBaseUI<UIPopMenu>.simpleShow(new object[0]);
+                    return;
+
+                case Switch.a:
+                    UIPopMenu.A.reset();
+                    UIPopMenu.A.addOption(StringTable.FZ(), MonoSingleton<SocialMng>.A.gameObject, StringTable.Fz(), role.Data.alp, true, true, false);
+                    UIPopMenu.A.addOption(StringTable.fl(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fm(), role.Data.alp, true, true, false);
+                    IBaseUI<UIPopMenu>.simpleShow(new object[0]);
+                    return;
+            }
+        }
+    }
+
+    private void onClose()
+    {
+        this.hide(new object[0]);
+    }
+
+    private void onSelectTab(int index)
+    {
+        this.reset(new object[] { (Switch) ((byte) index) });
+    }
+
+    public override void onLocalProtocol(ResultCode code, params object[] args)
+    {
+        if (this.isShow())
+        {
+            ResultCode result = code;
+            if (result == ResultCode.K)
+            {
+                this.reset(new object[] { this.m_curSocialType });
+            }
+        }
+    }
+
+    public override void clear(params object[] args)
+    {
+    }
+
+    public override void reset(params object[] args)
+    {
+        if ((args != null) && (args.Length == 1))
+        {
+            this.m_curSocialType = (Switch) ((byte) args[0]);
+        }
+        this.m_socialTab.setSelectIndex((byte) this.m_curSocialType, false);
+        List<PackedDbId> list = MonoSingleton<SocialMng>.A.checkSocialList(this.m_curSocialType, true);
+        int count = list.Count;
+        int missing = count - this.m_listMemberMenu.Count;
+        if (missing > 0)
+        {
+            for (int j = 0; j < missing; j++)
+            {
+                NormalMenuItem item = NormalMenuItem.dynamicCreate(string.Empty, this.m_back.get_depth(), true, this.m_memberListPanel.get_panel().get_cachedTransform(), Vector3.zero, new Vector2(310f, 40f), 20f, false, base.gameObject, StringTable.fL(), (PackedDbId) 0, string.Empty, string.Empty, string.Empty, string.Empty);
+                this.m_listMemberMenu.Add(item);
+            }
+        }
+        int menuCount = this.m_listMemberMenu.Count;
+        for (int i = 0; i < menuCount; i++)
+        {
+            NormalMenuItem menuItem = this.m_listMemberMenu[i];
+            if (i < count)
+            {
+                menuItem.gameObject.SetActive(true);
+                menuItem.cacheTrans.localPosition = new Vector3(0f, (float) (i * -42), 0f);
+                RoleInfoSync role = Singleton<SceneRoleManager>.A.GetRoleEntry(list[i], false);
+                menuItem.label.set_text(role.Data.A(true, false, true, false, StringTable.eN(), false, 1));
+                menuItem.callBackParam = role.Data.alo;
+            }
+            else
+            {
+                menuItem.gameObject.SetActive(false);
+            }
+        }
+        int existedCount = MonoSingleton<SocialMng>.A.getExistedCount(this.m_curSocialType);
+        int maxCount = MonoSingleton<SocialMng>.A.getMaxCount(this.m_curSocialType);
+        string capacityColor = StringTable.GetString211();
+        float ratio = GameTime.A((float) existedCount, (float) maxCount);
+        if (ratio >= 1f)
+        {
+            capacityColor = StringTable.GetString212();
+        }
+        else if (ratio >= 0.875f)
+        {
+            capacityColor = StringTable.GetString213();
+        }
+        this.m_capcityText.set_text(string.Format(StringTable.GetString214(), capacityColor, existedCount, maxCount));
+        this.m_memberListPanel.SetDragAmountLate(0f, 0f, false);
+    }
+
+    private void Start()
+    {
+        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+    }
+}
