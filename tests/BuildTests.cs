@@ -1,0 +1,7 @@
+using Xunit;
+
+public class BuildTests
+{
+    [Fact]
+    public void Placeholder() { Assert.True(true); }
+}
