@@ -614,7 +614,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 						m_readyTimeOutCount = 0;
 					}
 					
-					MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+					MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 					   new object[]{
 							MonoSingleton<NetMng>.Instance.CurServerTime32, 
 							(byte)1,
@@ -639,7 +639,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 							m_readyTimeOutCount = 0;
 						}
 						
-						MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 						   new object[]{
 								MonoSingleton<NetMng>.Instance.CurServerTime32, 
 								(byte)1,
@@ -666,7 +666,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 								m_readyTimeOutCount = 0;
 							}
 							
-							MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+							MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 							   new object[]{
 									MonoSingleton<NetMng>.Instance.CurServerTime32, 
 									(byte)1,
@@ -697,7 +697,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 							m_readyTimeOutCount = 0;
 						}
 						
-						MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 						   new object[]{
 								MonoSingleton<NetMng>.Instance.CurServerTime32, 
 								(byte)1,
@@ -724,7 +724,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 								m_readyTimeOutCount = 0;
 							}
 							
-							MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+							MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 							   new object[]{
 									MonoSingleton<NetMng>.Instance.CurServerTime32, 
 									(byte)1,
@@ -765,7 +765,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 					m_curReadyActionType = BattleAction.ActionKind.UseItem;
 					m_curReadyActionParam = itemID;
 					
-					MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+					MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 					   new object[]{
 							MonoSingleton<NetMng>.Instance.CurServerTime32, 
 							(byte)2,
@@ -784,7 +784,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 						m_curReadyActionType = BattleAction.ActionKind.UseItem;
 						m_curReadyActionParam = itemID;
 						
-						MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 						   new object[]{
 								MonoSingleton<NetMng>.Instance.CurServerTime32, 
 								(byte)2,
@@ -805,7 +805,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 							m_curReadyActionType = BattleAction.ActionKind.UseItem;
 							m_curReadyActionParam = itemID;
 							
-							MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+							MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 							   new object[]{
 									MonoSingleton<NetMng>.Instance.CurServerTime32, 
 									(byte)2,
@@ -830,7 +830,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 						m_curReadyActionType = BattleAction.ActionKind.UseItem;
 						m_curReadyActionParam = itemID;
 						
-						MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 						   new object[]{
 								MonoSingleton<NetMng>.Instance.CurServerTime32, 
 								(byte)2,
@@ -851,7 +851,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 							m_curReadyActionType = BattleAction.ActionKind.UseItem;
 							m_curReadyActionParam = itemID;
 							
-							MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightSelfAction,
+							MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightSelfAction,
 							   new object[]{
 									MonoSingleton<NetMng>.Instance.CurServerTime32, 
 									(byte)2,
@@ -988,7 +988,7 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 		}
 		m_lastRequestDataTime = GameTime.realtime;
 		
-		MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FightMemberInfo);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FightMemberInfo);
 	}
 
 	private void callbackReadyToFight(StageInfo[] arrFightMemberInfo)

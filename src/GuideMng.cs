@@ -108,7 +108,7 @@ public class GuideMng : MonoSingleton<GuideMng>
 
     void recordGuideStep()
     {
-        MonoSingleton<NetMng>.Instance.m_tcpSession.SendMsg(CommandCode.cs_generic_setup, MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.guideStep);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.cs_generic_setup, MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.guideStep);
     }
 
     void increaseAndRecordGuideStep()
@@ -132,7 +132,7 @@ public class GuideMng : MonoSingleton<GuideMng>
         if (GameTime.realtimeSinceStartup - m_lastRequestFightTime > 10.0f)
         {
             m_lastRequestFightTime = GameTime.realtimeSinceStartup;
-            MonoSingleton<NetMng>.Instance.m_tcpSession.SendMsg(CommandCode.cs_role_npcfight, _npcID);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.cs_role_npcfight, _npcID);
         }
 
         return false;

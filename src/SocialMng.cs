@@ -144,12 +144,12 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
                 if (m_lastRequestFriendListTime < 0f)
                 {
                     m_lastRequestFriendListTime = GameTime.unscaledTime;
-                    MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_LIST, (byte)0);
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_LIST, (byte)0);
                 }
                 else if (GameTime.unscaledTime - m_lastRequestFriendListTime > RequestFriendListInterval)
                 {
                     m_lastRequestFriendListTime = GameTime.unscaledTime;
-                    MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_LIST, (byte)2);
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_LIST, (byte)2);
                 }
 
                 listInfo.AddRange(m_listFriend);
@@ -158,12 +158,12 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
                 if (m_lastRequestBacklistListTime < 0f)
                 {
                     m_lastRequestBacklistListTime = GameTime.unscaledTime;
-                    MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_LIST, (byte)1);
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_LIST, (byte)1);
                 }
                 else if (GameTime.unscaledTime - m_lastRequestBacklistListTime > RequestBacklistListInterval)
                 {
                     m_lastRequestBacklistListTime = GameTime.unscaledTime;
-                    MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_LIST, (byte)1);
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_LIST, (byte)1);
                 }
 
                 listInfo.AddRange(m_listBacklist);
@@ -458,7 +458,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
             return;
         }
 
-        MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_OPERATION, (byte)0, strPlayerName);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_OPERATION, (byte)0, strPlayerName);
     }
 
     /// <summary>
@@ -482,7 +482,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
     {
         if (callbackParam.bOK)
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_OPERATION, (byte)1, (string)callbackParam.callBackParam);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_OPERATION, (byte)1, (string)callbackParam.callBackParam);
         }
     }
 
@@ -519,7 +519,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
     {
         if (callbackParam.bOK)
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_OPERATION, (byte)2, (string)callbackParam.callBackParam);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_OPERATION, (byte)2, (string)callbackParam.callBackParam);
         }
     }
 
@@ -528,6 +528,6 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
     /// </summary>
     public void onRemoveBacklistRequest(string strPlayerName)
     {
-        MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.FRIEND_OPERATION, (byte)3, strPlayerName);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.FRIEND_OPERATION, (byte)3, strPlayerName);
     }
 }

@@ -631,11 +631,11 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		{
 		// Ids 1 to 5 send their own claim command with a byte of 1; every other id, such as 6 or
 		// 7, goes through the join checks instead.
-		case 1: MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)99, (byte)1); break;
-		case 2: MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)114, (byte)1); break;
-		case 3: MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)115, (byte)1); break;
-		case 4: MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)116, (byte)1); break;
-		case 5: MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)118, (byte)1); break;
+		case 1: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)99, (byte)1); break;
+		case 2: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)114, (byte)1); break;
+		case 3: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)115, (byte)1); break;
+		case 4: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)116, (byte)1); break;
+		case 5: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)118, (byte)1); break;
 		default:onJoinDayAndWeekActivity(id); break;
 		}
 	}
@@ -645,7 +645,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		// Empty input sends nothing and shows no message.
 		if (string.IsNullOrEmpty(m_activationPackageInput.text) == false)
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)106, m_activationPackageInput.text);
+			MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)106, m_activationPackageInput.text);
 		}
 	}
 

@@ -601,7 +601,7 @@ public class UIAttribute : IBaseUI<UIAttribute>
         }
 
         byte bagIndex = Singleton<BagManager>.Instance.FindFirstSlot(itemId);
-        MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.UseItemRequest, MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)1, bagIndex, (ushort)1);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.UseItemRequest, MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)1, bagIndex, (ushort)1);
     }
 
     void onClickStuff(ItemSlot slot)
@@ -678,7 +678,7 @@ public class UIAttribute : IBaseUI<UIAttribute>
             }
 
             byte bagIndex = Singleton<BagManager>.Instance.FindFirstSlot(skillDataNext.needItemId);
-            MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.UseItemRequest, MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)1,
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.UseItemRequest, MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)1,
                 bagIndex, (ushort)1);
         }
         else if (skillDataNext.needMoney.num != 0)
@@ -688,7 +688,7 @@ public class UIAttribute : IBaseUI<UIAttribute>
                 return;
             }
 
-            MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.LearnSkillRequest, skillData.skillId);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.LearnSkillRequest, skillData.skillId);
         }
     }
 }

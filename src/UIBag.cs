@@ -525,7 +525,7 @@ public class UIBag : IBaseUI<UIBag>
                 return;
             }
 
-            MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.ax,
+            MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
                                             MonoSingleton<NetMng>.A.CurServerTime32,
                                             (byte)4,
                                             (byte)0,
@@ -595,7 +595,7 @@ public class UIBag : IBaseUI<UIBag>
             return;
         }
 
-        MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.ax,
+        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
                                         MonoSingleton<NetMng>.A.CurServerTime32,
                                         (byte)1,
                                         (byte)gridIndex,
@@ -628,7 +628,7 @@ public class UIBag : IBaseUI<UIBag>
         int gridIndex = (int)p[0];
         int itemCount = (int)p[1];
 
-        MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.ax,
+        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
                                         MonoSingleton<NetMng>.A.CurServerTime32,
                                         (byte)2,
                                         (byte)gridIndex,
@@ -661,7 +661,7 @@ public class UIBag : IBaseUI<UIBag>
         if (m_sortoutCDEffect.getProcess() < 1.0f) return;
         m_sortoutCDEffect.reset(m_sortoutBtnBack, 30f, 0);
 
-        MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.ax,
+        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
                                         MonoSingleton<NetMng>.A.CurServerTime32,
                                         (byte)0,
                                         (byte)0,

@@ -310,7 +310,7 @@ public class UICardForge : IBaseUI<UICardForge>
 			return;
 		}
 		byte stuffSlot = Singleton<BagManager>.A.FindFirstSlot(stuffId);
-		MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.bn, new object[]
+		MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.bn, new object[]
 		{
 			item.aab,
 			(byte)2,

@@ -384,7 +384,7 @@ public class UICardInlay : IBaseUI<UICardInlay>
 		}
 
 		byte wIndex = (byte)((m_gemSlot_1.Equals(wCurSelectSlot)) ? 0 : (m_gemSlot_2.Equals(wCurSelectSlot) ? 1 : 2));
-		MonoSingleton<NetMng>.instance.m_tcpSession.sendPacket(CommandCode.ITEM_GEM_INLAY, m_cardSlot.item.m_globalIndex, (byte)3, wCurSelectSlot.item.m_globalIndex, wIndex);
+		MonoSingleton<NetMng>.instance.m_tcpSession.Send(CommandCode.ITEM_GEM_INLAY, m_cardSlot.item.m_globalIndex, (byte)3, wCurSelectSlot.item.m_globalIndex, wIndex);
 		
 		m_btnOK.setButtonDisable(true);
 	}
@@ -404,7 +404,7 @@ public class UICardInlay : IBaseUI<UICardInlay>
 			}
 
 			byte wIndex = (byte)((m_gemSlot_1.Equals(wCurSelectSlot)) ? 0 : (m_gemSlot_2.Equals(wCurSelectSlot) ? 1 : 2));
-			MonoSingleton<NetMng>.instance.m_tcpSession.sendPacket(CommandCode.ITEM_GEM_INLAY, m_cardSlot.item.m_globalIndex, (byte)3, wCurSelectSlot.item.m_globalIndex, wIndex);
+			MonoSingleton<NetMng>.instance.m_tcpSession.Send(CommandCode.ITEM_GEM_INLAY, m_cardSlot.item.m_globalIndex, (byte)3, wCurSelectSlot.item.m_globalIndex, wIndex);
 			
 			m_btnOK.setButtonDisable(true);
 		}

@@ -284,7 +284,7 @@ public class UICardSynthesis : IBaseUI<UICardSynthesis>
 			return;
 		}
 
-		MonoSingleton<NetMng>.instance.m_tcpSession.sendPacket(CommandCode.IM_CARD_COMPOSE, m_stuffSlot[0].item.m_globalIndex, m_stuffSlot[1].item.m_globalIndex, m_stuffSlot[2].item.m_globalIndex, m_stuffSlot[3].item.m_globalIndex, m_stuffSlot[4].item.m_globalIndex);
+		MonoSingleton<NetMng>.instance.m_tcpSession.Send(CommandCode.IM_CARD_COMPOSE, m_stuffSlot[0].item.m_globalIndex, m_stuffSlot[1].item.m_globalIndex, m_stuffSlot[2].item.m_globalIndex, m_stuffSlot[3].item.m_globalIndex, m_stuffSlot[4].item.m_globalIndex);
 		m_btnOK.setButtonDisable(true);
 	}
 

@@ -376,7 +376,7 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 		}
 		// Grade is the bag index, which the reply sends back. All five items exist here because OK
 		// stays disabled until every slot is filled.
-		NetMng.get.m_tcpSession.sendPacket(CommandCode.eCardUpgradeSend, m_stuffSlot[0].item.Grade, m_stuffSlot[1].item.Grade, m_stuffSlot[2].item.Grade, m_stuffSlot[3].item.Grade, m_stuffSlot[4].item.Grade, (byte)(m_safeScroll.isChecked ? 1 : 0));
+		NetMng.get.m_tcpSession.Send(CommandCode.eCardUpgradeSend, m_stuffSlot[0].item.Grade, m_stuffSlot[1].item.Grade, m_stuffSlot[2].item.Grade, m_stuffSlot[3].item.Grade, m_stuffSlot[4].item.Grade, (byte)(m_safeScroll.isChecked ? 1 : 0));
 		// The button stays disabled until recvResult calls resetOther.
 		m_btnOK.setButtonDisable(true);
 	}

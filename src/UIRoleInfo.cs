@@ -561,7 +561,7 @@ public class UIRoleInfo : IBaseUI<UIRoleInfo>
 		{
 			return;
 		}
-		MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.PutonFashion,MonoSingleton<NetMng>.Instance.CurServerTime32,(byte)3,(byte)_index,(ushort)1);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.PutonFashion,MonoSingleton<NetMng>.Instance.CurServerTime32,(byte)3,(byte)_index,(ushort)1);
 	}
 	/*! ---------------------------************--------------------------- !*/
 	/*! brief 卸下装备回调
@@ -575,7 +575,7 @@ public class UIRoleInfo : IBaseUI<UIRoleInfo>
 		{
 			return;
 		}
-		MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.PutonFashion,MonoSingleton<NetMng>.Instance.CurServerTime32,(byte)3,(byte)_index,(ushort)0);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.PutonFashion,MonoSingleton<NetMng>.Instance.CurServerTime32,(byte)3,(byte)_index,(ushort)0);
 	}
 	/*! ---------------------------************--------------------------- !*/
 	/*! brief 宠物转生回调
@@ -591,7 +591,7 @@ public class UIRoleInfo : IBaseUI<UIRoleInfo>
 		{
 			_type = Group.eDebut;
 		}
-		MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.PetTransmogrify,(byte)_type);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.PetTransmogrify,(byte)_type);
 	}
 	/*! ---------------------------************--------------------------- !*/
 	/*! brief 发送物品到聊天框回调
@@ -657,7 +657,7 @@ public class UIRoleInfo : IBaseUI<UIRoleInfo>
 			}
 		}
 
-		MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.UpAngel);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.UpAngel);
 	}
 	/*! ---------------------------************--------------------------- !*/
 	/*! brief 自动购买勾选回调

@@ -354,15 +354,15 @@ public class UIScene : IBaseUI<UIScene> {
             bool send = false;
             if (player.m_roleInfo.m_freeRecruitCount == Frame.Gold && MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(UIRecruit.s_recruitOneCost.costType, UIRecruit.s_recruitOneCost.costValue, StringTable.GetString529())) {
                 send = true;
-                MonoSingleton<NetMng>.Instance.m_tcpSession.sendCmd(CommandCode.eGC_OccupationRecruit, (byte)1);
+                MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.eGC_OccupationRecruit, (byte)1);
             }
             else if (player.m_roleInfo.m_freeRecruitCount == Frame.Diamond && MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(UIRecruit.s_recruitTenCost.costType, UIRecruit.s_recruitTenCost.costValue, StringTable.GetString530())) {
                 send = true;
-                MonoSingleton<NetMng>.Instance.m_tcpSession.sendCmd(CommandCode.eGC_OccupationRecruit, (byte)2);
+                MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.eGC_OccupationRecruit, (byte)2);
             }
             else if (player.m_roleInfo.m_freeRecruitCount == Frame.Medal && MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(UIRecruit.s_recruitExchangeCost.costType, UIRecruit.s_recruitExchangeCost.costValue, StringTable.GetString531())) {
                 send = true;
-                MonoSingleton<NetMng>.Instance.m_tcpSession.sendCmd(CommandCode.eGC_OccupationRecruit, (byte)3);
+                MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.eGC_OccupationRecruit, (byte)3);
             }
 
             if (!send) {
@@ -438,7 +438,7 @@ public class UIScene : IBaseUI<UIScene> {
         if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnoughEx(Singleton<ActivityRewards>.Instance.GetCurrentVipLevel().resurrectionConsume, string.Empty)) { return; }
 
         m_btnHhomeCD.reset(m_btnHome.GetComponentInChildren<UISprite>(), 3.0f, 0); 
-        MonoSingleton<NetMng>.Instance.m_tcpSession.sendCmd(CommandCode.eGC_RePlay, (ushort)0, (ushort)0);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.eGC_RePlay, (ushort)0, (ushort)0);
     }
 
     void onTraceMainMission() {

@@ -770,12 +770,12 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onRequestJoinRet (UIMsgbox.MsgboxResult answer)
 	{
-		MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TeamResponseJoin, new object[]{(PackedDbId)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
+		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamResponseJoin, new object[]{(PackedDbId)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
 	}
 
 	private void onInviteJoinRet (UIMsgbox.MsgboxResult answer)
 	{
-		MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TeamResponseInvitation, new object[]{(ushort)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
+		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamResponseInvitation, new object[]{(ushort)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
 	}
 
 	private void onHandleWhisperNotify ()
@@ -810,11 +810,11 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if (answer.bOK)
 		{	// open it
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TradeRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
 		}
 		else
 		{	// switch it off
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TradeRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
 		}
 	}
 
@@ -845,11 +845,11 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if(answer.bOK)
 		{	// open it
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.PKRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
 		}
 		else
 		{	// switch it off
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.PKRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
 		}
 	}
 
@@ -858,7 +858,7 @@ public class UIShare : IBaseUI<UIShare>
 		ItemInstance itemReslt = Singleton<BagManager>.A.GetSlot ((int)offLineGotItem.aal.aab);
 		if(itemReslt != null && itemReslt.aaa == offLineGotItem.aal.aaa)
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.ItemOperationRequest, new object[]{MonoSingleton<NetMng>.A.CurServerTime32, (byte)1, offLineGotItem.aal.aab, (ushort)1});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.ItemOperationRequest, new object[]{MonoSingleton<NetMng>.A.CurServerTime32, (byte)1, offLineGotItem.aal.aab, (ushort)1});
 		}
 		m_quickEquipRoot.SetActive(false);
 	}
@@ -898,7 +898,7 @@ public class UIShare : IBaseUI<UIShare>
 			Singleton<ChatMng>.A.AddLocalMessage (ChatChannelText.ChatChannel.Team, StringTable.fc());
 			return;
 		}
-		MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TeamApplyRequest, new object[]{AUID});
+		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamApplyRequest, new object[]{AUID});
 	}
 
 	private void onPrivateChat (string RoleName)
@@ -911,7 +911,7 @@ public class UIShare : IBaseUI<UIShare>
 		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (AUID, true);
 		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.TradeRequest, new object[]{(byte)0, AUID});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)0, AUID});
 		} 
 		else 
 		{
@@ -924,7 +924,7 @@ public class UIShare : IBaseUI<UIShare>
 		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (AUID, true);
 		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.A (CommandCode.PKRequest, new object[]{(byte)0, AUID});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)0, AUID});
 		} 
 		else 
 		{
@@ -1104,7 +1104,7 @@ public class UIShare : IBaseUI<UIShare>
 			
 			byte theNum = (byte)basksToClear.Count;
 			byte[] basks = basksToClear.ToArray ();
-			MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.TidyAndLoseItemOrSkill, new object[]{(ushort)0, exchangeID, theNum, basks});
+			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.TidyAndLoseItemOrSkill, new object[]{(ushort)0, exchangeID, theNum, basks});
 		}
 	}
 

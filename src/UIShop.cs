@@ -89,7 +89,7 @@ public class UIShop : IBaseUI<UIShop>
                 uint totalPrice = (uint) (unitPrice * count);
                 if (MonoSingleton<UIShare>.A.checkMoneyCostEnough(stype, totalPrice, string.Empty))
                 {
-                    MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.BuyShopItem, new object[] { this.m_trigerNpcID, (byte) this.m_shopID, (byte) index, (ushort) count });
+                    MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.BuyShopItem, new object[] { this.m_trigerNpcID, (byte) this.m_shopID, (byte) index, (ushort) count });
                 }
             }
         }

@@ -272,7 +272,7 @@ public class UIStash : IBaseUI<UIStash>
             if (!MonoSingleton<UIShare>.instance.checkMoneyCostEnoughEx((Endpoint)_arg.callBackParam, string.Empty))
                 return;
 
-            NetMng.instance.m_tcpSession.send(CommandCode.SCStash, (byte)3, (byte)0);
+            NetMng.instance.m_tcpSession.Send(CommandCode.SCStash, (byte)3, (byte)0);
         }
     }
 
@@ -295,17 +295,17 @@ public class UIStash : IBaseUI<UIStash>
             return;
 
         m_sortoutCDEffect.reset(m_sortoutBtnBack, 30f);                                                                                     // 模拟整理cd
-        NetMng.instance.m_tcpSession.send(CommandCode.SCStash, (byte)0, (byte)0);
+        NetMng.instance.m_tcpSession.Send(CommandCode.SCStash, (byte)0, (byte)0);
     }
 
     void onRecvItemFromBag(ItemInstance _item)
     {
-        NetMng.instance.m_tcpSession.send(CommandCode.SCStash, (byte)1, _item.slotIndex);
+        NetMng.instance.m_tcpSession.Send(CommandCode.SCStash, (byte)1, _item.slotIndex);
     }
 
     void onGetOutItem(int _iIndexGlobal)
     {
-        NetMng.instance.m_tcpSession.send(CommandCode.SCStash, (byte)2, (byte)_iIndexGlobal);
+        NetMng.instance.m_tcpSession.Send(CommandCode.SCStash, (byte)2, (byte)_iIndexGlobal);
     }
 #endregion
 }

@@ -325,7 +325,7 @@ public class UIStore : IBaseUI<UIStore>
     {
         if (result.bOK)
         {
-            MonoSingleton<NetMng>.A.m_tcpSession.A(StoreBuyCommand, new object[] { (byte)1, (ushort)result.callBackParam });
+            MonoSingleton<NetMng>.A.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)1, (ushort)result.callBackParam });
         }
     }
 
@@ -354,7 +354,7 @@ public class UIStore : IBaseUI<UIStore>
         {
             StoreItemData storeItem = (StoreItemData)(((object[])result.callBackParam)[0]);
             RoleData friend = (RoleData)(((object[])result.callBackParam)[1]);
-            MonoSingleton<NetMng>.A.m_tcpSession.A(StoreBuyCommand, new object[] { (byte)2, storeItem.A, friend.alo });
+            MonoSingleton<NetMng>.A.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)2, storeItem.A, friend.alo });
         }
     }
 

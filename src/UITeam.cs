@@ -138,7 +138,7 @@ public class UITeam : IBaseUI<UITeam>
 		if (TeamMng.A.m_teamInfo.leaderDbid == SceneMng.A.m_localPlayer.m_roleInfo.dbid &&
 			Singleton<AccountStore>.A.leaveAutoDelMember)
 		{
-			NetMng.A.m_tcpSession.send(CommandCode.SUB_CMD_TEAM_DISBAND, (byte)1, (PackedDbId)0);
+			NetMng.A.m_tcpSession.Send(CommandCode.SUB_CMD_TEAM_DISBAND, (byte)1, (PackedDbId)0);
 		}
 
 		if (isChecked)

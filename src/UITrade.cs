@@ -170,7 +170,7 @@ public class UITrade : IBaseUI<UITrade>
     {
         base.hide(arglist);
 
-        MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradeNotify,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradeNotify,
             (byte)Slot.kCancel,
             MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Id);
     }
@@ -440,7 +440,7 @@ public class UITrade : IBaseUI<UITrade>
                 ItemInstance tmpItem = Singleton<BagManager>.Instance.GetSlot(tradeSpaceID);
                 if (tmpItem != null)
                 {
-                    MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradePutItem, tradeSpaceID, (ushort)cnt, (byte)tradeIndex);
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradePutItem, tradeSpaceID, (ushort)cnt, (byte)tradeIndex);
                 }
                 return;
             }
@@ -481,7 +481,7 @@ public class UITrade : IBaseUI<UITrade>
     // “确定（取下物品）”
     void callbackPopItem(byte param)
     {
-        MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradePopItem, param);
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradePopItem, param);
     }
 
     void onViewItem(ItemSlot sender)
@@ -504,7 +504,7 @@ public class UITrade : IBaseUI<UITrade>
         }
 
         // 到底层同一个物品放到指定位置时一定要锁定
-        MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradeNotify,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradeNotify,
             (byte)Slot.kLock,
             MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Id);
     }
@@ -517,7 +517,7 @@ public class UITrade : IBaseUI<UITrade>
             return;
         }
 
-        MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradeNotify,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradeNotify,
             (byte)Slot.kOk, // 交易成功后，底层锁定了自己的背包，不然在关闭背包界面，交易却成功的情况，服务器插入了物品 
             MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Id);
     }
@@ -562,7 +562,7 @@ public class UITrade : IBaseUI<UITrade>
         uint newmoney = gold * 10000 + oldsilver * 100 + oldcopper;
         if (newmoney != m_selfMoney)
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradePutMoney, (uint)newmoney);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradePutMoney, (uint)newmoney);
         }
     }
 
@@ -604,7 +604,7 @@ public class UITrade : IBaseUI<UITrade>
         uint newmoney = (oldgold * 10000) + (silver * 100) + oldcopper;
         if (newmoney != m_selfMoney)
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradePutMoney, (uint)newmoney);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradePutMoney, (uint)newmoney);
         }
     }
 
@@ -648,7 +648,7 @@ public class UITrade : IBaseUI<UITrade>
 
         if (newmoney != m_selfMoney)
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.TradePutMoney, (uint)newmoney);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TradePutMoney, (uint)newmoney);
         }
     }
     #endregion

@@ -184,7 +184,7 @@ public class UIVIP: IBaseUI<UIVIP>
 			return;
 		}
 		
-		MonoSingleton<NetMng>.Instance.m_tcpSession.send(CommandCode.ReceiveVipPrize, (byte) m_curVipLevel);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ReceiveVipPrize, (byte) m_curVipLevel);
 	}
 	
 	// 点击奖品图片后显示

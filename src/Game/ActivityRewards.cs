@@ -142,7 +142,7 @@ namespace Game
 
 		public void RequestErnieInfo()
 		{
-			MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_ERNIE_INFO, new object[0]);
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_ERNIE_INFO, new object[0]);
 		}
 
 		private void recvErnieInfo(object[] p)
@@ -172,7 +172,7 @@ namespace Game
 		{
 			if (this.loginRewardDate != DateTime.Today.Day)
 			{
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_LOGIN_REWARD, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_LOGIN_REWARD, new object[]
 				{
 					(byte)0
 				});
@@ -199,7 +199,7 @@ namespace Game
 			if (GameTime.realtimeSinceStartup - this.m_onlineDaysLastRequestTime > 60f)
 			{
 				this.m_onlineDaysLastRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_ONLINE_DAYS_REWARD, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_ONLINE_DAYS_REWARD, new object[]
 				{
 					(byte)0
 				});
@@ -224,7 +224,7 @@ namespace Game
 			if (isForce || GameTime.realtimeSinceStartup - this.m_upgradeLastRequestTime > 60f)
 			{
 				this.m_upgradeLastRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_UPGRADE_REWARD, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_UPGRADE_REWARD, new object[]
 				{
 					(byte)0
 				});
@@ -249,7 +249,7 @@ namespace Game
 			if (GameTime.realtimeSinceStartup - this.m_powerRankRequestTime > 60f)
 			{
 				this.m_powerRankRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_POWERRANK_REWARD, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_POWERRANK_REWARD, new object[]
 				{
 					(byte)0
 				});
@@ -274,7 +274,7 @@ namespace Game
 			if (isForce || GameTime.realtimeSinceStartup - this.m_powerLastRequestTime > 60f)
 			{
 				this.m_powerLastRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_POWER_REWARD, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_POWER_REWARD, new object[]
 				{
 					(byte)0
 				});
@@ -299,7 +299,7 @@ namespace Game
 			if (isForce || GameTime.realtimeSinceStartup - this.m_blessingLastRequestTime > 60f)
 			{
 				this.m_blessingLastRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_E_BLESSING, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_E_BLESSING, new object[]
 				{
 					(byte)0
 				});
@@ -324,7 +324,7 @@ namespace Game
 			if (isForce || GameTime.realtimeSinceStartup - this.m_everyDayReplenishRewardLastRequestTime > 60f)
 			{
 				this.m_everyDayReplenishRewardLastRequestTime = GameTime.realtimeSinceStartup;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendPacket(CommandCode.NET_ACT_EVERYDAYRP, new object[]
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.NET_ACT_EVERYDAYRP, new object[]
 				{
 					(byte)0
 				});

@@ -1178,7 +1178,7 @@ namespace Game
 							continue;
 						}
 					}
-					MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.ItemOperation, new object[] { MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)2, i, item.Count });
+					MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ItemOperation, new object[] { MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)2, i, item.Count });
 				}
 			}
 		}

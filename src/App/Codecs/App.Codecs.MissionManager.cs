@@ -618,7 +618,7 @@ namespace App.Codecs
 						else
 						{
 							// 自动领取
-							MonoSingleton<NetMng>.A.m_tcpSession.A((CommandCode)34, new object[]{missionId, (byte) 2});
+							MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)34, new object[]{missionId, (byte) 2});
 						}
 						return true;
 

@@ -70,7 +70,7 @@ namespace App.Codecs {
                 MonoSingleton<NetMng>
                     .A
                     .m_tcpSession
-                    .A(CommandCode.bB);
+                    .Send(CommandCode.bB);
             }
 
             if (index < m_listMailInfo.Count)

@@ -346,8 +346,8 @@ namespace App.Codecs
 			if (GameTime.CurrentTime - role_data.lastEventTime > AOIMng.MaxWeight)
 			{
 				role_data.lastEventTime = GameTime.CurrentTime;
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.RoleInfoRequest, new object[] { role_data.Data.m_dbid });
-				MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.RoleDetailRequest, new object[] { role_data.Data.m_dbid });
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.RoleInfoRequest, new object[] { role_data.Data.m_dbid });
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.RoleDetailRequest, new object[] { role_data.Data.m_dbid });
 			}
 		}
 

@@ -102,8 +102,8 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		if (GameTime.awh - LastSyncTime > 60)
 		{
 			LastSyncTime = GameTime.awh;
-			MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)8, (byte)0 });
-			MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.ay, new object[0]);
+			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
+			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ay, new object[0]);
 		}
 	}
 	/// <summary>
@@ -130,7 +130,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		}
 		else
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)9, (uint)entryId });
+			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)9, (uint)entryId });
 		}
 	}
 	#endregion
@@ -179,7 +179,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		if (GameTime.awh - LastRecordRequestTime > 3600)
 		{
 			LastRecordRequestTime = GameTime.awh;
-			MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.Z, new object[] { (byte)0, (byte)0 });
+			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.Z, new object[] { (byte)0, (byte)0 });
 		}
 	}
 	#endregion
@@ -471,28 +471,28 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 					switch (type)
 					{
 					case Range2.A:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)4, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)4, (byte)0 });
 						break;
 					case Range2.a:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)5, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)5, (byte)0 });
 						break;
 					case Range2.B:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)6, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)6, (byte)0 });
 						break;
 					case Range2.b:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)0, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)0, (byte)0 });
 						break;
 					case Range2.C:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)7, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)7, (byte)0 });
 						break;
 					case Range2.c:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)8, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
 						break;
 					case Range2.D:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)12, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)12, (byte)0 });
 						break;
 					case Range2.d:
-						MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.t, new object[] { (byte)13, (byte)0 });
+						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)13, (byte)0 });
 						break;
 					}
 				}
@@ -502,7 +502,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 				// to 18; with 6 per page, only pages 0 to 41 stay within 255.
 				byte first = (byte)(page * pageSize + 1);
 				byte last = (byte)(first + pageSize - 1);
-				MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.H, new object[] { (byte)type, first, last });
+				MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.H, new object[] { (byte)type, first, last });
 			}
 			// Returns null while the page is empty or still waiting for a reply.
 			if (slot < current.A.Count)

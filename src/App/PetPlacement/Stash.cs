@@ -112,7 +112,7 @@ namespace App.PetPlacement
             }
 
             m_lastRequestTime = GameTime.unscaledTime;
-            MonoSingleton<NetMng>.Instance.m_tcpSession.sendMsg(CommandCode.GET_STASH_VOL);
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.GET_STASH_VOL);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace App.PetPlacement {
                 m_lastRefreshStoreTime = GameTime.awh;
                 m_lastRequestDay = System.DateTime.Today.Day;
                 StoreReady = false;
-                MonoSingleton<NetMng>.A.m_tcpSession.A(CommandCode.agH, (byte)0, (ushort)0);
+                MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.agH, (byte)0, (ushort)0);
             }
             return StoreReady;
         }
