@@ -1178,22 +1178,22 @@ public class FightMng : MonoSingleton<FightMng>, IProtocolHandler
 		{
 			switch(_type)
 			{
-				case ResultCode.OnPickPress:
+				case ResultCode.SCENE_PICK_PRESS:
 				{
 					this.onPickPress((Vector2)_args[0], (int)_args[1]);
 					break;
 				}
-				case ResultCode.OnPickRelease:
+				case ResultCode.SCENE_PICK_RELEASE:
 				{
 					this.onPickRelease((Vector2)_args[0], (int)_args[1]);
 					break;
 				}
-				case ResultCode.OnScreenScroll:
+				case ResultCode.SCENE_PICK_SCROLL:
 				{
 					this.onScreenScroll((float)_args[0]);
 					break;
 				}
-				case ResultCode.OnScreenDrag:
+				case ResultCode.SCENE_PINCH_DRAG:
 				{
 					this.onScreenDrag((Vector2)_args[0]);
 					break;

@@ -184,7 +184,7 @@ public class FightObj : Mover
             if (null != hero)
             {
                 modelID = hero.model;
-				headName = hero.Name();
+				headName = hero.Name;
                 showName = hero.ShortName();
 
                 string strBaseEffect = Singleton<SceneNpcManager>.Instance.StateLabels[(int)hero.basicSpecialiEffect];
@@ -214,7 +214,7 @@ public class FightObj : Mover
             if (null != npc)
             {
                 modelID = npc.model;
-				headName = npc.Name();
+				headName = npc.DisplayName;
                 showName = headName;
 
                 string strBaseEffect = Singleton<SceneNpcManager>.Instance.StateLabels[(int)npc.m_basicSpecialiEffect];

@@ -175,4 +175,9 @@ public class Npc : Mover
 			}
 		}
 	}
+
+	public Transform get_m_cachedTransform()
+	{
+		return m_cachedTransform;
+	}
 }

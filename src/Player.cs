@@ -1014,4 +1014,9 @@ public class Player : Role, IProtocolHandler
     {
     }
 
+
+    public Transform get_m_cachedTransform()
+    {
+        return m_cachedTransform;
+    }
 }

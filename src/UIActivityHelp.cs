@@ -296,7 +296,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				// The second field passes through GameTime.F to give the ItemTemplate id whose
 				// effects list the items shown.
 				ItemTemplate rewardTemplate = Singleton<TableLoader>.A.GetRow<ItemTemplate>((ushort)GameTime.F(array2[1]));
-				List<ItemEffectEntry> list = rewardTemplate.A((Frame)47);
+				List<ItemEffectEntry> list = rewardTemplate.GetEntries((Frame)47);
 				int count = list.Count;
 				// Up to five effects fill the group's slots from each effect's Amount and Extra;
 				// the remaining slots are cleared so items from an earlier tab do not linger.
@@ -565,7 +565,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		{
 		// Each result redraws its own tab only if that tab is selected, but the flags of all tabs
 		// are always refreshed.
-		case ResultCode.n:
+		case ResultCode.NormalActivity_LoginReward:
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 1)
 				{
@@ -574,7 +574,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				resetTabFlags();
 			}
 			break;
-		case ResultCode.O:
+		case ResultCode.NormalActivity_OnlineDaysReward:
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 2)
 				{
@@ -583,7 +583,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				resetTabFlags();
 			}
 			break;
-		case ResultCode.o:
+		case ResultCode.NormalActivity_UpgradeReward:
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 3)
 				{
@@ -592,7 +592,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				resetTabFlags();
 			}
 			break;
-		case ResultCode.P:
+		case ResultCode.NormalActivity_PowerRankReward:
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 4)
 				{
@@ -601,7 +601,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				resetTabFlags();
 			}
 			break;
-		case ResultCode.p:
+		case ResultCode.NormalActivity_PowerReward:
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 5)
 				{

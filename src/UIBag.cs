@@ -446,20 +446,20 @@ public class UIBag : IBaseUI<UIBag>
 
         switch (stype)
         {
-            case ResultCode.g:
+            case ResultCode.BagRefresh:
                 {
                     //背包道具解锁
                     reset(m_curBagType, m_curBagPage);
                 }
                 break;
-            case ResultCode.H:
+            case ResultCode.BagSlotRefresh:
                 {
                     //背包道具更新
                     ItemInstance bagItemTmp = (ItemInstance)param[0];
                     refreshItemSlotGlobalIndex(bagItemTmp.aab);
                 }
                 break;
-            case ResultCode.i:
+            case ResultCode.MoneyRefresh:
                 {
                     //主角属性改变
                     resetOther();

@@ -243,12 +243,12 @@ public class UIErnie : IBaseUI<UIErnie>
 		
 		switch (protocol)
 		{
-		case ResultCode.Init:
+		case ResultCode.NormalActivity_ErnieInfo:
 		{
 			reset();
 			break;
 		}
-		case ResultCode.Ernie:
+		case ResultCode.NormalActivity_ErnieResult:
 		{
 			ernieStart(Singleton<ActivityRewards>.Single.ernieResultType);
 			break;

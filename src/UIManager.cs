@@ -285,7 +285,7 @@ public class UIManager : MonoSingleton<UIManager>
             {
                 this.m_touchsID[0] = UICamera.se;
                 this.m_touchsPos[0] = UICamera.sf.pos;
-                this.sendLocalMsg(ResultCode.a, new object[]
+                this.sendLocalMsg(ResultCode.SCENE_PICK_PRESS, new object[]
                 {
                     this.m_touchsPos[0],
                     this.m_touchsID[0]
@@ -297,7 +297,7 @@ public class UIManager : MonoSingleton<UIManager>
                 {
                     this.m_touchsID[1] = UICamera.se;
                     this.m_touchsPos[1] = UICamera.sf.pos;
-                    this.sendLocalMsg(ResultCode.a, new object[]
+                    this.sendLocalMsg(ResultCode.SCENE_PICK_PRESS, new object[]
                     {
                         this.m_touchsPos[1],
                         this.m_touchsID[1]
@@ -309,7 +309,7 @@ public class UIManager : MonoSingleton<UIManager>
         {
             if (this.m_touchsID[0] == UICamera.se)
             {
-                this.sendLocalMsg(ResultCode.B, new object[]
+                this.sendLocalMsg(ResultCode.SCENE_PICK_RELEASE, new object[]
                 {
                     this.m_touchsPos[0],
                     this.m_touchsID[0]
@@ -320,7 +320,7 @@ public class UIManager : MonoSingleton<UIManager>
             {
                 if (this.m_touchsID[1] == UICamera.se)
                 {
-                    this.sendLocalMsg(ResultCode.B, new object[]
+                    this.sendLocalMsg(ResultCode.SCENE_PICK_RELEASE, new object[]
                     {
                         this.m_touchsPos[1],
                         this.m_touchsID[1]
@@ -351,13 +351,13 @@ public class UIManager : MonoSingleton<UIManager>
                         num = -num;
                     }
                 }
-                this.sendLocalMsg(ResultCode.C, new object[]
+                this.sendLocalMsg(ResultCode.SCENE_PICK_SCROLL, new object[]
                 {
                     num
                 });
                 return;
             }
-            this.sendLocalMsg(ResultCode.b, new object[]
+            this.sendLocalMsg(ResultCode.SCENE_PINCH_DRAG, new object[]
             {
                 delta
             });

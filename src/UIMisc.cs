@@ -745,7 +745,7 @@ public class UIMisc : IBaseUI<UIMisc>
                     case CommandCode.ACCOUNT_MANAGE:
                         processAccountMngResult((Tone)(byte)_params[0]);
                         break;
-                    case CommandCode.DISCONNECTED://连接失败
+                    case CommandCode.Auth://连接失败
                         {
                             switch ((byte)_params[0])
                             {
@@ -771,7 +771,7 @@ public class UIMisc : IBaseUI<UIMisc>
                             authenticateGame();
                         }
                         break;
-                    case CommandCode.DISCONNECTED:
+                    case CommandCode.Auth:
                         {
                             switch ((byte)_params[0])
                             {

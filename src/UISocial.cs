@@ -58,7 +58,7 @@ public class UISocial : IBaseUI<UISocial>
         if (this.isShow())
         {
             ResultCode result = code;
-            if (result == ResultCode.K)
+            if (result == ResultCode.REFRESH_SOCIAL)
             {
                 this.reset(new object[] { this.m_curSocialType });
             }

@@ -527,7 +527,7 @@ public class UIStartUp : IBaseUI<UIStartUp>
 
         switch (_eProtocol)
         {
-            case ResultCode.ResolutionChange:
+            case ResultCode.UserScreenChange:
                 if (m_init)
                 {
                     UIManager.instance.setSpriteFullScreen(m_imgBg);

@@ -200,7 +200,7 @@ public class UIStash : IBaseUI<UIStash>
             UIShow.instance.strContent = Singleton<BagManager>.instance.BuildDescription(item, system, false, false, false);
             UIShow.instance.attachTarget = m_back;
             if (system.category == Stage.MyItem)
-                UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetEquippedDescription(system.subType, true);
+                UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetEquippedDescription(system.Slot, true);
             else if(system.category == Stage.Equipment)
                 UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetSlotDescription(item, system, true);
             UIShow.instance.contentPivot2 = UIWidget.WidgetPivot.Left;
@@ -222,10 +222,10 @@ public class UIStash : IBaseUI<UIStash>
 
         switch (_eProtocol)
         {
-            case ResultCode.StashRebuild:
+            case ResultCode.REFRESH_STASH:
                 reset(m_curPage);
                 break;
-            case ResultCode.StashAlterItem:
+            case ResultCode.REFRESH_STASH_SLOT:
                 refreshItemSlotGlobalIndex((byte)_params[0]);
                 break;
         }

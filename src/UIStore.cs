@@ -366,7 +366,7 @@ public class UIStore : IBaseUI<UIStore>
         }
         switch (code)
         {
-            case ResultCode.i:
+            case ResultCode.MoneyRefresh:
                 this.resetMonety();
                 break;
 

@@ -137,8 +137,8 @@ public class UIVIP: IBaseUI<UIVIP>
 		
 		switch(MainType)
 		{
-		case ResultCode.ReplenishOk:			// 充点券成功
-			case ResultCode.VipPrizeOk:		// 领取VIP奖品成功
+		case ResultCode.NormalActivity_TotalReplenish:			// 充点券成功
+			case ResultCode.NormalActivity_vipRewardRecvFlags:		// 领取VIP奖品成功
 			{
 				// 重置VIP奖品
 				this.reset(m_curVipLevel);

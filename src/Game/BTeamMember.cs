@@ -61,5 +61,15 @@ namespace Game
         public Endpoint Extra;
         public string Tag;
         public StateRecord() { }
+
+        // VIP等级表各列的使用名
+        public int a { get { return Level; } }
+        public int level { get { return Slot; } }
+        public bool cfgSwitchEvent { get { return IsLocked; } }
+        public bool m_canSelect { get { return IsLocked; } }
+        public bool yg { get { return IsLocked; } }
+        public bool cfgSwitchUpgradeScrollProtect { get { return IsHidden; } }
+        public bool showReplenish { get { return IsNew; } }
+        public Endpoint resurrectionConsume { get { return Extra; } }
     }
 }

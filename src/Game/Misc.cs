@@ -21,6 +21,9 @@ namespace Game
             Private = 1 << 6,
             Speaker = 1 << 7,
             General = 1 << 0 | 1 << 2 | 1 << 3 | 1 << 4 | 1 << 5 | 1 << 6 | 1 << 7,
+            MIRACLE = System,
+            A = System,
+            d5 = Common,
         }
 
         public static string GetChannelName(ChatChannel channel)

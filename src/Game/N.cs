@@ -540,12 +540,352 @@ namespace Game
 			}
 			return stringBuilder.ToString();
 		}
+
+		// 协议、表格与界面里的名字：Grade 是格子位置，Level 是物品表 ID，MaxTempCount 是数量，
+		// Tier 是强化等级，三个属性值是镶嵌的宝石 ID
+		public bool fashionValid;
+		public byte okWear;
+		public ushort pSlt;
+
+		public byte aab
+		{
+			get { return Grade; }
+			set { Grade = value; }
+		}
+
+		public byte Position
+		{
+			get { return Grade; }
+			set { Grade = value; }
+		}
+
+		public int Index
+		{
+			get { return Grade; }
+		}
+
+		public byte index
+		{
+			get { return Grade; }
+		}
+
+		public int m_globalIndex
+		{
+			get { return Grade; }
+		}
+
+		public int bagSlot
+		{
+			get { return Grade; }
+		}
+
+		public int slotIndex
+		{
+			get { return Grade; }
+		}
+
+		public void SetSlot(int slot)
+		{
+			Grade = (byte)slot;
+		}
+
+		public ushort aaa
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public ushort ItemId
+		{
+			get { return Level; }
+		}
+
+		public ushort TemplateId
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public ushort templateId
+		{
+			get { return Level; }
+		}
+
+		public ushort id
+		{
+			get { return Level; }
+		}
+
+		public ushort m_dataIndex
+		{
+			get { return Level; }
+		}
+
+		public ushort type
+		{
+			get { return Level; }
+		}
+
+		public int itemTypeID
+		{
+			get { return Level; }
+		}
+
+		public bool Bound
+		{
+			get { return IsLocked; }
+		}
+
+		public StatPair[] prefixes
+		{
+			get { return Bonuses; }
+		}
+
+		// 每个词缀：第一个数是等级，第二个数是词缀表 ID
+		public Affix[] Affixes
+		{
+			get
+			{
+				if (Bonuses == null)
+				{
+					return null;
+				}
+				Affix[] affixes = new Affix[Bonuses.Length];
+				for (int i = 0; i < Bonuses.Length; i++)
+				{
+					affixes[i] = new Affix();
+					affixes[i].Id = Bonuses[i].Second;
+					affixes[i].Level = (byte)Bonuses[i].First;
+				}
+				return affixes;
+			}
+		}
+
+		public ushort SkillId
+		{
+			get { return Durability; }
+		}
+
+		public ushort Count
+		{
+			get { return MaxTempCount; }
+		}
+
+		public ushort aag
+		{
+			get { return MaxTempCount; }
+			set { MaxTempCount = value; }
+		}
+
+		public ushort m_amount
+		{
+			get { return MaxTempCount; }
+			set { MaxTempCount = value; }
+		}
+
+		public uint Amount
+		{
+			get { return MaxTempCount; }
+			set { MaxTempCount = (ushort)value; }
+		}
+
+		public byte ForgeLevel
+		{
+			get { return Tier; }
+		}
+
+		public byte tier
+		{
+			get { return Tier; }
+		}
+
+		public int aah
+		{
+			get { return Tier; }
+		}
+
+		public int value
+		{
+			get { return Tier; }
+		}
+
+		public ushort QualityUp1
+		{
+			get { return Strength; }
+		}
+
+		public ushort QualityUp2
+		{
+			get { return Agility; }
+		}
+
+		public ushort QualityUp3
+		{
+			get { return Intellect; }
+		}
+
+		public ItemInstance clone()
+		{
+			return Clone();
+		}
+
+		public ItemInstance A()
+		{
+			return Clone();
+		}
+
+		public ItemInstance getIndex()
+		{
+			return Clone();
+		}
+
+		public int B()
+		{
+			return TempCount();
+		}
+
+		public int getAmount()
+		{
+			return TempCount();
+		}
+
+		public int GetCount()
+		{
+			return TempCount();
+		}
+
+		public int getCount()
+		{
+			return TempCount();
+		}
+
+		public int GetStackCount()
+		{
+			return TempCount();
+		}
+
+		public void A(int count)
+		{
+			SetTempCount(count);
+		}
+
+		public void setAmount(int count)
+		{
+			SetTempCount(count);
+		}
+
+		public void ApplyAmount(int count)
+		{
+			SetTempCount(count);
+		}
+
+		// 把界面上暂扣的数量恢复成给定值
+		public void RefreshDurability(int count)
+		{
+			SetTempCount(count);
+		}
+
+		/// <summary>
+		/// 战斗力：这件物品的七项属性（固定值加百分比）之和，与 EquipmentSet.Refresh 的算法相同。
+		/// </summary>
+		public uint CalcFightForce(EquipmentSet equipment)
+		{
+			ItemInstance[] items = new ItemInstance[] { this };
+			Frame[] stats = new Frame[] { Frame.MaxHp, Frame.MaxMana, Frame.Attack, Frame.MagicAttack, Frame.Defense, Frame.MagicDefense, Frame.Health };
+			uint force = 0u;
+			foreach (Frame stat in stats)
+			{
+				int total;
+				int percent;
+				Singleton<BagManager>.Instance.SumStats(items, stat, out total, out percent);
+				int value = total + total * percent / 100;
+				if (value > 0)
+				{
+					force += (uint)value;
+				}
+			}
+			return force;
+		}
+
+		public uint F(object owner)
+		{
+			return CalcFightForce(null);
+		}
+
+		/// <summary>
+		/// 各场合协议里不带的字段：背包格全带；装备格不带数量；角色、宠物穿戴由调用方给出格子，
+		/// 不带位置和数量；邮件附件、交易和聊天链接不带位置。直接给出的字段位原样保留。
+		/// </summary>
+		public static Sequence FieldMask(Sequence context)
+		{
+			Sequence mask = context & (Sequence.B | Sequence.a | Sequence.b | Sequence.C | Sequence.c | Sequence.D | Sequence.d | Sequence.E | Sequence.e);
+			if ((context & Sequence.Equip) != 0)
+			{
+				mask |= Sequence.d;
+			}
+			if ((context & (Sequence.RoleWear | Sequence.PetWear)) != 0)
+			{
+				mask |= Sequence.B | Sequence.d;
+			}
+			if ((context & (Sequence.Mail | Sequence.Trade | Sequence.Current)) != 0)
+			{
+				mask |= Sequence.B;
+			}
+			return mask;
+		}
+
+		public static ItemInstance Decode(SpaceDecoder decoder, Sequence context)
+		{
+			return ReadFrom(decoder, FieldMask(context));
+		}
+
+		public static int Parse(string data, int start, Sequence context, int offset, out ItemInstance result)
+		{
+			return TryDecode(data, start, FieldMask(context), offset, out result);
+		}
+
+		public static int A(string data, int start, Sequence context, int offset, out ItemInstance result)
+		{
+			return TryDecode(data, start, FieldMask(context), offset, out result);
+		}
+
+		public static string A(ItemInstance item, Sequence context, int offset)
+		{
+			return Encode(item, FieldMask(context), offset);
+		}
 	}
 
 	public class ItemNotice
 	{
 		public Tier Value;
 		public ItemInstance Stats;
+
+		public Tier Type
+		{
+			get { return Value; }
+			set { Value = value; }
+		}
+
+		public Tier Result
+		{
+			get { return Value; }
+		}
+
+		public ItemInstance item
+		{
+			get { return Stats; }
+			set { Stats = value; }
+		}
+
+		public ItemInstance aal
+		{
+			get { return Stats; }
+		}
+
+		public ItemInstance RewardItem
+		{
+			get { return Stats; }
+		}
 	}
 }
 namespace Game
@@ -619,6 +959,69 @@ namespace Game
 		public bool IsFixed()
 		{
 			return Kind() == EffectKind.FixAdd || Kind() == EffectKind.FixReduce;
+		}
+
+		public uint Value
+		{
+			get { return Amount; }
+		}
+
+		public ushort value
+		{
+			get { return (ushort)Amount; }
+		}
+
+		// 第四个数：奖励或转换出的物品ID
+		public ushort ItemId
+		{
+			get { return Extra; }
+		}
+
+		public ushort aao
+		{
+			get { return Extra; }
+		}
+
+		// 第二个数：随机组，同组只取一个
+		public int RandomGroup
+		{
+			get { return Flags; }
+		}
+
+		public Frame a()
+		{
+			return EffectId();
+		}
+
+		public Frame GetEffectType()
+		{
+			return EffectId();
+		}
+
+		public Frame GetState()
+		{
+			return EffectId();
+		}
+
+		public string GetContent()
+		{
+			return GetDescription();
+		}
+
+		public bool IsBonus()
+		{
+			return IsAdditive();
+		}
+
+		// 强化只加成固定值加成
+		public bool IsForgeable()
+		{
+			return Kind() == EffectKind.FixAdd;
+		}
+
+		public uint m_value
+		{
+			get { return Amount; }
 		}
 	}
 }

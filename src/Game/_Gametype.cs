@@ -27,37 +27,40 @@ namespace Game
 
 	public enum Status : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
+		ESAT_LEFT,
+		ESAT_RIGHT,
+		ESAT_UP,
+		ESAT_DOWN,
+		ESAT_SCALE,
 		Value5
 	}
 
 	public enum Phase : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3
+		DICE,
+		INJORT,
+		GOLD,
+		RAM
 	}
 
 	public enum Flags : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7
+		None,
+		COMMON,
+		COMBAT,
+		SKILL_OR_DESIGN,
+		CONCEPT_OR_AFFINITY,
+		SEASONING_OR_EFFECT,
+		PHYSICS,
+		WATER,
+		TECHNIQUE = 8,
+		MAGIC = 9,
+		GRASS = 10
 	}
 
 	public enum Region : byte
 	{
-		Value0,
+		e_Min,
 		Value1,
 		Value2,
 		Value3,
@@ -83,56 +86,76 @@ namespace Game
 	public enum Stage : byte
 	{
 		None = 255,
-		Value1 = 1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10
+		Equipment = 1,
+		Material,
+		Potion,
+		Artifact,
+		SkillBook,
+		MissionScroll,
+		Package,
+		Gem,
+		Fashion,
+		Card,
+		Pet = 11,
+		Soul = 12,
+		SOUL_PIECE = 13,
+		Skill = 14,
+		ItemObject = 15,
+		MyItem = 16,
+		NORMAL = 17,
+		UseTypeOneGrid = 18,
+		E = 19,
+		F = 20,
+		e = 21,
+		eEquipFashion = 22,
+		EQUIPMENT = Equipment,
+		MATERIAL = Material,
+		Equip = Equipment
 	}
 
 	public enum Layer : byte
 	{
 		None = 255,
-		Value0 = 0,
-		Value1,
-		Value2,
-		Value3
+		Locked = 0,
+		Bound,
+		Tradable,
+		kBottomMenu,
+		kTradeSelf = 4,
+		Layer1 = 5,
+		Layer2 = 6,
+		Layer3 = 7
 	}
 
 	public enum Sort : byte
 	{
 		None = 255,
-		Value0 = 0,
-		Value1,
+		self = 0,
+		friend,
 		Value2
 	}
 
 	public enum Scope : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4
+		MIN,
+		R0,
+		Page,
+		Role,
+		Equip,
+		kDefault = 5
 	}
 
 	public enum Group : byte
 	{
 		None = 255,
-		Value0 = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value3 = 3,
-		Value4 = 4,
-		Value5 = 5,
-		Alt0 = 0,
-		Alt1 = 1,
-		Alt2 = 2,
+		First = 0,
+		Human = 1,
+		Weapon = 2,
+		eDebut = 3,
+		eTransmogrify = 4,
+		Last = 5,
+		MIN = 0,
+		A = 1,
+		a = 2,
 		Alt3 = 3,
 		Alt4 = 4,
 		Alt5 = 5,
@@ -141,20 +164,24 @@ namespace Game
 
 	public enum Tier : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
+		Success,
+		BagFull,
+		EquipBagFull,
+		Forged,
 		Value4
 	}
 
 	public enum Scale2 : int
 	{
 		Value0 = 0,
-		Value1 = 1,
-		Value16 = 16,
-		Value256 = 256,
-		Value4096 = 4096
+		a = 1,
+		B = 16,
+		b = 256,
+		C = 4096,
+		Material = 65536,
+		Potion = 1048576,
+		Plain = 16777216,
+		Common = 268435456
 	}
 
 	public static class Delimiters
@@ -170,8 +197,8 @@ namespace Game
 
 	public enum Option : byte
 	{
-		Value0,
-		Value1,
+		None,
+		UpgradeWeapon,
 		Value2,
 		Value3,
 		Value4,
@@ -181,9 +208,9 @@ namespace Game
 
 	public enum Slot : byte
 	{
-		Value0,
-		Value1,
-		Value2,
+		kCancel,
+		kLock,
+		kOk,
 		Value3,
 		Value4,
 		Value5,
@@ -192,85 +219,112 @@ namespace Game
 
 	public enum Selection : byte
 	{
-		Value0,
-		Value1,
-		Value2,
+		EST_BG,
+		EST_FG,
+		EST_NET,
 		Value3
 	}
 
 	public enum Weight : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10
+		None,
+		STAGE_1,
+		STAGE_2,
+		STAGE_3,
+		STAGE_4,
+		STAGE_5,
+		STAGE_6,
+		STAGE_7,
+		STAGE_8,
+		STAGE_9,
+		STAGE_10,
+		EMain = 11,
+		a = 12,
+		MIN = None,
+		Max = STAGE_10
 	}
 
 	public enum Mask : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10
+		MaxHp,
+		MaxMana,
+		Attack,
+		Defense,
+		SpecialAttack,
+		SpecialDefense,
+		Speed,
+		Accuracy,
+		Evasion,
+		Luck,
+		CritRate,
+		CritDamage = 11,
+		DodgeRate = 12,
+		HitRate = 13,
+		MoveSpeed = 14
 	}
 
 	public enum Sequence : int
 	{
 		None = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value4 = 4,
-		Value8 = 8,
-		Value16 = 16,
-		Value32 = 32,
-		Value64 = 64,
-		Value128 = 128,
-		Value256 = 256,
-		All = 65535
+		B = 1,
+		a = 2,
+		b = 4,
+		C = 8,
+		c = 16,
+		D = 32,
+		d = 64,
+		E = 128,
+		e = 256,
+		All = 65535,
+		Bag = 512,
+		Equip = 1024,
+		Mail = 2048,
+		PetWear = 4096,
+		RoleWear = 8192,
+		Trade = 16384,
+		Current = 32768
 	}
 
 	public enum Width : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5
+		A,
+		a,
+		B,
+		b,
+		C,
+		Common,
+		Max = 6,
+		Lowest = A,
+		Highest = C
 	}
 
 	public enum Depth : byte
 	{
-		Value0,
-		Value1,
+		Default,
+		a,
 		Value2
 	}
 
 	public enum Route : byte
 	{
-		Value0,
-		Value1
+		Bag,
+		Equip,
+		Fashion = 2,
+		Default = 3,
+		Normal = 4,
+		Role = 5,
+		cItem = 6,
+		kBag = Bag,
+		equip = Equip,
+		MIN = Bag,
+		cFashion = Fashion
 	}
 
 	public enum Rank : byte
 	{
 		None = 255,
-		Value0 = 0,
-		Value1
+		Role = 0,
+		Partner
 	}
 
 	public enum Token : byte

@@ -115,7 +115,7 @@ namespace App.Codecs
 				}
 			}
 			stringBuilder.Append(StringTable.kL());
-			foreach(MissionConfig.qp reward in data.aqt)
+			foreach(MissionConfig.RewardSlot reward in data.aqt)
 			{
 				stringBuilder.Append(StringTable.kk());
 				if (reward.rewardFlag == Priority2.c)
@@ -727,15 +727,15 @@ namespace App.Codecs
 
 			switch (code)
 			{
-			case CommandCode.N :
+			case CommandCode.HdlTask :
 				this.recvMissionOperation(args);
 				break;
 
-			case CommandCode.n :
+			case CommandCode.QryTask :
 				this.recvMissionQuery(args);
 				break;
 
-			case CommandCode.o :
+			case CommandCode.RefsgTask :
 				this.recvMissionRefreshSingle(args);
 				break;
 			}
@@ -746,7 +746,7 @@ namespace App.Codecs
 		{
 			switch(code)
 			{
-			case ResultCode.H :
+			case ResultCode.BagSlotRefresh :
 				this.recvBagItemRefresh(args);
 				break;
 			}

@@ -98,5 +98,26 @@ namespace App.Codecs
 		{
 			return left.dbid != right.dbid;
 		}
+
+		public Stack GetProtocol()
+		{
+			return this.GetKind();
+		}
+
+		public Stack getType()
+		{
+			return this.GetKind();
+		}
+
+		// 怪物、佣兵等表格行的ID
+		public ushort GetRawID()
+		{
+			return this.GetIndex();
+		}
+
+		public ushort GetModelID()
+		{
+			return this.GetRootId();
+		}
 	}
 }

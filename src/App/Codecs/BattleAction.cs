@@ -132,5 +132,12 @@ namespace App.Codecs
 			ReplaceBuff,
 			TempBuff
 		}
+
+		// 解包时写入的名字，与 hpChange 同一个值
+		public uint spUse
+		{
+			get { return hpChange; }
+			set { hpChange = value; }
+		}
 	}
 }

@@ -91,7 +91,7 @@ namespace App.Codecs {
                     MonoSingleton<PlatformMng>.A.gotoAppLink();
                     break;
                 case Rung.h:
-                    Singleton<EquipRecord>.A.A(parts[1], (PackedDbId)GameTime.F(parts[2]));
+                    Singleton<EquipRecord>.A.BuyAbyssEntry(parts[1], (PackedDbId)GameTime.F(parts[2]));
                     break;
                 default:
                     Log.LogInfo(Rate.a, StringTable.Kr() + state.Text);
@@ -264,7 +264,7 @@ namespace App.Codecs {
                 return string.Empty;
             string result = string.Empty, text, prefix;
             if (plain) {
-                text = string.Format(StringTable.kB(), template.a, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
+                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
                 prefix = StringTable.fh();
             }
             else if (colored) {
@@ -291,7 +291,7 @@ namespace App.Codecs {
 
             string data = ItemInstance.A(item, Sequence.B, 127), text, prefix;
             if (plain) {
-                text = string.Format(StringTable.kB(), template.a, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
+                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
                 prefix = StringTable.fh();
             }
             else if (colored) {

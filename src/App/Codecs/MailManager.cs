@@ -105,16 +105,16 @@ namespace App.Codecs {
                 return;
 
             switch (code) {
-                case CommandCode.aV:
+                case CommandCode.QryMail:
                     recvMailRequestList(args);
                     break;
-                case CommandCode.av:
+                case CommandCode.HdlMail:
                     recvMailHandleList(args);
                     break;
-                case CommandCode.aW:
+                case CommandCode.QryMailInf:
                     recvMailSimpleInfoList(args);
                     break;
-                case CommandCode.aw:
+                case CommandCode.RefshMail:
                     recvMailRefreshSingleList(args);
                     break;
             }

@@ -32,5 +32,15 @@ namespace App.Codecs
                 }
             }
         }
+
+        public RoleData roleAttribute
+        {
+            get { return Data; }
+        }
+
+        public void UpdateFlags(Mode2 add, Mode2 remove)
+        {
+            SetFlags(add, remove);
+        }
     }
 }

@@ -6,68 +6,75 @@ namespace App.Codecs
 {
 	public enum Grade : byte
 	{
-		Value0 = 0,
-		Value2 = 2,
-		Value3 = 3,
-		Value4 = 4,
+		None = 0,
+		ServerOK = 2,
+		FightEnd_Attack1 = 3,
+		FightEnd_Attack2 = 4,
 		Value5 = 5
 	}
 
 	public enum Bank : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4
+		None,
+		BeginRound,
+		MidRound,
+		EndRound,
+		EndFightMoveOk,
+		Idle = 5,
+		End = 6
 	}
 
 	public enum Rung : int
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value13 = 13,
-		Value10 = 10,
-		Value11 = 11,
-		Value12 = 12,
-		Value14 = 14,
-		Value15 = 15
+		Normal,
+		a,
+		B,
+		b,
+		C,
+		c,
+		D,
+		d,
+		E,
+		e,
+		F = 13,
+		f = 10,
+		G = 11,
+		g = 12,
+		H = 14,
+		h = 15,
+		Special = 16,
+		Text = 17,
+		Activity = 18
 	}
 
 	public enum Lane : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4
+		A,
+		a,
+		B,
+		b,
+		C
 	}
 
 	public enum Bit : byte
 	{
-		Value1 = 1,
-		Value4 = 4,
-		Value2 = 2
+		A = 1,
+		B = 4,
+		a = 2,
+		Tracked = 8,
+		ready = 16
 	}
 
 	public enum Bucket2 : int
 	{
 		None = -1,
-		Value0 = 0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
+		A = 0,
+		B,
+		b,
+		d,
+		e,
+		E,
+		F,
 		Value7,
 		Value8,
 		Value9,
@@ -78,10 +85,10 @@ namespace App.Codecs
 
 	public enum Span : int
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
+		A,
+		a,
+		B,
+		E,
 		Value4,
 		Value5,
 		Value6,
@@ -91,20 +98,22 @@ namespace App.Codecs
 
 	public enum Count2 : int
 	{
-		Value0 = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value3 = 3,
-		Value4 = 4
+		Primary = 0,
+		Secondary = 1,
+		Trigger = 2,
+		Pickup = 3,
+		Decoration = 4,
+		Mercenary = 5,
+		Daily = 6
 	}
 
 	public enum Mode2 : ushort
 	{
 		None = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value4 = 4,
-		Value8 = 8,
+		ONLINE = 1,
+		GuaJi = 2,
+		XunLu = 4,
+		InFight = 8,
 		Value16 = 16,
 		Value32 = 32,
 		Value64 = 64,
@@ -112,7 +121,8 @@ namespace App.Codecs
 		Value512 = 512,
 		All = 65535,
 		LowMask = 255,
-		HighMask = 65280
+		HighMask = 65280,
+		NONE = None
 	}
 
 	public enum Cell : byte
@@ -124,97 +134,123 @@ namespace App.Codecs
 
 	public enum Band : byte
 	{
-		Value0,
-		Value1,
-		Value2
+		None,
+		Self,
+		Enemy
 	}
 
 	public enum Frame : ushort
 	{
 		None = 255,
-		Value0 = 0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10,
-		Value11,
-		Value12,
-		Value13,
-		Value14,
-		Value15,
-		Value16,
-		Value17,
-		Value18,
-		Value19,
-		Value20,
-		Value21,
-		Value22,
-		Value23,
-		Value24,
-		Value25,
-		Value26,
-		Value27,
-		Value28,
-		Value29,
-		Value30,
-		Value31,
-		Value32,
-		Value33,
-		Value34,
-		Value35,
-		Value36,
-		Value39 = 39,
-		Value50 = 50,
-		Value40 = 40,
+		Hp = 0,
+		Mp,
+		MaxHp,
+		MaxMana,
+		Attack,
+		Defense,
+		SpecialAttack,
+		SpecialDefense,
+		Speed,
+		Accuracy,
+		Evasion,
+		Luck,
+		CritRate,
+		CritDamage,
+		HitRate,
+		DodgeRate,
+		MoveSpeed,
+		AttackPower,
+		DefensePower,
+		AttackRange,
+		PosiHp,
+		PosiHpPecent,
+		PosiMp,
+		PosiMpPecent,
+		NegaHp,
+		NegaHpPecent,
+		NegaMp,
+		NegaMpPecent,
+		AllRate,
+		Anger,
+		AttackTalent,
+		BossAchieve,
+		Cash,
+		Coin,
+		Compose,
+		CooldownBonus,
+		CooldownRate,
+		CriticalChance = 39,
+		DefenseTalent = 50,
+		Diamond = 40,
 		Value47 = 47,
-		Value48 = 48,
-		Value49 = 49,
-		Value51 = 51,
-		Value52 = 52,
-		Value53 = 53,
-		Value54 = 54,
-		Value55 = 55,
-		Value56 = 56,
-		Value57 = 57,
-		Value58 = 58,
-		Value59 = 59,
-		Value60 = 60,
-		Value61 = 61,
-		Value62 = 62,
-		Value63 = 63,
-		Value64 = 64,
-		Value66 = 66,
-		Value67 = 67,
-		Value72 = 72,
-		Value74 = 74
+		DodgeBonus = 48,
+		Energy = 49,
+		ErrorTime = 51,
+		Gem = 52,
+		GemCost = 53,
+		Gold = 54,
+		GoldCost = 55,
+		Health = 56,
+		HealthRegen = 57,
+		Item = 58,
+		LevelReward = 59,
+		MagicAttack = 60,
+		MagicDefense = 61,
+		ManaBonus = 62,
+		ManaRegen = 63,
+		Medal = 64,
+		Mission = 66,
+		PLAYER_CARD = 67,
+		Physical = 72,
+		PowerReserve = 74,
+		Quantity = 75,
+		RageBonus = 76,
+		RageRegen = 77,
+		ShieldBonus = 78,
+		ShieldRegen = 79,
+		SpecialDefenseTalent = 80,
+		SpecialTalent = 81,
+		SpeedTalent = 82,
+		StageOne = 83,
+		StageThree = 84,
+		StageTwo = 85,
+		Stamina = 86,
+		StaminaBonus = 87,
+		StaminaRegen = 88,
+		T = 89,
+		ThornsBonus = 90,
+		ThornsRegen = 91,
+		Ticket = 92,
+		U = 93,
+		WarningTime = 94,
+		X = 95,
+		kVipPrize = 96,
+		u = 97,
+		NONE = None
 	}
 
 	public enum Block : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10
+		None,
+		Action_Launch,
+		End_CurFight,
+		Force_End_CurFight,
+		Action_Server_Ready_OK,
+		Action_Wait_Data,
+		Action_Self_Is_Dead,
+		Action_Ready_Self_OK,
+		Action_Ready_Countdown_Start,
+		Action_Ready_Countdown,
+		Action_Ready_Countdown_Timeout,
+		Action = 11,
+		B = 12
 	}
 
 	public enum Zone : byte
 	{
-		Value0,
-		Value1,
-		Value2
+		None,
+		Win_FirstTry,
+		Fail
 	}
 
 	public enum Lock : byte
@@ -226,39 +262,49 @@ namespace App.Codecs
 
 	public enum Tile : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10,
-		Value11,
-		Value12,
+		B,
+		a,
+		b,
+		C,
+		c,
+		D,
+		d,
+		E,
+		e,
+		F,
+		f,
+		G,
+		g,
 		Value13
 	}
 
 	public enum Ring : int
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4
+		ready,
+		running,
+		a,
+		A,
+		b,
+		B = 5,
+		C = 6,
+		Accept = 7,
+		Accepted = 8,
+		Available = 9,
+		Entrusted = 10,
+		FinishTalk = 11,
+		FinishChallenge = 12
 	}
 
 	public enum Stack : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5
+		a,
+		b,
+		c,
+		C,
+		Player,
+		Hero,
+		Monster = 6,
+		Robot = 7
 	}
 
 	public enum Cue : byte
@@ -289,9 +335,15 @@ namespace App.Codecs
 
 	public enum Pad : byte
 	{
-		Value0,
-		Value1,
-		Value2
+		NIL,
+		SEX_BOY,
+		SEX_GIRL,
+		Any = 3,
+		All = 4,
+		Default = 5,
+		ALLI_GH = 6,
+		a = 7,
+		Male = SEX_BOY
 	}
 
 	public enum Rail : byte
@@ -316,8 +368,8 @@ namespace App.Codecs
 
 	public enum Nudge : byte
 	{
-		Value0,
-		Value1
+		a,
+		TeamLeader
 	}
 
 	public enum Hatch : byte
@@ -340,10 +392,12 @@ namespace App.Codecs
 
 	public enum Glow : int
 	{
-		Value1 = 1,
-		Value2 = 2,
-		Value4 = 4,
-		Value8 = 8,
-		Value16 = 16
+		LEARNED = 1,
+		UNLEARNED = 2,
+		PASSIVE = 4,
+		ACTIVE = 8,
+		STAGE = 16,
+		ExclusiveWeapon = 32,
+		Active = ACTIVE
 	}
 }

@@ -40,6 +40,12 @@ public class ConditionFactory {
     private ConditionFactory() {
     }
 
+    // 调用方的叫法：icon 是动作名，optionParam 是参数，A 是 Parse，a 是 Execute
+    public string icon { get { return Action; } }
+    public string[] optionParam { get { return Args; } }
+    public static ConditionFactory A(string text) { return Parse(text); }
+    public void a() { Execute(); }
+
     public int ArgCount() {
         if (Args == null) {
             return 0;
@@ -254,6 +260,10 @@ public class SavedAccount {
     public string Label = string.Empty;
     public List<ServerEntry> Items = new List<ServerEntry>();
     public List<LogHandle> Records = new List<LogHandle>();
+
+    // 调用方的叫法：Account 是账号（Key），Password 是加密后的密码（Label）
+    public string Account { get { return Key; } set { Key = value; } }
+    public string Password { get { return Label; } set { Label = value; } }
 }
 
 #endregion
@@ -301,6 +311,23 @@ public class ServerEntry {
     public string GetPath() {
         return Path;
     }
+
+    // 服务器列表包与登录界面的叫法：名字（Title）、地址（Path）、端口（Code）、状态标志（Kind）、编号（Level）；
+    // 区（Area）就是状态分类的标签，列表按它分组
+    public string name { get { return Title; } set { Title = value; } }
+    public string Name { get { return Title; } }
+    public string serverName { get { return Title; } }
+    public string addr { get { return Path; } set { Path = value; } }
+    public string Host { get { return Path; } }
+    public ushort port { get { return Code; } set { Code = value; } }
+    public ushort Port { get { return Code; } }
+    public Pattern state { get { return Kind; } set { Kind = value; } }
+    public int Status { get { return (int)Kind; } }
+    public int symbol { get { return Level; } set { Level = value; } }
+    public string Area { get { return GetKindLabel(); } }
+    public string getAreaName() { return GetKindLabel(); }
+    public string getServerName() { return GetTitle(); }
+    public string getServerActualName() { return GetTitle(); }
 }
 
 #endregion
@@ -330,9 +357,94 @@ public class AccountStore : Singleton<AccountStore> {
     public const int LowQuality = 1;
     public const int MediumQuality = 2;
     public const int HighQuality = 3;
+    // 开场剧情已看过，下次启动直接跳过
+    public bool bSkipStartPlot;
+    // 天使（特殊）升级材料不足时自动购买
+    public bool m_bSpicilAngelAutoBuy;
+    // 卡片锻造材料不足时自动购买
+    public bool tr;
+    // 省电模式
+    public bool tg;
+    // 组队：队长自动拒绝申请、队员自动同意邀请、自动同意跟随、离线队员自动踢出
+    public bool leaderAutoRefuse;
+    public bool memberAutoAgree;
+    public bool followAutoAgree;
+    public bool leaveAutoDelMember;
+    // 有免费招募时自动招募（UIScene 在没有可用的免费招募时把它关掉）
+    public bool bOverdue;
+    // 正在切换场景、载入中：不生成远处角色
+    public bool isLoading;
 
     public AccountStore() {
         Load();
+    }
+
+    // 调用方的叫法
+    public List<SavedAccount> history_helper { get { return Slots; } }
+    public void A() { ClearDirty(); }
+    public void save() { Save(); }
+    public void B() { Save(); }
+    public void A(int value, bool save) { SetFrameRate(value, save); }
+    public void A(bool value, bool save) { SetVSync(value, save); }
+    public void a(bool value, bool save) { SetMasterSound(value, save); }
+    public void B(bool value, bool save) { SetBgmEnabled(value, save); }
+    public void b(bool value, bool save) { SetSeEnabled(value, save); }
+    public void a(int value, bool save) { SetCameraPitch(value, save); }
+    public void B(int value, bool save) { SetQualityLevel(value, save); }
+    public SavedAccount reChapterLoginHistory(string account, bool create) { return FindSlot(account, create); }
+    public void reChapterLoginHistory(SavedAccount account, bool save) { PushSlot(account, save); }
+    public void reChapterLoginHistory(string account, ServerEntry server, bool save) { PushItem(account, server, save); }
+    public LogHandle reChapterServerHistory(string account, uint roleIndex, bool create) { return FindRecord(account, (PackedDbId)roleIndex, create); }
+    public void reChapterServerHistory(string account, LogHandle record, bool save) { PushRecord(account, record, save); }
+    public List<ServerEntry> findServerHistoryList(string account, bool create) { return GetSlotItems(account, create); }
+
+    public void saveSpicilAngelAutoBuy() {
+        Save();
+    }
+
+    public void setTeamLeaderAutoRefuse(bool value, bool save) {
+        if (leaderAutoRefuse != value) {
+            leaderAutoRefuse = value;
+            if (save) {
+                Save();
+            }
+        }
+    }
+
+    public void setTeamMemberAutoAgree(bool value, bool save) {
+        if (memberAutoAgree != value) {
+            memberAutoAgree = value;
+            if (save) {
+                Save();
+            }
+        }
+    }
+
+    public void setTeamFollowAutoAgree(bool value, bool save) {
+        if (followAutoAgree != value) {
+            followAutoAgree = value;
+            if (save) {
+                Save();
+            }
+        }
+    }
+
+    public void setLeaveAutoDelTeamMember(bool value, bool save) {
+        if (leaveAutoDelMember != value) {
+            leaveAutoDelMember = value;
+            if (save) {
+                Save();
+            }
+        }
+    }
+
+    public void SetOverdue(bool value, bool save) {
+        if (bOverdue != value) {
+            bOverdue = value;
+            if (save) {
+                Save();
+            }
+        }
     }
 
     public void ClearDirty() {
@@ -597,6 +709,12 @@ public class AccountStore : Singleton<AccountStore> {
         if (dictionary.ContainsKey(StringTable.GetString138())) {
             ShowTutorial = (bool)dictionary[StringTable.GetString138()];
         }
+        // 调用方另外要保存的设置，键名就是字段名
+        foreach (string key in new string[] { "bSkipStartPlot", "m_bSpicilAngelAutoBuy", "tr", "tg", "leaderAutoRefuse", "memberAutoAgree", "followAutoAgree", "leaveAutoDelMember", "bOverdue" }) {
+            if (dictionary.ContainsKey(key) && dictionary[key] is bool) {
+                GetType().GetField(key).SetValue(this, dictionary[key]);
+            }
+        }
     }
 
     /// <summary>
@@ -651,6 +769,15 @@ public class AccountStore : Singleton<AccountStore> {
         dictionary.Add(StringTable.GetString136(), AutoSave);
         dictionary.Add(StringTable.GetString137(), VibrationEnabled);
         dictionary.Add(StringTable.GetString138(), ShowTutorial);
+        dictionary["bSkipStartPlot"] = bSkipStartPlot;
+        dictionary["m_bSpicilAngelAutoBuy"] = m_bSpicilAngelAutoBuy;
+        dictionary["tr"] = tr;
+        dictionary["tg"] = tg;
+        dictionary["leaderAutoRefuse"] = leaderAutoRefuse;
+        dictionary["memberAutoAgree"] = memberAutoAgree;
+        dictionary["followAutoAgree"] = followAutoAgree;
+        dictionary["leaveAutoDelMember"] = leaveAutoDelMember;
+        dictionary["bOverdue"] = bOverdue;
         // Write errors are logged as a warning and swallowed, so callers never see a failed save.
         try {
             StreamWriter streamWriter = File.CreateText(Application.persistentDataPath + StringTable.GetString111());
@@ -817,6 +944,10 @@ public class AccountStore : Singleton<AccountStore> {
 public class LogEntry {
     public string Tag = string.Empty;
     public Sample Target;
+
+    // Log.WriteEntry 的叫法：A 是级别，ts 是这一行文字
+    public Sample A { get { return Target; } set { Target = value; } }
+    public string ts { get { return Tag; } set { Tag = value; } }
 }
 
 #endregion

@@ -324,7 +324,7 @@ public class BuffListMng : MonoSingleton<BuffListMng>
 	{
 		BuffData data = Singleton<TableLoader>.A.GetRow<BuffData>(entry.Id);
 		UIShow.Options.reset();
-		UIShow.Options.strContent = data.StatusText();
+		UIShow.Options.strContent = data.StatusText;
 		// Remaining time is appended only for enabled buffs: permanent ones get a fixed string,
 		// and others get a formatted duration placed into a format string.
 		if (data.IsEnabled == true)

@@ -3,22 +3,23 @@ namespace App.Display
 	public enum Rate
 	{
 		None = 0,
-		Value1,
-		Value2 = 2,
+		Error,
+		Info = 2,
 		Warning = 4,
-		Value8 = 8,
-		Value16 = 16,
-		Value32 = 32,
-		Value64 = 64,
-		Value128 = 128,
-		Value256 = 256,
-		Value512 = 512,
-		Value1024 = 1024,
-		Value2048 = 2048,
-		Value4096 = 4096,
-		Value8192 = 8192,
-		Value16384 = 16384,
-		All = 65535
+		INFO = 8,
+		Config = 16,
+		Normal = 32,
+		HandleMessage = 64,
+		MINIMUM = 128,
+		Base = 256,
+		Npc = 512,
+		Role = 1024,
+		a = 2048,
+		c = 4096,
+		e = 8192,
+		f = 16384,
+		All = 65535,
+		C = 32768
 	}
 
 	public enum Bias : byte
@@ -29,21 +30,21 @@ namespace App.Display
 
 	public enum Channel2 : byte
 	{
-		Value0 = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value3 = 3
+		REGEDIT = 0,
+		EDITPASSWORD = 1,
+		RESETKEY = 2,
+		RESETEMAIL = 3
 	}
 
 	public enum Tone : byte
 	{
-		Value0 = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value3 = 3,
-		Value4 = 4,
-		Value5 = 5,
-		Value6 = 6
+		RET_REG_SUCC = 0,
+		RET_CHPWD_SUCC = 1,
+		RET_CHPWD_FAIL = 2,
+		RET_CHKEY_SUCC = 3,
+		RET_CHKEY_FAIL = 4,
+		RET_CHEM_SUCC = 5,
+		RET_CHEM_FAIL = 6
 	}
 
 	public enum Sample : int
@@ -57,19 +58,19 @@ namespace App.Display
 
 	public enum Pitch : byte
 	{
-		Value0 = 0,
-		Value1 = 1,
-		Value2 = 2,
-		Value3 = 3,
-		Value4 = 4
+		A = 0,
+		a = 1,
+		B = 2,
+		b = 3,
+		C = 4
 	}
 
 	public enum Pattern : byte
 	{
-		Value1 = 1,
-		Value2 = 2,
-		Value4 = 4,
-		Value8 = 8,
+		New = 1,
+		Hot = 2,
+		Recommended = 4,
+		Full = 8,
 		Value16 = 16,
 		Value32 = 32
 	}

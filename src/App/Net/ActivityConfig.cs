@@ -121,5 +121,55 @@ namespace App.Net
 				return false;
 			}
 		}
+
+		public Game.Group OpenDays;
+		public string Icon;
+		public string Location;
+
+		// 表格列与界面读取的字段是同一份数据
+		public string Description
+		{
+			get { return Days; }
+			set { Days = value; }
+		}
+
+		public byte MinLevel
+		{
+			get { return StartHour; }
+			set { StartHour = value; }
+		}
+
+		public byte MaxCount
+		{
+			get { return EndHour; }
+			set { EndHour = value; }
+		}
+
+		public Endpoint Reward
+		{
+			get { return Effect; }
+			set { Effect = value; }
+		}
+
+		public ConditionFactory Condition
+		{
+			get { return Source; }
+			set { Source = value; }
+		}
+
+		public string name
+		{
+			get { return Name; }
+		}
+
+		public List<DayOfWeek> getListDayOfWeeks()
+		{
+			return GetDays;
+		}
+
+		public List<TimeRange> getActivityTimeList()
+		{
+			return GetTimeRanges;
+		}
 	}
 }

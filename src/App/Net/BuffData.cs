@@ -48,5 +48,41 @@ namespace App.Net
 			Head = 1,
 			Body = 2,
 		}
+
+		public string Icon;
+		public string Effect;
+		public Group Stacking;
+		public string StartText;
+		public string EndText;
+		public string Sound;
+		public string Tip;
+
+		// 表格里的描述就是状态说明
+		public string Description
+		{
+			get { return Message; }
+			set { Message = value; }
+		}
+
+		public string effectFile
+		{
+			get { return Effect; }
+		}
+
+		public BuffAttachPart effectPosType
+		{
+			get { return AttachPart; }
+		}
+
+		public string shortName
+		{
+			get { return Name; }
+		}
+
+		// 有时限的状态：结束时间按剩余秒数给出
+		public bool ars
+		{
+			get { return IsEnabled; }
+		}
 	}
 }

@@ -82,5 +82,20 @@ namespace App.Net
 			return tmp;
 		}
 		//</string_mask_get_set>
+
+		public Priority2 avj
+		{
+			get { return Group; }
+		}
+
+		public uint avk
+		{
+			get { return Packed; }
+		}
+
+		public int num
+		{
+			get { return (int)Packed; }
+		}
 	}
 }

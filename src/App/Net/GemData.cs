@@ -9,5 +9,27 @@ namespace App.Net
 	{
 		public byte Level;
 		public byte Grade;
+
+		public byte MinLevel
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public byte MaxLevel
+		{
+			get { return Grade; }
+			set { Grade = value; }
+		}
+
+		public byte level
+		{
+			get { return Level; }
+		}
+
+		public byte m_gemType
+		{
+			get { return Grade; }
+		}
 	}
 }

@@ -45,5 +45,141 @@ namespace App.Net
 			public ushort rewardID;
 			public ushort rewardNum;
 		}
+
+		public ushort NpcId;
+		public ushort SubmitNpcId;
+		public ushort SceneId;
+		public ushort Chapter;
+		public Game.Group Extra;
+		// 前置任务与后续任务
+		public ushort C;
+		public ushort b;
+		public bool aqx;
+
+		public Bit MissionType
+		{
+			get { return Target; }
+			set { Target = value; }
+		}
+
+		// 任务目标：类型、ID、数量
+		public Tile PrerequisiteType
+		{
+			get { return Kind; }
+			set { Kind = value; }
+		}
+
+		public ushort PrerequisiteId
+		{
+			get { return Order; }
+			set { Order = value; }
+		}
+
+		public ushort PrerequisiteCount
+		{
+			get { return Priority; }
+			set { Priority = value; }
+		}
+
+		public string AcceptText
+		{
+			get { return Hint; }
+			set { Hint = value; }
+		}
+
+		public string ProgressText
+		{
+			get { return Start; }
+			set { Start = value; }
+		}
+
+		public string CompleteText
+		{
+			get { return Finish; }
+			set { Finish = value; }
+		}
+
+		public ushort aqn
+		{
+			get { return Id; }
+		}
+
+		public string aqo
+		{
+			get { return Name; }
+		}
+
+		public Bit aqp
+		{
+			get { return Target; }
+		}
+
+		public Tile aqr
+		{
+			get { return Kind; }
+		}
+
+		// 目标位置 "场景:x:y:z"
+		public string aqs
+		{
+			get { return Description; }
+		}
+
+		public string m_missionArg1
+		{
+			get { return Description; }
+		}
+
+		public List<RewardSlot> aqt
+		{
+			get { return Rewards; }
+		}
+
+		public string aqu
+		{
+			get { return Hint; }
+		}
+
+		public string aqv
+		{
+			get { return Finish; }
+		}
+
+		public string aqw
+		{
+			get { return Start; }
+		}
+
+		// 接任务的NPC
+		public ushort B
+		{
+			get { return NpcId; }
+		}
+
+		// 交任务的NPC
+		public int a
+		{
+			get { return SubmitNpcId; }
+		}
+
+		public ushort d
+		{
+			get { return Order; }
+		}
+
+		public ushort E
+		{
+			get { return Priority; }
+		}
+
+		public int m_type
+		{
+			get { return Chapter; }
+		}
+
+		public bool A()
+		{
+			return IsInLevelRange;
+		}
 	}
 }

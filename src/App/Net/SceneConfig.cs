@@ -126,5 +126,138 @@ namespace App.Net
 				return _sortSceneNpcForUI;
 			}
 		}
+
+		public int[] Layers;
+
+		// 表格各列与界面读取的字段是同一份数据
+		public string ResourceName
+		{
+			get { return Title; }
+			set { Title = value; }
+		}
+
+		public float OffsetX
+		{
+			get { return Offset.x; }
+			set { Offset.x = value; }
+		}
+
+		public float OffsetY
+		{
+			get { return Offset.y; }
+			set { Offset.y = value; }
+		}
+
+		public float OffsetZ
+		{
+			get { return Offset.z; }
+			set { Offset.z = value; }
+		}
+
+		public string Music
+		{
+			get { return Label; }
+			set { Label = value; }
+		}
+
+		public string MiniMap
+		{
+			get { return Description; }
+			set { Description = value; }
+		}
+
+		public string Background
+		{
+			get { return Hint; }
+			set { Hint = value; }
+		}
+
+		public string Ambient
+		{
+			get { return Note; }
+			set { Note = value; }
+		}
+
+		public Nudge SceneType
+		{
+			get { return Mode; }
+			set { Mode = value; }
+		}
+
+		public ushort ReviveSceneId
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public byte MaxPlayers
+		{
+			get { return Stars; }
+			set { Stars = value; }
+		}
+
+		public ushort ParentSceneId
+		{
+			get { return RequiredMission; }
+			set { RequiredMission = value; }
+		}
+
+		public float ViewDistance
+		{
+			get { return Distance; }
+			set { Distance = value; }
+		}
+
+		public string name
+		{
+			get { return Name; }
+		}
+
+		public string arv
+		{
+			get { return Name; }
+		}
+
+		public string m_sceneName
+		{
+			get { return Name; }
+		}
+
+		// 小地图图片
+		public string b
+		{
+			get { return Description; }
+		}
+
+		public string m_smallMap
+		{
+			get { return Description; }
+		}
+
+		// 背景音乐
+		public string c
+		{
+			get { return Label; }
+		}
+
+		public string m_sceneBg
+		{
+			get { return Label; }
+		}
+
+		public List<MissionTemplate> m_transNpcs
+		{
+			get { return Npcs; }
+		}
+
+		public List<MissionTemplate> B()
+		{
+			return SortedNpcs;
+		}
+
+		public List<MissionTemplate> GetNpc()
+		{
+			return SortedNpcs;
+		}
 	}
 }

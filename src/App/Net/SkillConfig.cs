@@ -14,8 +14,8 @@ namespace App.Net
 		public string Name;
 		public string Title;
 		public string Subtitle;
-		public byte Level;
-		public ushort Cost;
+		public string Level;
+		public Endpoint Cost;
 		public string Summary;
 		public string Detail;
 		public byte Rank;
@@ -31,9 +31,160 @@ namespace App.Net
 		public byte MinStars;
 		public byte MaxStars;
 		public ushort Group;
-		public Endpoint Effect;
+		public string Effect;
 		public Flags Job;
 		public string Tooltip;
 		public string Extra;
+
+		public string NextLevel;
+		public byte MaxLevel;
+		public ushort RequiredLevel;
+		public byte TargetType;
+		public string Animation;
+		public string Sound;
+		public float Range;
+		public ushort Cooldown;
+		public Hatch CastType;
+		public byte Element;
+		public Sort SortType;
+		public Group Flag;
+		public Band AreaType;
+		public byte MaxTargets;
+		public byte HitCount;
+		public ushort BuffId;
+		public Flags Vocation;
+		public string Description;
+		public string UpgradeDescription;
+
+		// 表格中没有的列
+		public int series;
+		public ushort nextSkillId;
+		public ushort nextLvSkillId;
+		public ushort needItemId;
+		public ushort requireItemType;
+		public int enchanceSlot;
+		public ushort enchanceTargetType;
+		public string hitEffect;
+		public string hitSEPath;
+		public byte shakeTimes;
+		public float animationTime;
+
+		public ushort id
+		{
+			get { return Id; }
+		}
+
+		public ushort skillId
+		{
+			get { return Id; }
+		}
+
+		public string name
+		{
+			get { return Name; }
+		}
+
+		public string skillName
+		{
+			get { return Name; }
+		}
+
+		public string displayName
+		{
+			get { return Name; }
+		}
+
+		public string lockedName
+		{
+			get { return Name; }
+		}
+
+		public string description
+		{
+			get { return Description; }
+		}
+
+		// 等级文字
+		public string grade
+		{
+			get { return Level; }
+		}
+
+		public byte stage
+		{
+			get { return (byte)GameTime.ToInt(Level); }
+		}
+
+		public byte requiredLevel
+		{
+			get { return (byte)RequiredLevel; }
+		}
+
+		public Flags vocation
+		{
+			get { return Vocation; }
+		}
+
+		// 主动技能的释放方式不为0
+		public int activeType
+		{
+			get { return (int)CastType; }
+		}
+
+		// 冷却时间
+		public uint cost
+		{
+			get { return Cooldown; }
+		}
+
+		public Endpoint requirement
+		{
+			get { return Cost; }
+		}
+
+		public Endpoint needMoney
+		{
+			get { return Cost; }
+		}
+
+		public Band targetType
+		{
+			get { return AreaType; }
+		}
+
+		public Sort m_targetType
+		{
+			get { return SortType; }
+		}
+
+		public byte m_selectFighterNumberMin
+		{
+			get { return MaxTargets; }
+		}
+
+		public ushort animationID
+		{
+			get { return (ushort)GameTime.ToInt(Animation); }
+		}
+
+		public string skillEffect
+		{
+			get { return Effect; }
+		}
+
+		public string SEPath
+		{
+			get { return Sound; }
+		}
+
+		public bool isAvailable(uint hp, uint maxHp, uint mp, uint maxMp, uint anger, uint energy, uint stamina)
+		{
+			return CanApply(hp, maxHp, mp, maxMp, anger, energy, stamina);
+		}
+
+		public void GetPassiveStats(Frame attribute, out int flat, out int percent)
+		{
+			SumBonus(attribute, out flat, out percent);
+		}
 	}
 }

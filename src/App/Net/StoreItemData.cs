@@ -24,5 +24,106 @@ namespace App.Net
 		public byte Rank;
 		public ushort Sort;
 		public ushort Weight;
+
+		public uint EndTime;
+		public Game.Group Badge;
+		public Game.Group Highlight;
+		// 服务器刷新的剩余可售数量
+		public ushort c;
+
+		// 表格各列与界面读取的字段是同一份数据
+		public ushort ItemId
+		{
+			get { return Type; }
+			set { Type = value; }
+		}
+
+		public ushort Count
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public Priority2 Currency
+		{
+			get { return Quality; }
+			set { Quality = value; }
+		}
+
+		public uint StartTime
+		{
+			get { return Stock; }
+			set { Stock = value; }
+		}
+
+		public string Title
+		{
+			get { return Name; }
+			set { Name = value; }
+		}
+
+		public string Description
+		{
+			get { return Icon; }
+			set { Icon = value; }
+		}
+
+		public byte Discount
+		{
+			get { return Rank; }
+			set { Rank = value; }
+		}
+
+		public ushort SortOrder
+		{
+			get { return Sort; }
+			set { Sort = value; }
+		}
+
+		public ushort A
+		{
+			get { return Id; }
+		}
+
+		public ushort a
+		{
+			get { return Type; }
+		}
+
+		public Stride apt
+		{
+			get { return Category; }
+		}
+
+		public Priority2 apu
+		{
+			get { return Quality; }
+		}
+
+		public uint apv
+		{
+			get { return Price; }
+		}
+
+		public uint apw
+		{
+			get { return Stock; }
+		}
+
+		public uint apx
+		{
+			get { return EndTime; }
+		}
+
+		public string aqa
+		{
+			get { return Name; }
+		}
+
+		// 购买时展示角色模型
+		public bool aqb
+		{
+			get { return IsStackable; }
+		}
 	}
 }

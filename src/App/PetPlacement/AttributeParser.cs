@@ -50,11 +50,11 @@ namespace App.PetPlacement
 			percent = 0;
 			foreach (ItemEffectEntry buff in ActiveBuffs)
 			{
-				if (buff.EffectId != attribute)
+				if (buff.EffectId() != attribute)
 				{
 					continue;
 				}
-				switch (buff.Kind)
+				switch (buff.Kind())
 				{
 					case ItemEffectEntry.EffectKind.FixAdd:
 						flat += (int)buff.Amount;
@@ -82,11 +82,11 @@ namespace App.PetPlacement
 			percent = 0;
 			foreach (ItemEffectEntry buff in PassiveBuffs)
 			{
-				if (buff.EffectId != attribute)
+				if (buff.EffectId() != attribute)
 				{
 					continue;
 				}
-				switch (buff.Kind)
+				switch (buff.Kind())
 				{
 					case ItemEffectEntry.EffectKind.FixReduce:
 						flat -= (int)buff.Amount;
@@ -103,7 +103,7 @@ namespace App.PetPlacement
 			List<ItemEffectEntry> result = new List<ItemEffectEntry>();
 			foreach (ItemEffectEntry buff in ActiveBuffs)
 			{
-				if (buff.EffectId == attribute)
+				if (buff.EffectId() == attribute)
 				{
 					result.Add(buff);
 				}
@@ -121,10 +121,10 @@ namespace App.PetPlacement
 		{
 			foreach (ItemEffectEntry buff in PassiveBuffs)
 			{
-				switch (buff.EffectId)
+				switch (buff.EffectId())
 				{
 					case Frame.Hp:
-						switch (buff.Kind)
+						switch (buff.Kind())
 						{
 							case ItemEffectEntry.EffectKind.FixReduce:
 								if (buff.Amount >= hp)
@@ -141,7 +141,7 @@ namespace App.PetPlacement
 						}
 						break;
 					case Frame.Mp:
-						switch (buff.Kind)
+						switch (buff.Kind())
 						{
 							case ItemEffectEntry.EffectKind.FixReduce:
 								if (buff.Amount > mp)
@@ -178,6 +178,32 @@ namespace App.PetPlacement
 				}
 			}
 			return true;
+		}
+
+		// 表格读入时按引用填写的两个列表
+		public ref List<ItemEffectEntry> Attributes
+		{
+			get { return ref ActiveBuffs; }
+		}
+
+		public ref List<ItemEffectEntry> SubAttributes
+		{
+			get { return ref PassiveBuffs; }
+		}
+
+		public List<ItemEffectEntry> Effects
+		{
+			get { return ActiveBuffs; }
+		}
+
+		public static void Parse(string text, ref List<ItemEffectEntry> buffs)
+		{
+			ParseBuffs(text, ref buffs);
+		}
+
+		public void GetStat(Frame attribute, out int flat, out int percent)
+		{
+			SumBonus(attribute, out flat, out percent);
 		}
 	}
 }

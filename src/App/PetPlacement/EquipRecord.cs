@@ -546,23 +546,23 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		{
 		case Level.A:
 			RaidClears = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.a:
 			RaidFails = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.B:
 			BattleWins = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.b:
 			BattleLosses = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.C:
 			HasPendingReward = value != 0;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.c:
 			ushort rank = (ushort)value;
@@ -588,45 +588,45 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			break;
 		case Level.e:
 			ArenaRank = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.b });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.F:
 			ChallengeCount = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.A });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.A });
 			break;
 		case Level.f:
 			ChallengeLeft = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.a });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.a });
 			break;
 		case Level.G:
 			GuildRank = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.B });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.B });
 			break;
 		case Level.g:
 			GuildLevel = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.C });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.C });
 			break;
 		case Level.H:
 			AbyssAttempts = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.h:
 			// Stored after amendWithTimeZone, so AbyssRemainingTime compares it against adjusted
 			// server time.
 			AbyssEndTime = MonoSingleton<NetMng>.A.amendWithTimeZone(value);
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.I:
 			FreeSlotCount = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.i:
 			DungeonKeys = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.J:
 			ServerSyncTime = value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.j:
 			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.lz(), 28f);
@@ -655,11 +655,11 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			break;
 		case Level.M:
 			SeasonPoints = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.D });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.D });
 			break;
 		case Level.m:
 			SeasonRewards = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.d });
+			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.d });
 			break;
 		}
 	}
@@ -747,7 +747,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 					}
 				}
 				// Tells the UI which board changed, so only that board redraws.
-				MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { type });
+				MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { type });
 			}
 		}
 	}
@@ -804,7 +804,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	{
 		PowerRecords.Clear();
 		PowerRecords.AddRange((PowerRecord[])args[0]);
-		MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.k, new object[] { Range2.c });
+		MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 	}
 	public void onNetProtocol(int code, CommandCode command, object[] args)
 	{
@@ -816,16 +816,16 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		}
 		switch (command)
 		{
-		case CommandCode.am:
+		case CommandCode.Top:
 			recvTopNotify(args);
 			break;
-		case CommandCode.an:
+		case CommandCode.QryTop:
 			recvTopRequestList(args);
 			break;
-		case CommandCode.az:
+		case CommandCode.AbysNtf:
 			recvAbyssNotify(args);
 			break;
-		case CommandCode.Bd:
+		case CommandCode.QryBtl:
 			recvPowerChallengeRecords(args);
 			break;
 		}
@@ -836,6 +836,69 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	public void onLocalProtocol(ResultCode code, object[] args)
 	{
 	}
+	#region 调用处的名字
+	public int[] m_pageSize
+	{
+		get { return PageSizes; }
+	}
+	// 各排行榜上本人的名次（0 = 未上榜），由 recvTopNotify 按榜更新
+	public int m_levelPlayerCount
+	{
+		get { return ChallengeCount; }
+	}
+	public int m_coinPlayerCount
+	{
+		get { return ChallengeLeft; }
+	}
+	public int m_ingotPlayerCount
+	{
+		get { return GuildRank; }
+	}
+	public int m_angelPlayerCount
+	{
+		get { return ArenaRank; }
+	}
+	public int m_stagePlayerCount
+	{
+		get { return GuildLevel; }
+	}
+	public int m_power2PlayerCount
+	{
+		get { return DungeonKeys; }
+	}
+	public int m_powerPlayerCount
+	{
+		get { return SeasonPoints; }
+	}
+	public void c()
+	{
+		ResetState();
+	}
+	public void LoadEquipTypes(StringReader reader)
+	{
+		LoadDungeonConfig(reader);
+	}
+	public void LoadInnateSlotLimits(StringReader reader)
+	{
+		LoadAbyssFloors(reader);
+	}
+	public string getRankText(int rank)
+	{
+		return GetRankTitle(rank);
+	}
+	public TopEntry getTopMember(Range2 type, int page, int slot, bool checkLoaded)
+	{
+		return GetEntryAtPage(type, page, slot, checkLoaded);
+	}
+	public bool isCached(Range2 type, int page)
+	{
+		return IsPageUnlocked(type, page);
+	}
+	public bool isValidTopPage(Range2 type, int page)
+	{
+		return CanAccessSlot(type, page);
+	}
+	#endregion
 }
 #endregion
 }

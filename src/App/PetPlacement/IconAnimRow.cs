@@ -7,5 +7,27 @@ namespace App.PetPlacement
 	{
 		public string Name;
 		public string Alias;
+
+		public string AtlasName
+		{
+			get { return Name; }
+			set { Name = value; }
+		}
+
+		public string SpriteName
+		{
+			get { return Alias; }
+			set { Alias = value; }
+		}
+
+		public string a
+		{
+			get { return Alias; }
+		}
+
+		public string text
+		{
+			get { return Alias; }
+		}
 	}
 }

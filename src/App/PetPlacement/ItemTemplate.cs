@@ -4,14 +4,15 @@
  */
 using App.Codecs;
 using Game;
+using System.Collections.Generic;
 
 namespace App.PetPlacement
 {
 	public class ItemTemplate : AttributeParser
 	{
-		public ushort Slot;
+		public Group Slot;
 		public string Name;
-		public ushort Grade;
+		public Width Grade;
 		public string Icon;
 		public Stage Category;
 		public Width Material;
@@ -41,5 +42,383 @@ namespace App.PetPlacement
 		public ushort Requirement;
 		public byte Stack;
 		public ushort Sort;
+
+		// 表里读入、没有对应旧字段的列
+		public ushort Id;
+		public ushort IconId;
+		public Weight Quality;
+		// 时效（秒）
+		public uint Duration;
+		public ushort MaxStack;
+		public ushort SetId;
+		public byte Star;
+		public ushort ModelId;
+		public ushort EffectId;
+		// 卡牌的三个镶嵌孔类型（0 = 没有这个孔）
+		public byte TransformStage1;
+		public byte TransformStage2;
+		public byte TransformStage3;
+		// 背包里这种物品的总数，由背包刷新时累加
+		public int Count;
+		public bool UsableInBattle;
+		public byte UsableOutOfBattle = 1;
+
+		public ushort A
+		{
+			get { return Id; }
+		}
+
+		public ushort C
+		{
+			get { return ModelId; }
+		}
+
+		public ushort b
+		{
+			get { return MaxStack; }
+		}
+
+		public string name
+		{
+			get { return Name; }
+		}
+
+		public string Title
+		{
+			get { return Name; }
+		}
+
+		public string aou
+		{
+			get { return Name; }
+		}
+
+		public string amount
+		{
+			get { return Name; }
+		}
+
+		public Pad PadType
+		{
+			get { return Stat; }
+			set { Stat = value; }
+		}
+
+		public Pad apd
+		{
+			get { return Stat; }
+		}
+
+		public Pad Gender
+		{
+			get { return Stat; }
+		}
+
+		public Pad RequiredSex
+		{
+			get { return Stat; }
+		}
+
+		public Pad subType
+		{
+			get { return Stat; }
+		}
+
+		public Stage ItemType
+		{
+			get { return Category; }
+			set { Category = value; }
+		}
+
+		public Stage type
+		{
+			get { return Category; }
+		}
+
+		public Stage category
+		{
+			get { return Category; }
+		}
+
+		public Stage aov
+		{
+			get { return Category; }
+		}
+
+		public Stage m_type
+		{
+			get { return Category; }
+		}
+
+		public Stage m_bagItemType
+		{
+			get { return Category; }
+		}
+
+		public Stage useType
+		{
+			get { return Category; }
+		}
+
+		public Width SubType
+		{
+			get { return Material; }
+			set { Material = value; }
+		}
+
+		public Width aow
+		{
+			get { return Grade; }
+		}
+
+		public Width rank
+		{
+			get { return Grade; }
+		}
+
+		public Width carrerLimit
+		{
+			get { return Grade; }
+		}
+
+		public Layer LayerType
+		{
+			get { return Set; }
+			set { Set = value; }
+		}
+
+		public Layer UseState
+		{
+			get { return Set; }
+		}
+
+		public Weight apb
+		{
+			get { return Element; }
+		}
+
+		public Weight resLv
+		{
+			get { return Element; }
+		}
+
+		public Weight m_cardStage
+		{
+			get { return Element; }
+		}
+
+		public Weight grade
+		{
+			get { return Quality; }
+		}
+
+		public ushort RequiredLevel
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
+		public ushort level
+		{
+			get { return Level; }
+		}
+
+		public ushort m_level
+		{
+			get { return Level; }
+		}
+
+		public ushort stars
+		{
+			get { return Star; }
+		}
+
+		public Depth BindType
+		{
+			get { return Faction; }
+			set { Faction = value; }
+		}
+
+		public Depth aox
+		{
+			get { return Faction; }
+		}
+
+		// 装备部位
+		public Group Usage
+		{
+			get { return Slot; }
+			set { Slot = value; }
+		}
+
+		public Group apg
+		{
+			get { return Slot; }
+		}
+
+		public Group EquipPart
+		{
+			get { return Slot; }
+		}
+
+		public Group degree
+		{
+			get { return Slot; }
+		}
+
+		public Group itemID
+		{
+			get { return Slot; }
+		}
+
+		public Group m_itemTypeValue
+		{
+			get { return Slot; }
+		}
+
+		public Group itemSetId
+		{
+			get { return Effect; }
+		}
+
+		public Sort SortType
+		{
+			get { return Rarity; }
+			set { Rarity = value; }
+		}
+
+		public Sort param_TargetType
+		{
+			get { return Rarity; }
+		}
+
+		public string Tip
+		{
+			get { return Description; }
+			set { Description = value; }
+		}
+
+		public string Appearance
+		{
+			get { return Icon; }
+			set { Icon = value; }
+		}
+
+		public string aph
+		{
+			get { return Icon; }
+		}
+
+		public uint ape
+		{
+			get { return Price; }
+		}
+
+		// 职业限制
+		public Flags apc
+		{
+			get { return Job; }
+		}
+
+		public Flags vocation
+		{
+			get { return Job; }
+		}
+
+		public Flags Vocation
+		{
+			get { return Job; }
+		}
+
+		public Flags RequiredCareer
+		{
+			get { return Job; }
+		}
+
+		public Flags slot
+		{
+			get { return Job; }
+		}
+
+		public byte m_gemType1
+		{
+			get { return TransformStage1; }
+		}
+
+		public byte m_gemType2
+		{
+			get { return TransformStage2; }
+		}
+
+		public byte m_gemType3
+		{
+			get { return TransformStage3; }
+		}
+
+		public int QualityUp1
+		{
+			get { return TransformStage1; }
+		}
+
+		public int QualityUp2
+		{
+			get { return TransformStage2; }
+		}
+
+		public int QualityUp3
+		{
+			get { return TransformStage3; }
+		}
+
+		public List<ItemEffectEntry> effects
+		{
+			get { return ActiveBuffs; }
+		}
+
+		public List<ItemEffectEntry> m_itemFunction
+		{
+			get { return ActiveBuffs; }
+		}
+
+		public ItemEffectEntry[] aor
+		{
+			get { return ActiveBuffs.ToArray(); }
+		}
+
+		public List<ItemEffectEntry> GetEffects(Frame attribute)
+		{
+			return GetBuffsOf(attribute);
+		}
+
+		public List<ItemEffectEntry> GetEntries(Frame attribute)
+		{
+			return GetBuffsOf(attribute);
+		}
+
+		public void a(Frame attribute, out int flat, out int percent)
+		{
+			SumBonus(attribute, out flat, out percent);
+		}
+
+		public void getEffectAttr(Frame attribute, out int flat, out int percent)
+		{
+			SumBonus(attribute, out flat, out percent);
+		}
+
+		// 使用消耗：被动列表里的扣减项，结果为负数
+		public void getConsumeAttr(Frame attribute, out int flat, out int percent)
+		{
+			SumReduction(attribute, out flat, out percent);
+		}
+
+		public void GetCost(Frame attribute, out int flat, out int percent)
+		{
+			SumReduction(attribute, out flat, out percent);
+		}
+
+		public bool MeetsCondition(uint hp, uint maxHp, uint mp, uint maxMp, uint anger, uint energy, uint stamina)
+		{
+			return CanApply(hp, maxHp, mp, maxMp, anger, energy, stamina);
+		}
 	}
 }

@@ -53,5 +53,72 @@ namespace App.PetPlacement
 				return string.Empty;
 			}
 		}
+
+		// 表格读入与各调用处的名字
+		public string Name
+		{
+			get { return CustomName; }
+			set { CustomName = value; }
+		}
+
+		public string Description
+		{
+			get { return Suffix; }
+			set { Suffix = value; }
+		}
+
+		public ushort ModelId
+		{
+			get { return NameId; }
+			set { NameId = value; }
+		}
+
+		public ushort model
+		{
+			get { return NameId; }
+		}
+
+		public Flags Element
+		{
+			get { return Job; }
+			set { Job = value; }
+		}
+
+		public Axis Category
+		{
+			get { return Faction; }
+			set { Faction = value; }
+		}
+
+		// 等级
+		public byte Rank
+		{
+			get { return Offset; }
+			set { Offset = value; }
+		}
+
+		public byte aoq
+		{
+			get { return Offset; }
+		}
+
+		// 身上常驻特效（SceneNpcManager.StateLabels 的下标），表里没有这一列
+		public int m_basicSpecialiEffect;
+
+		public string a()
+		{
+			return DisplayName;
+		}
+
+		// 头像：模型行的模型名
+		public string B()
+		{
+			ModelData model = Singleton<TableLoader>.Instance.GetRow<ModelData>(NameId);
+			if (model != null)
+			{
+				return model.Title;
+			}
+			return string.Empty;
+		}
 	}
 }

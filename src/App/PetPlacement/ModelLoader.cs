@@ -11,10 +11,10 @@ namespace App.PetPlacement
 	{
 		public GameObject LoadModelFromResource(string resourceName, string modelName, string materialName)
 		{
-			App.Net.j resource = MonoSingleton<WWWResourceMng>.A.getRes(resourceName);
+			LoadedResource resource = MonoSingleton<WWWResourceMng>.A.getRes(resourceName);
 			if (resource != null)
 			{
-				return this.LoadModelFromBundle(resource.A, modelName, materialName);
+				return this.LoadModelFromBundle(resource.Bundle, modelName, materialName);
 			}
 			return null;
 		}

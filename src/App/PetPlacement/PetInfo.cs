@@ -9,6 +9,22 @@ namespace App.PetPlacement
         public ushort ItemId;
         public ushort Level;
         public Vector3 Position;
+
+        // 场景ID、NPC ID 与目标位置
+        public ushort a
+        {
+            get { return ItemId; }
+        }
+
+        public ushort B
+        {
+            get { return Level; }
+        }
+
+        public Vector3 ali
+        {
+            get { return Position; }
+        }
     }
 
     public class PlacementGroup

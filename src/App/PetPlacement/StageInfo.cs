@@ -25,5 +25,26 @@ namespace App.PetPlacement
 		{
 			return (byte)(this.level % 10);
 		}
+
+		// 技能可用判断用的四项数值
+		public uint ajr
+		{
+			get { return seed; }
+		}
+
+		public uint ajs
+		{
+			get { return scale; }
+		}
+
+		public uint B
+		{
+			get { return offset; }
+		}
+
+		public uint b
+		{
+			get { return rate; }
+		}
 	}
 }

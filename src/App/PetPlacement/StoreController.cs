@@ -78,7 +78,7 @@ namespace App.PetPlacement {
             }
 
             switch (command) {
-                case CommandCode.aO:
+                case CommandCode.RefsShp:
                     {
                         recvRefreshSotre(args);
                         break;

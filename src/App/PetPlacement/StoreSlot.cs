@@ -15,5 +15,14 @@ namespace App.PetPlacement {
         /// 物品信息 
         /// </summary>
         public Spread Info;
+
+        public Spread Desire {
+            get { return Info; }
+            set { Info = value; }
+        }
+
+        public Spread age {
+            get { return Info; }
+        }
     }
 }

@@ -2,32 +2,33 @@ namespace App.PetPlacement
 {
 	public enum Unit : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9
+		ADDED_FRIEND,
+		REMOVED_FRIEND,
+		ADDED_BLACK_LIST,
+		REMOVED_BLACK_LIST,
+		ADD_FRIEND_ALREADY,
+		ADD_FRIEND_OTHER_FRIEND,
+		ADD_FRIEND_FULL,
+		ADD_BLACK_LIST_FULL,
+		REMOVE_FRIEND_NOT_EXIST,
+		Singleton
 	}
 
 	public enum Bucket : byte
 	{
-		Value0,
-		Value1,
-		Value2
+		ALL,
+		BLACK_LIST,
+		LATE_TOGETHER
 	}
 
 	public enum Tag : byte
 	{
-		Value0,
+		ePage0,
 		Value1,
 		Value2,
 		Value3,
-		Value4
+		Value4,
+		NONE = 255
 	}
 
 	public enum Marker : byte
@@ -39,8 +40,8 @@ namespace App.PetPlacement
 
 	public enum Spread : byte
 	{
-		Value0,
-		Value1,
+		Invite,
+		Request,
 		Value2,
 		Value3,
 		Value4,
@@ -72,32 +73,32 @@ namespace App.PetPlacement
 
 	public enum Level : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8,
-		Value9,
-		Value10,
-		Value11,
-		Value12,
-		Value13,
-		Value14,
-		Value15,
-		Value16,
-		Value17,
-		Value18,
-		Value19,
-		Value20,
-		Value21,
-		Value22,
-		Value23,
-		Value24,
-		Value25
+		A,
+		a,
+		B,
+		b,
+		C,
+		c,
+		D,
+		d,
+		E,
+		e,
+		F,
+		f,
+		G,
+		g,
+		H,
+		h,
+		I,
+		i,
+		J,
+		j,
+		K,
+		k,
+		L,
+		l,
+		M,
+		m
 	}
 
 	public enum Index : int
@@ -128,8 +129,10 @@ namespace App.PetPlacement
 
 	public enum Switch : byte
 	{
-		Value0,
-		Value1
+		FRIEND,
+		BLACK,
+		A = FRIEND,
+		a = BLACK
 	}
 
 	public enum Pair : byte
@@ -151,25 +154,32 @@ namespace App.PetPlacement
 
 	public enum Stride : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
+		A,
+		GoldShop,
+		c,
+		Recharge,
 		Value4,
 		Value5
 	}
 
 	public enum Range2 : byte
 	{
-		Value0,
-		Value1,
-		Value2,
-		Value3,
-		Value4,
-		Value5,
-		Value6,
-		Value7,
-		Value8
+		A,
+		a,
+		B,
+		b,
+		C,
+		c,
+		D,
+		d,
+		Value8,
+		LEVEL = A,
+		COIN = a,
+		INGOT = B,
+		ANGEL = b,
+		STAGE = C,
+		POWER2 = c,
+		POWER = D
 	}
 
 	public enum Step : byte
@@ -192,8 +202,8 @@ namespace App.PetPlacement
 
 	public enum Gauge : int
 	{
-		Value0,
-		Value1,
+		Always,
+		OnlyMyFirst,
 		Value2
 	}
 }

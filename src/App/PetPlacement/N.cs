@@ -1,0 +1,9 @@
+/*
+ * One slot of the arena team (EquipRecord.TeamSlots); no member is read yet.
+ */
+namespace App.PetPlacement
+{
+	public class N
+	{
+	}
+}

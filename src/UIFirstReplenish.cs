@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+[AddComponentMenu("Scripts/GUI/Single/UIFirstReplenish")]
+public class UIFirstReplenish : IBaseUI<UIFirstReplenish>
+{
+	private void Start()
+	{
+		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+	}
+
+	public override void reset(params object[] param)
+	{
+	}
+
+	private void onClose()
+	{
+		base.hide(new object[0]);
+	}
+}
