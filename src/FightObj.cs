@@ -1058,4 +1058,25 @@ public class FightObj : Mover
 
     private const float UseItemTime = 1.5f;
     private const float CounterattackTime = 0.5f;
+
+    public void attack(float time, bool force)
+    {
+        changeAni(RandomAttackAniID, time, force, -1f);
+    }
+
+    // 逃跑：背对敌人跑动
+    public void escape(float time, bool force)
+    {
+        changeAni(AniRun, time, force, -1f);
+    }
+
+    public void faceBack()
+    {
+        m_cachedTransform.forward = -m_cachedTransform.forward;
+    }
+
+    public void moveForwardOneFrame()
+    {
+        m_cachedTransform.position += m_cachedTransform.forward * CurMoveSpeed * Time.deltaTime;
+    }
 }

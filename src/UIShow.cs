@@ -21,6 +21,41 @@ public class UIShow : IBaseUI<UIShow>
     public List<MenuEntry> m_listMenu = new List<MenuEntry>();
     public static ShowOptions Options = new ShowOptions();
 
+    // 有的调用者在窗口实例上设置选项：与 Options 是同一份
+    public static new UIShow A { get { return UIShow.created(); } }
+    public static new UIShow Instance { get { return UIShow.created(); } }
+    public static new UIShow instance { get { return UIShow.created(); } }
+
+    static UIShow created()
+    {
+        if (MonoSingleton<UIShow>.instance == null || MonoSingleton<UIShow>.instance.Equals(null))
+        {
+            MonoSingleton<UIManager>.instance.createUI(typeof(UIShow).ToString());
+        }
+        return MonoSingleton<UIShow>.instance;
+    }
+
+    public string strContent { get { return UIShow.Options.strContent; } set { UIShow.Options.strContent = value; } }
+    public string strContent2 { get { return UIShow.Options.strContent2; } set { UIShow.Options.strContent2 = value; } }
+    public object attachTarget { get { return UIShow.Options.attachTarget; } set { UIShow.Options.attachTarget = value; } }
+    public UIWidget.WidgetPivot contentPivot2 { get { return UIShow.Options.contentPivot2; } set { UIShow.Options.contentPivot2 = value; } }
+
+    public void addOption(string menuName, GameObject callbackObj, string callbackFun, object callbackParam, bool enable)
+    {
+        UIShow.Options.addOption(menuName, callbackObj, callbackFun, callbackParam, enable);
+    }
+
+    // 清空选项（调用者在设置前调用）
+    public void reset()
+    {
+        UIShow.Options.reset();
+    }
+
+    public Transform get_m_cachedTransform()
+    {
+        return this.m_cachedTransform;
+    }
+
     public override void reset(params object[] args)
     {
         this.m_delayFrameHide = -1;

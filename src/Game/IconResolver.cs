@@ -363,5 +363,72 @@ namespace Game
 				nDEF = (ushort)(nTotalOpValue - (nATK + nBAND));
 			}
 		}
+
+		// 调用处的名字
+		public void LoadLevelBonus(StringReader rStringReader)
+		{
+			LoadAttributeTable(rStringReader);
+		}
+
+		public void LoadTrainingBonus(StringReader rStringReader)
+		{
+			LoadUpgradeExp(rStringReader);
+		}
+
+		public void LoadCutscenes(StringReader rStringReader)
+		{
+			LoadStageTable(rStringReader);
+		}
+
+		public string A(Flags eOpCategory, bool bJapanese)
+		{
+			return GetStatLabel(eOpCategory, bJapanese);
+		}
+
+		public string a(Flags eOpCategory, bool bJapanese)
+		{
+			return GetStatIconLabel(eOpCategory, bJapanese);
+		}
+
+		public string A(Pad eForceType)
+		{
+			return GetSlotLabel(eForceType);
+		}
+
+		public string A(Weight eStage)
+		{
+			return GetStageHeader(eStage);
+		}
+
+		public string a(Weight eStage)
+		{
+			return GetStageTitle(eStage);
+		}
+
+		public string GetVocationName(Flags eOpCategory)
+		{
+			return GetStatTooltip(eOpCategory);
+		}
+
+		public Weight GetMaxStage()
+		{
+			return MaxStage();
+		}
+
+		public string getStageName(ushort nStage)
+		{
+			return GetStageName((Weight)nStage);
+		}
+
+		// 进阶到该阶所需的物品与等级
+		public ushort GetStageNeedItemId(Weight eStage)
+		{
+			return GetStageCapacity(eStage);
+		}
+
+		public byte GetStageNeedLevel(Weight eStage)
+		{
+			return GetStageRank(eStage);
+		}
 	}
 }

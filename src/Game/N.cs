@@ -724,6 +724,36 @@ namespace Game
 			get { return Intellect; }
 		}
 
+		// 卡牌第 1～3 个孔镶嵌的宝石：没有镶嵌时为 0，否则为卡牌表里这个孔的类型
+		public byte m_gemType1
+		{
+			get { return InlaidGemType(Strength, 1); }
+		}
+
+		public byte m_gemType2
+		{
+			get { return InlaidGemType(Agility, 2); }
+		}
+
+		public byte m_gemType3
+		{
+			get { return InlaidGemType(Intellect, 3); }
+		}
+
+		private byte InlaidGemType(ushort gemId, int hole)
+		{
+			if (gemId == 0)
+			{
+				return 0;
+			}
+			ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(Level);
+			if (template == null)
+			{
+				return 0;
+			}
+			return hole == 1 ? template.TransformStage1 : hole == 2 ? template.TransformStage2 : template.TransformStage3;
+		}
+
 		public ItemInstance clone()
 		{
 			return Clone();

@@ -701,7 +701,7 @@ namespace App.Net
             for (int i = 1; i <= 10; ++i)
             {
                 AttributeParser.Parse(fields[3 + i - 1].Trim(),ref res.Entry((Weight)i).Attributes);
-                res.Entry((Weight)i, res.Entry((Weight)i).Attributes[0].Kind());
+                res.Entry((Weight)i, res.Entry((Weight)i).Attributes[0].Kind);
             }
 
             dic.Add(id, res);

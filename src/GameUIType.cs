@@ -1,0 +1,7 @@
+using System;
+
+// 界面模式
+public enum GameUIType
+{
+	Fight
+}

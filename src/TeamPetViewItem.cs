@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+using App.Codecs;
+
+// 队伍界面的一个成员位：名字、状态与模型
+[AddComponentMenu("Scripts/GUI/Widget/TeamPetViewItem")]
+public class TeamPetViewItem : MonoBehaviour
+{
+	public UILabel labelName;
+	public UILabel labelState;
+	public Transform m_modelRoot;
+
+	public PackedDbId memberDbid;
+
+	int m_modelID;
+	GameObject m_model;
+
+	// 模型 0 为空位
+	public void setModelID(int modelID)
+	{
+		if (modelID == m_modelID && (m_model != null || modelID == 0)) return;
+		m_modelID = modelID;
+		if (m_model != null)
+		{
+			UnityEngine.Object.Destroy(m_model);
+			m_model = null;
+		}
+		if (modelID == 0) return;
+		m_model = Game.Singleton<CompanionSpawner>.A.LoadModelPrefab((ushort)modelID);
+		if (m_model != null)
+		{
+			m_model.transform.parent = (m_modelRoot != null) ? m_modelRoot : transform;
+			m_model.transform.localPosition = Vector3.zero;
+			m_model.transform.localRotation = Quaternion.identity;
+		}
+	}
+}
