@@ -1,7 +1,5 @@
-using System;
-
-// 界面模式
-public enum GameUIType
+// 界面模式：隐藏已登记界面时保留的界面名（以 ; 分隔）
+public static class GameUIType
 {
-	Fight
+	public const string Fight = "UIFight";
 }

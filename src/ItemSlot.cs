@@ -68,7 +68,7 @@ public class ItemSlot : MonoBehaviour
 	}
 
 	// emptyIcon：无物品时图标显示的底图；locker 不接受的物品图标变暗
-	public void setData(ItemInstance item, ItemTemplate itemBase, string emptyIcon, FilterGroup locker, bool flag = false)
+	public void setData(ItemInstance item, ItemTemplate itemBase, string emptyIcon, FilterGroup locker = null, bool flag = false)
 	{
 		this.item = item;
 		this.itemBase = itemBase;

@@ -488,7 +488,7 @@ public class Player : Role, IProtocolHandler
 
 
     // 寻npcId
-    public void findNpc(UInt16 npcId, GameObject resultObj, string resultFun, object param, bool showTip)
+    public void findNpc(UInt16 npcId, GameObject resultObj = null, string resultFun = "", object param = null, bool showTip = true)
     {
         clearCurAction(true, true, true, false);
 
@@ -510,7 +510,7 @@ public class Player : Role, IProtocolHandler
     }
 
     // 寻sceneId的某个坐标
-    public void findScene(UInt16 sceneId, Vector3 pos, GameObject resultObj, string resultFun, object param, bool showTip)
+    public void findScene(UInt16 sceneId, Vector3 pos, GameObject resultObj = null, string resultFun = "", object param = null, bool showTip = true)
     {
         clearCurAction(true, true, true, false);
 

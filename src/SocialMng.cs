@@ -247,7 +247,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
 
         if (bRefresh)
         {
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
         }
     }
 
@@ -265,7 +265,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
 
         if (bRefresh)
         {
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
         }
     }
 
@@ -303,7 +303,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
 
         if (bRefresh)
         {
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
         }
     }
 
@@ -321,7 +321,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
 
         if (bRefresh)
         {
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
         }
     }
 
@@ -417,7 +417,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
                     addFriend(sInfo, false, false);
                 }
 
-                MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+                MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
                 break;
             case Bucket.BLACK_LIST:
                 m_listBacklist.Clear();
@@ -426,7 +426,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
                     addBacklist(sInfo, false, false);
                 }
 
-                MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+                MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
                 break;
             case Bucket.LATE_TOGETHER:
                 foreach (SocialInfo sInfo in sInfoArr)
@@ -434,7 +434,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
                     addFriend(sInfo, false, false);
                 }
 
-                MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
+                MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SOCIAL);
                 break;
             default:
                 break;

@@ -149,7 +149,7 @@ namespace Game
 		{
 			this.ernieState = (byte)p[0];
 			this.ernieEndTime = MonoSingleton<NetMng>.Instance.amendWithTimeZone((uint)p[1]);
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_ErnieInfo, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_ErnieInfo, new object[0]);
 		}
 
 		private void recvErnieResult(object[] p)
@@ -158,7 +158,7 @@ namespace Game
 			this.ernieResultPrize = (Frame)((ushort)p[1]);
 			this.ernieResultValue = (uint)p[2];
 			this.ernieResultCount = (ushort)p[3];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_ErnieResult, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_ErnieResult, new object[0]);
 		}
 
 		private void clearLoginReward()
@@ -184,7 +184,7 @@ namespace Game
 			this.loginRewardDay = (byte)p[0];
 			this.loginRewardClaimed = (bool)p[1];
 			this.loginRewardDate = DateTime.Today.Day;
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_LoginReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_LoginReward, new object[0]);
 		}
 
 		private void clearOnlineDaysReward()
@@ -210,7 +210,7 @@ namespace Game
 		{
 			this.onlineDaysState = (byte)p[0];
 			this.onlineDaysClaimed = (byte)p[1];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_OnlineDaysReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_OnlineDaysReward, new object[0]);
 		}
 
 		private void clearUpgradeReward()
@@ -234,7 +234,7 @@ namespace Game
 		private void recvUpgradeReward(object[] p)
 		{
 			this.upgradeRewardState = (byte)p[0];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_UpgradeReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_UpgradeReward, new object[0]);
 		}
 
 		private void clearPowerRankReward()
@@ -260,7 +260,7 @@ namespace Game
 		{
 			this.powerRankRewardValue = (ushort)p[0];
 			this.powerRankRewardState = (byte)p[1];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_PowerRankReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_PowerRankReward, new object[0]);
 		}
 
 		private void clearPowerReward()
@@ -284,7 +284,7 @@ namespace Game
 		private void recvPowerReward(object[] p)
 		{
 			this.powerRewardState = (byte)p[0];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_PowerReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_PowerReward, new object[0]);
 		}
 
 		private void clearBlessing()
@@ -310,7 +310,7 @@ namespace Game
 		{
 			this.blessingState = (byte)p[0];
 			this.blessingClaimed = (byte)p[1];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_Blessing, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_Blessing, new object[0]);
 		}
 
 		private void clearEveryDayReplenishReward()
@@ -334,7 +334,7 @@ namespace Game
 		private void recvEveryDayReplenishReward(object[] p)
 		{
 			this.everyDayReplenishState = (byte)p[0];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_EveryDayReplenishReward, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_EveryDayReplenishReward, new object[0]);
 		}
 
 		private void recvActivationPackage(object[] p)
@@ -502,7 +502,7 @@ namespace Game
 			}
 			if (previousCount != this.pendingActivityCount)
 			{
-				MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_DayAndWeekActivityCount, new object[0]);
+				MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_DayAndWeekActivityCount, new object[0]);
 			}
 		}
 
@@ -793,20 +793,20 @@ namespace Game
 		private void recvTotalReplenish(object[] p)
 		{
 			this.vipPoints = (uint)p[0];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_TotalReplenish, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_TotalReplenish, new object[0]);
 			RoleInfoSync roleEntry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(Singleton<SceneRoleManager>.Instance.selectedRoleKey, true);
 			roleEntry.Data.vipLevel = (byte)this.GetVipTier();
 			if (null != roleEntry.Owner)
 			{
 				roleEntry.Owner.updateRoleInfo(roleEntry.Data);
 			}
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_recvActivationRecords, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_recvActivationRecords, new object[0]);
 		}
 
 		private void recvVIPRewardRecvFlags(object[] p)
 		{
 			this.vipRewardFlags = (uint)p[0];
-			MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.NormalActivity_vipRewardRecvFlags, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_vipRewardRecvFlags, new object[0]);
 		}
 
 		public void LoadFailedTips(StringReader srReader)

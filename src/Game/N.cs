@@ -589,6 +589,12 @@ namespace Game
 			Grade = (byte)slot;
 		}
 
+		public ushort ItemID
+		{
+			get { return Level; }
+			set { Level = value; }
+		}
+
 		public ushort aaa
 		{
 			get { return Level; }

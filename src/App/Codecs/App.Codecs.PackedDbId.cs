@@ -74,6 +74,10 @@ namespace App.Codecs
 		{
 			return value.dbid;
 		}
+		public static implicit operator long(PackedDbId value)
+		{
+			return value.dbid;
+		}
 		public static implicit operator int(PackedDbId value)
 		{
 			return (int)value.dbid;

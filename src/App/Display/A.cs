@@ -44,6 +44,8 @@ public class ConditionFactory {
     public string icon { get { return Action; } }
     public string[] optionParam { get { return Args; } }
     public static ConditionFactory A(string text) { return Parse(text); }
+    // 表格里整段命令文字的写法（"动作:目标:参数…"）
+    public static ConditionFactory Create(string text) { return Parse(text); }
     public void a() { Execute(); }
 
     public int ArgCount() {

@@ -9,5 +9,7 @@ namespace App.Display
         public UISlicedSprite Background;
         public UILabel Label;
         public UIButtonMessage ButtonMessage;
+        // 引导箭头指向的图：菜单项的底图
+        public UISprite iconSprite { get { return Background; } }
     }
 }

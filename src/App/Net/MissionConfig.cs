@@ -157,7 +157,7 @@ namespace App.Net
 		}
 
 		// 交任务的NPC
-		public int a
+		public ushort a
 		{
 			get { return SubmitNpcId; }
 		}

@@ -1093,7 +1093,7 @@ namespace App.PetPlacement {
             {
                 AngelRow x = Singleton<TableLoader>.Instance.GetRow<AngelRow>(ItemId);
                 if(x!=null)
-                    return x.Cost;
+                    return (ushort)x.Cost.Packed;
             }
 
             return 0;

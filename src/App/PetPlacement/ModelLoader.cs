@@ -19,7 +19,7 @@ namespace App.PetPlacement
 			return null;
 		}
 
-		public GameObject LoadModelFromBundle(AssetBundle bundle, string modelName, string materialName)
+		public GameObject LoadModelFromBundle(AssetBundle bundle, string modelName, string materialName = "")
 		{
 			if (string.IsNullOrEmpty(modelName))
 			{

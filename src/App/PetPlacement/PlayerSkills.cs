@@ -652,7 +652,7 @@ namespace App.PetPlacement
 
             MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.m_baseInfo.refreshPropertyUp();
 
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SKILL_ALL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SKILL_ALL);
         }
 
         /// <summary>
@@ -691,7 +691,7 @@ namespace App.PetPlacement
 
             MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.m_baseInfo.refreshPropertyUp();
 
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_SKILL);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_SKILL);
         }
     }
 }

@@ -273,7 +273,7 @@ namespace App.PetPlacement
                 }
             }
 
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_STASH);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_STASH);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace App.PetPlacement
                 stashSlots[item.slotIndex] = item;
             }
 
-            MonoSingleton<UIMng>.Instance.sendLocalMsg(ResultCode.REFRESH_STASH_SLOT, item.slotIndex);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.REFRESH_STASH_SLOT, item.slotIndex);
         }
     }
 }
