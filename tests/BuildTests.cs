@@ -1,7 +1,0 @@
-using Xunit;
-
-public class BuildTests
-{
-    [Fact]
-    public void Placeholder() { Assert.True(true); }
-}

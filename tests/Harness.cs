@@ -1,0 +1,171 @@
+// Test helpers: boot the program as the host does, run frames, deliver input, and a loopback peer for the game's sockets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using App.Codecs;
+using App.Net;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+    /// <summary>Fresh engine, then the first scene's objects as the host creates them (Main.Awake runs here).</summary>
+    public static void Boot()
+    {
+        PlayerLoop.Reset();
+        PlayerLoop.ResourcesPath = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "Resources");
+        MonoSingleton<PlatformMng>.instance = null;  // not re-created by Main.Awake (see BootPastAccountStore)
+        MonoSingleton<GuideMng>.instance = null;
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game_tests_data"));
+        Program.Boot();
+    }
+
+    /// <summary>
+    /// Boot, then the lines of Main.Awake after `new AccountStore()`, which never run: AccountStore's settings keys are hidden
+    /// strings (blank), so its first Save adds the same key twice and throws. Jobs that need PlatformMng or GuideMng are joined
+    /// to their host here, as Main.Awake would have done.
+    /// </summary>
+    public static void BootPastAccountStore()
+    {
+        Boot();
+        GameObject obj = new GameObject("PlatformMng");
+        obj.AddComponent<PlatformMng>();
+        obj.transform.parent = Main.instance.m_cachedTransform;
+        obj = new GameObject("GuideMng");
+        obj.AddComponent<GuideMng>();
+        obj.transform.parent = Main.instance.m_cachedTransform;
+    }
+
+    static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) PlayerLoop.RunFrame(Program.FrameStep);
+    }
+
+    /// <summary>Runs frames until the condition holds (or fails the test after maxFrames).</summary>
+    public static void FramesUntil(Func<bool> done, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            PlayerLoop.RunFrame(Program.FrameStep);
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.True(done(), "condition not reached after " + maxFrames + " frames");
+    }
+
+    /// <summary>Host input, as the Player program takes it (`click path`, `key Escape`, `touch`).</summary>
+    public static void Input(string line)
+    {
+        Program.Command(line, TextWriter.Null);
+        Frames(1);
+    }
+
+    /// <summary>Delivers OnClick to a child of a screen, as UICamera does for a tap on it.</summary>
+    public static void Click(Component screen, string path)
+    {
+        Transform target = path == "." ? screen.transform : screen.transform.Find(path);
+        Assert.True(target != null, "no object " + path + " under " + screen.name);
+        target.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Frames(1);
+    }
+}
+
+/// <summary>One decoded packet from the game client: its command and a reader over its body.</summary>
+public sealed class Sent
+{
+    public CommandCode Command;
+    public byte[] Body;
+    int m_pos;
+    public byte Byte() { return Body[m_pos++]; }
+    public ushort UShort() { ushort v = BitConverter.ToUInt16(Body, m_pos); m_pos += 2; return v; }
+    public short Short() { short v = BitConverter.ToInt16(Body, m_pos); m_pos += 2; return v; }
+    public int Int() { int v = BitConverter.ToInt32(Body, m_pos); m_pos += 4; return v; }
+    public uint UInt() { uint v = BitConverter.ToUInt32(Body, m_pos); m_pos += 4; return v; }
+    public float Float() { float v = BitConverter.ToSingle(Body, m_pos); m_pos += 4; return v; }
+    public string String() { int n = UShort(); string s = Encoding.UTF8.GetString(Body, m_pos, n); m_pos += n; return s; }
+    public bool AtEnd { get { return m_pos >= Body.Length; } }
+}
+
+/// <summary>The server end of the game's connection, on a loopback port: reads the client's packets and writes replies.</summary>
+public sealed class Peer : IDisposable
+{
+    readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
+    TcpClient m_client;
+    NetworkStream m_stream;
+    public int Port { get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; } }
+
+    public Peer() { m_listener.Start(); }
+
+    /// <summary>Waits (running frames) for the client to connect.</summary>
+    public void Accept()
+    {
+        var task = m_listener.AcceptTcpClientAsync();
+        Harness.FramesUntil(() => task.IsCompleted);
+        m_client = task.Result;
+        m_stream = m_client.GetStream();
+    }
+
+    /// <summary>The next packet the client sends (frames run while waiting).</summary>
+    public Sent Receive()
+    {
+        if (m_client == null) Accept();
+        byte[] header = ReadExactly(10);
+        int length = BitConverter.ToUInt16(header, 0);
+        return new Sent { Command = (CommandCode)BitConverter.ToUInt16(header, 2), Body = ReadExactly(length - 10) };
+    }
+
+    /// <summary>Writes a packet to the client: values are written as NetworkClient.Send writes them.</summary>
+    public void Reply(CommandCode command, params object[] values)
+    {
+        var body = new MemoryStream();
+        var w = new BinaryWriter(body);
+        foreach (object v in values)
+        {
+            switch (v)
+            {
+                case string s: byte[] b = Encoding.UTF8.GetBytes(s); w.Write((ushort)b.Length); w.Write(b); break;
+                case byte x: w.Write(x); break;
+                case short x: w.Write(x); break;
+                case ushort x: w.Write(x); break;
+                case int x: w.Write(x); break;
+                case uint x: w.Write(x); break;
+                case float x: w.Write(x); break;
+                case byte[] x: w.Write(x); break;
+                default: throw new ArgumentException("cannot write " + v.GetType());
+            }
+        }
+        byte[] payload = body.ToArray();
+        var packet = new MemoryStream();
+        var h = new BinaryWriter(packet);
+        h.Write((ushort)(payload.Length + 10)); h.Write((ushort)command); h.Write((ushort)0); h.Write((ushort)0); h.Write((ushort)0);
+        h.Write(payload);
+        byte[] bytes = packet.ToArray();
+        m_stream.Write(bytes, 0, bytes.Length);
+    }
+
+    byte[] ReadExactly(int count)
+    {
+        byte[] buffer = new byte[count];
+        int read = 0;
+        while (read < count)
+        {
+            var task = m_stream.ReadAsync(buffer, read, count - read);
+            Harness.FramesUntil(() => task.IsCompleted);
+            if (task.Result == 0) throw new IOException("connection closed");
+            read += task.Result;
+        }
+        return buffer;
+    }
+
+    public void Dispose()
+    {
+        m_client?.Dispose();
+        m_listener.Stop();
+    }
+}

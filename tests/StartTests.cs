@@ -1,0 +1,90 @@
+// Jobs 1-5: the start, from the host's first scene to the login scene request and the quit.
+using System;
+using App.Display;
+using App.Net;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void Job1_BootCreatesTheManagersAndMainUpdateKeepsTheClocks()
+    {
+        Harness.Boot();
+        Transform main = Main.instance.m_cachedTransform;
+        foreach (string name in new[] { "NetMng", "SceneMng", "LocalDataMng", "CopyMng", "FightMng", "AOIMng", "BuffListMng", "EffectMng", "SocailMng", "TeamMng", "NTextMng3d" })
+            Assert.True(main.Find(name) != null, name);
+        Assert.NotNull(UIManager.instance.m_cachedTransform.Find("NTextMng2d").GetComponent<Text2DMng>());
+        Assert.NotNull(Singleton<BagManager>.instance);
+        Assert.NotNull(Singleton<AccountStore>.instance);
+        // Main.Awake stops inside `new AccountStore()`: its settings keys are hidden strings, blank, so Save adds "" twice.
+        Assert.Null(MonoSingleton<PlatformMng>.instance);
+
+        Harness.Frames(70);
+        Assert.True(GameTime.curRealTime > 1f);
+        Assert.Equal(Time.time, GameTime.curTime);
+        Assert.True(GameTime.fps > 0f);
+    }
+
+    [Fact]
+    public void Job2_StartUpHidesWithoutItsAtlasAndEntersTheResourceLoad()
+    {
+        Harness.BootPastAccountStore();
+        Assert.True(IBaseUI<UIStartUp>.isSimpleShow());
+        Assert.Equal(UIStartUp.instance.gameObject, UIManager.CachedUIRoot);
+        Harness.Frames(5);
+        // The atlas file is absent: UIStartUp hides and calls Main.enter, which starts the resource load.
+        Assert.False(IBaseUI<UIStartUp>.isSimpleShow());
+        Assert.Null(UIManager.CachedUIRoot);
+        Assert.Equal("2", WWWResourceMng.instance.m_dataRootFolder);
+    }
+
+    [Fact]
+    public void Job3And4_ResourceLoadEndsInReturnLoginUIAskingForTheLoginScene()
+    {
+        Harness.BootPastAccountStore();
+        SceneMng.instance.m_curSceneID = 1;
+        Harness.Frames(10);
+        // callBackBaseResUpdateDone → LoadAllTables (no config bundle: nothing loaded) → returnLoginUI → transScene(999).
+        Assert.Null(Singleton<TableLoader>.instance.GetRow<MissionConfig>(1));
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        // The callback's method name (StringTable.MJ) is blank: UIMisc is never opened.
+        Harness.Frames(60);
+        Assert.False(IBaseUI<UIMisc>.isSimpleShow());
+    }
+
+    [Fact]
+    public void Job4_ReturnLoginUIWithoutPlatformMngStopsAtItsClear()
+    {
+        Harness.Boot();
+        SceneMng.instance.m_curSceneID = 1;
+        Harness.Frames(60);
+        // Main.Awake never created PlatformMng (the AccountStore stop), so returnLoginUI fails before transScene.
+        Assert.Equal(1, SceneMng.instance.m_curSceneID);
+    }
+
+    [Fact]
+    public void Job5_EscapeAsksToQuitAndOkClosesTheConnectionUpToTheSettingsSave()
+    {
+        Harness.BootPastAccountStore();
+        Harness.Frames(10);
+        Harness.Input("key Escape");
+        Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+        Harness.Click(UIMsgbox.instance, "offset/Cancel");
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.False(PlayerLoop.QuitRequested);
+
+        using (var peer = new Peer())
+        {
+            NetMng.instance.createConnect("127.0.0.1", peer.Port);
+            peer.Accept();
+            Harness.FramesUntil(() => NetMng.instance.m_tcpSession.IsConnected());
+            Harness.Input("key Escape");
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            // Main.quit closed the connection; AccountStore.save then throws on its blank keys, so Application.Quit is not reached.
+            Assert.False(NetMng.instance.m_tcpSession.IsConnected());
+            Assert.False(PlayerLoop.QuitRequested);
+        }
+    }
+}
