@@ -17,6 +17,7 @@ public static class Harness
     /// <summary>Fresh engine, then the first scene's objects as the host creates them (Main.Awake runs here).</summary>
     public static void Boot()
     {
+        if (NetMng.instance != null) NetMng.instance.closeCurConnect();
         PlayerLoop.Reset();
         PlayerLoop.ResourcesPath = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "Resources");
         MonoSingleton<PlatformMng>.instance = null;  // not re-created by Main.Awake (see BootPastAccountStore)
@@ -109,6 +110,9 @@ public sealed class Peer : IDisposable
         Harness.FramesUntil(() => task.IsCompleted);
         m_client = task.Result;
         m_stream = m_client.GetStream();
+        // SocketConnection's thread calls back "connected", then posts its first receive: let it finish before the test goes on.
+        Harness.FramesUntil(() => NetMng.instance.m_tcpSession.IsConnected());
+        System.Threading.Thread.Sleep(100);
     }
 
     /// <summary>The next packet the client sends (frames run while waiting).</summary>

@@ -79,7 +79,6 @@ public class StartTests
         {
             NetMng.instance.createConnect("127.0.0.1", peer.Port);
             peer.Accept();
-            Harness.FramesUntil(() => NetMng.instance.m_tcpSession.IsConnected());
             Harness.Input("key Escape");
             Harness.Click(UIMsgbox.instance, "offset/OK");
             // Main.quit closed the connection; AccountStore.save then throws on its blank keys, so Application.Quit is not reached.
