@@ -5,6 +5,7 @@ public class EffectMng : MonoSingleton<EffectMng>
 {
     public Transform generateEffect(string effectName, Transform parent = null, float lifeTime = -1f)
     {
+        if (WWWResourceMng.effectBundle == null) return null;
         GameObject obj = global::Game.Singleton<global::App.PetPlacement.ModelLoader>.Instance.LoadModelFromBundle(WWWResourceMng.effectBundle, effectName);
         if (null != obj)
         {

@@ -86,7 +86,7 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
         }
         else
         {
-            PacketDispatcher.HandlePacket(packet, out body);
+            PacketDispatcher.HandlePacket(packet, out body); System.Console.WriteLine("DBGPKT " + (CommandCode)packet.Header.Second + " " + (body == null ? "null" : body.Length.ToString()));
             if (body == null)
                 return;
         }
@@ -102,7 +102,7 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
             }
             catch (Exception e)
             {
-                Log.LogWarning(Rate.INFO, e);
+                Log.LogWarning(Rate.INFO, e); System.Console.WriteLine("DBGNET " + e);
             }
         }
     }
@@ -210,10 +210,10 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
         }
     }
 
-    // 问题反馈：写入日志
+    // 问题反馈：写入日志（Log 的格式串是隐藏字符串，为空，故直接用 Debug）
     public void sendDebugMail(string account, string content)
     {
-        Log.LogWarning(Rate.INFO, string.Concat(account, "\n", content));
+        Debug.LogWarning(string.Concat(account, "\n", content));
     }
 
     //======================时间======================

@@ -46,7 +46,8 @@ public class RoleData
     public Pad Gender { get { return m_sex; } }
     public Pad alv { get { return m_sex; } set { m_sex = value; } }
     public Pad race { get { return m_sex; } set { m_sex = value; } }
-    public HairStyle hairStyle = new HairStyle();
+    // 角色列表包里的伙伴职业与阶（fashId/degree）就是伙伴信息的 akn/ako
+    public PetInfo hairStyle { get { return m_petInfo; } }
 
     // 位置与朝向
     public Vector3 Pos;
@@ -174,12 +175,6 @@ public class RoleData
     public string getStateText() { return isOnline() ? string.Empty : m_onlineData.m_title; }
 
     //==========子数据==========
-    public class HairStyle
-    {
-        public Flags fashId;
-        public byte degree;
-    }
-
     public class LevelInfo
     {
         public byte Level;
@@ -249,6 +244,8 @@ public class RoleData
         // 职业、阶、等级、经验
         public Flags akn;
         public Weight ako;
+        public Flags fashId { get { return akn; } set { akn = value; } }
+        public byte degree { get { return (byte)ako; } set { ako = (Weight)value; } }
         public uint akq;
         public uint m_expNeed;
         public byte akx;

@@ -50,7 +50,7 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
         m_fightRoot.parent = this.m_cachedTransform;
         m_fightArea = new GameObject("FightArea").transform;
         m_fightArea.parent = m_fightRoot;
-        m_fightPosSetRoot = new GameObject("FightPosSet").transform;
+        m_fightPosSetRoot = (Object.Instantiate(Resources.Load("FightPosSet")) as GameObject).transform;
         m_fightPosSetRoot.parent = m_fightArea;
         m_fightRoot.gameObject.SetActive(false);
     }
@@ -121,6 +121,13 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
         if (roleData != null)
         {
             m_localPlayer = Singleton<SceneRoleManager>.Instance.SpawnRole<Player>(roleData, 0u, true);
+        }
+
+        // 场景就绪：显示场景主界面
+        if (m_curSceneID != LoginSceneID && m_localPlayer != null)
+        {
+            IBaseUI<UIScene>.simpleShow();
+            IBaseUI<UIShare>.simpleShow();
         }
 
         if (callbackObj != null && !string.IsNullOrEmpty(callbackFun))

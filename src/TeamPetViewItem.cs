@@ -11,6 +11,9 @@ public class TeamPetViewItem : MonoBehaviour
 	public Transform m_modelRoot;
 
 	public PackedDbId memberDbid;
+	// 点击时向 m_target 发送 m_clickFun(memberDbid)
+	public GameObject m_target;
+	public string m_clickFun = string.Empty;
 
 	int m_modelID;
 	GameObject m_model;
@@ -32,6 +35,14 @@ public class TeamPetViewItem : MonoBehaviour
 			m_model.transform.parent = (m_modelRoot != null) ? m_modelRoot : transform;
 			m_model.transform.localPosition = Vector3.zero;
 			m_model.transform.localRotation = Quaternion.identity;
+		}
+	}
+
+	void OnClick()
+	{
+		if (m_target != null && !m_target.Equals(null) && !string.IsNullOrEmpty(m_clickFun))
+		{
+			m_target.SendMessage(m_clickFun, memberDbid, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -12,6 +12,9 @@ public class TopPetViewItem : MonoBehaviour
 	public Transform m_modelRoot;
 
 	public TopEntry memberInfo;
+	// 点击时向 m_target 发送 m_clickFun(memberInfo)
+	public GameObject m_target;
+	public string m_clickFun = string.Empty;
 
 	int m_modelID;
 	GameObject m_model;
@@ -33,6 +36,14 @@ public class TopPetViewItem : MonoBehaviour
 			m_model.transform.parent = (m_modelRoot != null) ? m_modelRoot : transform;
 			m_model.transform.localPosition = Vector3.zero;
 			m_model.transform.localRotation = Quaternion.identity;
+		}
+	}
+
+	void OnClick()
+	{
+		if (m_target != null && !m_target.Equals(null) && !string.IsNullOrEmpty(m_clickFun))
+		{
+			m_target.SendMessage(m_clickFun, memberInfo, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

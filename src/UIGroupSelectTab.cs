@@ -14,6 +14,8 @@ public class UIGroupSelectTab : MonoBehaviour
 	public Vector3 m_itemSpace = new Vector3(0f, -50f, 0f);
 	public GameObject m_receiver;
 	public string m_function = "onSelectTab";
+	// 双击页签时发送（参数为页签序号）；为空不发
+	public string m_doubleFunction = string.Empty;
 
 	List<string> m_listText = new List<string>();
 	List<object> m_listUserData = new List<object>();
@@ -129,6 +131,15 @@ public class UIGroupSelectTab : MonoBehaviour
 		if (index >= 0)
 		{
 			setSelectIndex(index, true);
+		}
+	}
+
+	public void onDoubleClickItem(UIGroupSelectTabItem item)
+	{
+		int index = m_listItem.IndexOf(item);
+		if (index >= 0 && m_receiver != null && !string.IsNullOrEmpty(m_doubleFunction))
+		{
+			m_receiver.SendMessage(m_doubleFunction, index, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -39,4 +39,12 @@ public class UIGroupSelectTabItem : MonoBehaviour
 			m_group.onClickItem(this);
 		}
 	}
+
+	void OnDoubleClick()
+	{
+		if (m_group != null)
+		{
+			m_group.onDoubleClickItem(this);
+		}
+	}
 }

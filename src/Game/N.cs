@@ -569,7 +569,7 @@ namespace Game
 			get { return Grade; }
 		}
 
-		public int m_globalIndex
+		public byte m_globalIndex
 		{
 			get { return Grade; }
 		}
@@ -579,7 +579,7 @@ namespace Game
 			get { return Grade; }
 		}
 
-		public int slotIndex
+		public byte slotIndex
 		{
 			get { return Grade; }
 		}

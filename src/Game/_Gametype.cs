@@ -51,11 +51,14 @@ namespace Game
 		SKILL_OR_DESIGN,
 		CONCEPT_OR_AFFINITY,
 		SEASONING_OR_EFFECT,
-		PHYSICS,
-		WATER,
-		TECHNIQUE = 8,
-		MAGIC = 9,
-		GRASS = 10
+		// 伙伴属性（创伙伴界面：页签序号 + 1），与上面 1-5 同值
+		PHYSICS = 1,
+		TECHNIQUE = 2,
+		MAGIC = 3,
+		GRASS = 4,
+		WATER = 5,
+		Value6 = 6,
+		Value7 = 7
 	}
 
 	public enum Region : byte
@@ -137,9 +140,9 @@ namespace Game
 	public enum Scope : byte
 	{
 		MIN,
-		R0,
-		Page,
-		Role,
+		R0 = MIN,	// 背包/仓库第一页
+		Page = MIN,
+		Role = 3,
 		Equip,
 		kDefault = 5
 	}
@@ -312,12 +315,12 @@ namespace Game
 		Fashion = 2,
 		Default = 3,
 		Normal = 4,
-		Role = 5,
-		cItem = 6,
+		Role = Bag,	// 背包页签：道具 = 背包格，时装 = 装备格
+		cItem = Bag,
 		kBag = Bag,
 		equip = Equip,
 		MIN = Bag,
-		cFashion = Fashion
+		cFashion = Equip
 	}
 
 	public enum Rank : byte

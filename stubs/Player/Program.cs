@@ -57,6 +57,9 @@ public static class Program
         manager.m_uiFont = new GameObject("Font").AddComponent<UIFont>();
         manager.m_uiFont.transform.parent = ui.transform;
         ui.SetActive(true);
+        GameObject mainCamera = new GameObject("Main Camera");  // the world camera: the local player follows it, FightMng takes it over
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>();
         new GameObject("AudioMng").AddComponent<AudioMng>();
         new GameObject("Main").AddComponent<Main>();
         IBaseUI<UIStartUp>.simpleShow();

@@ -242,8 +242,8 @@ namespace App.Codecs
 		Action_Ready_Countdown_Start,
 		Action_Ready_Countdown,
 		Action_Ready_Countdown_Timeout,
-		Action = 11,
-		B = 12
+		Action = Action_Ready_Countdown,
+		B = Action_Ready_Countdown
 	}
 
 	public enum Zone : byte

@@ -98,6 +98,7 @@ namespace App.Net
                     case CommandCode.NET_POWER_REWARD: handlePowerRewardMsg(splitPacket, out body); break;
                     case CommandCode.NET_E_BLESSING: handleBlessingMsg(splitPacket, out body); break;
                     case CommandCode.NET_ACT_EVERYDAYRP: handleEveryDayReplenishRewardMsg(splitPacket, out body); break;
+                    case CommandCode.NET_ACTIVATION_PACKAGE: body = new object[] { splitPacket.GetByte() }; break;
                     case CommandCode.AngelChange: handleAngelUpgradeAOIMsg(splitPacket, out body); break;
                     case CommandCode.QryMail: handleMailRequestListMsg(splitPacket, out body); break;
                     case CommandCode.HdlMail: handleMailHandleMsg(splitPacket, out body); break;
@@ -116,7 +117,7 @@ namespace App.Net
             catch (Exception ex)
             {
                 body = null;
-                Log.LogWarning(Rate.HandleMessage, ex);
+                Log.LogWarning(Rate.HandleMessage, ex); System.Console.WriteLine("DBGNET " + ex);
             }
 
         }
@@ -308,9 +309,9 @@ namespace App.Net
             body = new object[]{
                 (PackedDbId)splitPacket.GetInt()
                 ,(ushort)splitPacket.GetUShortValue()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
                 ,(Mode2)splitPacket.GetByte()
                 ,splitPacket.GetByte()
                 };
@@ -320,9 +321,9 @@ namespace App.Net
         {
             body = new object[]{
                 (ushort)splitPacket.GetByte()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
                 };
         }
 
@@ -646,9 +647,9 @@ namespace App.Net
                 (ushort)splitPacket.GetUShortValue()
                 ,(Tap)splitPacket.GetByte()
                 ,(ushort)splitPacket.GetByte()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
-                ,splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
+                ,(float)splitPacket.GetShort()
                 };
         }
 

@@ -309,13 +309,13 @@ namespace App.Net
 		GoldBind,
 		Coin,
 		Custom,
-		a = 7,
-		b = 8,
+		a = Gold,
+		b = Gem,
 		c = 9,
-		B = 10,
+		B = Silver,
 		C = 11,
 		D = 12,
-		eCredits = 13,
+		eCredits = Gem,
 		GOLD = Gold,
 		eDiamonds = Gem
 	}

@@ -1,0 +1,329 @@
+// Jobs 41-44: the forging screens (UICardForge, UICardInlay, UICardSynthesis, UICardUpgrade and the fifth tab UIModifyPrefix),
+// opened from the bag's forging button and the forge tab bar, fed from BagManager's bag and confirmed to a loopback server.
+//
+// Hidden strings on the way from the bag to a forging screen: the bag's item slots are made with click handler
+// StringTable.GetString207 (blank), the bag's UIShow option that hands the item on calls GetString223 (blank), and
+// FilterGroup.Broadcast sends the item to the screen under GetString205 (blank). So the bag never reaches the screen; the tests
+// take the item from BagManager and deliver it to the object that holds the bag's locker (FilterGroup.OwnerObject) under the
+// handler name every forging screen defines, onRecvItemFromBag, as Broadcast would.
+using System;
+using System.IO;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class CardTests
+{
+	const ushort SceneId = 1;
+
+	/// <summary>
+	/// Boot to the login scene, connect a peer, and enter the scene. SceneMng.transScene(role) stops at the player's model (its
+	/// name is the hidden StringTable.Ml, see SceneTests.Job24), so the local player that BagManager waits for (onNetProtocol
+	/// drops bag packets while SceneMng.m_localPlayer is null) is made as RoleEquipTable.BuildRole ends, without a model; then the
+	/// server's TransScn brings the scene in and SceneMng shows UIScene and UIShare (whose cost checks the forge asks). The VIP
+	/// table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the fifth forge tab and the protection scroll
+	/// switched on) is the row a table would hold, and so is the scene's row.
+	/// </summary>
+	static Peer EnterScene()
+	{
+		Harness.BootPastAccountStore();
+		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "" };
+		Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
+		var peer = new Peer();
+		NetMng.instance.createConnect("127.0.0.1", peer.Port);
+		peer.Accept();
+		RoleData role = new RoleData();
+		role.RoleId = (PackedDbId)1001;
+		role.amf.ako = Weight.STAGE_1;
+		Player player = new GameObject(role.alp).AddComponent<Player>();
+		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+		player.updateRoleInfo(role);
+		SceneMng.instance.m_localPlayer = player;
+		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)0, (short)0, (short)0);
+		Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
+		return peer;
+	}
+
+	/// <summary>A row of the item table (its file name is a hidden string; the test puts in the rows its items use).</summary>
+	static ItemTemplate AddItemRow(ushort id, Stage category)
+	{
+		var row = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category };
+		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = row;
+		return row;
+	}
+
+	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count, durability,
+	/// expiry, count, forge level, three inlaid gem ids.</summary>
+	static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0)
+	{
+		var s = new MemoryStream();
+		var w = new BinaryWriter(s);
+		w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
+		w.Write(count); w.Write(forgeLevel); w.Write(gem1); w.Write((ushort)0); w.Write((ushort)0);
+		return s.ToArray();
+	}
+
+	/// <summary>The server's RefsBag (capacity 40), waited for until BagManager holds the first item.</summary>
+	static void SendBag(Peer peer, params byte[][] items)
+	{
+		var args = new object[items.Length + 2];
+		args[0] = (byte)40;
+		args[1] = (byte)items.Length;
+		Array.Copy(items, 0, args, 2, items.Length);
+		peer.Reply(CommandCode.Bag, args);
+		Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(items[0][0]) != null);
+	}
+
+	/// <summary>What FilterGroup.Broadcast would do with its blank handler name: the bag's item goes to the locker's owner.</summary>
+	static void PutFromBag(int bagSlot)
+	{
+		FilterGroup locker = UIBag.instance.m_bagLocker;
+		Assert.NotNull(locker);
+		locker.OwnerObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.Instance.GetSlot(bagSlot));
+	}
+
+	/// <summary>The next packet of this command (other traffic of the scene, if any, is passed over).</summary>
+	static Sent ReceiveCommand(Peer peer, CommandCode command)
+	{
+		for (;;)
+		{
+			Sent sent = peer.Receive();
+			if (sent.Command == command) return sent;
+		}
+	}
+
+	/// <summary>The bag from UIScene's bag button, then the bag's forging button: UICardForge opens with the bag locked to it.</summary>
+	static UICardForge OpenForgeFromBag()
+	{
+		Harness.Click(UIScene.instance, "ChainBottom/Bag");
+		Assert.True(IBaseUI<UIBag>.isSimpleShow());
+		Harness.Click(UIBag.instance, "offset/CardUpgrade");
+		Assert.True(IBaseUI<UICardForge>.isSimpleShow());
+		Assert.Equal(UICardForge.instance.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
+		return UICardForge.instance;
+	}
+
+	[Fact]
+	public void Job41_ForgeFromTheBagButtonSendsBnAndTheAQReplyShowsTheForgedCard_ThenTheTabsOpenTheOtherScreens()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The forge recipe table (its file name is hidden): quality-1 items take one 601 per forge level, bought at 0.
+			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
+			ItemTemplate card = AddItemRow(510, Stage.e);
+			card.Grade = Width.a;                 // quality 1: forged up to 5 times
+			card.Element = (Weight)1;             // recipe row 0
+			AddItemRow(601, Stage.Material);
+			SendBag(peer, BagItem(3, 510, 1), BagItem(7, 601, 2));
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);
+
+			UICardForge forge = OpenForgeFromBag();
+			Harness.Click(forge, "offset/OK");     // no card yet: onOK returns at its own check, nothing is sent
+			PutFromBag(3);
+			Assert.Equal(510, forge.m_cardSlot.item.ItemId);
+			Assert.Equal(601, forge.m_stuffSlot.item.ItemId);   // the material the recipe asks for
+			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(3).TempCount());   // the bag's card is held by the forge
+			Harness.Click(forge, "offset/OK");
+
+			Sent sent = ReceiveCommand(peer, CommandCode.bn);
+			Assert.Equal(3, sent.Byte());          // the card's bag slot
+			Assert.Equal(2, sent.Byte());
+			Assert.Equal(7, sent.Byte());          // the material's bag slot
+			Assert.Equal(0, sent.Byte());
+			Assert.True(sent.AtEnd);
+
+			// The server forges: the bag slot now holds the card at forge level 1, then aQ names that slot.
+			peer.Reply(CommandCode.BagSlot, BagItem(3, 510, 1, 1));
+			peer.Reply(CommandCode.aQ, (byte)3);
+			Harness.FramesUntil(() => forge.m_cardSlot.item.ForgeLevel == 1);
+			Assert.Equal(510, forge.m_cardSlot.item.ItemId);
+
+			// The five tabs: each opens its screen, which selects its own tab.
+			Harness.Click(forge, "offset/Tabs/Tab1");
+			Assert.True(IBaseUI<UICardSynthesis>.isSimpleShow());
+			Assert.Equal(1, UICardSynthesis.instance.m_groupTabs.getCurSelectIndex());
+			Harness.Click(UICardSynthesis.instance, "offset/Tabs/Tab0");
+			Assert.True(IBaseUI<UICardUpgrade>.isSimpleShow());
+			Assert.Equal(0, UICardUpgrade.instance.m_groupTabs.getCurSelectIndex());
+			Harness.Click(UICardUpgrade.instance, "offset/Tabs/Tab3");
+			Assert.True(IBaseUI<UICardInlay>.isSimpleShow());
+			Assert.Equal(3, UICardInlay.instance.m_groupTabs.getCurSelectIndex());
+			Harness.Click(UICardInlay.instance, "offset/Tabs/Tab4");
+			Assert.True(IBaseUI<UIModifyPrefix>.isSimpleShow());
+			Assert.Equal(4, UIModifyPrefix.instance.m_groupTabs.getCurSelectIndex());
+			Harness.Click(UIModifyPrefix.instance, "offset/Tabs/Tab2");
+			Assert.Equal(2, forge.m_groupTabs.getCurSelectIndex());
+			Assert.Null(forge.m_cardSlot.item);    // reopening resets the forge
+		}
+	}
+
+	[Fact]
+	public void Job42_InlayAGemFromTheForgeTabSendsItemGemInlayAndTheReplyShowsTheInlaidCard()
+	{
+		using (Peer peer = EnterScene())
+		{
+			ItemTemplate card = AddItemRow(520, Stage.NORMAL);
+			card.TransformStage1 = 2;              // hole 1 takes gems of type 2
+			ItemTemplate gem = AddItemRow(620, Stage.Gem);
+			gem.ActiveBuffs.Add(new ItemEffectEntry { EffectCode = (ushort)Frame.Gem, Amount = 40 });
+			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
+			SendBag(peer, BagItem(4, 520, 1), BagItem(9, 620, 3));
+
+			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab3");
+			UICardInlay inlay = UICardInlay.instance;
+			Assert.True(IBaseUI<UICardInlay>.isSimpleShow());
+			Assert.Equal(inlay.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
+			PutFromBag(4);
+			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
+			Harness.Click(inlay, "offset/OK");     // a card and no gem: onOK returns at its own check, nothing is sent
+			PutFromBag(9);
+			Assert.Equal(620, inlay.m_gemSlot_1.item.ItemId);
+			Harness.Click(inlay, "offset/OK");
+
+			Sent sent = ReceiveCommand(peer, CommandCode.ITEM_GEM_INLAY);
+			Assert.Equal(4, sent.Byte());          // the card's bag slot
+			Assert.Equal(3, sent.Byte());
+			Assert.Equal(9, sent.Byte());          // the gem's bag slot
+			Assert.Equal(0, sent.Byte());          // hole 1
+			Assert.True(sent.AtEnd);
+
+			peer.Reply(CommandCode.BagSlot, BagItem(4, 520, 1, 0, 40));
+			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)4);
+			Harness.FramesUntil(() => inlay.m_cardSlot.item.m_gemType1 == 2);
+			Assert.Null(inlay.m_gemSlot_1.item);   // the card was put again: its holes are empty
+		}
+	}
+
+	[Fact]
+	public void Job43_CombineFiveCardsFromTheForgeTabSendsImCardComposeAndTheReplyRefillsTheSlots()
+	{
+		using (Peer peer = EnterScene())
+		{
+			ItemTemplate card = AddItemRow(530, Stage.NORMAL);
+			card.Level = 10;
+			AddItemRow(531, Stage.NORMAL).Level = 20;
+			SendBag(peer, BagItem(0, 530, 4), BagItem(1, 530, 1), BagItem(2, 531, 1));
+
+			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab1");
+			UICardSynthesis synthesis = UICardSynthesis.instance;
+			Assert.Equal(synthesis.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
+			for (int i = 0; i < 4; i++) PutFromBag(0);
+			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(0).TempCount());
+			// The bag is narrowed to cards of the level just put in.
+			Assert.Equal(10, UIBag.instance.m_bagLocker.Filters[0].MinLevel);
+			Harness.Click(synthesis, "offset/OK"); // four cards: OK stays disabled (resetOther), nothing is sent
+			PutFromBag(1);
+			Harness.Click(synthesis, "offset/OK");
+
+			Sent sent = ReceiveCommand(peer, CommandCode.IM_CARD_COMPOSE);
+			Assert.Equal(new byte[] { 0, 0, 0, 0, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
+			Assert.True(sent.AtEnd);
+
+			// The server used the five cards and made a 531 in slot 2: the reply lists what is left to show (255 = none).
+			peer.Reply(CommandCode.BagSlot, BagItem(0, 0, 0));
+			peer.Reply(CommandCode.BagSlot, BagItem(1, 0, 0));
+			peer.Reply(CommandCode.IM_CARD_COMPOSE, (byte)2, (byte)255, (byte)255, (byte)255, (byte)255, (byte)1);
+			Harness.FramesUntil(() => synthesis.m_stuffSlot[1].item == null);
+			Assert.Equal(531, synthesis.m_stuffSlot[0].item.ItemId);
+			Assert.Null(synthesis.m_stuffSlot[4].item);
+		}
+	}
+
+	[Fact]
+	public void Job44_UpgradeWithFourMaterialsFromTheForgeTabSendsECardUpgradeSendAndTheReplyRefillsTheSlots()
+	{
+		using (Peer peer = EnterScene())
+		{
+			ItemTemplate equip = AddItemRow(540, Stage.Equip);
+			equip.Material = (Width)2;
+			equip.Element = (Weight)5;
+			ItemTemplate stuff = AddItemRow(541, Stage.Equip);
+			stuff.Material = (Width)2;
+			stuff.Element = (Weight)5;
+			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 541, 1), BagItem(8, 541, 1), BagItem(10, 541, 1), BagItem(11, 541, 1));
+
+			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab0");
+			UICardUpgrade upgrade = UICardUpgrade.instance;
+			Assert.Equal(upgrade.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
+			foreach (int slot in new[] { 5, 6, 8, 10 }) PutFromBag(slot);
+			Harness.Click(upgrade, "offset/OK");   // a slot empty: OK stays disabled (resetOther), nothing is sent
+			PutFromBag(11);
+			Harness.Click(upgrade, "offset/OK");
+
+			Sent sent = ReceiveCommand(peer, CommandCode.eCardUpgradeSend);
+			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 0 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
+			Assert.True(sent.AtEnd);
+
+			// The upgrade failed and took two materials: the reply names what is still there.
+			peer.Reply(CommandCode.BagSlot, BagItem(6, 0, 0));
+			peer.Reply(CommandCode.BagSlot, BagItem(8, 0, 0));
+			peer.Reply(CommandCode.eCardUpgradeRecv, (byte)5, (byte)255, (byte)255, (byte)10, (byte)11, (byte)0);
+			Harness.FramesUntil(() => upgrade.m_stuffSlot[1].item == null);
+			Assert.Equal(540, upgrade.m_stuffSlot[0].item.ItemId);
+			Assert.Null(upgrade.m_stuffSlot[2].item);
+			Assert.Equal(10, upgrade.m_stuffSlot[3].item.Grade);
+			Assert.Equal(11, upgrade.m_stuffSlot[4].item.Grade);
+		}
+	}
+
+	[Fact]
+	public void Job44_TheProtectionScrollSendsNothingUntilUIShareFindsItsDiamondCost()
+	{
+		using (Peer peer = EnterScene())
+		{
+			ItemTemplate equip = AddItemRow(540, Stage.Equip);
+			equip.Material = (Width)2;
+			equip.Element = (Weight)5;             // protection: ceil(500 × 0.6^5 × 0.15 × 2) × 10 + 5 = 125 diamonds
+			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 540, 1), BagItem(8, 540, 1), BagItem(10, 540, 1), BagItem(11, 540, 1));
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 124);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 124);
+
+			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab0");
+			UICardUpgrade upgrade = UICardUpgrade.instance;
+			foreach (int slot in new[] { 5, 6, 8, 10, 11 }) PutFromBag(slot);
+			Harness.Click(upgrade, "offset/SafeScroll");
+			Assert.True(upgrade.m_safeScroll.isChecked);
+			Harness.Click(upgrade, "offset/OK");   // 124 < 125: UIShare.checkMoneyCostEnough refuses, nothing is sent
+			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 125);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 125);
+			Harness.Click(upgrade, "offset/OK");
+
+			Sent sent = ReceiveCommand(peer, CommandCode.eCardUpgradeSend);
+			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
+		}
+	}
+
+	[Fact]
+	public void Job42_AGemOverAnInlaidHoleAsksFirstAndTheAnswerStopsAtItsHiddenCallbackName()
+	{
+		using (Peer peer = EnterScene())
+		{
+			ItemTemplate card = AddItemRow(520, Stage.NORMAL);
+			card.TransformStage1 = 2;
+			ItemTemplate gem = AddItemRow(620, Stage.Gem);
+			gem.ActiveBuffs.Add(new ItemEffectEntry { EffectCode = (ushort)Frame.Gem, Amount = 40 });
+			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
+			SendBag(peer, BagItem(4, 520, 1, 0, 40), BagItem(9, 620, 1));   // hole 1 already holds gem 40
+
+			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab3");
+			UICardInlay inlay = UICardInlay.instance;
+			PutFromBag(4);
+			PutFromBag(9);
+			Harness.Click(inlay, "offset/OK");
+			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+			// The box calls back StringTable.GetString258 (blank, would be callbackOnOK): OK reaches no handler, nothing is sent.
+			Harness.Click(UIMsgbox.instance, "offset/OK");
+			Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+		}
+	}
+}

@@ -1,0 +1,305 @@
+// Jobs 31-33: the fight, from the server's fight stage to the rounds and back to the scene.
+using System;
+using System.Collections;
+using System.Reflection;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class FightTests
+{
+    const ushort SceneID = 1;
+    const ushort FightID = 7;
+    const int LocalDbid = (4 << 12) | 1;           // Stack.Player
+    const int EnemyDbid = (6 << 12) | (5 << 16);   // Stack.Monster, row 5
+    const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
+
+    /// <summary>
+    /// Boot past the start and let it settle in the login scene; give the tables the rows the fight reads (their files are
+    /// named by hidden strings), enter scene 1 through SceneMng.transScene with a local player, connect to the peer and learn
+    /// the attack through GET_SKILL_LIST.
+    /// </summary>
+    static Peer EnterScene()
+    {
+        Harness.BootPastAccountStore();
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        Harness.Frames(5);
+
+        TableLoader tables = Singleton<TableLoader>.instance;
+        tables.GetTable<SceneConfig>()[SceneID] = new SceneConfig { Id = SceneID, Name = "Scene1", ResourceName = "Scene1", Label = string.Empty };
+        // The attack is an active skill of the player's vocation (one target, an enemy); escape (3) is the fight's own skill, on oneself.
+        tables.GetTable<SkillConfig>()[AttackSkill] = new SkillConfig { Id = AttackSkill, series = 1, CastType = Hatch.Value1, Vocation = Flags.COMMON, SortType = Sort.Value2, MaxTargets = 1 };
+        tables.GetTable<SkillConfig>()[EscapeSkill] = new SkillConfig { Id = EscapeSkill, SortType = Sort.self };
+        tables.GetTable<BuffData>()[PoisonBuff] = new BuffData { Id = PoisonBuff, Effect = "poison" };
+        Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
+        WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
+
+        RoleData role = new RoleData();
+        role.m_dbid = LocalDbid;
+        role.curAttrVal.val_hp = 100;
+        role.m_petInfo.ako = Weight.STAGE_1;
+        role.m_petInfo.akn = Flags.COMMON;
+        // SceneMng.transScene(SceneID, role, ...) would build the player's model from the role bundle, which is absent (the build
+        // throws); the fight reads only SceneMng's scene id and local player, so those are set as loadScene sets them.
+        SceneMng.instance.transScene(SceneID, null, null);
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
+        Player player = new GameObject(role.m_name).AddComponent<Player>();
+        player.m_roleInfo = role;
+        SceneMng.instance.m_localPlayer = player;
+        Harness.Frames(2);
+
+        Peer peer = new Peer();
+        NetMng.instance.createConnect("127.0.0.1", peer.Port);
+        peer.Accept();
+        peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
+        Harness.Frames(2);
+        return peer;
+    }
+
+    /// <summary>The next packet of the fight: the local player's periodic position reports (C2GS_RQST_CACHE_MOVE) are passed over.</summary>
+    static Sent Receive(Peer peer)
+    {
+        Sent s = peer.Receive();
+        while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
+        return s;
+    }
+
+    /// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count, durability,
+    /// expiry, count, forge level, three gem ids.</summary>
+    static byte[] BagItem(byte slot, ushort itemId, ushort count)
+    {
+        var s = new System.IO.MemoryStream();
+        var w = new System.IO.BinaryWriter(s);
+        w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
+        w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
+        return s.ToArray();
+    }
+
+    static object[] Member(int dbid, byte index, int hp, int mp)
+    {
+        return new object[] { dbid, index, hp, 100, mp, 50 };
+    }
+
+    /// <summary>FightStage (ready) → the client asks for the members → FightMemberInfo → UILoading → the fighters are placed.</summary>
+    static void StartFight(Peer peer, params object[][] members)
+    {
+        peer.Reply(CommandCode.FightStage, FightID, (byte)1, (ushort)1);
+        Sent ask = Receive(peer);
+        Assert.Equal(CommandCode.FightMemberInfo, ask.Command);
+        Assert.True(ask.AtEnd);
+
+        var values = new System.Collections.Generic.List<object> { FightID, (byte)0, (byte)members.Length };
+        foreach (object[] m in members) values.AddRange(m);
+        peer.Reply(CommandCode.FightMemberInfo, values.ToArray());
+        Harness.FramesUntil(() => IBaseUI<UIFight>.isSimpleShow());
+    }
+
+    [Fact]
+    public void Job31_FightStageAndMembersPlaceTheFightersAndRunTheReadyCountdown()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            Assert.True(fight.IsFighting);
+            Assert.False(SceneMng.instance.m_normalRoot.gameObject.activeSelf);
+
+            FightObj self = fight.m_arrMembers[0], enemy = fight.m_arrMembers[10];
+            Assert.Same(self, fight.LocalPlayerFighter);
+            Transform set = SceneMng.instance.m_fightPosSetRoot;
+            Assert.Equal(set.Find("fightpos_friend_1/fightpos_friend_1").position, self.m_cachedTransform.position);
+            Assert.Equal(set.Find("fightpos_enemy_1/fightpos_enemy_1").position, enemy.m_cachedTransform.position);
+            Assert.True(self.m_showMP);
+            Assert.False(enemy.m_showMP);
+
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+            Assert.InRange(fight.RemainReadyTime, 0f, FightMng.ReadyTimeLimit);
+
+            // Auto-fight: the checkbox turns it on; 1.5 s into the countdown the default skill goes to the first enemy.
+            Harness.Click(UIFight.instance, "AutoFight");
+            Assert.True(fight.m_autoFight);
+            Sent act = Receive(peer);
+            Assert.Equal(CommandCode.FightSelfAction, act.Command);
+            act.UInt();
+            Assert.Equal(1, act.Byte());
+            Assert.Equal(10, act.Byte());
+            Assert.Equal(AttackSkill, act.UShort());
+            Assert.True(act.AtEnd);
+            Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
+        }
+    }
+
+    [Fact]
+    public void Job32_UIFightEscapeSendsFightSelfActionAndTheShortcutsStopAtTheirHiddenHandlerName()
+    {
+        using (Peer peer = EnterScene())
+        {
+            // A potion usable in battle, two in the bag's first slot.
+            Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[Potion] = new ItemTemplate { Id = Potion, Icon = "potion", UsableInBattle = true };
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, Potion, 2));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
+
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+
+            // The potion got its shortcut; as for skills, its click handler's name is StringTable.GetString207 (blank).
+            ItemSlot slot = UIFight.instance.m_listItemShortcut[0];
+            Assert.Equal(Potion, slot.item.aaa);
+            Assert.Equal(2, slot.item.aag);
+            Harness.Click(UIFight.instance, "ItemList/Grid/ItemSlot");
+            Assert.Equal(Block.Action_Ready_Countdown, fight.CurFightStage);
+
+            // The learned attack got its shortcut; its click handler's name is StringTable.GetString372 (blank), so the click
+            // reaches nothing and no action is chosen.
+            SkillShortcut shortcut = UIFight.instance.m_listSkillShortcut[0];
+            Assert.Equal(AttackSkill, shortcut.skillID);
+            Assert.True(shortcut.consumeEnable);
+            Harness.FramesUntil(() => shortcut.icon.alpha == 1f);   // the shortcuts fade in while the action is being chosen
+            Harness.Click(UIFight.instance, "SkillList/Grid/SkillShortcut");
+            Assert.Equal(Block.Action_Ready_Countdown, fight.CurFightStage);
+
+            // Escape: skill 3 on oneself.
+            Harness.Click(UIFight.instance, "Escape");
+            Sent act = Receive(peer);
+            Assert.Equal(CommandCode.FightSelfAction, act.Command);
+            Assert.Equal(NetMng.instance.CurServerTime32, act.UInt(), 5u);
+            Assert.Equal(1, act.Byte());
+            Assert.Equal(0, act.Byte());
+            Assert.Equal(EscapeSkill, act.UShort());
+            Assert.True(act.AtEnd);
+            Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
+            Harness.FramesUntil(() => shortcut.icon.alpha == 0f);   // and fade out once it is chosen
+        }
+    }
+
+    static int BuffCount(FightObj fighter)
+    {
+        return ((ICollection)typeof(FightObj).GetField("m_listBuffEffect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fighter)).Count;
+    }
+
+    [Fact]
+    public void Job33_RoundReplaysReadyAndPreBuffThroughFightObjAndTheEndReturnsToTheScene()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            FightObj enemy = fight.m_arrMembers[10];
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+
+            // The enemy has chosen its action.
+            Assert.True(enemy.m_actionReadying);
+            peer.Reply(CommandCode.FightOtherAction, FightID, (byte)10);
+            Harness.FramesUntil(() => !enemy.m_actionReadying);
+
+            // The server's round: a poison on the enemy before the actions (HP 80 → 70, two rounds).
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.ServerOK, (ushort)2);
+            peer.Reply(CommandCode.FightRoundPreBuff, FightID, (byte)1, (byte)10, (byte)1, (byte)PoisonBuff, 70, 0, (byte)2);
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Launch);
+            Harness.FramesUntil(() => enemy.m_fightObjInfo.seed == 70u);
+            Assert.Equal(1, BuffCount(enemy));
+
+            // The fight is won: the round ends, then after the closing wait FightMng leaves the fight through SceneMng.
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
+            Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
+            Assert.Equal(Zone.Win_FirstTry, fight.CurFightResult);
+            Harness.FramesUntil(() => !fight.IsFighting, 600);
+            Assert.True(SceneMng.instance.m_normalRoot.gameObject.activeSelf);
+            Assert.Equal(SceneID, SceneMng.instance.m_curSceneID);
+            Assert.Equal(Block.None, fight.CurFightStage);
+            Assert.Null(fight.LocalPlayerFighter);
+            Harness.Frames(2);
+            Assert.True(enemy == null);
+        }
+    }
+
+    [Fact]
+    public void Job33_FightActLaunchesTheSourceFighterAndStopsAtTheHiddenHPBarPrefabs()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            FightObj self = fight.m_arrMembers[0], enemy = fight.m_arrMembers[10];
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+
+            // The local player's attack on the enemy: it costs 5 MP, the hit takes the enemy to 50 HP.
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.ServerOK, (ushort)2);
+            peer.Reply(CommandCode.FightOtherActionRslt, FightID, (byte)0, 100, 45, (byte)BattleAction.ActionKind.UseSkill, AttackSkill,
+                (byte)1, (byte)10, (byte)1, (byte)BattleAction.ResultFlag.None, 50, 0, (byte)0);
+            Harness.FramesUntil(() => self.m_curActionStage == Bank.BeginRound);
+            Assert.Equal(45u, self.m_fightObjInfo.offset);
+
+            // The hit is played by FightObj.Update, which first builds the HP and MP bars from prefabs named by
+            // StringTable.GetString1278/1279 (blank): it stops there every frame, so the action never reaches the enemy.
+            Harness.Frames(60);
+            Assert.Equal(Bank.BeginRound, self.m_curActionStage);
+            Assert.Equal(80u, enemy.m_fightObjInfo.seed);
+            Assert.Equal(Block.Action_Launch, fight.CurFightStage);
+        }
+    }
+
+    [Fact]
+    public void Rule_SkillWithoutATargetGoesToTheEnemySelectedAtTheCountdownStartAndOnlyOncePerRound()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0), Member(EnemyDbid + 1, 11, 80, 0));
+            FightMng fight = FightMng.instance;
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+            // The countdown start selects the first active enemy (physics picks never hit here, so the selection stays).
+            Assert.Same(fight.m_arrMembers[10], fight.CurSelectedFighter);
+
+            // What a skill click runs (UIFight.onClickSkillShortcut; the click's handler name is hidden): no target is given, so
+            // the selected fighter is taken, an enemy as the skill needs.
+            Assert.True(fight.useSkillToSelectedFighter(AttackSkill));
+            Sent act = Receive(peer);
+            Assert.Equal(CommandCode.FightSelfAction, act.Command);
+            act.UInt();
+            Assert.Equal(1, act.Byte());
+            Assert.Equal(10, act.Byte());
+            Assert.Equal(AttackSkill, act.UShort());
+
+            // The action of this round is chosen: a second one is refused and nothing is sent.
+            Assert.False(fight.useSkillToSelectedFighter(AttackSkill));
+            Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
+        }
+    }
+
+    [Fact]
+    public void Rule_TwoReadyTimeoutsInARowTurnAutoFightOn()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            for (int round = 1; round <= 2; round++)
+            {
+                // Nothing chosen in 10 s: the default skill goes to the first enemy.
+                Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+                Assert.False(fight.m_autoFight);
+                Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Self_OK, 700);
+                Sent act = Receive(peer);
+                Assert.Equal(CommandCode.FightSelfAction, act.Command);
+                act.UInt();
+                Assert.Equal(1, act.Byte());
+                Assert.Equal(10, act.Byte());
+                Assert.Equal(AttackSkill, act.UShort());
+                Assert.Equal(round, fight.m_readyTimeOutCount);
+                if (round == 1)
+                {
+                    // The server plays an empty round and opens the next one.
+                    peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.ServerOK, (ushort)1);
+                    peer.Reply(CommandCode.FightStage, FightID, (byte)1, (ushort)2);
+                }
+            }
+            Assert.True(fight.m_autoFight);
+            Assert.True(UIFight.instance.m_checkAutoFight.isChecked);
+        }
+    }
+}

@@ -1,0 +1,362 @@
+// Jobs 6-15: the login screen (UIMisc), opened as UIManager.callBackLoadLoginSceneDone opens it, against a loopback account server.
+using System;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+    // Opens UIMisc on a page as callBackLoadLoginSceneDone does; the account server setting points at the peer.
+    static UIMisc Open(UIMisc.PageTab tab, Peer peer = null, bool boot = true)
+    {
+        if (boot)
+        {
+            Harness.BootPastAccountStore();
+            // The start runs to returnLoginUI and the login scene, whose callback (StringTable.MJ, blank) would open UIMisc.
+            Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        }
+        if (peer != null)
+        {
+            NetMng.instance.m_strAccountServerHost = "127.0.0.1";
+            NetMng.instance.m_nAccountServerPort = peer.Port;
+        }
+        IBaseUI<UIMisc>.simpleShow(new object[] { tab });
+        Harness.Frames(1);
+        return UIMisc.instance;
+    }
+
+    // Characters typed into an input, as UICamera delivers them.
+    static void Type(UIMisc ui, string path, string text)
+    {
+        ui.transform.Find(path).gameObject.SendMessage("OnInput", text);
+    }
+
+    // The login page with no saved account opens the register panel; close it and type an account and password.
+    static UIMisc OpenLoginAndType(Peer peer, string account, string password)
+    {
+        UIMisc ui = Open(UIMisc.PageTab.Login, peer);
+        Assert.True(ui.m_accountMngPanel.activeSelf);
+        Harness.Click(ui, "Pages/Login/AccountMng/Cancel");
+        Type(ui, "Pages/Login/Group/Account", account);
+        Type(ui, "Pages/Login/Group/Password", password);
+        return ui;
+    }
+
+    // Login, authenticate and the server list, up to the server list page.
+    static UIMisc LoginToServerList(Peer peer, ushort gamePort)
+    {
+        UIMisc ui = OpenLoginAndType(peer, "player_1", "secret");
+        Harness.Click(ui, "Pages/Login/Group/Login");
+        peer.Accept();
+        Assert.Equal(CommandCode.REQ_AUTHENTICATE, peer.Receive().Command);
+        peer.Reply(CommandCode.Auth, (byte)0, "session-1", "player_1");
+        Assert.Equal(CommandCode.REQ_SERVER_LIST, peer.Receive().Command);
+        peer.Reply(CommandCode.SYN_SERVERINFO, (ushort)1, "Server A", "127.0.0.1", gamePort, (byte)0, 1);
+        Harness.FramesUntil(() => ui.m_curTab == UIMisc.PageTab.ServerList);
+        return ui;
+    }
+
+    [Fact]
+    public void Job6_ServerNoticeShowsTheNoticeAndOkGoesOnToLogin()
+    {
+        Harness.BootPastAccountStore();
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        NetMng.instance.m_strServerNotice = "maintenance at noon";
+        UIMisc ui = Open(UIMisc.PageTab.ServerNotice, null, false);
+        Assert.Equal(ui.gameObject, UIManager.CachedUIRoot);
+        Assert.Equal(UIMisc.PageTab.ServerNotice, ui.m_curTab);
+        Assert.Equal("maintenance at noon", ui.m_serverNoticeLabel.text);
+
+        Harness.Click(ui, "Pages/ServerNotice/OK");
+        Assert.Equal(UIMisc.PageTab.Login, ui.m_curTab);
+        Assert.True(ui.m_groupLogin.gameObject.activeSelf);
+        // The pages slide: the offset follows the login page.
+        Harness.Frames(120);
+        Assert.True(Vector3.Distance(ui.m_transOffset.localPosition, ui.m_transOffsetLogin.localPosition) < 1f);
+    }
+
+    [Fact]
+    public void Job7_LoginSendsAuthenticateAndTheServerListFillsTheList()
+    {
+        using (var peer = new Peer())
+        {
+            UIMisc ui = OpenLoginAndType(peer, "player_1", "secret");
+            Assert.Equal("player_1", ui.m_inputAccount.text);
+            Harness.Click(ui, "Pages/Login/Group/Login");
+            peer.Accept();
+
+            // REQ_AUTHENTICATE in the code's order: password, account, version.
+            Sent auth = peer.Receive();
+            Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
+            Assert.Equal("secret", auth.String());
+            Assert.Equal("player_1", auth.String());
+            Assert.Equal(GameTime.m_VersionNumber, auth.UShort());
+            Assert.True(auth.AtEnd);
+
+            peer.Reply(CommandCode.Auth, (byte)0, "session-1", "player_1");
+            Assert.Equal(CommandCode.REQ_SERVER_LIST, peer.Receive().Command);
+            Assert.Equal("session-1", NetMng.instance.m_sessionid);
+            Assert.Equal("player_1", NetMng.instance.m_account);
+            Assert.Equal("player_1", Singleton<AccountStore>.instance.history_helper[0].Account);
+
+            peer.Reply(CommandCode.SYN_SERVERINFO, (ushort)2, "Server A", "127.0.0.1", (ushort)7101, (byte)0, 1, "Server B", "127.0.0.1", (ushort)7102, (byte)0, 2);
+            Harness.FramesUntil(() => ui.m_curTab == UIMisc.PageTab.ServerList);
+            Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal(2, ui.m_serverGroup.getItemCount());
+            Assert.Equal("Server A", ui.m_serverGroup.getItemText(0));
+            Assert.Equal("Server B", ui.m_serverGroup.getItemText(1));
+            Assert.Equal(0, ui.m_serverGroup.getCurSelectIndex());
+        }
+    }
+
+    [Fact]
+    public void Job7_AnEmptyAccountSendsNothing()
+    {
+        using (var peer = new Peer())
+        {
+            UIMisc ui = OpenLoginAndType(peer, "", "secret");
+            Harness.Click(ui, "Pages/Login/Group/Login");
+            Harness.Frames(10);
+            Assert.False(NetMng.instance.m_tcpSession.IsConnected());
+            Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        }
+    }
+
+    [Fact]
+    public void Job8_PlatformLoginSendsThePlatformAccountFirst()
+    {
+        using (var peer = new Peer())
+        {
+            Harness.BootPastAccountStore();
+            Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+            PlatformMng.instance.m_isAccessPlatformLogin = true;
+            UIMisc ui = Open(UIMisc.PageTab.Login, peer, false);
+            // Platform mode: the account group is hidden and the platform's own login is asked for at once (m_loginShowType Always).
+            Assert.False(ui.m_groupLogin.gameObject.activeSelf);
+            Assert.False(ui.m_platformLoginInBtn.gameObject.activeSelf);
+
+            // The platform's answer: its account and password, then connectLoginServer (public; the platform SDK's callback is not in src).
+            PlatformMng.instance.m_loginAccount = "pf_account";
+            PlatformMng.instance.m_loginPassword = "pf_token";
+            ui.connectLoginServer();
+            peer.Accept();
+            Sent auth = peer.Receive();
+            Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
+            Assert.Equal("pf_account", auth.String());
+            Assert.Equal("pf_token", auth.String());
+            Assert.Equal(GameTime.m_VersionNumber, auth.UShort());
+        }
+    }
+
+    [Fact]
+    public void Job9_RegisterSendsAccountManageAndTheResultIsShown()
+    {
+        using (var peer = new Peer())
+        {
+            // No saved account: the login page opens on the register panel.
+            UIMisc ui = Open(UIMisc.PageTab.Login, peer);
+            Assert.True(ui.m_accountMngPanel.activeSelf);
+            Assert.Equal(0, ui.m_accountMngTab.getCurSelectIndex());
+            Type(ui, "Pages/Login/AccountMng/Input1", "new_player");
+            Type(ui, "Pages/Login/AccountMng/Input2", "pass123");
+            Type(ui, "Pages/Login/AccountMng/Input3", "me@example.com");
+            Harness.Click(ui, "Pages/Login/AccountMng/OK");
+            peer.Accept();
+
+            Sent req = peer.Receive();
+            Assert.Equal(CommandCode.REQ_ACCOUNT_MANAGE, req.Command);
+            Assert.Equal(0, req.Byte());
+            Assert.Equal("new_player", req.String());
+            Assert.Equal("pass123", req.String());
+            Assert.Equal("me@example.com", req.String());
+            Assert.Equal("", req.String());
+
+            peer.Reply(CommandCode.ACCOUNT_MANAGE, (byte)Tone.RET_REG_SUCC);
+            Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN && !NetMng.instance.m_tcpSession.IsConnected());
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal(ui.gameObject, UIMsgbox.instance.callbackObj);
+            // The box's callback name is LocalString "LABEL_UIMISC_LABEL39" (blank: the text table is not in the project),
+            // so OK does not reach callbaceAccountMngOK (fill in the new account and log in).
+            Assert.Equal("", UIMsgbox.instance.callbackFun);
+        }
+    }
+
+    [Fact]
+    public void Job9_ChangePasswordTabChecksTheLengthsFirst()
+    {
+        UIMisc ui = Open(UIMisc.PageTab.Login);
+        Harness.Click(ui, "Pages/Login/AccountMng/Tab/Item1");
+        Assert.Equal(1, ui.m_accountMngTab.getCurSelectIndex());
+        Type(ui, "Pages/Login/AccountMng/Input1", "abc");
+        Harness.Click(ui, "Pages/Login/AccountMng/OK");
+        // An account shorter than six characters: a tip, no connection.
+        Assert.False(NetMng.instance.m_tcpSession.IsConnected());
+        Assert.True(ui.m_accountMngPanel.activeSelf);
+    }
+
+    [Fact]
+    public void Job10_ReportBugNeedsTextThenSendsTheMailAndCloses()
+    {
+        UIMisc ui = Open(UIMisc.PageTab.Login);
+        Harness.Click(ui, "Pages/Login/ReportBugBtn");
+        Assert.True(ui.m_reportBugPanel.activeSelf);
+        Assert.False(ui.m_accountMngPanel.activeSelf);
+        Harness.Click(ui, "Pages/Login/ReportBug/OK");
+        Assert.True(ui.m_reportBugPanel.activeSelf);   // empty text: a tip only
+
+        Type(ui, "Pages/Login/ReportBug/Input", "stuck on the bridge");
+        var log = new System.IO.StringWriter();
+        var was = Console.Out;
+        Console.SetOut(log);
+        try { Harness.Click(ui, "Pages/Login/ReportBug/OK"); }
+        finally { Console.SetOut(was); }
+        Assert.False(ui.m_reportBugPanel.activeSelf);
+        Assert.Contains("stuck on the bridge", log.ToString());
+    }
+
+    [Fact]
+    public void Job11_ExitAsksToQuit()
+    {
+        UIMisc ui = Open(UIMisc.PageTab.Login);
+        Harness.Click(ui, "Pages/Login/Exit");
+        Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.Equal(Main.instance.gameObject, UIMsgbox.instance.callbackObj);
+        Assert.Equal("callBackQuit", UIMsgbox.instance.callbackFun);
+        Harness.Click(UIMsgbox.instance, "offset/Cancel");
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.False(PlayerLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void Job12_ChoosingAServerLogsInThereAndAsksForTheRoles()
+    {
+        using (var peer = new Peer())
+        using (var game = new Peer())
+        {
+            UIMisc ui = LoginToServerList(peer, (ushort)game.Port);
+            Harness.Click(ui, "Pages/ServerList/Servers/Grid/Item0");
+            Harness.Click(ui, "Pages/ServerList/Enter");
+            game.Accept();
+            Assert.Equal("Server A", NetMng.instance.m_curServerCfg.Name);
+
+            Sent login = game.Receive();
+            Assert.Equal(CommandCode.REQ_LOGIN_SERVER, login.Command);
+            Assert.Equal("player_1", login.String());
+            Assert.Equal("session-1", login.String());
+
+            game.Reply(CommandCode.LOGIN_SERVER_RESULT, (byte)0);
+            Sent roles = game.Receive();
+            Assert.Equal(CommandCode.REQ_ROLE_LIST, roles.Command);
+            Assert.True(roles.AtEnd);
+        }
+    }
+
+    // Up to the role list request on the game server.
+    static UIMisc LoginToRoleList(Peer peer, Peer game)
+    {
+        UIMisc ui = LoginToServerList(peer, (ushort)game.Port);
+        Harness.Click(ui, "Pages/ServerList/Enter");
+        game.Accept();
+        Assert.Equal(CommandCode.REQ_LOGIN_SERVER, game.Receive().Command);
+        game.Reply(CommandCode.LOGIN_SERVER_RESULT, (byte)0);
+        Assert.Equal(CommandCode.REQ_ROLE_LIST, game.Receive().Command);
+        return ui;
+    }
+
+    // One role of the role list packet: id, index, position, sex, partner element and stage, last update.
+    static object[] Role(int id, byte index)
+    {
+        return new object[] { id, index, (short)10, (short)0, (short)20, (byte)Pad.SEX_GIRL, (byte)Flags.MAGIC, (byte)Weight.STAGE_1, "2026-12-18" };
+    }
+
+    [Fact]
+    public void Job13_ARoleListEntersTheGameWithTheFirstRole()
+    {
+        using (var peer = new Peer())
+        using (var game = new Peer())
+        {
+            UIMisc ui = LoginToRoleList(peer, game);
+            var reply = new System.Collections.Generic.List<object> { (byte)1 };
+            reply.AddRange(Role(1001, 2));
+            game.Reply(CommandCode.SYN_ROLELIST, reply.ToArray());
+
+            Sent select = game.Receive();
+            Assert.Equal(CommandCode.REQ_SELECT_ROLE, select.Command);
+            Assert.Equal(2, select.Byte());
+            Assert.True(select.AtEnd);
+            // SceneMng.transScene(role.ZoneID, role): the role list carries no zone (ZoneID 0 keeps the current scene; the server's
+            // TransScn moves it), and the local player is spawned from the role. Its model stops at the role model bundle
+            // (WWWResourceMng.B/b), never loaded because the resource load's file names are hidden strings.
+            Harness.FramesUntil(() => UnityEngine.Object.FindObjectOfType(typeof(Player)) != null);
+            Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
+            Assert.Equal(Pad.SEX_GIRL, player.m_modelSex);
+            // AccountStore.save throws on its blank settings keys (hidden strings), so selectRole and hide() are not reached.
+            Assert.True(IBaseUI<UIMisc>.isSimpleShow());
+        }
+    }
+
+    // An empty role list: the create role page. Its models stop resetCreateRole (see Job14).
+    static UIMisc LoginToCreateRole(Peer peer, Peer game)
+    {
+        UIMisc ui = LoginToRoleList(peer, game);
+        game.Reply(CommandCode.SYN_ROLELIST, (byte)0);
+        Harness.FramesUntil(() => ui.m_curTab == UIMisc.PageTab.CreateRole);
+        return ui;
+    }
+
+    [Fact]
+    public void Job14_AnEmptyRoleListOpensCreateRoleAndANameLeadsToThePartner()
+    {
+        using (var peer = new Peer())
+        using (var game = new Peer())
+        {
+            UIMisc ui = LoginToCreateRole(peer, game);
+            // resetCreateRole stops at RoleEquipTable.CreateModel: the role model bundle (WWWResourceMng.B/b) is never loaded,
+            // because the resource load's file names are hidden strings. No sex is preselected.
+            Harness.Click(ui, "Pages/CreateRole/OK");
+            Assert.Equal(UIMisc.PageTab.CreateRole, ui.m_curTab);
+
+            // Picking the boy sets the sex (its model animation then stops on the missing model); an invalid name is refused.
+            Harness.Click(ui, "Pages/CreateRole/BoyFlag");
+            Type(ui, "Pages/CreateRole/Name", "Kai!");
+            Assert.Equal("Kai", ui.m_inputCreateName.text);   // the validator drops '!'
+            Harness.Click(ui, "Pages/CreateRole/OK");
+            Assert.Equal(UIMisc.PageTab.CreatePet, ui.m_curTab);
+        }
+    }
+
+    [Fact]
+    public void Job15_ChoosingThePartnerCreatesTheRoleAndAsksForTheListAgain()
+    {
+        using (var peer = new Peer())
+        using (var game = new Peer())
+        {
+            UIMisc ui = LoginToCreateRole(peer, game);
+            Harness.Click(ui, "Pages/CreateRole/GirlFlag");
+            Type(ui, "Pages/CreateRole/Name", "Mira");
+            Harness.Click(ui, "Pages/CreateRole/OK");
+            Assert.Equal(UIMisc.PageTab.CreatePet, ui.m_curTab);
+            Assert.Equal(0, ui.m_GroupAttr.getCurSelectIndex());
+
+            Harness.Click(ui, "Pages/CreatePet/Attrs/Item2");
+            Assert.Equal(2, ui.m_GroupAttr.getCurSelectIndex());
+            Harness.Click(ui, "Pages/CreatePet/OK");
+            Sent create = game.Receive();
+            Assert.Equal(CommandCode.REQ_CREATE_ROLE, create.Command);
+            Assert.Equal("Mira", create.String());
+            Assert.Equal((byte)Pad.SEX_GIRL, create.Byte());
+            Assert.Equal(3, create.Byte());
+            Assert.True(create.AtEnd);
+
+            game.Reply(CommandCode.CREATE_ROLE, (byte)0);
+            Assert.Equal(CommandCode.REQ_ROLE_LIST, game.Receive().Command);
+            var reply = new System.Collections.Generic.List<object> { (byte)1 };
+            reply.AddRange(Role(1002, 0));
+            game.Reply(CommandCode.SYN_ROLELIST, reply.ToArray());
+            Assert.Equal(CommandCode.REQ_SELECT_ROLE, game.Receive().Command);
+        }
+    }
+}

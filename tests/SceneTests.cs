@@ -1,0 +1,222 @@
+// Jobs 16-30: the scene, its HUD (UIScene, UIShare) and the world (other roles, NPCs, chat, quests, mail, guide, sound).
+using System;
+using System.Collections.Generic;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class SceneTests
+{
+	const ushort SceneId = 1;
+	static readonly PackedDbId LocalId = (PackedDbId)1001;
+
+	static RoleData MakeRole()
+	{
+		// As the role list gives it (id, index) with the name and stage the role's info carries.
+		RoleData role = new RoleData();
+		role.RoleId = LocalId;
+		role.index = 0;
+		role.m_name = "Hero";
+		role.amf.ako = Weight.STAGE_1;
+		return role;
+	}
+
+	/// <summary>Boot to the login scene and connect a peer; the scene's row is the one its table would hold (the table's file
+	/// name is a hidden string, so no table is read).</summary>
+	static Peer BootToLogin()
+	{
+		Harness.BootPastAccountStore();
+		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
+		// The VIP level table (hidden file name) as the table would give its first level: LoadVipLevels reads it.
+		Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
+		var peer = new Peer();
+		NetMng.instance.createConnect("127.0.0.1", peer.Port);
+		peer.Accept();
+		return peer;
+	}
+
+	/// <summary>
+	/// The scene as the jobs after the role selection see it. SceneMng.transScene(role) cannot build the local player: its base
+	/// model is loaded from the role bundle by a hidden name (StringTable.Ml) and no bundle is in the commit (Job24 shows the stop).
+	/// So the player object is made here as RoleEquipTable.BuildRole ends, without a model; then the server's TransScn brings the
+	/// scene in through SceneMng, which shows UIScene and UIShare.
+	/// </summary>
+	static Peer EnterScene()
+	{
+		Peer peer = BootToLogin();
+		RoleData role = MakeRole();
+		Player player = new GameObject(role.alp).AddComponent<Player>();
+		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+		player.updateRoleInfo(role);
+		SceneMng.instance.m_localPlayer = player;
+		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
+		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
+		return peer;
+	}
+
+	[Fact]
+	public void Job24_RoleSelectionStopsAtThePlayerModel()
+	{
+		using (Peer peer = BootToLogin())
+		{
+			// As UIMisc does after REQ_SELECT_ROLE: the role list carries no zone, so the player is made in the current scene.
+			RoleData role = MakeRole();
+			MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
+			Harness.Frames(3);
+			// RoleEquipTable.BuildRole → ModelLoader.CombineSkinnedModel: the role bundle is absent and the base model's name is the
+			// hidden StringTable.Ml, so the model (and the player) is not made and the HUD is not shown.
+			Assert.Null(SceneMng.instance.m_localPlayer);
+			Assert.False(IBaseUI<UIScene>.isSimpleShow());
+		}
+	}
+
+	[Fact]
+	public void Job24_TransScnLoadsTheSceneAndShowsUISceneAndUIShare()
+	{
+		using (Peer peer = EnterScene())
+		{
+			Assert.Equal(SceneId, SceneMng.instance.m_curSceneID);
+			Player player = SceneMng.instance.m_localPlayer;
+			Assert.NotNull(player);
+			Assert.Equal(LocalId, player.m_roleInfo.m_dbid);
+			Assert.Equal(new Vector3(10, 0, 20), player.m_cachedTransform.position);
+			Assert.True(IBaseUI<UIShare>.isSimpleShow());
+		}
+	}
+
+	static bool Shown<T>() where T : MonoBehaviour
+	{
+		return MonoSingleton<T>.instance != null && MonoSingleton<T>.instance.gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void Job16_MenuSwitchAndFeatureButtonsOpenTheirScreens()
+	{
+		using (Peer peer = EnterScene())
+		{
+			UIScene scene = UIScene.instance;
+			bool stretch = UIManager.instance.m_sceneBtnsStretch;
+			Harness.Click(scene, "MenuSwitch");
+			Assert.Equal(!stretch, UIManager.instance.m_sceneBtnsStretch);
+			Assert.Equal(!stretch, scene.m_groupChainBottom.m_stretch);
+
+			var buttons = new (string path, Func<bool> shown)[]
+			{
+				("ChainBottom/Bag", () => Shown<UIBag>() && Shown<UIRoleInfo>()),
+				("ChainBottom/Skill", () => Shown<UIRoleInfo>() && Shown<UIAttribute>()),
+				("ChainBottom/Mission", Shown<UIMission>),
+				("ChainBottom/Recruit", Shown<UIRecruit>),
+				("ChainBottom/System", Shown<UISystem>),
+				("ChainBottom/Forge", Shown<UICardForge>),
+				("ChainRight/Top", Shown<UITop>),
+				("ChainRight/Announcement", Shown<UIAnnouncement>),
+				("ChainRight/Social", Shown<UISocial>),
+				("ChainUp/Activity", Shown<UIActivityHelp>),
+				("ChainUp/Rewards", Shown<UIActivityHelp>),
+				("ChainUp/Ernie", Shown<UIErnie>),
+				("ChainRight/Exchange", Shown<UIExchange>),
+				("ChainUp/Store", Shown<UIStore>),
+				("SmallMap/Radar", Shown<UIWorldMap>),
+				("FirstReplenish", Shown<UIFirstReplenish>),
+			};
+			var failed = new List<string>();
+			foreach (var b in buttons)
+			{
+				Harness.Click(scene, b.path);
+				if (!b.shown()) failed.Add(b.path);
+			}
+			Assert.Empty(failed);
+		}
+	}
+
+	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot and no count): item id, locked, no bonuses,
+	/// durability, expiry, tier, three attributes.</summary>
+	static object[] WornItem()
+	{
+		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
+	}
+
+	static object[] Values(params object[] parts)
+	{
+		var list = new List<object>();
+		foreach (object p in parts)
+		{
+			if (p is object[] many) list.AddRange(many);
+			else list.Add(p);
+		}
+		return list.ToArray();
+	}
+
+	[Fact]
+	public void Job25_OtherRoleArrivesMovesIntoSightAndLeaves()
+	{
+		using (Peer peer = EnterScene())
+		{
+			const int otherId = 2002;
+			peer.Reply(CommandCode.Time, 100000);
+			// The player-count setting (UISystem's slider) at 0: other roles are shown as names only, without a model.
+			Singleton<SceneRoleManager>.Instance.maxFullRoles = 0;
+			// RoleWhInf: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.
+			peer.Reply(CommandCode.RoleDetailInfo, Values(otherId, "Other", (byte)SceneId, (byte)0, (byte)0,
+				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), 0, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleName((PackedDbId)otherId) == "Other");
+			Assert.Equal(12, Singleton<SceneRoleManager>.Instance.GetRoleLevel((PackedDbId)otherId));
+			// PetSimInf: id, vocation, camp, title, level, 6 worn items, mount, angel, power — the role's info is complete.
+			peer.Reply(CommandCode.RoleEquipInfo, Values(otherId, (byte)0, (byte)1, "", (byte)12,
+				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), (byte)0, (byte)0, 0));
+			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.HasRoleInfo((PackedDbId)otherId));
+
+			// RoleMov: id, team, x, y, z, flags, level — within sight of the player (at 10, 0, 20): the role is made.
+			peer.Reply(CommandCode.RolePosition, otherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)12);
+			RoleInfoSync entry = null;
+			Harness.FramesUntil(() => (entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)otherId, false)).Owner != null);
+			Role other = entry.Owner;
+			Assert.Equal(new Vector3(12, 0, 22), other.m_cachedTransform.position);
+			Assert.Equal(SceneMng.instance.m_normalRoot, other.m_cachedTransform.parent);
+
+			// RoleLevSc: the role's last update is set back so that the next visibility pass (AOIMng, every 0.5 s) releases it.
+			peer.Reply(CommandCode.RoleLeave, otherId);
+			Harness.FramesUntil(() => entry.Owner == null);
+			Assert.True(other == null);
+		}
+	}
+
+	[Fact]
+	public void Job27_ChatReceiveLandsInItsChannelAndTheChatWindowSendsWithACooldown()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// NtfChat: channel, sender id, name, level, receiver id, name, level, content.
+			peer.Reply(CommandCode.ChatReceive, (byte)ChatChannelText.ChatChannel.Common, 2002, "Other", (byte)12, 0, "", (byte)0, "hello");
+			ChatMng chat = Singleton<ChatMng>.Instance;
+			Harness.FramesUntil(() => chat.messages.Count > 0);
+			ChatMessage msg = chat.messages[chat.messages.Count - 1];
+			Assert.Equal(ChatChannelText.ChatChannel.Common, msg.channel);
+			Assert.Equal("hello", msg.content);
+			Assert.Equal("Other", msg.senderName);
+			Assert.Equal("Other", Singleton<SceneRoleManager>.Instance.GetRoleName((PackedDbId)2002));
+
+			// UIShare's simple chat opens the chat window; its send goes out as ChatSend(channel, target, text).
+			Harness.Click(UIShare.instance, "SimpleChat");
+			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+			UIChat.instance.m_input.text = "hi all";
+			Harness.Click(UIChat.instance, "offset/Send");
+			Sent sent = peer.Receive();
+			Assert.Equal(CommandCode.ChatSend, sent.Command);
+			Assert.Equal(0, sent.Byte());
+			Assert.Equal("", sent.String());
+			Assert.Equal("hi all", sent.String());
+			Assert.Equal("", UIChat.instance.m_input.text);
+
+			// Within the 5 s cooldown nothing is sent and the text stays.
+			UIChat.instance.m_input.text = "again";
+			Harness.Click(UIChat.instance, "offset/Send");
+			Assert.Equal("again", UIChat.instance.m_input.text);
+		}
+	}
+}

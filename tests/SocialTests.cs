@@ -1,0 +1,540 @@
+// Jobs 52-57: trade, answering requests, friends and blacklist, team, rankings, settings and log-out.
+using System;
+using System.IO;
+using System.Linq;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests
+{
+    const int SelfId = 0x10001;
+    const int PartnerId = 0x10002;
+
+    /// <summary>
+    /// Boots, lets the start run into the login scene (returnLoginUI clears the managers there) and connects to the peer. The
+    /// local player is then put in place as RoleEquipTable.BuildRole ends: SceneMng.transScene(role) cannot build it, since its
+    /// base model comes from the role bundle by a hidden name (StringTable.Ml) and no bundle is in the commit.
+    /// </summary>
+    static Peer EnterGame()
+    {
+        Harness.BootPastAccountStore();
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        Harness.Frames(2);
+        var peer = new Peer();
+        NetMng.instance.createConnect("127.0.0.1", peer.Port);
+        peer.Accept();
+        RoleData self = new RoleData { m_dbid = (PackedDbId)SelfId, m_name = "Self", m_lv = 30 };
+        Player player = new GameObject(self.alp).AddComponent<Player>();
+        player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+        player.updateRoleInfo(self);
+        SceneMng.instance.m_localPlayer = player;
+        SceneMng.instance.m_localPlayerActive = true;
+        Harness.Frames(1);
+        return peer;
+    }
+
+    /// <summary>
+    /// A second player 2 m away, registered with the scene's role manager as SpawnRole leaves it (model left out, as above).
+    /// </summary>
+    static Role SpawnPartner()
+    {
+        // The trade opens the bag, which reads the VIP row for its page count; the VIP table's file name is a hidden string, so
+        // its one row (VIP 0, 4 bag pages) is put in as a table would hold it.
+        Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
+        RoleData other = new RoleData { m_dbid = (PackedDbId)PartnerId, m_name = "Partner", m_lv = 28, Pos = new Vector3(2f, 0f, 0f) };
+        Role role = new GameObject(other.alp).AddComponent<Role>();
+        role.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+        role.m_cachedTransform.position = other.Pos;
+        role.updateRoleInfo(other);
+        RoleInfoSync entry = Singleton<SceneRoleManager>.instance.GetRoleEntry((PackedDbId)PartnerId, false);
+        entry.Data = other;
+        entry.Owner = role;
+        entry.needsRefresh = true;
+        return role;
+    }
+
+    /// <summary>An item as the server writes it for a trade slot (the Trade field mask leaves out the bag position).</summary>
+    static byte[] TradeItem(ushort templateId, ushort count)
+    {
+        var s = new MemoryStream();
+        var w = new BinaryWriter(s);
+        w.Write(templateId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u); w.Write(count); w.Write((byte)0);
+        w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
+        return s.ToArray();
+    }
+
+    /// <summary>A bag slot as the server writes it (BagSlot: the position first).</summary>
+    static byte[] BagItem(byte position, ushort templateId, ushort count)
+    {
+        var s = new MemoryStream();
+        s.WriteByte(position);
+        byte[] rest = TradeItem(templateId, count);
+        s.Write(rest, 0, rest.Length);
+        return s.ToArray();
+    }
+
+    static ItemSlot[] Slots(Component screen, string side)
+    {
+        return screen.transform.Find("offset/" + side + "/Items").GetComponentsInChildren<ItemSlot>(true);
+    }
+
+    /// <summary>Opening a screen on another player asks the server for that player's latest info (SceneRoleManager.GetRoleEntry).</summary>
+    static void AssertRoleInfoRequests(Peer peer, int dbid)
+    {
+        foreach (CommandCode code in new[] { CommandCode.RoleInfoRequest, CommandCode.RoleDetailRequest })
+        {
+            Sent s = peer.Receive();
+            Assert.Equal(code, s.Command);
+            Assert.Equal(dbid, s.Int());
+        }
+    }
+
+    static void AssertTradeNotify(Sent s, Slot what)
+    {
+        Assert.Equal(CommandCode.TradeNotify, s.Command);
+        Assert.Equal((byte)what, s.Byte());
+        Assert.Equal(SelfId, s.Int());
+        Assert.True(s.AtEnd);
+    }
+
+    [Fact]
+    public void Job52_TradePutItemPutMoneyLockAndConfirm()
+    {
+        using (Peer peer = EnterGame())
+        {
+            SpawnPartner();
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 50000u);
+            peer.Reply(CommandCode.BagSlot, BagItem(3, 1001, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetSlot(3) != null && Singleton<BagManager>.instance.Gold == 50000u);
+
+            // Nothing in src opens the trade (the server's "trade begins" push is handled by code the commit lacks): open it as that
+            // code would, with the partner's id.
+            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            UITrade trade = UITrade.instance;
+            AssertRoleInfoRequests(peer, PartnerId);
+            Assert.True(IBaseUI<UITrade>.isSimpleShow());
+
+            // The partner puts an item into trade slot 2 and offers money: TrdPtItm / TrdPtMny through NetMng to UITrade.
+            peer.Reply(CommandCode.TradePutItem, PartnerId, TradeItem(2002, 5), (byte)2);
+            ItemSlot[] other = Slots(trade, "Other");
+            Harness.FramesUntil(() => other[2].item != null);
+            Assert.Equal((ushort)2002, other[2].item.TemplateId);
+            Assert.Equal((byte)2, other[2].item.Position);
+            Assert.Equal(5, other[2].item.GetStackCount());
+            peer.Reply(CommandCode.TradePutMoney, PartnerId, 20304);
+            var otherMoney = typeof(UITrade).GetField("m_otherSideMoney", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Harness.FramesUntil(() => (uint)otherMoney.GetValue(trade) == 20304u);
+            // ... and takes it back (TrdPpItm), then puts it in again.
+            peer.Reply(CommandCode.TradePopItem, PartnerId, (byte)2);
+            Harness.FramesUntil(() => other[2].item == null);
+            peer.Reply(CommandCode.TradePutItem, PartnerId, TradeItem(2002, 5), (byte)2);
+            Harness.FramesUntil(() => other[2].item != null);
+
+            // Own money: the gold icon opens the count box (up to the 5 gold held); its OK callback name is a hidden string
+            // (StringTable 660), so OK sends nothing. The handler it names, given the box's answer, sends TradePutMoney.
+            Harness.Click(trade, "offset/Self/Gold");
+            Assert.True(IBaseUI<UIInputNum>.isSimpleShow());
+            Assert.Equal(5, UIInputNum.Options.maxVal);
+            Harness.Click(UIInputNum.instance, "offset/OK");
+            Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
+            trade.gameObject.SendMessage("onSetGoldOK", new object[] { null, 3 });
+            Sent money = peer.Receive();
+            Assert.Equal(CommandCode.TradePutMoney, money.Command);
+            Assert.Equal(30000u, money.UInt());
+            Assert.True(money.AtEnd);
+
+            // Own item: the bag hands the tapped item to its owner under a hidden name (FilterGroup.Broadcast, StringTable 205);
+            // delivered to the handler it names, a single item goes straight out as TradePutItem(bag slot, count, trade slot).
+            trade.gameObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.instance.GetSlot(3));
+            Sent put = peer.Receive();
+            Assert.Equal(CommandCode.TradePutItem, put.Command);
+            Assert.Equal((byte)3, put.Byte());
+            Assert.Equal((ushort)1, put.UShort());
+            Assert.Equal((byte)0, put.Byte());
+            Assert.True(put.AtEnd);
+            peer.Reply(CommandCode.TradePutItem, SelfId, TradeItem(1001, 1), (byte)0);
+            ItemSlot[] self = Slots(trade, "Self");
+            Harness.FramesUntil(() => self[0].item != null);
+            Assert.Equal((ushort)1001, self[0].item.TemplateId);
+
+            // Lock: TradeNotify(kLock, self); both locks come back and show.
+            Harness.Click(trade, "offset/Lock");
+            AssertTradeNotify(peer.Receive(), Slot.kLock);
+            peer.Reply(CommandCode.TradeNotify, SelfId, (byte)Slot.kLock);
+            peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kLock);
+            Harness.FramesUntil(() => trade.transform.Find("offset/Other/LockImg").gameObject.activeSelf);
+            Assert.True(trade.transform.Find("offset/Self/LockImg").gameObject.activeSelf);
+            // Locked: the gold icon no longer opens the count box.
+            Harness.Click(trade, "offset/Self/Gold");
+            Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
+
+            // Confirm: TradeNotify(kOk, self); when both sides' OK are back the trade closes (hide sends its cancel notice, as
+            // the code does) and the bag opens.
+            Harness.Click(trade, "offset/OK");
+            AssertTradeNotify(peer.Receive(), Slot.kOk);
+            peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kOk);
+            peer.Reply(CommandCode.TradeNotify, SelfId, (byte)Slot.kOk);
+            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            Assert.False(IBaseUI<UITrade>.isSimpleShow());
+            Assert.True(IBaseUI<UIBag>.isSimpleShow());
+        }
+    }
+
+    [Fact]
+    public void Job52_CloseCancelsAndThePartnersCancelClosesTheTrade()
+    {
+        using (Peer peer = EnterGame())
+        {
+            SpawnPartner();
+            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            AssertRoleInfoRequests(peer, PartnerId);
+            Harness.Click(UITrade.instance, "close");
+            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            Assert.False(IBaseUI<UITrade>.isSimpleShow());
+
+            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            Harness.Frames(1);
+            peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kCancel);
+            Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
+            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+        }
+    }
+
+    /// <summary>The rows the friend list shows, in order, as the dbids their taps carry.</summary>
+    static int[] SocialRows(UISocial social)
+    {
+        return social.transform.Find("offset/List").GetComponentsInChildren<NormalMenuItem>(true)
+            .Where(row => row.gameObject.activeSelf)
+            .OrderByDescending(row => row.cacheTrans.localPosition.y)
+            .Select(row => (int)(PackedDbId)row.callBackParam).ToArray();
+    }
+
+    static object[] SocialEntry(string name, int id, byte level, bool online)
+    {
+        return new object[] { name, id, (byte)1, level, (byte)0, (byte)(online ? 1 : 0), (byte)0 };
+    }
+
+    static object[] SocialList(Bucket list, params object[][] entries)
+    {
+        var values = new System.Collections.Generic.List<object> { (byte)list, (byte)entries.Length };
+        foreach (object[] e in entries) values.AddRange(e);
+        return values.ToArray();
+    }
+
+    static void AssertFriendOperation(Sent s, byte op, string name)
+    {
+        Assert.Equal(CommandCode.FRIEND_OPERATION, s.Command);
+        Assert.Equal(op, s.Byte());
+        Assert.Equal(name, s.String());
+        Assert.True(s.AtEnd);
+    }
+
+    [Fact]
+    public void Job54_FriendListBlacklistAndTheFriendOperations()
+    {
+        using (Peer peer = EnterGame())
+        {
+            // The social button toggles the screen; the friend tab asks for the list (FRIEND_LIST 0) and the QrySoc reply fills it,
+            // online players first, then by level.
+            IBaseUI<UISocial>.simpleToggleShowHide();
+            UISocial social = UISocial.instance;
+            Sent ask = peer.Receive();
+            Assert.Equal(CommandCode.FRIEND_LIST, ask.Command);
+            Assert.Equal((byte)0, ask.Byte());
+            Assert.True(ask.AtEnd);
+            peer.Reply(CommandCode.FRIEND_LIST, SocialList(Bucket.ALL, SocialEntry("Alice", 0x20001, 20, false), SocialEntry("Bob", 0x20002, 10, true), SocialEntry("Carl", 0x20003, 40, false)));
+            Harness.FramesUntil(() => SocialRows(social).Length == 3);
+            Assert.Equal(new[] { 0x20002, 0x20003, 0x20001 }, SocialRows(social));
+            Assert.Equal("Carl", Singleton<SceneRoleManager>.instance.GetRoleName((PackedDbId)0x20003));
+
+            // The blacklist tab asks for its list (FRIEND_LIST 1); the reply shows it.
+            Harness.Click(social, "offset/Tabs/Blacklist");
+            ask = peer.Receive();
+            Assert.Equal(CommandCode.FRIEND_LIST, ask.Command);
+            Assert.Equal((byte)1, ask.Byte());
+            peer.Reply(CommandCode.FRIEND_LIST, SocialList(Bucket.BLACK_LIST, SocialEntry("Dave", 0x20004, 15, true)));
+            Harness.FramesUntil(() => SocialRows(social).Length == 1);
+            Assert.Equal(0x20004, SocialRows(social)[0]);
+
+            // A row's tap (StringTable fL) and the menu options that lead to SocialMng (fM, fa, Fz, fm) are hidden names: the
+            // operations are reached here through SocialMng's own entry points. Add a friend: FRIEND_OPERATION(0, name).
+            SocialMng.instance.onAddFriendRequest("Erin");
+            AssertFriendOperation(peer.Receive(), 0, "Erin");
+            // Remove a friend asks first; the box's callback name is hidden (StringTable 1213), so OK sends nothing, and the
+            // handler it names, given the box's answer, sends FRIEND_OPERATION(1, name).
+            SocialMng.instance.onRemoveFriendRequest("Alice");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            SocialMng.instance.gameObject.SendMessage("callbackRequestRemoveFriend", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Alice" });
+            AssertFriendOperation(peer.Receive(), 1, "Alice");
+            // Blacklist asks first too (callback name hidden, StringTable 1215): FRIEND_OPERATION(2, name).
+            SocialMng.instance.onAddBacklistRequest("Bob");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            SocialMng.instance.gameObject.SendMessage("callbackRequestAddBacklist", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Bob" });
+            AssertFriendOperation(peer.Receive(), 2, "Bob");
+            // Take off the blacklist: FRIEND_OPERATION(3, name).
+            SocialMng.instance.onRemoveBacklistRequest("Dave");
+            AssertFriendOperation(peer.Receive(), 3, "Dave");
+
+            // The server's Soc notice (FRIEND_NOTIFY) moves Bob to the blacklist, and the shown list follows.
+            peer.Reply(CommandCode.FRIEND_NOTIFY, new object[] { (byte)Unit.ADDED_BLACK_LIST }.Concat(SocialEntry("Bob", 0x20002, 10, true)).ToArray());
+            Harness.FramesUntil(() => SocialRows(social).Length == 2);
+            Assert.Equal(new[] { 0x20004, 0x20002 }, SocialRows(social));
+            Assert.False(SocialMng.instance.isFriendByDbid((PackedDbId)0x20002));
+        }
+    }
+
+    static int[] TeamPlaces(UITeam team)
+    {
+        return Enumerable.Range(0, 5).Select(i => (int)team.transform.Find("offset/Members/Member" + i).GetComponent<TeamPetViewItem>().memberDbid).ToArray();
+    }
+
+    [Fact]
+    public void Job55_TeamMembersShowAndTheLeadersAutoRemoveOptionSendsTheDisbandCommand()
+    {
+        using (Peer peer = EnterGame())
+        {
+            SpawnPartner();
+            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
+            // The server's QryTeamMb (leader first) reaches TeamMng through NetMng.
+            peer.Reply(CommandCode.QryTeamMb, (byte)2, SelfId, (byte)0, PartnerId, (byte)0);
+            Harness.FramesUntil(() => TeamMng.instance.CurTeamMemberCount == 2);
+            Assert.Equal((PackedDbId)SelfId, TeamMng.instance.m_teamInfo.leaderDbid);
+            // The leader's "remove members who go offline" option is on, as AccountStore would have loaded it (its file name is a
+            // hidden string, StringTable 111, so nothing is loaded here).
+            Singleton<AccountStore>.instance.leaveAutoDelMember = true;
+
+            // The team button toggles the panel: the members take their places (the partner's latest info is asked for), and the
+            // option box, reporting its state when it starts, sends SUB_CMD_TEAM_DISBAND(1, 0) for the leader and shows its notice.
+            IBaseUI<UITeam>.simpleToggleShowHide();
+            UITeam team = UITeam.instance;
+            Assert.Equal(new[] { SelfId, PartnerId, 0, 0, 0 }, TeamPlaces(team));
+            AssertRoleInfoRequests(peer, PartnerId);
+            Sent disband = peer.Receive();
+            Assert.Equal(CommandCode.SUB_CMD_TEAM_DISBAND, disband.Command);
+            Assert.Equal((byte)1, disband.Byte());
+            Assert.Equal(0, disband.Int());
+            Assert.True(disband.AtEnd);
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+
+            // A member's tap opens the member menu (whisper, friend, blacklist, view: the local role is no leader in its own role
+            // data, so kick and hand-over are not offered); the options' function names are hidden strings (565-575).
+            Harness.Click(team, "offset/Members/Member1");
+            Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
+            Assert.Equal(4, UIPopMenu.instance.transform.Find("offset/Options").GetComponentsInChildren<UIButtonMessage>(false).Length);
+            Harness.Click(UIPopMenu.instance, "close");
+
+            // Turning the option off stores it, then AccountStore's save throws on its blank settings keys (hidden strings).
+            Harness.Click(team, "offset/LeaveAuto");
+            Assert.False(Singleton<AccountStore>.instance.leaveAutoDelMember);
+
+            // An empty member list is leaving the team: LEAVE_TEAM empties the places.
+            peer.Reply(CommandCode.QryTeamMb, (byte)0);
+            Harness.FramesUntil(() => TeamPlaces(team)[1] == 0);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0 }, TeamPlaces(team));
+        }
+    }
+
+    static object[] TopEntryValues(string name, int id, byte level, uint power)
+    {
+        return new object[] { name, id, (byte)1, (byte)1, level, (ushort)0, (int)power, (byte)0 };
+    }
+
+    static void AssertTopRequests(Peer peer, byte board, Range2 type, byte first, byte last)
+    {
+        Sent t = peer.Receive();
+        Assert.Equal(CommandCode.t, t.Command);
+        Assert.Equal(board, t.Byte());
+        Assert.Equal((byte)0, t.Byte());
+        Assert.True(t.AtEnd);
+        Sent h = peer.Receive();
+        Assert.Equal(CommandCode.H, h.Command);
+        Assert.Equal((byte)type, h.Byte());
+        Assert.Equal(first, h.Byte());
+        Assert.Equal(last, h.Byte());
+        Assert.True(h.AtEnd);
+    }
+
+    [Fact]
+    public void Job56_RankingPagesAreAskedForAndTheRepliesFillTheBoard()
+    {
+        using (Peer peer = EnterGame())
+        {
+            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
+            // The rankings button toggles the screen on the level board, page 0: EquipRecord asks for the board (t 4) and the
+            // page's ranks 1-6 (H).
+            IBaseUI<UITop>.simpleToggleShowHide();
+            UITop top = UITop.instance;
+            AssertTopRequests(peer, 4, Range2.LEVEL, 1, 6);
+            Assert.True(top.transform.Find("offset/LoadWait").gameObject.activeSelf);
+
+            // The QryTop reply (board, first rank, entries) fills the page; the board redraws on UPDATE_TOP.
+            var reply = new System.Collections.Generic.List<object> { (byte)Range2.LEVEL, (byte)1, (byte)2 };
+            reply.AddRange(TopEntryValues("First", 0x30001, 60, 9000));
+            reply.AddRange(TopEntryValues("Second", 0x30002, 55, 8000));
+            peer.Reply(CommandCode.QryTop, reply.ToArray());
+            Harness.FramesUntil(() => !top.transform.Find("offset/LoadWait").gameObject.activeSelf);
+            TopPetViewItem[] places = Enumerable.Range(0, 6).Select(i => top.transform.Find("offset/Members/Member" + i).GetComponent<TopPetViewItem>()).ToArray();
+            Assert.Equal(new[] { true, true, false, false, false, false }, places.Select(p => p.gameObject.activeSelf).ToArray());
+            Assert.Equal("First", places[0].memberInfo.roleName);
+            Assert.Equal((PackedDbId)0x30002, places[1].memberInfo.dbid);
+
+            // A ranked player's tap opens the player menu (whisper, friend, blacklist, view; their function names are hidden).
+            Harness.Click(top, "offset/Members/Member0");
+            Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
+            Assert.Equal("First", UIPopMenu.instance.titleText);
+            Harness.Click(UIPopMenu.instance, "close");
+
+            // Another tab asks for its own board: coin is t 5, H(1, 1, 6).
+            Harness.Click(top, "offset/Tabs/Coin");
+            AssertTopRequests(peer, 5, Range2.COIN, 1, 6);
+            Assert.True(top.transform.Find("offset/Groups/Coin").gameObject.activeSelf);
+            Assert.False(top.transform.Find("offset/Groups/Level").gameObject.activeSelf);
+
+            // The Top notice carries one's own place on a board (F: the level board); QryBtl replaces the challenge records.
+            peer.Reply(CommandCode.Top, (byte)Level.F, 7);
+            peer.Reply(CommandCode.QryBtl, (byte)1, 0x30001, "First", (byte)1, SelfId, "Self", (byte)0, (byte)60, 1000);
+            Harness.FramesUntil(() => Singleton<EquipRecord>.instance.PowerRecords.Count == 1);
+            Assert.Equal(7, Singleton<EquipRecord>.instance.m_levelPlayerCount);
+            Assert.Equal("First", Singleton<EquipRecord>.instance.PowerRecords[0].attackedName);
+        }
+    }
+
+    static bool Checked(UISystem system, string path)
+    {
+        return system.transform.Find("offset/" + path).GetComponent<UICheckbox>().isChecked;
+    }
+
+    [Fact]
+    public void Job57_SettingsChangeAndReadBackAndLogOutReturnsToTheLogin()
+    {
+        using (Peer peer = EnterGame())
+        {
+            // The system button toggles the settings screen; each box reports to UISystem, which sets AccountStore's settings.
+            IBaseUI<UISystem>.simpleToggleShowHide();
+            UISystem system = UISystem.instance;
+            Harness.Frames(1);
+            Assert.True(Checked(system, "ShowRoleName"));
+            Assert.True(Checked(system, "Camera/Free"));
+            Harness.Click(system, "offset/ShowRoleName");
+            Harness.Click(system, "offset/BG");
+            Harness.Click(system, "offset/Camera/Pitch45");
+            Harness.Click(system, "offset/Quality/Low");
+            Harness.Click(system, "offset/LessPowerMode");
+            system.m_roleShowCount.sliderValue = 1f;  // the slider dragged to its end
+            Assert.False(Singleton<SceneRoleManager>.instance.ShowRoleName);
+            Assert.False(AudioMng.instance.m_enableBG);
+            Assert.Equal(45, SceneMng.instance.m_cameraPitchSetting);
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.Equal(0.6f, SceneMng.instance.m_cameraDisScale);
+            Assert.True(Singleton<AccountStore>.instance.tg);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal(SceneRoleManager.MidRoleLimit, Singleton<SceneRoleManager>.instance.maxFullRoles);
+            Assert.Equal("30", system.m_roleShowCountLabel.text);
+
+            // Closing saves through AccountStore.B: the screen hides, then the save throws on its first repeated blank key (the
+            // settings keys are hidden strings), so no file is written.
+            Harness.Click(system, "close");
+            Assert.False(IBaseUI<UISystem>.isSimpleShow());
+
+            // Opened again, the screen reads the settings back.
+            IBaseUI<UISystem>.simpleToggleShowHide();
+            Assert.False(Checked(system, "ShowRoleName"));
+            Assert.True(Checked(system, "ShowRolePet"));
+            Assert.False(Checked(system, "BG"));
+            Assert.False(Checked(system, "Camera/Free"));
+            Assert.True(Checked(system, "Camera/Pitch45"));
+            Assert.True(Checked(system, "Quality/Low"));
+            Assert.False(Checked(system, "Quality/High"));
+            Assert.True(Checked(system, "LessPowerMode"));
+            Assert.Equal(1f, system.m_roleShowCount.sliderValue);
+
+            // Log out: PlatformMng.LoginOut → UIManager.returnLoginUI closes the connection, clears the managers (the local player
+            // goes) and asks SceneMng for the login scene; its callback name (StringTable.MJ) is blank, so UIMisc is not shown.
+            Harness.Click(system, "offset/ReturnLogin");
+            Harness.Frames(2);
+            Assert.False(NetMng.instance.m_tcpSession.IsConnected());
+            Assert.True(SceneMng.instance.m_localPlayer == null);
+            Assert.Equal(SceneMng.LoginSceneID, SceneMng.instance.m_curSceneID);
+            Assert.False(IBaseUI<UIMisc>.isSimpleShow());
+            QualitySettings.SetQualityLevel(2);  // the stand-in's starting level, for the tests after this one
+        }
+    }
+
+    /// <summary>
+    /// Taps a notice icon of the HUD and answers its box. Every box's callback name is a hidden string (StringTable FR, FS, Ft,
+    /// Fu), so OK sends nothing; the handler it names then gets the box's answer as UIMsgbox would hand it on.
+    /// </summary>
+    static void Answer(string notice, string handler, bool ok, object expectedParam)
+    {
+        UIShare share = UIShare.instance;
+        Harness.Frames(1);
+        Assert.True(share.transform.Find("Notices/" + notice).gameObject.activeSelf);
+        Harness.Click(share, "Notices/" + notice);
+        Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.Equal(expectedParam, UIMsgbox.instance.callbackParam);
+        Assert.Equal(string.Empty, UIMsgbox.instance.callbackFun);
+        Harness.Click(UIMsgbox.instance, ok ? "offset/OK" : "offset/Cancel");
+        share.gameObject.SendMessage(handler, new UIMsgbox.MsgboxResult { bOK = ok, callBackParam = expectedParam });
+    }
+
+    [Fact]
+    public void Job53_AnswerATeamRequestAnInvitationATradeRequestAndAPKChallenge()
+    {
+        using (Peer peer = EnterGame())
+        {
+            SpawnPartner();
+            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
+
+            // NtfTeam (team id, player, kind) reaches TeamMng through NetMng; its queue lights the team notice. A join request is
+            // answered with TeamResponseJoin(player, 0 = accept).
+            peer.Reply(CommandCode.NtfTeam, (ushort)7, PartnerId, (byte)Spread.Request);
+            Harness.FramesUntil(() => TeamMng.instance.getTeamMsgCount() == 1);
+            Answer("TeamMsg", "onRequestJoinRet", true, (PackedDbId)PartnerId);
+            AssertRoleInfoRequests(peer, PartnerId);
+            Sent join = peer.Receive();
+            Assert.Equal(CommandCode.TeamResponseJoin, join.Command);
+            Assert.Equal(PartnerId, join.Int());
+            Assert.Equal((byte)0, join.Byte());
+            Assert.True(join.AtEnd);
+
+            // An invitation is answered with TeamResponseInvitation(team id, 1 = refuse).
+            peer.Reply(CommandCode.NtfTeam, (ushort)7, PartnerId, (byte)Spread.Invite);
+            Harness.FramesUntil(() => TeamMng.instance.getTeamMsgCount() == 1);
+            Answer("TeamMsg", "onInviteJoinRet", false, (ushort)7);
+            Sent invite = peer.Receive();
+            Assert.Equal(CommandCode.TeamResponseInvitation, invite.Command);
+            Assert.Equal((ushort)7, invite.UShort());
+            Assert.Equal((byte)1, invite.Byte());
+            Assert.True(invite.AtEnd);
+
+            // The trade and PK requests come in pushes that no class of the commit takes in (UIShare's m_tradeMsg and m_pkMsg are
+            // filled by the missing code): they are put there as that code would. Accepting a trade: TradeRequest(2, player).
+            UIShare.instance.m_tradeMsg = new KeyInfoPair { DbId = (PackedDbId)PartnerId };
+            Answer("TradeMsg", "onRequestTradeRet", true, (PackedDbId)PartnerId);
+            Sent trade = peer.Receive();
+            Assert.Equal(CommandCode.TradeRequest, trade.Command);
+            Assert.Equal((byte)2, trade.Byte());
+            Assert.Equal(PartnerId, trade.Int());
+            Assert.True(trade.AtEnd);
+
+            // Refusing a PK challenge: PKRequest(1, player).
+            UIShare.instance.m_pkMsg = new RoleHandle { RoleId = (PackedDbId)PartnerId };
+            Answer("PKMsg", "onRequestPKRet", false, (PackedDbId)PartnerId);
+            Sent pk = peer.Receive();
+            Assert.Equal(CommandCode.PKRequest, pk.Command);
+            Assert.Equal((byte)1, pk.Byte());
+            Assert.Equal(PartnerId, pk.Int());
+            Assert.True(pk.AtEnd);
+            Harness.Frames(1);
+            Assert.False(UIShare.instance.transform.Find("Notices/PKMsg").gameObject.activeSelf);
+        }
+    }
+}
