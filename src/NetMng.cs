@@ -86,7 +86,7 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
         }
         else
         {
-            PacketDispatcher.HandlePacket(packet, out body); System.Console.WriteLine("DBGPKT " + (CommandCode)packet.Header.Second + " " + (body == null ? "null" : body.Length.ToString()));
+            PacketDispatcher.HandlePacket(packet, out body);
             if (body == null)
                 return;
         }
@@ -102,7 +102,7 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
             }
             catch (Exception e)
             {
-                Log.LogWarning(Rate.INFO, e); System.Console.WriteLine("DBGNET " + e);
+                Log.LogWarning(Rate.INFO, e);
             }
         }
     }

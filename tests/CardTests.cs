@@ -90,11 +90,12 @@ public class CardTests
 	/// <summary>The next packet of this command (other traffic of the scene, if any, is passed over).</summary>
 	static Sent ReceiveCommand(Peer peer, CommandCode command)
 	{
-		for (;;)
+		for (int i = 0; i < 50; i++)
 		{
 			Sent sent = peer.Receive();
 			if (sent.Command == command) return sent;
 		}
+		throw new Xunit.Sdk.XunitException("no " + command + " among the next 50 packets");
 	}
 
 	/// <summary>The bag from UIScene's bag button, then the bag's forging button: UICardForge opens with the bag locked to it.</summary>

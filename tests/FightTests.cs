@@ -302,4 +302,20 @@ public class FightTests
             Assert.True(UIFight.instance.m_checkAutoFight.isChecked);
         }
     }
+
+    [Fact]
+    public void Job32_SocialAndStoreButtonsToggleTheirScreensBesideTheFight()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            Harness.Click(UIFight.instance, "LeftBottom/Social");
+            Assert.True(IBaseUI<UISocial>.isSimpleShow());
+            Harness.Click(UIFight.instance, "LeftBottom/Social");
+            Assert.False(IBaseUI<UISocial>.isSimpleShow());
+            Harness.Click(UIFight.instance, "LeftBottom/Store");
+            Assert.True(IBaseUI<UIStore>.isSimpleShow());
+            Assert.True(FightMng.instance.IsFighting);
+        }
+    }
 }

@@ -86,6 +86,12 @@ public class SceneTests
 			Assert.Equal(LocalId, player.m_roleInfo.m_dbid);
 			Assert.Equal(new Vector3(10, 0, 20), player.m_cachedTransform.position);
 			Assert.True(IBaseUI<UIShare>.isSimpleShow());
+			// The player keeps the server told of its position: C2GS_RQST_CACHE_MOVE(server time, x, y, z).
+			Sent move = ReceiveCommand(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
+			move.UInt();
+			Assert.Equal(10f, move.Float());
+			Assert.Equal(0f, move.Float());
+			Assert.Equal(20f, move.Float());
 		}
 	}
 
@@ -141,6 +147,17 @@ public class SceneTests
 		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
 	}
 
+	/// <summary>The next packet of this command (the client also asks for the info of roles it hears of: those are skipped).</summary>
+	static Sent ReceiveCommand(Peer peer, CommandCode command)
+	{
+		for (int i = 0; i < 5000; i++)
+		{
+			Sent sent = peer.Receive();
+			if (sent.Command == command) return sent;
+		}
+		throw new Xunit.Sdk.XunitException("no " + command + " from the client");
+	}
+
 	static object[] Values(params object[] parts)
 	{
 		var list = new List<object>();
@@ -192,7 +209,7 @@ public class SceneTests
 		using (Peer peer = EnterScene())
 		{
 			// NtfChat: channel, sender id, name, level, receiver id, name, level, content.
-			peer.Reply(CommandCode.ChatReceive, (byte)ChatChannelText.ChatChannel.Common, 2002, "Other", (byte)12, 0, "", (byte)0, "hello");
+			peer.Reply(CommandCode.ChatReceive, (byte)ChatChannelText.ChatChannel.Common, 2002, "Other", (byte)3, 0, "", (byte)0, "hello");
 			ChatMng chat = Singleton<ChatMng>.Instance;
 			Harness.FramesUntil(() => chat.messages.Count > 0);
 			ChatMessage msg = chat.messages[chat.messages.Count - 1];
@@ -204,10 +221,11 @@ public class SceneTests
 			// UIShare's simple chat opens the chat window; its send goes out as ChatSend(channel, target, text).
 			Harness.Click(UIShare.instance, "SimpleChat");
 			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+			// A first send within 5 s of the start is held back by the same cooldown: let the clock pass it.
+			Harness.FramesUntil(() => GameTime.realTime > ChatMng.SendCooldownSeconds, 1000);
 			UIChat.instance.m_input.text = "hi all";
 			Harness.Click(UIChat.instance, "offset/Send");
-			Sent sent = peer.Receive();
-			Assert.Equal(CommandCode.ChatSend, sent.Command);
+			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
 			Assert.Equal(0, sent.Byte());
 			Assert.Equal("", sent.String());
 			Assert.Equal("hi all", sent.String());
@@ -217,6 +235,134 @@ public class SceneTests
 			UIChat.instance.m_input.text = "again";
 			Harness.Click(UIChat.instance, "offset/Send");
 			Assert.Equal("again", UIChat.instance.m_input.text);
+		}
+	}
+
+	[Fact]
+	public void Job26_DynamicRefreshCreatesMovesAndRemovesAnNpc()
+	{
+		using (Peer peer = EnterScene())
+		{
+			const ushort npcId = 500;
+			// The NPC's row as the NPC table would hold it (its file name is hidden): placed by the server, not by the table.
+			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[npcId] = new MissionTemplate { Id = npcId, Name = "Guard", SpawnMode = 1 };
+			SceneNpcManager npcs = Singleton<SceneNpcManager>.Instance;
+			Assert.Null(npcs.GetNpc(npcId));
+
+			// DynamicRefresh: npc id, state, scene, x, y, z.
+			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)Tap.Walk, (byte)SceneId, (short)40, (short)0, (short)50);
+			Harness.FramesUntil(() => npcs.GetNpc(npcId) != null);
+			NpcEntry npc = npcs.GetNpc(npcId);
+			Assert.Equal(new Vector3(40, 0, 50), npc.SpawnData.Position);
+			Assert.Equal(Tap.Walk, npc.SpawnData.State);
+
+			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)Tap.Run, (byte)SceneId, (short)45, (short)0, (short)55);
+			Harness.FramesUntil(() => npc.SpawnData.Position.x == 45);
+			Assert.Equal(new Vector3(45, 0, 55), npc.SpawnData.Position);
+			Assert.Equal(Tap.Run, npc.SpawnData.State);
+			Assert.Same(npc, npcs.GetNpc(npcId));
+
+			// State 0 (or another scene) removes it.
+			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)0, (byte)SceneId, (short)45, (short)0, (short)55);
+			Harness.FramesUntil(() => npcs.GetNpc(npcId) == null);
+		}
+	}
+
+	[Fact]
+	public void Job18_QuestRepliesUpdateTheTraceAndItsActionOpensTheTargetThenSubmits()
+	{
+		using (Peer peer = EnterScene())
+		{
+			const ushort questId = 10;
+			// The quest's row as the quest table would hold it (hidden file name): a main quest whose target is the bag, count 1,
+			// with no hand-in NPC (so it is submitted from the trace).
+			Singleton<TableLoader>.Instance.GetTable<MissionConfig>()[questId] = new MissionConfig
+				{ Id = questId, Name = "Q10", Target = Bit.A, Kind = Tile.C, Priority = 1, Description = "open the bag" };
+			UIScene scene = UIScene.instance;
+			Assert.False(scene.m_mainMissionGroup.activeSelf);
+
+			// QryTask: no entrusted quests, one accepted quest with its progress.
+			peer.Reply(CommandCode.QryTask, (byte)0, (byte)1, questId, (ushort)0);
+			Harness.FramesUntil(() => scene.m_mainMissionGroup.activeSelf);
+			Assert.Equal(Ring.B, Singleton<MissionManager>.Instance.GetMissionState(questId));
+			Assert.Equal("open the bag", scene.m_mainMissionTraceDesc.text);
+			Assert.Equal("ic_task_fighttask_normal", scene.m_mainMissionTraceBtn.normalSprite);
+
+			// Tracing it runs its action: this quest's target is the bag.
+			Harness.Click(scene, "MainMission/Trace");
+			Assert.True(IBaseUI<UIBag>.isSimpleShow());
+
+			// RefsgTask: the progress reaches the count, the quest is ready to hand in.
+			peer.Reply(CommandCode.RefsgTask, questId, (ushort)1);
+			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(questId) == Ring.b);
+			Assert.Equal("ic_task_delivertask_normal", scene.m_mainMissionTraceBtn.normalSprite);
+			Harness.Click(scene, "MainMission/Trace");
+			Sent sent = ReceiveCommand(peer, (CommandCode)34);
+			Assert.Equal(questId, sent.UShort());
+			Assert.Equal(2, sent.Byte());
+
+			// HdlTask: the server's operation 3 (removed once handed in) drops it and the trace hides.
+			peer.Reply(CommandCode.HdlTask, questId, (byte)Span.E);
+			Harness.FramesUntil(() => !scene.m_mainMissionGroup.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void Job28_MailListAndUnreadCountFollowTheMailReplies()
+	{
+		using (Peer peer = EnterScene())
+		{
+			MailManager mail = Singleton<MailManager>.Instance;
+			UIScene scene = UIScene.instance;
+			Assert.False(scene.m_mailNotReadCount.activeSelf);
+
+			// QryMailInf: the unread count alone, before the list is asked for.
+			peer.Reply(CommandCode.QryMailInf, (byte)2);
+			Harness.FramesUntil(() => scene.m_mailNotReadCount.activeSelf);
+			Assert.Equal("2", scene.m_mailNotReadCountLabel.text);
+
+			// Reading the list asks for it once (bB); QryMail: count × (id, sender, title, time, status, gold, gems, attachments).
+			Assert.Null(mail.GetMailAt(0));
+			Assert.Equal(CommandCode.bB, ReceiveCommand(peer, CommandCode.bB).Command);
+			peer.Reply(CommandCode.QryMail, (byte)2,
+				7u, "GM", "welcome", 0u, (byte)Lane.A, 100u, 0u, (byte)0,
+				8u, "GM", "gift", 0u, (byte)Lane.B, 0u, 0u, (byte)0);
+			Harness.FramesUntil(() => mail.GetMailCount() == 2);
+			Assert.Equal("welcome", mail.GetMailAt(0).Title);
+			Assert.Equal(1, mail.UnreadMailCount());
+			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
+
+			// HdlMail: mail 7 deleted.
+			peer.Reply(CommandCode.HdlMail, 7u, (byte)Lane.C);
+			Harness.FramesUntil(() => mail.GetMailCount() == 1);
+			Assert.False(scene.m_mailNotReadCount.activeSelf);
+
+			// RefshMail: a new mail arrives at the top, unread.
+			peer.Reply(CommandCode.RefshMail, 9u, "GM", "news", 0u, (byte)Lane.A, 0u, 0u, (byte)0);
+			Harness.FramesUntil(() => mail.GetMailCount() == 2);
+			Assert.Equal("news", mail.GetMailAt(0).Title);
+			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
+		}
+	}
+
+	[Fact]
+	public void Job17_HomeStopsAtTheLocalPlayersHp()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// RoleWhInf for the local player: its money (gold 100) covers the VIP level's return cost (10 gold).
+			peer.Reply(CommandCode.RoleDetailInfo, Values((int)(uint)LocalId, "Hero", (byte)SceneId, (byte)0, (byte)0,
+				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), 100, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100);
+			// HpMp lands in the role's m_onlineData.m_counter, while Player.m_couldOperating asks RoleData.IsDieState, which reads
+			// curAttrVal.val_hp: nothing the server sends fills it, so the player counts as dead and Home only shows its tip
+			// (hidden StringTable 532) instead of sending eGC_RePlay.
+			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_onlineData.m_counter == 500u);
+			float start = GameTime.time;
+			Harness.FramesUntil(() => GameTime.time - start > 3.1f, 1000);
+			Harness.Click(UIScene.instance, "ChainUp/Home");
+			Assert.False(SceneMng.instance.m_localPlayer.m_couldOperating);
 		}
 	}
 }

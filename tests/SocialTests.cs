@@ -186,11 +186,11 @@ public class SocialTests
     }
 
     [Fact]
-    public void Job52_CloseCancelsAndThePartnersCancelClosesTheTrade()
+    public void Job52_CloseThePartnersCancelOrWalkingAwayCancelsTheTrade()
     {
         using (Peer peer = EnterGame())
         {
-            SpawnPartner();
+            Role partner = SpawnPartner();
             IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
             AssertRoleInfoRequests(peer, PartnerId);
             Harness.Click(UITrade.instance, "close");
@@ -201,6 +201,15 @@ public class SocialTests
             Harness.Frames(1);
             peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kCancel);
             Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
+            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+
+            // Walking more than 10 m apart cancels too.
+            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            Harness.Frames(1);
+            Assert.True(IBaseUI<UITrade>.isSimpleShow());
+            partner.m_cachedTransform.position = new Vector3(12f, 0f, 0f);
+            Harness.Frames(1);
+            Assert.False(IBaseUI<UITrade>.isSimpleShow());
             AssertTradeNotify(peer.Receive(), Slot.kCancel);
         }
     }

@@ -287,12 +287,12 @@ namespace App.Codecs
 		b,
 		B = 5,
 		C = 6,
-		Accept = 7,
+		Accept = a,
 		Accepted = 8,
 		Available = 9,
 		Entrusted = 10,
-		FinishTalk = 11,
-		FinishChallenge = 12
+		FinishTalk = b,
+		FinishChallenge = B
 	}
 
 	public enum Stack : byte

@@ -117,7 +117,7 @@ namespace App.Net
             catch (Exception ex)
             {
                 body = null;
-                Log.LogWarning(Rate.HandleMessage, ex); System.Console.WriteLine("DBGNET " + ex);
+                Log.LogWarning(Rate.HandleMessage, ex);
             }
 
         }

@@ -157,9 +157,10 @@ namespace App.PetPlacement
 		A,
 		GoldShop,
 		c,
-		Recharge,
+		Value3,
 		Value4,
-		Value5
+		Value5,
+		Recharge = c
 	}
 
 	public enum Range2 : byte

@@ -1,0 +1,449 @@
+// Jobs 34-40: items and character — the bag, the character sheet, the partner's attributes, the warehouse, and the money,
+// exp, HP/MP and skill messages that reach the managers and the role through NetMng.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class ItemTests
+{
+    const ushort SceneId = 1;
+
+    /// <summary>
+    /// Boot to the login scene, connect a peer, and enter a scene with the local player. SceneMng.transScene(zone, role) cannot
+    /// build the player: RoleEquipTable.BuildRole loads its base model from a bundle by hidden names (StringTable.Ml…), blank. So
+    /// the player is made here as BuildRole ends, without a model; then the server's TransScn brings the scene in through
+    /// SceneMng, which shows UIScene and UIShare. The scene row and the VIP levels are what their tables (hidden file names) hold.
+    /// </summary>
+    static Peer Enter()
+    {
+        Harness.BootPastAccountStore();
+        // The start runs on to returnLoginUI (which closes any connection) and the login scene; then the game connects.
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        Singleton<TableLoader>.instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
+        // The first VIP level opens all 4 bag pages (a) and warehouse pages (level).
+        Singleton<ActivityRewards>.instance.vipLevels.Add(new StateRecord { Stamp = 0, Level = 4, Slot = 4 });
+        var peer = new Peer();
+        NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
+        peer.Accept();
+        RoleData role = new RoleData();
+        role.m_dbid = (PackedDbId)1001;
+        role.m_petInfo.ako = Weight.STAGE_1;  // the partner stage a role has (stage 0 has no model row)
+        Player player = new GameObject("LocalPlayer").AddComponent<Player>();
+        player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+        player.updateRoleInfo(role);
+        SceneMng.instance.m_localPlayer = player;
+        peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
+        Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
+        return peer;
+    }
+
+    /// <summary>The next packet from the game, past the local player's movement syncs (C2GS_RQST_CACHE_MOVE), which run on their own.</summary>
+    static Sent Next(Peer peer)
+    {
+        Sent s = peer.Receive();
+        for (int i = 0; i < 100 && s.Command == CommandCode.C2GS_RQST_CACHE_MOVE; i++) s = peer.Receive();
+        return s;
+    }
+
+    /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
+    static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
+    {
+        var row = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category, Price = price };
+        Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
+        return row;
+    }
+
+    /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count,
+    /// durability, expiry, count, forge level, three gem ids.</summary>
+    static byte[] BagItem(byte slot, ushort itemId, ushort count)
+    {
+        var s = new MemoryStream();
+        var w = new BinaryWriter(s);
+        w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
+        w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
+        return s.ToArray();
+    }
+
+    /// <summary>Opens the bag with UIScene's bag button (onOpenBagUI: the bag, then the character sheet on the partner tab).</summary>
+    static UIBag OpenBag()
+    {
+        Harness.Click(UIScene.instance, "ChainBottom/Bag");
+        return UIBag.instance;
+    }
+
+    /// <summary>The bag of the tests: 40 slots (2 pages), item 501 ×3 in slot 0 and item 502 ×1 in slot 21 (page 2).</summary>
+    static void FillBag(Peer peer)
+    {
+        AddItemRow(501, Stage.Material, 10);
+        AddItemRow(502, Stage.Potion, 20);
+        peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(0, 501, 3), BagItem(21, 502, 1));
+        Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[21] != null);
+    }
+
+    [Fact]
+    public void Job34_BagShowsTheItemsOfARefsBagByPageAndAnItemsDetails()
+    {
+        using (Peer peer = Enter())
+        {
+            FillBag(peer);
+            BagManager bags = Singleton<BagManager>.instance;
+            Assert.Equal(501, bags.Slots[0].ItemId);
+            Assert.Equal(3, bags.Slots[0].Count);
+            Assert.Equal(502, bags.Slots[21].ItemId);
+            Assert.Equal(40, bags.CapacityLimit);
+
+            UIBag bag = OpenBag();
+            Assert.True(IBaseUI<UIBag>.isSimpleShow());
+            Assert.True(IBaseUI<UIRoleInfo>.isSimpleShow());
+            Assert.Equal(20, bag.m_listItemSlot.Count);
+            Assert.Equal(501, bag.m_listItemSlot[0].item.ItemId);
+            Assert.Equal("icon501", bag.m_listItemSlot[0].icon.spriteName);
+            Assert.Null(bag.m_listItemSlot[1].item);
+            Assert.False(bag.m_bagPageLockFlag[1].activeSelf);   // 40 slots: page 2 open, pages 3-4 locked
+            Assert.True(bag.m_bagPageLockFlag[2].activeSelf);
+
+            Harness.Click(bag, "offset/BagPage/Page1");
+            Assert.Equal(Scope.R0 + 1, bag.m_curBagPage);
+            Assert.Equal(502, bag.m_listItemSlot[1].item.ItemId);
+            Assert.Null(bag.m_listItemSlot[0].item);
+
+            UIShow.Options.reset();
+            // A tap on a slot sends the slot's click function, StringTable 207 (hidden, blank): the tap stops there.
+            Harness.Click(bag.m_listItemSlot[1], ".");
+            Assert.Equal(0, UIShow.Options.listMenuName.Count + UIShow.Options.strContent.Length);
+            // The bag's handler that name stands for, onClickItem(ItemSlot), fills the tooltip: use, sell and chat, each aimed at
+            // the bag with the item's slot. (UIShow then makes its buttons from the prefab named by StringTable.fk, blank.)
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[1]);
+            Assert.Equal(3, UIShow.Options.listCallbackObj.Count);
+            Assert.All(UIShow.Options.listCallbackObj, o => Assert.Equal(bag.gameObject, o));
+            Assert.All(UIShow.Options.listCallbackParam, o => Assert.Equal((byte)21, o));
+            Assert.Equal(new[] { true, true, true }, UIShow.Options.listEnable);
+            Assert.Same(bag.m_back, UIShow.Options.attachTarget);
+        }
+    }
+
+    [Fact]
+    public void Job35_SortUseSellAndUnlockSendItemOperationsAndRefsBagReplies()
+    {
+        using (Peer peer = Enter())
+        {
+            FillBag(peer);
+            UIBag bag = OpenBag();
+
+            Harness.Click(bag, "offset/Sortout");
+            Sent sort = Next(peer);
+            Assert.Equal(CommandCode.ax, sort.Command);
+            Assert.Equal(NetMng.instance.CurServerTime32, sort.UInt(), 2u);
+            Assert.Equal(0, sort.Byte()); Assert.Equal(0, sort.Byte()); Assert.Equal(0, sort.UShort());
+            Assert.True(sort.AtEnd);
+
+            // Use: the tooltip's use option calls onUseItem(slot) (its name, StringTable 216, is hidden); one item is used at once.
+            bag.gameObject.SendMessage("onUseItem", 21);
+            Sent use = Next(peer);
+            Assert.Equal(CommandCode.ItemOperation, use.Command);
+            use.UInt();
+            Assert.Equal(1, use.Byte()); Assert.Equal(21, use.Byte()); Assert.Equal(1, use.UShort());
+
+            // The server's answers: the slot is emptied (RefseqBag → BagSlot) and an item arrives (ItNtf → ItemHandleResult).
+            peer.Reply(CommandCode.BagSlot, BagItem(21, 0, 0));
+            peer.Reply(CommandCode.ItemHandleResult, (byte)Tier.Success, (byte)0, (ushort)0);
+            // BagManager lists the new item, and UIShare (the HUD) takes it from that list to show it.
+            Harness.FramesUntil(() => UIShare.instance.m_gotItemSlot.item != null);
+            Assert.Equal(501, UIShare.instance.m_gotItemSlot.item.ItemId);
+            Assert.Null(Singleton<BagManager>.instance.Slots[21]);
+
+            // Sell: onSellItem(slot) (StringTable 219) opens the count box for the whole stack; its OK calls back StringTable 229
+            // (hidden, blank), so OK sends nothing; onSellItemOK, the handler that name stands for, sends the sale.
+            bag.gameObject.SendMessage("onSellItem", (object)0);
+            Assert.True(IBaseUI<UIInputNum>.isSimpleShow());
+            Assert.Equal(3, UIInputNum.Options.maxVal);
+            Assert.Equal("3", UIInputNum.instance.m_input.text);
+            Harness.Click(UIInputNum.instance, "offset/OK");
+            Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
+            bag.gameObject.SendMessage("onSellItemOK", new object[] { 0, 3 });
+            Sent sell = Next(peer);
+            Assert.Equal(CommandCode.ax, sell.Command);
+            sell.UInt();
+            Assert.Equal(2, sell.Byte()); Assert.Equal(0, sell.Byte()); Assert.Equal(3, sell.UShort());
+
+            // Unlock: tapping locked page 3 asks in a message box; its OK calls back StringTable 225 (hidden, blank), so the test
+            // hands the answer to callbackOnExtendBag, which checks the page's price with UIShare and sends ax 4.
+            Singleton<Stash>.instance.PrimaryRates[2] = new Endpoint { Group = Priority2.Gold, Packed = 100 };
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
+            Harness.Click(bag, "offset/BagPage/Page2");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal(Scope.R0, bag.m_curBagPage);
+            Assert.Same(Singleton<Stash>.instance.PrimaryRates[2], UIMsgbox.instance.callbackParam);
+            bag.gameObject.SendMessage("callbackOnExtendBag", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = UIMsgbox.instance.callbackParam });
+            Sent unlock = Next(peer);
+            Assert.Equal(CommandCode.ax, unlock.Command);
+            unlock.UInt();
+            Assert.Equal(4, unlock.Byte()); Assert.Equal(0, unlock.Byte()); Assert.Equal(0, unlock.UShort());
+        }
+    }
+
+    [Fact]
+    public void Job35_SellingAnEmptySlotSendsNothing()
+    {
+        using (Peer peer = Enter())
+        {
+            FillBag(peer);
+            UIBag bag = OpenBag();
+            // onSellItem has no check of its own: with no item in the slot it stops at the item's id (the host logs the
+            // exception), so no count box opens and nothing is sent. The next packet is the sort that follows.
+            bag.gameObject.SendMessage("onSellItem", 5);
+            Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
+            Harness.Click(bag, "offset/Sortout");
+            Sent next = Next(peer);
+            Assert.Equal(CommandCode.ax, next.Command);
+            next.UInt();
+            Assert.Equal(0, next.Byte());
+        }
+    }
+
+    [Fact]
+    public void Job36_AutoSellFiltersForgingAndAnItemHandedToTheStash()
+    {
+        using (Peer peer = Enter())
+        {
+            FillBag(peer);
+            UIBag bag = OpenBag();
+
+            // Auto-sell: the checkbox opens the settings (AccountStore.B then saves, which stops on its blank keys).
+            Harness.Click(bag, "offset/CheckAutoSale");
+            Assert.True(Singleton<BagManager>.instance.AutoUseEnabled);
+            Assert.True(bag.m_autoSaleSettingPanel.activeSelf);
+            Harness.Click(bag, "offset/AutoSaleSetting/Medicine");
+            Harness.Click(bag, "offset/AutoSaleSetting/Close");
+            Assert.False(bag.m_autoSaleSettingPanel.activeSelf);
+            Assert.Equal(Scale2.B, Singleton<BagManager>.instance.AutoUseFilter);
+
+            // Forging: the card button opens UICardForge.
+            Harness.Click(bag, "offset/CardUpgrade");
+            Assert.True(IBaseUI<UICardForge>.isSimpleShow());
+            IBaseUI<UICardForge>.simpleHide();
+
+            // With the stash open the bag is locked to it: the tooltip's one option (StringTable 223, hidden, stands for
+            // onSendItemToLocker) hands the item to the locker, whose message to the stash is StringTable 205 (hidden, blank): the
+            // hand-over stops there (the stash's deposit, onRecvItemFromBag, is job 39). The stash asks for its contents once.
+            IBaseUI<UIStash>.simpleShow();
+            Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
+            Assert.NotNull(bag.m_bagLocker);
+            Assert.Same(UIStash.instance.gameObject, bag.m_bagLocker.OwnerObject);
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.Single(UIShow.Options.listCallbackObj);
+            Assert.Equal((byte)0, UIShow.Options.listCallbackParam[0]);
+        }
+    }
+
+    [Fact]
+    public void Job37_RoleInfoTabsAndTakingOffPartnerEquipmentSendsPutonFashion()
+    {
+        using (Peer peer = Enter())
+        {
+            AddItemRow(602, Stage.Equipment, 0);
+            ItemInstance sword = new ItemInstance { Level = 602, Grade = 2 };
+            SceneMng.instance.m_localPlayer.m_roleInfo.m_petInfo.m_equip[2] = sword;
+            FillBag(peer);
+            OpenBag();
+            UIRoleInfo info = UIRoleInfo.instance;
+            Assert.Equal(UIRoleInfo.TabKind.PetView, info.m_curTab);
+            Assert.True(info.m_petViewTab.activeSelf);
+            Assert.Same(sword, info.m_itemSlots[2].item);
+
+            Harness.Click(info, "offset/Tabs/Angel");
+            Assert.Equal(UIRoleInfo.TabKind.AngelView, info.m_curTab);
+            Assert.True(info.m_angelViewTab.activeSelf);
+            Assert.False(info.m_petViewTab.activeSelf);
+            // The equipment tab builds the role's model from a bundle whose names are hidden strings (StringTable.Ml…): it stops
+            // there, before its fashion slots are filled.
+            Harness.Click(info, "offset/Tabs/Pet");
+            Assert.Equal(UIRoleInfo.TabKind.PetView, info.m_curTab);
+
+            // The slot's tap (StringTable 207, hidden) stands for onClickItem: the tooltip offers take-off (StringTable 513, hidden,
+            // stands for onUnloadEquip) with the item's place, then chat.
+            UIShow.Options.reset();
+            info.gameObject.SendMessage("onClickItem", info.m_itemSlots[2]);
+            Assert.Equal(2, UIShow.Options.listCallbackObj.Count);
+            Assert.Equal(info.gameObject, UIShow.Options.listCallbackObj[0]);
+            Assert.Equal((Group)2, UIShow.Options.listCallbackParam[0]);
+            info.gameObject.SendMessage("onUnloadEquip", UIShow.Options.listCallbackParam[0]);
+            Sent off = Next(peer);
+            Assert.Equal(CommandCode.PutonFashion, off.Command);
+            off.UInt();
+            Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
+        }
+    }
+
+    /// <summary>A skill of the local role's vocation (table rows as LoadAllTables would give, then its list refresh).</summary>
+    static void AddSkillRow(ushort id, uint price)
+    {
+        SceneMng.instance.m_localPlayer.m_roleInfo.tmpRoleData.skill_unit_id = Flags.COMMON;
+        Singleton<TableLoader>.instance.GetTable<SkillConfig>()[id] = new SkillConfig
+        {
+            Id = id, Name = "skill" + id, Icon = "skill" + id, series = 1, Vocation = Flags.COMMON, CastType = (Hatch)1,
+            Cost = new Endpoint { Group = Priority2.Gold, Packed = price }
+        };
+        Singleton<PlayerSkills>.instance.RefreshSkillLists();
+    }
+
+    [Fact]
+    public void Job38_AttributeTabsAndLearningASkillSendsLearnSkillRequest()
+    {
+        using (Peer peer = Enter())
+        {
+            AddSkillRow(701, 50);
+            FillBag(peer);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
+            OpenBag();
+            UIRoleInfo info = UIRoleInfo.instance;
+            Harness.Click(info, "offset/PetView/Attribute");
+            Assert.True(IBaseUI<UIAttribute>.isSimpleShow());
+            UIAttribute attr = UIAttribute.instance;
+            Assert.Equal(UIAttribute.AttributeTab.eAttr, attr.m_curTab);
+            Assert.True(attr.m_groupAttr.activeSelf);
+
+            Harness.Click(attr, "offset/Tabs/Skill");
+            Assert.Equal(UIAttribute.AttributeTab.eSkill, attr.m_curTab);
+            Assert.True(attr.m_groupSkill.activeSelf);
+            Assert.False(attr.m_groupAttr.activeSelf);
+            Assert.Equal(701, attr.m_skillItems[0].skill.id);
+            Assert.Null(attr.m_skillItems[1].skill);
+
+            Harness.Click(attr, "offset/Skill/Item0");
+            Assert.Equal(0, attr.m_curSelectSkillIndex);
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Sent learn = Next(peer);
+            Assert.Equal(CommandCode.LearnSkillRequest, learn.Command);
+            Assert.Equal(701, learn.UShort());
+            Assert.True(learn.AtEnd);
+        }
+    }
+
+    [Fact]
+    public void Job38_ASkillDearerThanTheMoneySendsNothing()
+    {
+        using (Peer peer = Enter())
+        {
+            AddSkillRow(701, 50);
+            OpenBag();
+            Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
+            UIAttribute attr = UIAttribute.instance;
+            Harness.Click(attr, "offset/Tabs/Skill");
+            // No gold: UIShare's check refuses (a tip), nothing is sent; the sort after it is the next packet.
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Harness.Click(UIBag.instance, "offset/Sortout");
+            Assert.Equal(CommandCode.ax, Next(peer).Command);
+        }
+    }
+
+    [Fact]
+    public void Job39_StashShowsRefsgStshAndSendsDepositWithdrawSortAndUnlock()
+    {
+        using (Peer peer = Enter())
+        {
+            FillBag(peer);
+            IBaseUI<UIStash>.simpleShow();
+            UIStash stash = UIStash.instance;
+            Assert.True(IBaseUI<UIBag>.isSimpleShow());   // the stash opens the bag beside it, locked to itself
+            Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
+            peer.Reply(CommandCode.GET_STASH_VOL, (byte)50, (byte)1, BagItem(3, 501, 2));
+            Harness.FramesUntil(() => Singleton<Stash>.instance.stashSlots[3] != null);
+            Harness.Frames(1);
+            ItemSlot cell = stash.GetComponentsInChildren<ItemSlot>()[3];
+            Assert.Equal(501, cell.item.ItemId);
+            Assert.Equal(2, Singleton<Stash>.instance.GetPageCount());
+            Assert.False(stash.m_pageLockFlag[1].activeSelf);
+            Assert.True(stash.m_pageLockFlag[2].activeSelf);
+
+            // Deposit: the bag's locker hands the item over by StringTable 205 (hidden); onRecvItemFromBag is what it reaches.
+            stash.gameObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.instance.Slots[0]);
+            Sent deposit = Next(peer);
+            Assert.Equal(CommandCode.SCStash, deposit.Command);
+            Assert.Equal(1, deposit.Byte()); Assert.Equal(0, deposit.Byte()); Assert.True(deposit.AtEnd);
+
+            // Withdraw: the cell's tap (StringTable 207) stands for onClickItem; the tooltip's option (StringTable 608) for
+            // onGetOutItem(slot).
+            UIShow.Options.reset();
+            stash.gameObject.SendMessage("onClickItem", cell);
+            Assert.Equal(stash.gameObject, UIShow.Options.listCallbackObj[0]);
+            Assert.Equal((byte)3, UIShow.Options.listCallbackParam[0]);
+            stash.gameObject.SendMessage("onGetOutItem", (object)3);
+            Sent withdraw = Next(peer);
+            Assert.Equal(CommandCode.SCStash, withdraw.Command);
+            Assert.Equal(2, withdraw.Byte()); Assert.Equal(3, withdraw.Byte());
+
+            // The server empties the cell (RefsStshSlt → REFRESH_STASH) and the stash screen follows.
+            peer.Reply(CommandCode.REFRESH_STASH, BagItem(3, 0, 0));
+            Harness.FramesUntil(() => Singleton<Stash>.instance.stashSlots[3] == null);
+            Harness.Frames(1);
+            Assert.Null(cell.item);
+
+            Harness.Click(stash, "offset/Sortout");
+            Sent sort = Next(peer);
+            Assert.Equal(CommandCode.SCStash, sort.Command);
+            Assert.Equal(0, sort.Byte()); Assert.Equal(0, sort.Byte());
+
+            // Unlock: locked page 3 asks in a message box whose callback is StringTable 610 (hidden): the answer goes to
+            // callbackOnExtendStash, which checks the price with UIShare and sends SCStash 3.
+            Harness.Click(stash, "offset/Page/Page2");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            stash.gameObject.SendMessage("callbackOnExtendStash", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = UIMsgbox.instance.callbackParam });
+            Sent unlock = Next(peer);
+            Assert.Equal(CommandCode.SCStash, unlock.Command);
+            Assert.Equal(3, unlock.Byte()); Assert.Equal(0, unlock.Byte());
+        }
+    }
+
+    [Fact]
+    public void Job40_MoneyExpHpMpPointsAndSkillMessagesReachTheBagTheRoleAndTheSkills()
+    {
+        using (Peer peer = Enter())
+        {
+            AddSkillRow(701, 50);
+            AddSkillRow(702, 50);
+            RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
+            var probe = new ItemProbe();
+            NetMng.instance.regeditNetEvent(probe);
+
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 1234u);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 77u);
+            peer.Reply(CommandCode.MoneyUpdate, 4321u);                      // Exp
+            peer.Reply(CommandCode.CounterUpdate, 90u, 120u);                // HpMp
+            peer.Reply(CommandCode.EquipSlotsUpdate, (ushort)1, (ushort)2, (ushort)3, (ushort)4, (ushort)5, (ushort)6, (ushort)7);  // AlocBasPts
+            peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, (ushort)701);    // RefsAllSk
+            peer.Reply(CommandCode.REFRESH_SKILL, (ushort)702, (ushort)0);   // RefsSft
+            peer.Reply(CommandCode.UseItmOK);
+            Harness.FramesUntil(() => probe.Got.Exists(g => g.Item1 == CommandCode.UseItmOK));
+
+            Assert.Equal(1234u, Singleton<BagManager>.instance.Gold);
+            Assert.Equal(77u, Singleton<BagManager>.instance.Gem);
+            Assert.Equal(4321u, role.m_onlineData.m_money);
+            Assert.Equal(90u, role.m_onlineData.m_counter);
+            Assert.Equal(120u, role.m_onlineData.m_counterLimit);
+            Assert.Equal(1, role.m_onlineData.m_equipSlot0);
+            Assert.Equal(7, role.m_onlineData.m_equipSlot6);
+            Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(701));
+            Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(702));
+            // UseItmOK reaches NetMng's handlers (the probe above); no manager in the code acts on it.
+        }
+    }
+}
+
+/// <summary>Records the messages NetMng hands to its handlers (what reached the managers).</summary>
+sealed class ItemProbe : IProtocolHandler
+{
+    public readonly List<(CommandCode, object[])> Got = new List<(CommandCode, object[])>();
+    public void onNetProtocol(int id, CommandCode code, object[] args) { Got.Add((code, args)); }
+    public void onLocalProtocol(ResultCode code, object[] args) { }
+}
