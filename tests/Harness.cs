@@ -99,6 +99,7 @@ public sealed class Peer : IDisposable
     readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
     TcpClient m_client;
     NetworkStream m_stream;
+    readonly System.Diagnostics.Stopwatch m_clock = System.Diagnostics.Stopwatch.StartNew();  // a test waiting for a packet that never comes fails instead of hanging
     public int Port { get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; } }
 
     public Peer() { m_listener.Start(); }
@@ -159,6 +160,7 @@ public sealed class Peer : IDisposable
         int read = 0;
         while (read < count)
         {
+            if (m_clock.Elapsed > TimeSpan.FromSeconds(90)) throw new TimeoutException("no packet from the client");
             var task = m_stream.ReadAsync(buffer, read, count - read);
             Harness.FramesUntil(() => task.IsCompleted);
             if (task.Result == 0) throw new IOException("connection closed");

@@ -83,12 +83,23 @@ public class SocialTests
         return screen.transform.Find("offset/" + side + "/Items").GetComponentsInChildren<ItemSlot>(true);
     }
 
+    /// <summary>
+    /// The next packet of the job: the local player's position report (C2GS_RQST_CACHE_MOVE, which Player sends every few seconds
+    /// of game time) is passed over, since how many seconds a test takes depends on the socket's pace.
+    /// </summary>
+    static Sent Next(Peer peer)
+    {
+        Sent s = peer.Receive();
+        while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
+        return s;
+    }
+
     /// <summary>Opening a screen on another player asks the server for that player's latest info (SceneRoleManager.GetRoleEntry).</summary>
     static void AssertRoleInfoRequests(Peer peer, int dbid)
     {
         foreach (CommandCode code in new[] { CommandCode.RoleInfoRequest, CommandCode.RoleDetailRequest })
         {
-            Sent s = peer.Receive();
+            Sent s = Next(peer);
             Assert.Equal(code, s.Command);
             Assert.Equal(dbid, s.Int());
         }
@@ -143,7 +154,7 @@ public class SocialTests
             Harness.Click(UIInputNum.instance, "offset/OK");
             Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
             trade.gameObject.SendMessage("onSetGoldOK", new object[] { null, 3 });
-            Sent money = peer.Receive();
+            Sent money = Next(peer);
             Assert.Equal(CommandCode.TradePutMoney, money.Command);
             Assert.Equal(30000u, money.UInt());
             Assert.True(money.AtEnd);
@@ -151,7 +162,7 @@ public class SocialTests
             // Own item: the bag hands the tapped item to its owner under a hidden name (FilterGroup.Broadcast, StringTable 205);
             // delivered to the handler it names, a single item goes straight out as TradePutItem(bag slot, count, trade slot).
             trade.gameObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.instance.GetSlot(3));
-            Sent put = peer.Receive();
+            Sent put = Next(peer);
             Assert.Equal(CommandCode.TradePutItem, put.Command);
             Assert.Equal((byte)3, put.Byte());
             Assert.Equal((ushort)1, put.UShort());
@@ -164,7 +175,7 @@ public class SocialTests
 
             // Lock: TradeNotify(kLock, self); both locks come back and show.
             Harness.Click(trade, "offset/Lock");
-            AssertTradeNotify(peer.Receive(), Slot.kLock);
+            AssertTradeNotify(Next(peer), Slot.kLock);
             peer.Reply(CommandCode.TradeNotify, SelfId, (byte)Slot.kLock);
             peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kLock);
             Harness.FramesUntil(() => trade.transform.Find("offset/Other/LockImg").gameObject.activeSelf);
@@ -176,10 +187,10 @@ public class SocialTests
             // Confirm: TradeNotify(kOk, self); when both sides' OK are back the trade closes (hide sends its cancel notice, as
             // the code does) and the bag opens.
             Harness.Click(trade, "offset/OK");
-            AssertTradeNotify(peer.Receive(), Slot.kOk);
+            AssertTradeNotify(Next(peer), Slot.kOk);
             peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kOk);
             peer.Reply(CommandCode.TradeNotify, SelfId, (byte)Slot.kOk);
-            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            AssertTradeNotify(Next(peer), Slot.kCancel);
             Assert.False(IBaseUI<UITrade>.isSimpleShow());
             Assert.True(IBaseUI<UIBag>.isSimpleShow());
         }
@@ -194,14 +205,14 @@ public class SocialTests
             IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
             AssertRoleInfoRequests(peer, PartnerId);
             Harness.Click(UITrade.instance, "close");
-            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            AssertTradeNotify(Next(peer), Slot.kCancel);
             Assert.False(IBaseUI<UITrade>.isSimpleShow());
 
             IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
             Harness.Frames(1);
             peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kCancel);
             Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
-            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            AssertTradeNotify(Next(peer), Slot.kCancel);
 
             // Walking more than 10 m apart cancels too.
             IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
@@ -210,7 +221,7 @@ public class SocialTests
             partner.m_cachedTransform.position = new Vector3(12f, 0f, 0f);
             Harness.Frames(1);
             Assert.False(IBaseUI<UITrade>.isSimpleShow());
-            AssertTradeNotify(peer.Receive(), Slot.kCancel);
+            AssertTradeNotify(Next(peer), Slot.kCancel);
         }
     }
 
@@ -252,7 +263,7 @@ public class SocialTests
             // online players first, then by level.
             IBaseUI<UISocial>.simpleToggleShowHide();
             UISocial social = UISocial.instance;
-            Sent ask = peer.Receive();
+            Sent ask = Next(peer);
             Assert.Equal(CommandCode.FRIEND_LIST, ask.Command);
             Assert.Equal((byte)0, ask.Byte());
             Assert.True(ask.AtEnd);
@@ -263,7 +274,7 @@ public class SocialTests
 
             // The blacklist tab asks for its list (FRIEND_LIST 1); the reply shows it.
             Harness.Click(social, "offset/Tabs/Blacklist");
-            ask = peer.Receive();
+            ask = Next(peer);
             Assert.Equal(CommandCode.FRIEND_LIST, ask.Command);
             Assert.Equal((byte)1, ask.Byte());
             peer.Reply(CommandCode.FRIEND_LIST, SocialList(Bucket.BLACK_LIST, SocialEntry("Dave", 0x20004, 15, true)));
@@ -273,23 +284,23 @@ public class SocialTests
             // A row's tap (StringTable fL) and the menu options that lead to SocialMng (fM, fa, Fz, fm) are hidden names: the
             // operations are reached here through SocialMng's own entry points. Add a friend: FRIEND_OPERATION(0, name).
             SocialMng.instance.onAddFriendRequest("Erin");
-            AssertFriendOperation(peer.Receive(), 0, "Erin");
+            AssertFriendOperation(Next(peer), 0, "Erin");
             // Remove a friend asks first; the box's callback name is hidden (StringTable 1213), so OK sends nothing, and the
             // handler it names, given the box's answer, sends FRIEND_OPERATION(1, name).
             SocialMng.instance.onRemoveFriendRequest("Alice");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Harness.Click(UIMsgbox.instance, "offset/OK");
             SocialMng.instance.gameObject.SendMessage("callbackRequestRemoveFriend", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Alice" });
-            AssertFriendOperation(peer.Receive(), 1, "Alice");
+            AssertFriendOperation(Next(peer), 1, "Alice");
             // Blacklist asks first too (callback name hidden, StringTable 1215): FRIEND_OPERATION(2, name).
             SocialMng.instance.onAddBacklistRequest("Bob");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Harness.Click(UIMsgbox.instance, "offset/OK");
             SocialMng.instance.gameObject.SendMessage("callbackRequestAddBacklist", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Bob" });
-            AssertFriendOperation(peer.Receive(), 2, "Bob");
+            AssertFriendOperation(Next(peer), 2, "Bob");
             // Take off the blacklist: FRIEND_OPERATION(3, name).
             SocialMng.instance.onRemoveBacklistRequest("Dave");
-            AssertFriendOperation(peer.Receive(), 3, "Dave");
+            AssertFriendOperation(Next(peer), 3, "Dave");
 
             // The server's Soc notice (FRIEND_NOTIFY) moves Bob to the blacklist, and the shown list follows.
             peer.Reply(CommandCode.FRIEND_NOTIFY, new object[] { (byte)Unit.ADDED_BLACK_LIST }.Concat(SocialEntry("Bob", 0x20002, 10, true)).ToArray());
@@ -325,7 +336,7 @@ public class SocialTests
             UITeam team = UITeam.instance;
             Assert.Equal(new[] { SelfId, PartnerId, 0, 0, 0 }, TeamPlaces(team));
             AssertRoleInfoRequests(peer, PartnerId);
-            Sent disband = peer.Receive();
+            Sent disband = Next(peer);
             Assert.Equal(CommandCode.SUB_CMD_TEAM_DISBAND, disband.Command);
             Assert.Equal((byte)1, disband.Byte());
             Assert.Equal(0, disband.Int());
@@ -358,12 +369,12 @@ public class SocialTests
 
     static void AssertTopRequests(Peer peer, byte board, Range2 type, byte first, byte last)
     {
-        Sent t = peer.Receive();
+        Sent t = Next(peer);
         Assert.Equal(CommandCode.t, t.Command);
         Assert.Equal(board, t.Byte());
         Assert.Equal((byte)0, t.Byte());
         Assert.True(t.AtEnd);
-        Sent h = peer.Receive();
+        Sent h = Next(peer);
         Assert.Equal(CommandCode.H, h.Command);
         Assert.Equal((byte)type, h.Byte());
         Assert.Equal(first, h.Byte());
@@ -508,7 +519,7 @@ public class SocialTests
             Harness.FramesUntil(() => TeamMng.instance.getTeamMsgCount() == 1);
             Answer("TeamMsg", "onRequestJoinRet", true, (PackedDbId)PartnerId);
             AssertRoleInfoRequests(peer, PartnerId);
-            Sent join = peer.Receive();
+            Sent join = Next(peer);
             Assert.Equal(CommandCode.TeamResponseJoin, join.Command);
             Assert.Equal(PartnerId, join.Int());
             Assert.Equal((byte)0, join.Byte());
@@ -518,7 +529,7 @@ public class SocialTests
             peer.Reply(CommandCode.NtfTeam, (ushort)7, PartnerId, (byte)Spread.Invite);
             Harness.FramesUntil(() => TeamMng.instance.getTeamMsgCount() == 1);
             Answer("TeamMsg", "onInviteJoinRet", false, (ushort)7);
-            Sent invite = peer.Receive();
+            Sent invite = Next(peer);
             Assert.Equal(CommandCode.TeamResponseInvitation, invite.Command);
             Assert.Equal((ushort)7, invite.UShort());
             Assert.Equal((byte)1, invite.Byte());
@@ -528,7 +539,7 @@ public class SocialTests
             // filled by the missing code): they are put there as that code would. Accepting a trade: TradeRequest(2, player).
             UIShare.instance.m_tradeMsg = new KeyInfoPair { DbId = (PackedDbId)PartnerId };
             Answer("TradeMsg", "onRequestTradeRet", true, (PackedDbId)PartnerId);
-            Sent trade = peer.Receive();
+            Sent trade = Next(peer);
             Assert.Equal(CommandCode.TradeRequest, trade.Command);
             Assert.Equal((byte)2, trade.Byte());
             Assert.Equal(PartnerId, trade.Int());
@@ -537,7 +548,7 @@ public class SocialTests
             // Refusing a PK challenge: PKRequest(1, player).
             UIShare.instance.m_pkMsg = new RoleHandle { RoleId = (PackedDbId)PartnerId };
             Answer("PKMsg", "onRequestPKRet", false, (PackedDbId)PartnerId);
-            Sent pk = peer.Receive();
+            Sent pk = Next(peer);
             Assert.Equal(CommandCode.PKRequest, pk.Command);
             Assert.Equal((byte)1, pk.Byte());
             Assert.Equal(PartnerId, pk.Int());
