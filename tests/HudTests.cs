@@ -1,0 +1,316 @@
+// Jobs 19-23, 29, 30: the HUD over the scene (UIShare, the target portrait and player menu, the world map), the tutorial
+// (GuideMng through UIGuide) and sound and effects (AudioMng, EnvironmentSE, EffectMng, BuffListMng).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using App.Codecs;
+using App.Display;
+using App.Net;
+using App.PetPlacement;
+using Game;
+using UnityEngine;
+using Xunit;
+
+public class HudTests
+{
+	const ushort SceneId = 1;
+	const int LocalId = 1001;
+	const int OtherId = 2002;
+
+	/// <summary>
+	/// The scene as SceneTests enters it: boot to the login scene, connect a peer, make the local player by hand (its model is
+	/// loaded by a hidden name, StringTable.Ml, from an absent bundle), then the server's TransScn brings scene 1 in and
+	/// SceneMng shows UIScene and UIShare. The scene row and the first VIP level are what their tables (hidden file names) hold.
+	/// </summary>
+	static Peer EnterScene()
+	{
+		Harness.BootPastAccountStore();
+		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
+		Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
+		var peer = new Peer();
+		NetMng.instance.createConnect("127.0.0.1", peer.Port);
+		peer.Accept();
+		RoleData role = new RoleData();
+		role.RoleId = (PackedDbId)LocalId;
+		role.m_name = "Hero";
+		role.amf.ako = Weight.STAGE_1;
+		Player player = new GameObject(role.alp).AddComponent<Player>();
+		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+		player.updateRoleInfo(role);
+		SceneMng.instance.m_localPlayer = player;
+		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
+		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
+		return peer;
+	}
+
+	/// <summary>The next packet of this command (movement syncs and role-info asks go out on their own: skipped).</summary>
+	static Sent ReceiveCommand(Peer peer, CommandCode command)
+	{
+		for (int i = 0; i < 5000; i++)
+		{
+			Sent sent = peer.Receive();
+			if (sent.Command == command) return sent;
+		}
+		throw new Xunit.Sdk.XunitException("no " + command + " from the client");
+	}
+
+	static object[] Values(params object[] parts)
+	{
+		var list = new List<object>();
+		foreach (object p in parts)
+		{
+			if (p is object[] many) list.AddRange(many);
+			else list.Add(p);
+		}
+		return list.ToArray();
+	}
+
+	static object[] WornItem()
+	{
+		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
+	}
+
+	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.</summary>
+	static void RoleDetail(Peer peer, int id, string name, int gold)
+	{
+		peer.Reply(CommandCode.RoleDetailInfo, Values(id, name, (byte)SceneId, (byte)0, (byte)0,
+			WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), gold, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+	}
+
+	static void AddItemRow(ushort id, Stage category)
+	{
+		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category };
+	}
+
+	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, id, bound, bonus count, durability, expiry,
+	/// count, forge level, three gem ids.</summary>
+	static byte[] BagItem(byte slot, ushort itemId, ushort count)
+	{
+		var s = new MemoryStream();
+		var w = new BinaryWriter(s);
+		w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
+		w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
+		return s.ToArray();
+	}
+
+	static bool Shown<T>() where T : MonoBehaviour
+	{
+		return MonoSingleton<T>.instance != null && MonoSingleton<T>.instance.gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void Job19_UIShareOpensCharacterChatFacesTeamVipAndAutoHuntStopsAtHp()
+	{
+		using (Peer peer = EnterScene())
+		{
+			UIShare share = UIShare.instance;
+			Harness.Click(share, "RoleInfo/Photo");
+			Assert.True(Shown<UIRoleInfo>());
+			IBaseUI<UIRoleInfo>.simpleHide();
+
+			Harness.Click(share, "SimpleChat");
+			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+			Harness.Click(share, "SimpleChat");
+			Assert.False(IBaseUI<UIChat>.isSimpleShow());
+
+			// The emote grid shows 5 frames after its button (UIShare.Update).
+			Assert.False(share.m_groupSceneFaces.gameObject.activeSelf);
+			Harness.Click(share, "SimpleChat/FaceBtn");
+			Harness.FramesUntil(() => share.m_groupSceneFaces.gameObject.activeSelf, 20);
+
+			Harness.Click(share, "Team");
+			Assert.True(Shown<UITeam>());
+			Harness.Click(share, "VIP");
+			Assert.True(Shown<UIVIP>());
+
+			// Auto-hunt: the check goes on, then Player.beginGuaiJi refuses because m_couldOperating asks RoleData.IsDieState, which
+			// reads curAttrVal.val_hp that nothing the server sends fills (see SceneTests.Job17): the check is set back off.
+			Harness.Click(share, "GuaiJi");
+			Assert.False(share.m_checkGuaiJi.isChecked);
+			Assert.False(SceneMng.instance.m_localPlayer.m_roleInfo.F());
+		}
+	}
+
+	[Fact]
+	public void Job20_QuickEquipSendsItemOperationRequest()
+	{
+		using (Peer peer = EnterScene())
+		{
+			AddItemRow(602, Stage.Equipment);
+			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(3, 602, 1));
+			BagManager bag = Singleton<BagManager>.Instance;
+			Harness.FramesUntil(() => bag.Slots[3] != null);
+			// The item's row gives it MaxHp +20 (effect code 2, kind FixAdd), more than the empty slot it fits (slot 0) is worth:
+			// BagManager puts such a notice in ImprovedItems (recvItemHandleNotify), and UIShare.Update offers it.
+			Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(602).ActiveBuffs.Add(new ItemEffectEntry { EffectCode = 2, Amount = 20 });
+			bag.ImprovedItems.Add(new ItemNotice { Stats = bag.Slots[3] });
+			UIShare share = UIShare.instance;
+			Harness.FramesUntil(() => share.m_quickEquipRoot.activeSelf);
+			Assert.Equal("icon602", share.m_quickEquipItemSlot.icon.spriteName);
+			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
+			Assert.False(share.m_quickEquipRoot.activeSelf);
+			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.
+			Sent sent = ReceiveCommand(peer, CommandCode.ItemOperationRequest);
+			sent.UInt();
+			Assert.Equal(1, sent.Byte());
+			Assert.Equal(3, sent.Byte());
+			Assert.Equal(1, sent.UShort());
+		}
+	}
+
+	[Fact]
+	public void Job21_ExchangeAndStoreJumpStopAtTheirMsgboxCallbacks()
+	{
+		using (Peer peer = EnterScene())
+		{
+			const ushort exchangeId = 5;
+			AddItemRow(501, Stage.Material);
+			AddItemRow(700, Stage.Material);
+			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 501, 3));
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Slots[0] != null);
+			// The exchange row as its table (hidden file name) would hold it: item 700 ×1 for 2 × item 501, no money.
+			var row = new ExchangeConfig { Id = 700, Chapter = 1, Kind = Priority2.Null };
+			row.RequiredIds.Add(501);
+			row.OptionalIds.Add(2);
+			Singleton<TableLoader>.Instance.GetTable<ExchangeConfig>()[exchangeId] = row;
+
+			UIShare share = UIShare.instance;
+			share.gameObject.SendMessage("showExchangePanel", new object[] { exchangeId, share.gameObject });
+			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+			Assert.Equal(exchangeId, (ushort)UIMsgbox.A.callbackParam);
+			// Its OK goes to the callback named by StringTable.fE (hidden, blank; it stands for callbackExchange, which sends
+			// TidyAndLoseItemOrSkill): the exchange stops here.
+			Assert.Equal("", UIMsgbox.A.callbackFun);
+			IBaseUI<UIMsgbox>.simpleHide();
+
+			// Short of bound gold: the store offer's callback is StringTable.FN (hidden, blank; it stands for
+			// callbackCheckMoneyCostLinkStore, which opens UIStore): the jump stops there.
+			Assert.False(share.checkMoneyCostEnough(Priority2.GoldBind, 100));
+			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
+			Assert.Equal("", UIMsgbox.A.callbackFun);
+		}
+	}
+
+	[Fact]
+	public void Job22_TargetPortraitPopsThePlayerMenuWhoseHandlersAreHidden()
+	{
+		using (Peer peer = EnterScene())
+		{
+			RoleDetail(peer, OtherId, "Other", 0);
+			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleName((PackedDbId)OtherId) == "Other");
+			IBaseUI<UITargetSceneInfo>.simpleShow(UITargetSceneInfo.TargetKind.RoleDbid, (PackedDbId)OtherId);
+			UITargetSceneInfo target = UITargetSceneInfo.instance;
+			// The portrait follows the role's entry every 0.2 s (level shown is its partner's, 0 here).
+			Harness.FramesUntil(() => target.m_showName.text.Contains("Other"));
+			Assert.Equal("0", target.m_level.text);
+
+			Harness.Click(target, "Photo");
+			Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
+			UIPopMenu menu = UIPopMenu.instance;
+			Assert.Equal("Other", menu.m_titleLabel.text);
+			// Team, whisper, PK, the two social options and view info (trade only when UIManager.m_tradeEnable).
+			int shown = 0;
+			foreach (Transform option in menu.m_optionRoot) if (option.gameObject.activeSelf) shown++;
+			Assert.Equal(6, shown);
+			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam → TeamApplyRequest, Fw:
+			// onPrivateChat, Fx: onTradeRequest → TradeRequest, Fy: onPKRequest → PKRequest, fb: onViewRole), all blank:
+			// a tap on the first option reaches nothing and no TeamApplyRequest is sent — the menu stops here.
+			Harness.Click(menu, "offset/Options/Option(Clone)");
+			Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
+		}
+	}
+
+	[Fact]
+	public void Job23_WorldMapBrowsesWorldAndRegionMaps()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The radar opens the region map of the current scene (UIScene.onOpenWorldMap), titled by its row.
+			Harness.Click(UIScene.instance, "SmallMap/Radar");
+			UIWorldMap map = UIWorldMap.instance;
+			Assert.False(map.m_groupWorldMap.gameObject.activeSelf);
+			Assert.True(map.m_groupSubMap.gameObject.activeSelf);
+			Assert.True(map.m_groupNpcList.gameObject.activeSelf);
+			Assert.Equal("Scene1", map.m_title.text);
+			// The NPC list's items call the handler named by StringTable.Gz (hidden, blank; it stands for onClickFunNpcMenu →
+			// Player.findNpc): the auto-walk to an NPC stops there.
+
+			Harness.Click(map, "offset/Sub/WorldBtn");
+			Assert.True(map.m_groupWorldMap.gameObject.activeSelf);
+			Assert.False(map.m_groupSubMap.gameObject.activeSelf);
+
+			// Map0 is scene 101, not in the scene table: a tip and the world map stays.
+			Harness.Click(map, "offset/World/Map0");
+			Assert.True(map.m_groupWorldMap.gameObject.activeSelf);
+
+			Harness.Click(map, "offset/World/CurMap");
+			Assert.True(map.m_groupSubMap.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void Job29_GuideStepsGoThroughUIGuideAndAreRecorded()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The local player's info makes its data ready: GuideMng starts at step 0 with a tap-to-go-on tip.
+			RoleDetail(peer, LocalId, "Hero", 0);
+			Harness.FramesUntil(() => Shown<UIGuide>());
+			Assert.True(UIGuide.instance.m_groupType4.activeSelf);
+			Harness.Click(UIGuide.instance, "offset/Type4");
+			Assert.Equal(1, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+
+			// Step 1: dialogue 1 (its table has a hidden file name: no lines), one tap ends it.
+			Harness.FramesUntil(() => Shown<UIGuide>() && UIGuide.instance.m_groupType3.activeSelf);
+			Harness.Click(UIGuide.instance, "offset/Type3");
+			Assert.Equal(2, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+
+			// Steps 2-6 are the first NPC fight, already past for a role that has them: recorded up to 7.
+			for (byte step = 3; step <= 7; step++)
+			{
+				Assert.Equal(step, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			}
+			Assert.Equal(7, GuideMng.instance.CurGuideStep);
+		}
+	}
+
+	[Fact]
+	public void Job30_SoundSwitchesEnvironmentSoundsAndBuffIconsWithoutBundles()
+	{
+		using (Peer peer = EnterScene())
+		{
+			AudioMng audio = AudioMng.instance;
+			GameObject env = new GameObject("env");
+			env.AddComponent<EnvironmentSE>();
+			Assert.True(env.activeSelf);
+			audio.m_enableSE = false;
+			Assert.False(env.activeSelf);
+			audio.EnableBGSE = true;
+			Assert.True(env.activeSelf);
+
+			// No sound bundle: the music source is made but nothing plays; the BG switch mutes it.
+			audio.playBG("bg");
+			Assert.NotNull(audio.m_curBGSource);
+			Assert.False(audio.m_curBGSource.isPlaying);
+			audio.m_enableBG = false;
+			Assert.Equal(0f, audio.m_curBGSource.volume);
+			// No effect bundle: EffectMng makes no effect.
+			Assert.Null(EffectMng.instance.generateEffect("ef_UIMySmile03", null, -1));
+
+			// A buff icon on UIShare's buff row, as its table row (hidden file name) would give it.
+			Singleton<TableLoader>.Instance.GetTable<BuffData>()[48] = new BuffData { Id = 48, Name = "b48", Title = "buff48" };
+			Transform owner = UIShare.instance.m_buffOwner;
+			BuffListMng.instance.addBuff(owner, false, 48, 100);
+			UISprite icon = owner.GetComponentInChildren<UISprite>();
+			Assert.NotNull(icon);
+			Assert.Equal("buff48", icon.spriteName);
+			// Its tap handler is StringTable.GetString145 (hidden, blank; it stands for onClickBuff's tooltip): stops there.
+			Assert.Equal("", icon.GetComponent<UIButtonMessage>().functionName);
+			BuffListMng.instance.removeBuff(owner, 48);
+			Harness.Frames(1);
+			Assert.Null(owner.GetComponentInChildren<UISprite>());
+		}
+	}
+}
