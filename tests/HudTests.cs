@@ -17,65 +17,11 @@ public class HudTests
 	const int LocalId = 1001;
 	const int OtherId = 2002;
 
-	/// <summary>
-	/// The scene as SceneTests enters it: boot to the login scene, connect a peer, make the local player by hand (its model is
-	/// loaded by a hidden name, StringTable.Ml, from an absent bundle), then the server's TransScn brings scene 1 in and
-	/// SceneMng shows UIScene and UIShare. The scene row and the first VIP level are what their tables (hidden file names) hold.
-	/// </summary>
-	static Peer EnterScene()
-	{
-		Harness.BootPastAccountStore();
-		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
-		Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
-		var peer = new Peer();
-		NetMng.instance.createConnect("127.0.0.1", peer.Port);
-		peer.Accept();
-		RoleData role = new RoleData();
-		role.RoleId = (PackedDbId)LocalId;
-		role.m_name = "Hero";
-		role.amf.ako = Weight.STAGE_1;
-		Player player = new GameObject(role.alp).AddComponent<Player>();
-		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-		player.updateRoleInfo(role);
-		SceneMng.instance.m_localPlayer = player;
-		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
-		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
-		return peer;
-	}
-
-	/// <summary>The next packet of this command (movement syncs and role-info asks go out on their own: skipped).</summary>
-	static Sent ReceiveCommand(Peer peer, CommandCode command)
-	{
-		for (int i = 0; i < 5000; i++)
-		{
-			Sent sent = peer.Receive();
-			if (sent.Command == command) return sent;
-		}
-		throw new Xunit.Sdk.XunitException("no " + command + " from the client");
-	}
-
-	static object[] Values(params object[] parts)
-	{
-		var list = new List<object>();
-		foreach (object p in parts)
-		{
-			if (p is object[] many) list.AddRange(many);
-			else list.Add(p);
-		}
-		return list.ToArray();
-	}
-
-	static object[] WornItem()
-	{
-		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
-	}
-
 	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.</summary>
 	static void RoleDetail(Peer peer, int id, string name, int gold)
 	{
-		peer.Reply(CommandCode.RoleDetailInfo, Values(id, name, (byte)SceneId, (byte)0, (byte)0,
-			WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), gold, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+		peer.Reply(CommandCode.RoleDetailInfo, SceneTests.Values(id, name, (byte)SceneId, (byte)0, (byte)0,
+			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
 	}
 
 	static void AddItemRow(ushort id, Stage category)
@@ -94,19 +40,14 @@ public class HudTests
 		return s.ToArray();
 	}
 
-	static bool Shown<T>() where T : MonoBehaviour
-	{
-		return MonoSingleton<T>.instance != null && MonoSingleton<T>.instance.gameObject.activeSelf;
-	}
-
 	[Fact]
 	public void Job19_UIShareOpensCharacterChatFacesTeamVipAndAutoHuntStopsAtHp()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			UIShare share = UIShare.instance;
 			Harness.Click(share, "RoleInfo/Photo");
-			Assert.True(Shown<UIRoleInfo>());
+			Assert.True(SceneTests.Shown<UIRoleInfo>());
 			IBaseUI<UIRoleInfo>.simpleHide();
 
 			Harness.Click(share, "SimpleChat");
@@ -120,9 +61,9 @@ public class HudTests
 			Harness.FramesUntil(() => share.m_groupSceneFaces.gameObject.activeSelf, 20);
 
 			Harness.Click(share, "Team");
-			Assert.True(Shown<UITeam>());
+			Assert.True(SceneTests.Shown<UITeam>());
 			Harness.Click(share, "VIP");
-			Assert.True(Shown<UIVIP>());
+			Assert.True(SceneTests.Shown<UIVIP>());
 
 			// Auto-hunt: the check goes on, then Player.beginGuaiJi refuses because m_couldOperating asks RoleData.IsDieState, which
 			// reads curAttrVal.val_hp that nothing the server sends fills (see SceneTests.Job17): the check is set back off.
@@ -135,7 +76,7 @@ public class HudTests
 	[Fact]
 	public void Job20_QuickEquipSendsItemOperationRequest()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			AddItemRow(602, Stage.Equipment);
 			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(3, 602, 1));
@@ -151,7 +92,7 @@ public class HudTests
 			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
 			Assert.False(share.m_quickEquipRoot.activeSelf);
 			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.
-			Sent sent = ReceiveCommand(peer, CommandCode.ItemOperationRequest);
+			Sent sent = SceneTests.ReceiveCommand(peer, CommandCode.ItemOperationRequest);
 			sent.UInt();
 			Assert.Equal(1, sent.Byte());
 			Assert.Equal(3, sent.Byte());
@@ -162,7 +103,7 @@ public class HudTests
 	[Fact]
 	public void Job21_ExchangeAndStoreJumpStopAtTheirMsgboxCallbacks()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			const ushort exchangeId = 5;
 			AddItemRow(501, Stage.Material);
@@ -196,7 +137,7 @@ public class HudTests
 	[Fact]
 	public void Job22_TargetPortraitPopsThePlayerMenuWhoseHandlersAreHidden()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			RoleDetail(peer, OtherId, "Other", 0);
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleName((PackedDbId)OtherId) == "Other");
@@ -225,7 +166,7 @@ public class HudTests
 	[Fact]
 	public void Job23_WorldMapBrowsesWorldAndRegionMaps()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			// The radar opens the region map of the current scene (UIScene.onOpenWorldMap), titled by its row.
 			Harness.Click(UIScene.instance, "SmallMap/Radar");
@@ -253,24 +194,24 @@ public class HudTests
 	[Fact]
 	public void Job29_GuideStepsGoThroughUIGuideAndAreRecorded()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			// The local player's info makes its data ready: GuideMng starts at step 0 with a tap-to-go-on tip.
 			RoleDetail(peer, LocalId, "Hero", 0);
-			Harness.FramesUntil(() => Shown<UIGuide>());
+			Harness.FramesUntil(() => SceneTests.Shown<UIGuide>());
 			Assert.True(UIGuide.instance.m_groupType4.activeSelf);
 			Harness.Click(UIGuide.instance, "offset/Type4");
-			Assert.Equal(1, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(1, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
 
 			// Step 1: dialogue 1 (its table has a hidden file name: no lines), one tap ends it.
-			Harness.FramesUntil(() => Shown<UIGuide>() && UIGuide.instance.m_groupType3.activeSelf);
+			Harness.FramesUntil(() => SceneTests.Shown<UIGuide>() && UIGuide.instance.m_groupType3.activeSelf);
 			Harness.Click(UIGuide.instance, "offset/Type3");
-			Assert.Equal(2, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(2, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
 
 			// Steps 2-6 are the first NPC fight, already past for a role that has them: recorded up to 7.
 			for (byte step = 3; step <= 7; step++)
 			{
-				Assert.Equal(step, ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+				Assert.Equal(step, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
 			}
 			Assert.Equal(7, GuideMng.instance.CurGuideStep);
 		}
@@ -279,7 +220,7 @@ public class HudTests
 	[Fact]
 	public void Job30_SoundSwitchesEnvironmentSoundsAndBuffIconsWithoutBundles()
 	{
-		using (Peer peer = EnterScene())
+		using (Peer peer = SceneTests.EnterScene())
 		{
 			AudioMng audio = AudioMng.instance;
 			GameObject env = new GameObject("env");

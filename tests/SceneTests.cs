@@ -46,7 +46,7 @@ public class SceneTests
 	/// So the player object is made here as RoleEquipTable.BuildRole ends, without a model; then the server's TransScn brings the
 	/// scene in through SceneMng, which shows UIScene and UIShare.
 	/// </summary>
-	static Peer EnterScene()
+	internal static Peer EnterScene()
 	{
 		Peer peer = BootToLogin();
 		RoleData role = MakeRole();
@@ -95,7 +95,7 @@ public class SceneTests
 		}
 	}
 
-	static bool Shown<T>() where T : MonoBehaviour
+	internal static bool Shown<T>() where T : MonoBehaviour
 	{
 		return MonoSingleton<T>.instance != null && MonoSingleton<T>.instance.gameObject.activeSelf;
 	}
@@ -142,13 +142,13 @@ public class SceneTests
 
 	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot and no count): item id, locked, no bonuses,
 	/// durability, expiry, tier, three attributes.</summary>
-	static object[] WornItem()
+	internal static object[] WornItem()
 	{
 		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
 	}
 
 	/// <summary>The next packet of this command (the client also asks for the info of roles it hears of: those are skipped).</summary>
-	static Sent ReceiveCommand(Peer peer, CommandCode command)
+	internal static Sent ReceiveCommand(Peer peer, CommandCode command)
 	{
 		for (int i = 0; i < 5000; i++)
 		{
@@ -158,7 +158,7 @@ public class SceneTests
 		throw new Xunit.Sdk.XunitException("no " + command + " from the client");
 	}
 
-	static object[] Values(params object[] parts)
+	internal static object[] Values(params object[] parts)
 	{
 		var list = new List<object>();
 		foreach (object p in parts)
