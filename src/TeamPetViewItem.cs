@@ -11,7 +11,7 @@ public class TeamPetViewItem : MonoBehaviour
 	public Transform m_modelRoot;
 
 	public PackedDbId memberDbid;
-	// 点击时向 m_target 发送 m_clickFun(memberDbid)
+	// 点击时向 m_target 发送 m_clickFun(memberDbid)；空位（dbid 0）不发送，同 UIShare.popRoleNameMenus
 	public GameObject m_target;
 	public string m_clickFun = string.Empty;
 
@@ -40,7 +40,7 @@ public class TeamPetViewItem : MonoBehaviour
 
 	void OnClick()
 	{
-		if (m_target != null && !m_target.Equals(null) && !string.IsNullOrEmpty(m_clickFun))
+		if (memberDbid != (PackedDbId)0 && m_target != null && !m_target.Equals(null) && !string.IsNullOrEmpty(m_clickFun))
 		{
 			m_target.SendMessage(m_clickFun, memberDbid, SendMessageOptions.DontRequireReceiver);
 		}

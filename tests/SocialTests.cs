@@ -350,6 +350,9 @@ public class SocialTests
             Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
             Assert.Equal(4, UIPopMenu.instance.transform.Find("offset/Options").GetComponentsInChildren<UIButtonMessage>(false).Length);
             Harness.Click(UIPopMenu.instance, "close");
+            // An empty place's tap opens no menu.
+            Harness.Click(team, "offset/Members/Member2");
+            Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
 
             // Turning the option off stores it, then AccountStore's save throws on its blank settings keys (hidden strings).
             Harness.Click(team, "offset/LeaveAuto");
