@@ -711,12 +711,6 @@ public class AccountStore : Singleton<AccountStore> {
         if (dictionary.ContainsKey(StringTable.GetString138())) {
             ShowTutorial = (bool)dictionary[StringTable.GetString138()];
         }
-        // 调用方另外要保存的设置，键名就是字段名
-        foreach (string key in new string[] { "bSkipStartPlot", "m_bSpicilAngelAutoBuy", "tr", "tg", "leaderAutoRefuse", "memberAutoAgree", "followAutoAgree", "leaveAutoDelMember", "bOverdue" }) {
-            if (dictionary.ContainsKey(key) && dictionary[key] is bool) {
-                GetType().GetField(key).SetValue(this, dictionary[key]);
-            }
-        }
     }
 
     /// <summary>
@@ -771,15 +765,6 @@ public class AccountStore : Singleton<AccountStore> {
         dictionary.Add(StringTable.GetString136(), AutoSave);
         dictionary.Add(StringTable.GetString137(), VibrationEnabled);
         dictionary.Add(StringTable.GetString138(), ShowTutorial);
-        dictionary["bSkipStartPlot"] = bSkipStartPlot;
-        dictionary["m_bSpicilAngelAutoBuy"] = m_bSpicilAngelAutoBuy;
-        dictionary["tr"] = tr;
-        dictionary["tg"] = tg;
-        dictionary["leaderAutoRefuse"] = leaderAutoRefuse;
-        dictionary["memberAutoAgree"] = memberAutoAgree;
-        dictionary["followAutoAgree"] = followAutoAgree;
-        dictionary["leaveAutoDelMember"] = leaveAutoDelMember;
-        dictionary["bOverdue"] = bOverdue;
         // Write errors are logged as a warning and swallowed, so callers never see a failed save.
         try {
             StreamWriter streamWriter = File.CreateText(Application.persistentDataPath + StringTable.GetString111());
