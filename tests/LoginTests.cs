@@ -178,9 +178,14 @@ public class LoginTests
             Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN && !NetMng.instance.m_tcpSession.IsConnected());
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal(ui.gameObject, UIMsgbox.instance.callbackObj);
-            // The box's callback name is LocalString "LABEL_UIMISC_LABEL39" (blank: the text table is not in the project),
-            // so OK does not reach callbaceAccountMngOK (fill in the new account and log in).
-            Assert.Equal("", UIMsgbox.instance.callbackFun);
+            // OK logs in with the new account: REQ_AUTHENTICATE(password, account, version).
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            Assert.False(ui.m_accountMngPanel.activeSelf);
+            peer.Accept();
+            Sent auth = peer.Receive();
+            Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
+            Assert.Equal("pass123", auth.String());
+            Assert.Equal("new_player", auth.String());
         }
     }
 
