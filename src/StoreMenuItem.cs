@@ -79,7 +79,8 @@ public class StoreMenuItem : MonoBehaviour
 		return label;
 	}
 
-	// 商品存在即可买、可赠送
+	// 可买、可赠送：在销售时间内且还有剩余；VIP 等级够才给购买与赠送（Limit 是所需 VIP 等级）；
+	// 限时销售：表里给了开始或结束时间，且正在其间
 	public void setData(ushort id)
 	{
 		storeItemID = id;
@@ -88,10 +89,12 @@ public class StoreMenuItem : MonoBehaviour
 		if (itemSlot != null) itemSlot.setData(null, exist ? Game.Singleton<TableLoader>.A.GetRow<ItemTemplate>(storeItem.ItemId) : null, null, null, false);
 		if (m_name != null) m_name.text = exist ? storeItem.Name : string.Empty;
 		if (m_price != null) m_price.text = exist ? Game.Singleton<LinkTextFormatter>.A.FormatByUnit(storeItem.Currency, storeItem.Price, false) : string.Empty;
-		isBuyEnable = exist;
-		isPresentEnable = exist;
-		isMatchVip = exist;
-		isSellReady = exist;
+		uint now = MonoSingleton<NetMng>.A.CurServerTime32;
+		bool inTime = exist && (storeItem.StartTime == 0 || storeItem.StartTime <= now) && (storeItem.EndTime == 0 || now <= storeItem.EndTime);
+		isBuyEnable = inTime && storeItem.c > 0;
+		isPresentEnable = isBuyEnable;
+		isMatchVip = exist && Game.Singleton<ActivityRewards>.A.GetVipTier() >= storeItem.Limit;
+		isSellReady = inTime && (storeItem.StartTime != 0 || storeItem.EndTime != 0);
 	}
 
 	void OnClick()

@@ -28,8 +28,8 @@ namespace App.Net
 		public uint EndTime;
 		public Game.Group Badge;
 		public Game.Group Highlight;
-		// 服务器刷新的剩余可售数量
-		public ushort c;
+		// 服务器刷新（RefsShp）的剩余可售数量；服务器没有列出的商品不限量
+		public ushort c = ushort.MaxValue;
 
 		// 表格各列与界面读取的字段是同一份数据
 		public ushort ItemId
