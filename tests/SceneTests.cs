@@ -269,6 +269,30 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void Job18_AFinishedQuestWalksToItsHandInNpc()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The giver (600) and the hand-in NPC (601) in this scene, as the NPC table would hold them: its row loader stops at
+			// the name's Replace, whose arguments are hidden strings (StringTable.GetString32/33).
+			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[600] = new MissionTemplate { Id = 600, Name = "Giver", SceneId = SceneId, Position = new Vector3(5, 0, 5) };
+			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[601] = new MissionTemplate { Id = 601, Name = "Keeper", SceneId = SceneId, Position = new Vector3(30, 0, 30) };
+			// Quest 10 (id, name, type, giver, hand-in NPC, scene, chapter, levels, target kind:id:count, target, ...).
+			ShopTests.LoadRow<MissionConfig>("loadMissionTable", $"10,Q10,0,600,601,{SceneId},0,1,99,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
+			Assert.Contains((ushort)10, Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(600).Missions);
+
+			// QryTask: the quest accepted; RefsgTask: its progress reaches the count, and the player sets off to hand it in.
+			peer.Reply(CommandCode.QryTask, (byte)0, (byte)1, (ushort)10, (ushort)0);
+			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(10) == Ring.B);
+			peer.Reply(CommandCode.RefsgTask, (ushort)10, (ushort)1);
+			Harness.FramesUntil(() => SceneMng.instance.m_listScenePathPoint != null);
+			PetPlacement2 end = SceneMng.instance.m_listScenePathPoint[SceneMng.instance.m_listScenePathPoint.Count - 1];
+			Assert.Equal(601, end.Level);
+			Assert.Equal(new Vector3(30, 0, 30), end.Position);
+		}
+	}
+
+	[Fact]
 	public void Job18_QuestRepliesUpdateTheTraceAndItsActionOpensTheTargetThenSubmits()
 	{
 		using (Peer peer = EnterScene())

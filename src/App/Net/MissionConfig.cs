@@ -150,16 +150,16 @@ namespace App.Net
 			get { return Start; }
 		}
 
-		// 接任务的NPC
+		// 交任务的NPC（MissionManager：完成后寻路到 B，无 B 则自动提交）
 		public ushort B
 		{
-			get { return NpcId; }
+			get { return SubmitNpcId; }
 		}
 
-		// 交任务的NPC
+		// 接任务的NPC（MissionManager：可接任务寻路到 a；TableLoader 把任务挂在 NpcId 下）
 		public ushort a
 		{
-			get { return SubmitNpcId; }
+			get { return NpcId; }
 		}
 
 		public ushort d
