@@ -72,6 +72,7 @@ public static class Harness
     {
         Transform target = path == "." ? screen.transform : screen.transform.Find(path);
         Assert.True(target != null, "no object " + path + " under " + screen.name);
+        Assert.True(target.gameObject.activeInHierarchy, path + " under " + screen.name + " is not shown");
         target.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         Frames(1);
     }

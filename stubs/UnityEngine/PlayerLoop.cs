@@ -117,10 +117,11 @@ namespace UnityEngine
 		}
 		static object Call(MonoBehaviour mb, string name, object value) { return CallMethod(mb, name, value, out _); }
 
-		// SendMessage: every MonoBehaviour on the object that has the method receives it.
+		// SendMessage: every MonoBehaviour on the object that has the method receives it; as in Unity, an object not active in the hierarchy receives nothing.
 		internal static bool Deliver(GameObject go, string method, object value)
 		{
 			bool any = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.m_components.ToArray())
 				if (c is MonoBehaviour && !c.m_destroyed) { CallMethod(c, method, value, out bool f); any |= f; }
 			return any;
