@@ -4,7 +4,7 @@
 // It stops after `--frames N` or when the game calls Application.Quit.
 // Host input, one line each on standard input (read when the previous command is done):
 //   key <KeyCode>    press a key for the next frame (e.g. `key Escape`)
-//   click <path>     deliver OnClick to the object at that path (e.g. `click UIManager/UIMisc/Login`)
+//   click <path>     deliver OnClick to the active object at that path (as `tree` prints it)
 //   touch            one touch at the centre of the screen
 //   frames N         run N frames before the next command
 //   tree             print what the screen would show: the active objects, their components and each label's text
