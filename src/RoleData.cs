@@ -47,7 +47,7 @@ public class RoleData
     public Pad alv { get { return m_sex; } set { m_sex = value; } }
     public Pad race { get { return m_sex; } set { m_sex = value; } }
     // 角色列表包里的伙伴职业与阶（fashId/degree）就是伙伴信息的 akn/ako
-    public PetInfo hairStyle { get { return m_petInfo; } }
+    public OnlineData hairStyle { get { return m_onlineData; } }
 
     // 位置与朝向
     public Vector3 Pos;
@@ -55,26 +55,28 @@ public class RoleData
     public Vector3 alr { get { return Pos; } }
     public float als;
 
-    // 身上的装备（按部位），时装，伙伴的装备
+    // 身上穿戴的装备（时装，按部位）：角色信息包写它，本地玩家的装备格（BagEquipSlot 角色栏）也写它；伙伴的装备在伙伴信息里
     public ItemInstance[] m_eqPos = newItems(EquipSlotCount);
     public ItemInstance[] ame { get { return m_eqPos; } }
     public ItemInstance[] Equips { get { return m_eqPos; } }
-    public ItemInstance[] m_fashions = newItems(EquipSlotCount);
-    public ItemInstance[] wearFashions { get { return m_fashions; } }
-    public ItemInstance[] PartnerEquips = newItems(EquipSlotCount);
+    public ItemInstance[] m_fashions { get { return m_eqPos; } }
+    public ItemInstance[] wearFashions { get { return m_eqPos; } }
+    public ItemInstance[] PartnerEquips { get { return m_onlineData.Parts; } }
 
     //==========状态==========
     // 状态标志（高字节由服务器的状态同步改，低字节是模式）
     public Mode2 m_mode;
     public Mode2 status { get { return m_mode; } set { m_mode = value; } }
+    // 新手引导进度：角色完整信息包带它（OnRoleDetailInfo、StateChange 写 m_armed），GuideMng 读写 guideStep
     public byte m_armed;
+    public byte guideStep { get { return m_armed; } set { m_armed = value; } }
 
     public byte m_lv;
     public byte level { get { return m_lv; } set { m_lv = value; } }
     public byte vipLevel;
     public byte note;            // 社交：亲密度/备注级别
-    public byte guideStep;       // 新手引导进度
-    public ushort m_teamId;      // 所在队伍，0 为无队伍
+    public ushort m_teamId;      // 所在队伍（角色移动包带的队伍号），0 为无队伍
+    // 本地玩家的队伍：TeamMng 收到成员列表（QryTeamMb）时写入队长与人数
     public PackedDbId m_teamLeader;
     public int m_teamMemberCount;
     public bool m_revive;        // 正在复活
@@ -89,25 +91,32 @@ public class RoleData
     public byte m_bossAchieveCount;
     public Frame m_freeRecruitCount;   // 当前可用的免费招募
 
+    // 伙伴（出战的宠物）：伙伴信息包写 m_onlineData，伙伴、属性、血蓝、装备各界面用其余几种叫法读同一份
     public OnlineData m_onlineData = new OnlineData();
-    public BaseInfo m_baseInfo = new BaseInfo();
+    public OnlineData m_petInfo { get { return m_onlineData; } }
+    public OnlineData amf { get { return m_onlineData; } }
+    public OnlineData equipInfo { get { return m_onlineData; } }
+    public OnlineData tmpRoleData { get { return m_onlineData; } }
+    public OnlineData roleData { get { return m_onlineData; } }
+    public OnlineData curAttrVal { get { return m_onlineData; } }
+    public BaseInfo m_baseInfo;
     public BaseInfo baseInfo { get { return m_baseInfo; } }
     public BaseInfo info { get { return m_baseInfo; } }
-    public PetInfo m_petInfo = new PetInfo();
-    public PetInfo amf { get { return m_petInfo; } }
-    public PetInfo equipInfo { get { return m_petInfo; } }
-    public AttrInfo tmpRoleData = new AttrInfo();
-    public AttrInfo roleData { get { return tmpRoleData; } }
-    public CurAttr curAttrVal = new CurAttr();
     public ItemChecks m_itemMng = new ItemChecks();
-    public EquipmentSet Equipment = new EquipmentSet();
+    public EquipmentSet Equipment;
+
+    public RoleData()
+    {
+        m_baseInfo = new BaseInfo(this);
+        Equipment = new EquipmentSet(this);
+    }
 
     // 等级、职业的几种叫法
     public LevelInfo Attributes { get { return new LevelInfo(m_lv); } }
     public LevelInfo Attr { get { return new LevelInfo(m_lv); } }
     public byte LevelCap { get { return m_onlineData.m_level > 0 ? m_onlineData.m_level : m_lv; } }
     public CareerData CareerInfo { get { return new CareerData(m_baseInfo.vocation); } }
-    public ushort amb { get { return (ushort)m_petInfo.m_nAngelLevel; } }
+    public ushort amb { get { return (ushort)m_onlineData.m_nAngelLevel; } }
     public byte amd { get { return m_bossAchieveCount; } }
 
     static ItemInstance[] newItems(int count)
@@ -121,7 +130,7 @@ public class RoleData
     }
 
     //==========队伍==========
-    public bool inTeam() { return m_teamId != 0; }
+    public bool inTeam() { return m_teamId != 0 || m_teamMemberCount > 0; }
     public bool isInTeam() { return inTeam(); }
     public bool IsInTeam() { return inTeam(); }
     public bool isLeader() { return inTeam() && m_teamLeader == m_dbid; }
@@ -131,7 +140,7 @@ public class RoleData
     public bool isOnline() { return (m_mode & Mode2.ONLINE) == Mode2.ONLINE; }
 
     //==========生死与挂机==========
-    public bool isAlive() { return curAttrVal.val_hp > 0; }
+    public bool isAlive() { return m_onlineData.CurrentHp > 0; }
     public bool IsDieState() { return !isAlive(); }
     public bool IsRevive() { return m_revive; }
     public bool IsRoleInfoGuaJiState() { return (m_mode & Mode2.GuaJi) == Mode2.GuaJi; }
@@ -140,14 +149,15 @@ public class RoleData
     public int GuaJiTime() { return (int)m_frameTime; }
     public int GetPveStage() { return (int)m_frameKind; }
 
-    // 各阶段剩余时间（秒）与阶段判断（UIShare 的战斗阶段提示）
+    // 各阶段剩余时间（秒）
     public uint a() { return remain(m_combatWarning); }
     public uint A() { return remain(m_combatErrTime); }
     public uint B() { return remain(m_frameTime); }
-    public bool D() { return m_frameKind == Frame.StageOne && B() > 0; }
-    public bool E() { return m_frameKind == Frame.StageTwo || m_frameKind == Frame.StageThree; }
-    public bool d() { return B() > 0; }
-    public bool F() { return m_combatWarning != 0 && a() == 0; }
+    // UIShare 的队伍标志、邀请与深渊入口：是队长 / 在队伍中；挂机勾选框：挂机状态
+    public bool D() { return isLeader(); }
+    public bool E() { return inTeam(); }
+    public bool d() { return isLeader(); }
+    public bool F() { return IsRoleInfoGuaJiState(); }
     static uint remain(uint endTime)
     {
         uint now = MonoSingleton<NetMng>.Instance.CurServerTime32;
@@ -188,123 +198,94 @@ public class RoleData
         public CareerData(Flags career) { Career2 = career; }
     }
 
-    // 场景同步的在线数据
-    public class OnlineData
+    // 伙伴的数据：伙伴信息包（PetWhInf/PetSimInf）、升级、经验、血蓝、加点各包按 m_onlineData 的名字写，数值存在伙伴本身
+    // （Creature）的字段里；属性、最大血蓝、战斗力由 Creature 按这些字段算出。界面读它的其余几种叫法都是同一个字段。
+    public class OnlineData : Creature
     {
-        public ItemInstance[] m_eqPos = newItems(EquipSlotCount);
-        public Weight m_camp;
-        public Group m_mountId;
-        public byte m_level;
-        public uint m_points;
-        public byte m_angelId;
-        public uint m_counter;
-        public uint m_counterLimit;
-        public ushort m_equipSlot0, m_equipSlot1, m_equipSlot2, m_equipSlot3, m_equipSlot4, m_equipSlot5, m_equipSlot6;
-        public Flags m_flags;
-        public uint m_money;
-        public string m_title = string.Empty;
-        public uint m_power;
-        public ushort m_petId;
+        // 伙伴信息包里的名字
+        public Flags m_flags { get { return Species; } set { Species = value; } }
+        public Weight m_camp { get { return Nature; } set { Nature = value; } }
+        public byte m_level { get { return Level; } set { Level = value; } }
+        public string m_title { get { return Nickname; } set { Nickname = value; } }
+        public uint m_money { get { return Experience; } set { Experience = value; } }
+        public uint m_points { get { return Happiness; } set { Happiness = value; } }
+        public uint m_counter { get { return CurrentHp; } set { CurrentHp = value; } }
+        public uint m_counterLimit { get { return CurrentMana; } set { CurrentMana = value; } }
+        public ushort m_equipSlot0 { get { return BaseAttack; } set { BaseAttack = value; } }
+        public ushort m_equipSlot1 { get { return BaseDefense; } set { BaseDefense = value; } }
+        public ushort m_equipSlot2 { get { return BaseSpeed; } set { BaseSpeed = value; } }
+        public ushort m_equipSlot3 { get { return BaseSpecial; } set { BaseSpecial = value; } }
+        public ushort m_equipSlot4 { get { return BaseSpecialDefense; } set { BaseSpecialDefense = value; } }
+        public ushort m_equipSlot5 { get { return Tameness; } set { Tameness = value; } }
+        public ushort m_equipSlot6 { get { return Friendship; } set { Friendship = value; } }
+        public ItemInstance[] m_eqPos { get { return Parts; } }
+        public Group m_mountId { get { return ActiveSlot; } set { ActiveSlot = value; } }
+        public byte m_angelId { get { return ItemId; } set { ItemId = value; } }
+        public uint m_power { get { return CachedPowerRating; } set { CachedPowerRating = value; } }
 
-        public ushort getPetId() { return m_petId; }
-        public ushort getAngelId() { return m_angelId; }
-        public uint getPointsTotal() { return m_points + m_counter; }
-    }
-
-    // 基本信息（社交、技能）
-    public class BaseInfo
-    {
-        public byte level;
-        public byte vipLevel;
-        public Weight socialStatus;
-        public Flags vocation;
-        public ushort playerSkillId;
-        public ushort activeId;
-        public ushort modelId;
-        public int propertyVersion;
-
-        public ushort getActiveId() { return activeId; }
-        public ushort getCurModelID() { return modelId; }
-        // 技能变了，属性要重新算
-        public void refreshPropertyUp() { ++propertyVersion; }
-    }
-
-    // 伙伴（宠物）与天使
-    public class PetInfo
-    {
-        public ushort m_petId;
-        public ushort m_angelId;
-        public int m_nAngelLevel;
-        public Group m_petType;
-        public Stage m_stage;
-        public byte m_star;
-        public ItemInstance[] m_equip = newItems(EquipSlotCount);
-        public uint m_power;
-        public bool m_canTran;
-        // 职业、阶、等级、经验
-        public Flags akn;
-        public Weight ako;
-        public Flags fashId { get { return akn; } set { akn = value; } }
-        public byte degree { get { return (byte)ako; } set { ako = (Weight)value; } }
-        public uint akq;
-        public uint m_expNeed;
-        public byte akx;
-        public bool m_canUpgrade;
-        public bool m_canStageUp;
-        public EquipImprove[] alf = new EquipImprove[EquipSlotCount];
-
-        public PetInfo()
+        // 伙伴与天使的模型：伙伴表（职业×1000+阶）与天使表里的模型号
+        public ushort petShow()
         {
-            for (int i = 0; i < alf.Length; ++i)
-            {
-                alf[i] = new EquipImprove();
-            }
+            PetRow row = FormId() != 0 ? Singleton<TableLoader>.Instance.GetRow<PetRow>(FormId()) : null;
+            return row != null ? row.ModelId : (ushort)0;
         }
+        public ushort angelShow()
+        {
+            AngelRow row = ItemId != 0 ? Singleton<TableLoader>.Instance.GetRow<AngelRow>(ItemId) : null;
+            return row != null ? row.ModelId : (ushort)0;
+        }
+        public ushort getPetId() { return petShow(); }
+        public ushort getAngelId() { return angelShow(); }
+        public ushort getPetID() { return petShow(); }
+        public ushort getAngelID() { return angelShow(); }
+        public ushort b() { return petShow(); }
+        public ushort A() { return angelShow(); }
+        // 阶经验与本阶所需
+        public uint getPointsTotal() { return ExperienceGrowth(); }
 
-        public ushort getPetID() { return m_petId; }
-        public ushort getAngelID() { return m_angelId; }
-        public ushort petShow() { return m_petId; }
-        public ushort angelShow() { return m_angelId; }
-        public ushort b() { return m_petId; }
-        public ushort A() { return m_angelId; }
-        public uint getPower() { return m_power; }
-        public uint z() { return m_power; }
-        public uint D() { return m_expNeed; }
+        // 伙伴界面的叫法：职业、阶、等级、经验、装备、形态、天使等级、战斗力
+        public Flags akn { get { return Species; } set { Species = value; } }
+        public Weight ako { get { return Nature; } set { Nature = value; } }
+        public Flags fashId { get { return Species; } set { Species = value; } }
+        public byte degree { get { return (byte)Nature; } set { Nature = (Weight)value; } }
+        public byte akx { get { return Level; } set { Level = value; } }
+        public uint akq { get { return Experience; } set { Experience = value; } }
+        public Weight m_stage { get { return Nature; } }
+        public byte m_star;
+        public ItemInstance[] m_equip { get { return Parts; } }
+        public ItemInstance[] alf { get { return Parts; } }
+        public Group m_petType { get { return ActiveSlot; } }
+        public int m_nAngelLevel { get { return ItemId; } }
+        public bool m_canUpgrade;
+        public uint getPower() { return PowerRating(); }
+        public uint z() { return PowerRating(); }
+        public uint D() { return ExperienceForLevel(); }
         public bool y() { return m_canUpgrade; }
-        public bool Z() { return m_canStageUp; }
-        public bool checkTran() { return m_canTran; }
-    }
+        public bool Z() { return CanEvolve(); }
+        // 转生要求四魔齐全
+        public bool checkTran() { return HasValidParts(); }
 
-    // 某部位的装备强化值
-    public class EquipImprove
-    {
-        public uint value;
-        public uint F(PetInfo owner) { return value; }
-    }
-
-    // 属性（含加点）
-    public class AttrInfo
-    {
-        public ushort alloc_strength, alloc_physical, alloc_wisdom, alloc_spirit, alloc_agility;
+        // 属性界面的叫法：职业、阶、阶经验、加点（UIAttribute 临时加上未确认的点来预览）
+        public Flags skill_unit_id { get { return Species; } set { Species = value; } }
+        public Flags usingCarrer { get { return Species; } }
+        public Weight pet_class { get { return Nature; } set { Nature = value; } }
+        public Weight firstStage { get { return Nature; } }
+        public uint class_exp { get { return Happiness; } set { Happiness = value; } }
+        public byte level { get { return Level; } }
+        public ushort alloc_strength { get { return BaseAttack; } set { BaseAttack = value; } }
+        public ushort alloc_physical { get { return BaseDefense; } set { BaseDefense = value; } }
+        public ushort alloc_wisdom { get { return BaseSpeed; } set { BaseSpeed = value; } }
+        public ushort alloc_spirit { get { return BaseSpecial; } set { BaseSpecial = value; } }
+        public ushort alloc_agility { get { return BaseSpecialDefense; } set { BaseSpecialDefense = value; } }
         public uint strength, physical, wisdom, spirit, agility;
-        public uint maxHP, maxMP;
         public ushort physicAttack, magicAttack, physicDefense, magicDefense, hitRate, avoidRate, critRate, critDamage, attackSpeed;
         public ushort freezeRes, poisonRes, burnRes, bleedingRes;
         public ushort freePoints;
         public ushort naturalPoints;
-        public Weight pet_class;
-        public uint class_exp;
-        public uint classUpNeedExp;
-        public ushort stagePointsNeed;
         public ushort triggerId;
-        public Flags skill_unit_id;
-        public Flags usingCarrer { get { return skill_unit_id; } }
         public Weight carrerType;
-        public byte level;
         public ItemInstance[] wearCards = newItems(EquipSlotCount);
         public Group curPetSeal;
-        public Weight firstStage { get { return pet_class; } }
-        public Weight maxStageValue;
 
         // 一级属性 = 基础 + 已分配的点
         public uint getStrength() { return strength + alloc_strength; }
@@ -312,8 +293,8 @@ public class RoleData
         public uint getWisdom() { return wisdom + alloc_wisdom; }
         public uint getSpirit() { return spirit + alloc_spirit; }
         public uint getAgility() { return agility + alloc_agility; }
-        public uint getMaxHP() { return maxHP; }
-        public uint getMaxMP() { return maxMP; }
+        public uint getMaxHP() { return MaxHp(); }
+        public uint getMaxMP() { return MaxMana(); }
         public ushort getMinPhysicAttack() { return physicAttack; }
         public ushort getMinMagicAttack() { return magicAttack; }
         public ushort getMinPhysicDefense() { return physicDefense; }
@@ -327,14 +308,14 @@ public class RoleData
         public ushort getPoisonRes() { return poisonRes; }
         public ushort getBurnRes() { return burnRes; }
         public ushort getBleedingRes() { return bleedingRes; }
-        public uint getClassUpNeedEXP() { return classUpNeedExp; }
+        public uint getClassUpNeedEXP() { return ExperienceGrowth(); }
         public ushort GetTriggerID() { return triggerId; }
-        public bool hasStagePointCanUse() { return stagePointsNeed > 0 && class_exp >= classUpNeedExp && !isMaxStage(); }
+        public bool hasStagePointCanUse() { return CanEvolve(); }
         public bool hasNaturalPointCanUse() { return naturalPoints > 0 || freePoints > 0; }
-        public bool isMaxStage() { return pet_class >= maxStageValue; }
-        public bool isStagePointEnough() { return class_exp >= classUpNeedExp; }
-        public Weight maxStage() { return maxStageValue; }
-        public bool canUpgradeStage() { return !isMaxStage() && isStagePointEnough(); }
+        public bool isMaxStage() { return IsNatureCapped(); }
+        public bool isStagePointEnough() { return class_exp >= getClassUpNeedEXP(); }
+        public Weight maxStage() { return Singleton<IconResolver>.Instance.MaxStage(); }
+        public bool canUpgradeStage() { return CanEvolve(); }
         public bool hasPetCard()
         {
             foreach (ItemInstance card in wearCards)
@@ -346,17 +327,32 @@ public class RoleData
             }
             return false;
         }
+
+        // 当前血量/蓝量（血蓝包写 m_counter/m_counterLimit），最大值由伙伴属性算出
+        public uint val_hp { get { return CurrentHp; } set { CurrentHp = value; } }
+        public uint val_mp { get { return CurrentMana; } set { CurrentMana = value; } }
+        public uint val_max_hp() { return MaxHp(); }
+        public uint val_max_mp() { return MaxMana(); }
     }
 
-    // 当前血量/蓝量
-    public class CurAttr
+    // 基本信息（社交、技能）：等级、VIP 等级、职业是角色与伙伴本身的，社交包也写到那里
+    public class BaseInfo
     {
-        public uint val_hp;
-        public uint val_mp;
-        public uint maxHp;
-        public uint maxMp;
-        public uint val_max_hp() { return maxHp; }
-        public uint val_max_mp() { return maxMp; }
+        readonly RoleData m_owner;
+        public BaseInfo(RoleData owner) { m_owner = owner; }
+        public byte level { get { return m_owner.m_lv; } set { m_owner.m_lv = value; } }
+        public byte vipLevel { get { return m_owner.vipLevel; } set { m_owner.vipLevel = value; } }
+        public Weight socialStatus;
+        public Flags vocation { get { return m_owner.m_onlineData.Species; } set { m_owner.m_onlineData.Species = value; } }
+        public ushort playerSkillId;
+        public ushort activeId;
+        public ushort modelId;
+        public int propertyVersion;
+
+        public ushort getActiveId() { return activeId; }
+        public ushort getCurModelID() { return modelId; }
+        // 技能变了，属性要重新算
+        public void refreshPropertyUp() { ++propertyVersion; }
     }
 
     // 背包里的提示检查（有可用的技能升级/天赋物品）

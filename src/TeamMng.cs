@@ -73,6 +73,12 @@ public class TeamMng : MonoSingleton<TeamMng>, IProtocolHandler
                     }
                     bool left = info.members.Count == 0 && m_teamInfo.members.Count > 0;
                     m_teamInfo = info;
+                    // 本地玩家的队伍状态（RoleData.inTeam/isLeader）
+                    if (SceneMng.instance.m_localPlayer != null)
+                    {
+                        SceneMng.instance.m_localPlayer.m_roleInfo.m_teamLeader = info.leaderDbid;
+                        SceneMng.instance.m_localPlayer.m_roleInfo.m_teamMemberCount = info.members.Count;
+                    }
                     UIManager.instance.sendLocalMsg(left ? ResultCode.LEAVE_TEAM : ResultCode.UPDATE_ATTRIBUTE);
                 }
                 break;

@@ -17,11 +17,22 @@ public class HudTests
 	const int LocalId = 1001;
 	const int OtherId = 2002;
 
-	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.</summary>
-	static void RoleDetail(Peer peer, int id, string name, int gold)
+	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, guide step, two times, level,
+	/// stage.</summary>
+	internal static void RoleDetail(Peer peer, int id, string name, int gold, byte guideStep = 0)
 	{
 		peer.Reply(CommandCode.RoleDetailInfo, SceneTests.Values(id, name, (byte)SceneId, (byte)0, (byte)0,
-			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, guideStep, 0, 0, (byte)12, (byte)1));
+	}
+
+	/// <summary>PetWhInf (RoleAppearanceInfo) for a role's partner: id, vocation, stage, level, name, exp, stage exp, HP, MP, the
+	/// seven allocated points, 6 worn items, form (none), angel.</summary>
+	internal static object[] PartnerInfo(int id, Flags vocation, Weight stage, byte level, uint exp, uint hp, uint mp)
+	{
+		return SceneTests.Values(id, (byte)vocation, (byte)stage, level, "", exp, (ushort)0, hp, mp,
+			(ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0,
+			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(),
+			(byte)Group.None, (byte)0);
 	}
 
 	static void AddItemRow(ushort id, Stage category)
@@ -65,11 +76,40 @@ public class HudTests
 			Harness.Click(share, "VIP");
 			Assert.True(SceneTests.Shown<UIVIP>());
 
-			// Auto-hunt: the check goes on, then Player.beginGuaiJi refuses because m_couldOperating asks RoleData.IsDieState, which
-			// reads curAttrVal.val_hp that nothing the server sends fills (see SceneTests.Job17): the check is set back off.
+			// Auto-hunt: with the partner's HP from HpMp the player may act; Player.beginGuaiJi sets the hunt flag on the role's entry
+			// in the scene's role map, which is the local role, and the box stays on (UIShare.refreshCheckGuaiJi reads it as F()).
+			peer.Reply(CommandCode.CounterUpdate, 100u, 50u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_couldOperating);
+			Assert.True(share.m_checkGuaiJi.gameObject.activeInHierarchy);
 			Harness.Click(share, "GuaiJi");
-			Assert.False(share.m_checkGuaiJi.isChecked);
-			Assert.False(SceneMng.instance.m_localPlayer.m_roleInfo.F());
+			Assert.True(share.m_checkGuaiJi.isChecked);
+			Assert.True(SceneMng.instance.m_localPlayer.m_roleInfo.IsRoleInfoGuaJiState());
+			share.refreshCheckGuaiJi();
+			Assert.True(share.m_checkGuaiJi.isChecked);
+		}
+	}
+
+	[Fact]
+	public void Job19_ThePortraitShowsThePartnersLevelAndExpFromItsPackets()
+	{
+		using (Peer peer = SceneTests.BootToLogin())
+		{
+			// The level table (hidden file name) through its row loader: 100 exp a level.
+			var levels = new System.Text.StringBuilder("level,exp\n");
+			for (int i = 1; i <= 20; i++) levels.Append(i).Append(",100\n");
+			Singleton<IconResolver>.Instance.LoadUpgradeExp(new StringReader(levels.ToString()));
+			SceneTests.SpawnLocalPlayer(SceneTests.MakeRole());
+			RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
+			// PetWhInf gives the partner at level 11; LevUpAoi raises it to 12 and Exp sets 50 of the level's 100.
+			peer.Reply(CommandCode.RoleAppearanceInfo, PartnerInfo(LocalId, Flags.MAGIC, Weight.STAGE_1, 11, 0, 100, 50));
+			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)12);
+			peer.Reply(CommandCode.MoneyUpdate, 50u);
+			Harness.FramesUntil(() => role.m_onlineData.m_money == 50);
+			// The HUD reads them when the scene comes in (TransScn shows UIShare).
+			peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
+			Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
+			Assert.Equal("12", UIShare.instance.m_petLevel.text);
+			Assert.Equal(0.5f, UIShare.instance.m_expSlider.sliderValue, 3);
 		}
 	}
 
@@ -141,11 +181,15 @@ public class HudTests
 		{
 			RoleDetail(peer, OtherId, "Other", 0);
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleName((PackedDbId)OtherId) == "Other");
+			// PetSimInf: id, vocation, stage, name, level 12, 6 worn items, form, angel, power.
+			peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(OtherId, (byte)Flags.MAGIC, (byte)Weight.STAGE_1, "", (byte)12,
+				SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
+			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.HasRoleInfo((PackedDbId)OtherId));
 			IBaseUI<UITargetSceneInfo>.simpleShow(UITargetSceneInfo.TargetKind.RoleDbid, (PackedDbId)OtherId);
 			UITargetSceneInfo target = UITargetSceneInfo.instance;
-			// The portrait follows the role's entry every 0.2 s (level shown is its partner's, 0 here).
+			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's.
 			Harness.FramesUntil(() => target.m_showName.text.Contains("Other"));
-			Assert.Equal("0", target.m_level.text);
+			Assert.Equal("12", target.m_level.text);
 
 			Harness.Click(target, "Photo");
 			Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
@@ -196,15 +240,13 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
-			// The local player's info makes its data ready: GuideMng starts at step 0 with a tap-to-go-on tip.
-			RoleDetail(peer, LocalId, "Hero", 0);
-			Harness.FramesUntil(() => SceneTests.Shown<UIGuide>());
-			Assert.True(UIGuide.instance.m_groupType4.activeSelf);
-			Harness.Click(UIGuide.instance, "offset/Type4");
-			Assert.Equal(1, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
-
-			// Step 1: dialogue 1 (its table has a hidden file name: no lines), one tap ends it.
+			// The local player's info makes its data ready and carries the guide step the role has reached (1): GuideMng goes on
+			// from there, with step 1's dialogue (its table has a hidden file name: no lines) rather than step 0's tip.
+			RoleDetail(peer, LocalId, "Hero", 0, 1);
 			Harness.FramesUntil(() => SceneTests.Shown<UIGuide>() && UIGuide.instance.m_groupType3.activeSelf);
+			Assert.False(UIGuide.instance.m_groupType4.activeSelf);
+			Assert.Equal(1, GuideMng.instance.CurGuideStep);
+			Assert.True(UIGuide.instance.transform.Find("offset/Type3").gameObject.activeInHierarchy);
 			Harness.Click(UIGuide.instance, "offset/Type3");
 			Assert.Equal(2, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
 

@@ -14,9 +14,10 @@ public class SceneTests
 	const ushort SceneId = 1;
 	static readonly PackedDbId LocalId = (PackedDbId)1001;
 
-	static RoleData MakeRole()
+	internal static RoleData MakeRole()
 	{
-		// As the role list gives it (id, index) with the name and stage the role's info carries.
+		// As the role list (SYN_ROLELIST) gives it to UIMisc, which hands it to SceneMng.transScene: id, index, name, the partner's
+		// stage (the role list's RoleData is not reachable once the model stops the spawn, see SpawnLocalPlayer).
 		RoleData role = new RoleData();
 		role.RoleId = LocalId;
 		role.index = 0;
@@ -27,7 +28,7 @@ public class SceneTests
 
 	/// <summary>Boot to the login scene and connect a peer; the scene's row is the one its table would hold (the table's file
 	/// name is a hidden string, so no table is read).</summary>
-	static Peer BootToLogin()
+	internal static Peer BootToLogin()
 	{
 		Harness.BootPastAccountStore();
 		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
@@ -41,19 +42,34 @@ public class SceneTests
 	}
 
 	/// <summary>
-	/// The scene as the jobs after the role selection see it. SceneMng.transScene(role) cannot build the local player: its base
-	/// model is loaded from the role bundle by a hidden name (StringTable.Ml) and no bundle is in the commit (Job24 shows the stop).
-	/// So the player object is made here as RoleEquipTable.BuildRole ends, without a model; then the server's TransScn brings the
-	/// scene in through SceneMng, which shows UIScene and UIShare.
+	/// The local player as the program makes it: SceneMng.transScene(zone, role) → SceneRoleManager.SpawnRole enters the role's
+	/// entry in the scene's role map, and RoleEquipTable.BuildRole makes the Player object, then stops at the base model, whose
+	/// bundle and name (StringTable.Ml) are hidden (Job24 shows the stop). What the rest of BuildRole, SpawnRole and loadScene would
+	/// have made is put in: the player's role info and place, the entry's role and owner, SceneMng's local player.
+	/// </summary>
+	internal static Player SpawnLocalPlayer(RoleData role)
+	{
+		MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
+		Harness.Frames(1);
+		Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
+		RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(role.m_dbid, false);
+		Assert.Null(entry.Owner);
+		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+		player.updateRoleInfo(role);
+		entry.Owner = player;
+		entry.Data = role;
+		SceneMng.instance.m_localPlayer = player;
+		return player;
+	}
+
+	/// <summary>
+	/// The scene as the jobs after the role selection see it: the local player is spawned (up to its model), then the server's
+	/// TransScn brings the scene in through SceneMng, which shows UIScene and UIShare.
 	/// </summary>
 	internal static Peer EnterScene()
 	{
 		Peer peer = BootToLogin();
-		RoleData role = MakeRole();
-		Player player = new GameObject(role.alp).AddComponent<Player>();
-		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-		player.updateRoleInfo(role);
-		SceneMng.instance.m_localPlayer = player;
+		SpawnLocalPlayer(MakeRole());
 		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
 		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
 		return peer;
@@ -346,23 +362,26 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Job17_HomeStopsAtTheLocalPlayersHp()
+	public void Job17_HomeSendsReplayForALivingPlayerPastTheGuide()
 	{
 		using (Peer peer = EnterScene())
 		{
-			// RoleWhInf for the local player: its money (gold 100) covers the VIP level's return cost (10 gold).
-			peer.Reply(CommandCode.RoleDetailInfo, Values((int)(uint)LocalId, "Hero", (byte)SceneId, (byte)0, (byte)0,
-				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), 100, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
+			// RoleWhInf for the local player: gold 100 covers the VIP level's return cost (10 gold); the guide step it carries is the
+			// finished guide (GuideMng.CompleteStep), so the guide leaves UIScene's buttons shown, Home among them.
+			HudTests.RoleDetail(peer, (int)(uint)LocalId, "Hero", 100, GuideMng.CompleteStep);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100);
-			// HpMp lands in the role's m_onlineData.m_counter, while Player.m_couldOperating asks RoleData.IsDieState, which reads
-			// curAttrVal.val_hp: nothing the server sends fills it, so the player counts as dead and Home only shows its tip
-			// (hidden StringTable 532) instead of sending eGC_RePlay.
+			// HpMp: the partner's current HP and MP; a living player may act.
 			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
-			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_onlineData.m_counter == 500u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_couldOperating);
+			// Home's cooldown (3 s) runs from the start.
 			float start = GameTime.time;
 			Harness.FramesUntil(() => GameTime.time - start > 3.1f, 1000);
+			Assert.True(UIScene.instance.transform.Find("ChainUp/Home").gameObject.activeInHierarchy);
 			Harness.Click(UIScene.instance, "ChainUp/Home");
-			Assert.False(SceneMng.instance.m_localPlayer.m_couldOperating);
+			Sent replay = ReceiveCommand(peer, CommandCode.eGC_RePlay);
+			Assert.Equal(0, replay.UShort());
+			Assert.Equal(0, replay.UShort());
+			Assert.True(replay.AtEnd);
 		}
 	}
 }

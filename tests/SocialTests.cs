@@ -344,11 +344,11 @@ public class SocialTests
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Harness.Click(UIMsgbox.instance, "offset/OK");
 
-            // A member's tap opens the member menu (whisper, friend, blacklist, view: the local role is no leader in its own role
-            // data, so kick and hand-over are not offered); the options' function names are hidden strings (565-575).
+            // A member's tap opens the member menu: the local role leads the team QryTeamMb gave (RoleData.isLeader), so kick and
+            // hand-over come before whisper, friend, blacklist and view; the options' function names are hidden strings (565-575, 634, 636).
             Harness.Click(team, "offset/Members/Member1");
             Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
-            Assert.Equal(4, UIPopMenu.instance.transform.Find("offset/Options").GetComponentsInChildren<UIButtonMessage>(false).Length);
+            Assert.Equal(6, UIPopMenu.instance.transform.Find("offset/Options").GetComponentsInChildren<UIButtonMessage>(false).Length);
             Harness.Click(UIPopMenu.instance, "close");
 
             // Turning the option off stores it, then AccountStore's save throws on its blank settings keys (hidden strings).

@@ -1,7 +1,8 @@
 /*
- * A role's worn equipment (one slot per Group slot value 0-6) and what it adds up to: level,
- * star and vocation of the wearer, current hp/mp, and each stat summed over the equipment with
- * its percent bonus applied. Refresh recomputes the sums after a slot changes.
+ * A role's worn equipment and what it adds up to. The items, level, stage ("Star"), vocation and
+ * current hp/mp are the role's own (RoleData.m_eqPos and its partner, m_onlineData), read here under
+ * the names the bag's checks use; max hp/mp are the partner's computed pools. Refresh recomputes
+ * each stat summed over the equipment with its percent bonus applied after a slot changes.
  */
 using App.Codecs;
 
@@ -9,17 +10,20 @@ namespace Game
 {
 	public class EquipmentSet
 	{
-		public const int SlotCount = 7;
+		readonly RoleData m_owner;
 
-		public ItemInstance[] Equips = new ItemInstance[SlotCount];
-		public byte Level;
-		public byte Star;
-		public Flags Vocation;
-		public uint Hp;
-		public uint Mp;
+		public EquipmentSet(RoleData owner)
+		{
+			m_owner = owner;
+		}
 
-		private uint m_maxHp;
-		private uint m_maxMp;
+		public ItemInstance[] Equips { get { return m_owner.m_eqPos; } }
+		public byte Level { get { return m_owner.m_onlineData.Level; } }
+		public byte Star { get { return (byte)m_owner.m_onlineData.Nature; } }
+		public Flags Vocation { get { return m_owner.m_onlineData.Species; } }
+		public uint Hp { get { return m_owner.m_onlineData.CurrentHp; } }
+		public uint Mp { get { return m_owner.m_onlineData.CurrentMana; } }
+
 		private uint m_attack;
 		private uint m_magicAttack;
 		private uint m_defense;
@@ -28,21 +32,11 @@ namespace Game
 
 		public void Refresh()
 		{
-			m_maxHp = SumStat(Frame.MaxHp);
-			m_maxMp = SumStat(Frame.MaxMana);
 			m_attack = SumStat(Frame.Attack);
 			m_magicAttack = SumStat(Frame.MagicAttack);
 			m_defense = SumStat(Frame.Defense);
 			m_magicDefense = SumStat(Frame.MagicDefense);
 			m_health = SumStat(Frame.Health);
-			if (Hp > m_maxHp)
-			{
-				Hp = m_maxHp;
-			}
-			if (Mp > m_maxMp)
-			{
-				Mp = m_maxMp;
-			}
 		}
 
 		// 所有装备的某项属性：固定值之和再加上百分比
@@ -55,8 +49,8 @@ namespace Game
 			return value > 0 ? (uint)value : 0u;
 		}
 
-		public uint GetMaxHp() { return m_maxHp; }
-		public uint GetMaxMp() { return m_maxMp; }
+		public uint GetMaxHp() { return m_owner.m_onlineData.MaxHp(); }
+		public uint GetMaxMp() { return m_owner.m_onlineData.MaxMana(); }
 		public uint GetAttack() { return m_attack; }
 		public uint GetMagicAttack() { return m_magicAttack; }
 		public uint GetDefense() { return m_defense; }
