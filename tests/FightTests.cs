@@ -20,8 +20,8 @@ public class FightTests
 
     /// <summary>
     /// Boot past the start and let it settle in the login scene; give the tables the rows the fight reads (their files are
-    /// named by hidden strings), enter scene 1 through SceneMng.transScene with a local player, connect to the peer and learn
-    /// the attack through GET_SKILL_LIST.
+    /// named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player (SceneTests.SpawnLocalPlayer),
+    /// connect to the peer, learn the attack through GET_SKILL_LIST and get the partner's HP through HpMp.
     /// </summary>
     static Peer EnterScene()
     {
@@ -38,25 +38,22 @@ public class FightTests
         Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
         WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
 
+        // The role as the role list gives it (id, the partner's vocation and stage; see SceneTests.MakeRole).
         RoleData role = new RoleData();
         role.m_dbid = LocalDbid;
-        role.curAttrVal.val_hp = 100;
-        role.m_petInfo.ako = Weight.STAGE_1;
-        role.m_petInfo.akn = Flags.COMMON;
-        // SceneMng.transScene(SceneID, role, ...) would build the player's model from the role bundle, which is absent (the build
-        // throws); the fight reads only SceneMng's scene id and local player, so those are set as loadScene sets them.
+        role.hairStyle.fashId = Flags.COMMON;
+        role.hairStyle.degree = (byte)Weight.STAGE_1;
         SceneMng.instance.transScene(SceneID, null, null);
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
-        Player player = new GameObject(role.m_name).AddComponent<Player>();
-        player.m_roleInfo = role;
-        SceneMng.instance.m_localPlayer = player;
+        SceneTests.SpawnLocalPlayer(role);
         Harness.Frames(2);
 
         Peer peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port);
         peer.Accept();
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
-        Harness.Frames(2);
+        peer.Reply(CommandCode.CounterUpdate, 100u, 50u);                // HpMp: the partner's HP and MP, alive
+        Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());
         return peer;
     }
 

@@ -95,7 +95,7 @@ public class HudTests
 		using (Peer peer = SceneTests.BootToLogin())
 		{
 			// The level table (hidden file name) through its row loader: 100 exp a level.
-			var levels = new System.Text.StringBuilder("level,exp\n");
+			var levels = new System.Text.StringBuilder("#level,exp\n");
 			for (int i = 1; i <= 20; i++) levels.Append(i).Append(",100\n");
 			Singleton<IconResolver>.Instance.LoadUpgradeExp(new StringReader(levels.ToString()));
 			SceneTests.SpawnLocalPlayer(SceneTests.MakeRole());

@@ -16,10 +16,10 @@ public class ItemTests
     const ushort SceneId = 1;
 
     /// <summary>
-    /// Boot to the login scene, connect a peer, and enter a scene with the local player. SceneMng.transScene(zone, role) cannot
-    /// build the player: RoleEquipTable.BuildRole loads its base model from a bundle by hidden names (StringTable.Ml…), blank. So
-    /// the player is made here as BuildRole ends, without a model; then the server's TransScn brings the scene in through
-    /// SceneMng, which shows UIScene and UIShare. The scene row and the VIP levels are what their tables (hidden file names) hold.
+    /// Boot to the login scene, connect a peer, and enter a scene with the local player, spawned as SceneTests.SpawnLocalPlayer
+    /// shows (up to its model, whose names are hidden); the server's PetWhInf gives its partner (vocation COMMON, stage 2, level
+    /// 10), then TransScn brings the scene in through SceneMng, which shows UIScene and UIShare. The scene row and the VIP levels
+    /// are what their tables (hidden file names) hold.
     /// </summary>
     static Peer Enter()
     {
@@ -32,13 +32,10 @@ public class ItemTests
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
         peer.Accept();
-        RoleData role = new RoleData();
-        role.m_dbid = (PackedDbId)1001;
-        role.m_petInfo.ako = Weight.STAGE_1;  // the partner stage a role has (stage 0 has no model row)
-        Player player = new GameObject("LocalPlayer").AddComponent<Player>();
-        player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-        player.updateRoleInfo(role);
-        SceneMng.instance.m_localPlayer = player;
+        RoleData role = SceneTests.MakeRole();
+        SceneTests.SpawnLocalPlayer(role);
+        peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
+        Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
         peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
         Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
         return peer;
@@ -251,14 +248,17 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             AddItemRow(602, Stage.Equipment, 0);
-            ItemInstance sword = new ItemInstance { Level = 602, Grade = 2 };
-            SceneMng.instance.m_localPlayer.m_roleInfo.m_petInfo.m_equip[2] = sword;
+            // RefseqBag (BagEquipSlot) for the partner: its sword in slot 2 (slot, item id, locked, no bonuses, durability, expiry,
+            // tier, three attributes; an equipment slot carries no count).
+            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Partner, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetPartnerEquip((Group)2).id == 602);
             FillBag(peer);
             OpenBag();
             UIRoleInfo info = UIRoleInfo.instance;
             Assert.Equal(UIRoleInfo.TabKind.PetView, info.m_curTab);
             Assert.True(info.m_petViewTab.activeSelf);
-            Assert.Same(sword, info.m_itemSlots[2].item);
+            Assert.Equal(602, info.m_itemSlots[2].item.id);
+            Assert.Equal("icon602", info.m_itemSlots[2].icon.spriteName);
 
             Harness.Click(info, "offset/Tabs/Angel");
             Assert.Equal(UIRoleInfo.TabKind.AngelView, info.m_curTab);
@@ -284,10 +284,10 @@ public class ItemTests
         }
     }
 
-    /// <summary>A skill of the local role's vocation (table rows as LoadAllTables would give, then its list refresh).</summary>
+    /// <summary>A skill of the local role's vocation, COMMON as PetWhInf gave it (table rows as LoadAllTables would give, then its
+    /// list refresh).</summary>
     static void AddSkillRow(ushort id, uint price)
     {
-        SceneMng.instance.m_localPlayer.m_roleInfo.tmpRoleData.skill_unit_id = Flags.COMMON;
         Singleton<TableLoader>.instance.GetTable<SkillConfig>()[id] = new SkillConfig
         {
             Id = id, Name = "skill" + id, Icon = "skill" + id, series = 1, Vocation = Flags.COMMON, CastType = (Hatch)1,
@@ -344,6 +344,35 @@ public class ItemTests
             Harness.Click(attr, "offset/Skill/Upgrade");
             Harness.Click(UIBag.instance, "offset/Sortout");
             Assert.Equal(CommandCode.ax, Next(peer).Command);
+        }
+    }
+
+    [Fact]
+    public void Job38_StageUpAsksForTheItemOfThePartnersStage()
+    {
+        using (Peer peer = Enter())
+        {
+            // The stage table (hidden file name) through its row loader: stage, exp, title, item needed, level needed.
+            Singleton<IconResolver>.instance.LoadStageTable(new StringReader("#stage,exp,title,item,level\n1,100,s1,801,1\n2,200,s2,802,5\n3,300,s3,803,9\n"));
+            AddItemRow(801, Stage.Material, 0);
+            AddItemRow(802, Stage.Material, 0);
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(4, 801, 1), BagItem(6, 802, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[6] != null);
+            OpenBag();
+            Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
+            UIAttribute attr = UIAttribute.instance;
+            Harness.Click(attr, "offset/Tabs/Stage");
+            Assert.Equal(UIAttribute.AttributeTab.eStage, attr.m_curTab);
+            // The partner is at stage 2 (PetWhInf): its stage-up takes item 802, the one in bag slot 6 → UseItemRequest(time, 1, 6, 1).
+            Assert.Equal(802, attr.m_stageStuff.itemBase.Id);
+            Assert.True(attr.transform.Find("offset/Stage/Upgrade").gameObject.activeInHierarchy);
+            Harness.Click(attr, "offset/Stage/Upgrade");
+            Sent use = Next(peer);
+            Assert.Equal(CommandCode.UseItemRequest, use.Command);
+            use.UInt();
+            Assert.Equal(1, use.Byte());
+            Assert.Equal(6, use.Byte());
+            Assert.Equal(1, use.UShort());
         }
     }
 
@@ -428,11 +457,13 @@ public class ItemTests
 
             Assert.Equal(1234u, Singleton<BagManager>.instance.Gold);
             Assert.Equal(77u, Singleton<BagManager>.instance.Gem);
-            Assert.Equal(4321u, role.m_onlineData.m_money);
-            Assert.Equal(90u, role.m_onlineData.m_counter);
-            Assert.Equal(120u, role.m_onlineData.m_counterLimit);
-            Assert.Equal(1, role.m_onlineData.m_equipSlot0);
-            Assert.Equal(7, role.m_onlineData.m_equipSlot6);
+            // The role's readers see them: the HUD's exp (amf.akq), the player's HP and MP (curAttrVal), the attribute page's
+            // allocated points (tmpRoleData.alloc_*, the first five of the seven).
+            Assert.Equal(4321u, role.amf.akq);
+            Assert.Equal(90u, role.curAttrVal.val_hp);
+            Assert.Equal(120u, role.curAttrVal.val_mp);
+            Assert.Equal(1, role.tmpRoleData.alloc_strength);
+            Assert.Equal(5, role.tmpRoleData.alloc_agility);
             Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(701));
             Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(702));
             // UseItmOK reaches NetMng's handlers (the probe above); no manager in the code acts on it.
