@@ -23,7 +23,7 @@ public class CardTests
 	/// <summary>
 	/// Boot to the login scene, connect a peer, and enter the scene. SceneMng.transScene(role) stops at the player's model (its
 	/// name is the hidden StringTable.Ml, see SceneTests.Job24), so the local player that BagManager waits for (onNetProtocol
-	/// drops bag packets while SceneMng.m_localPlayer is null) is made as RoleEquipTable.BuildRole ends, without a model; then the
+	/// drops bag packets while SceneMng.m_localPlayer is null) is completed as SceneTests.SpawnLocalPlayer shows; then the
 	/// server's TransScn brings the scene in and SceneMng shows UIScene and UIShare (whose cost checks the forge asks). The VIP
 	/// table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the fifth forge tab and the protection scroll
 	/// switched on) is the row a table would hold, and so is the scene's row.
@@ -37,13 +37,7 @@ public class CardTests
 		var peer = new Peer();
 		NetMng.instance.createConnect("127.0.0.1", peer.Port);
 		peer.Accept();
-		RoleData role = new RoleData();
-		role.RoleId = (PackedDbId)1001;
-		role.amf.ako = Weight.STAGE_1;
-		Player player = new GameObject(role.alp).AddComponent<Player>();
-		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-		player.updateRoleInfo(role);
-		SceneMng.instance.m_localPlayer = player;
+		SceneTests.SpawnLocalPlayer(SceneTests.MakeRole());
 		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)0, (short)0, (short)0);
 		Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
 		return peer;

@@ -17,8 +17,7 @@ public class SocialTests
 
     /// <summary>
     /// Boots, lets the start run into the login scene (returnLoginUI clears the managers there) and connects to the peer. The
-    /// local player is then put in place as RoleEquipTable.BuildRole ends: SceneMng.transScene(role) cannot build it, since its
-    /// base model comes from the role bundle by a hidden name (StringTable.Ml) and no bundle is in the commit.
+    /// local player is then spawned as SceneTests.SpawnLocalPlayer shows (up to its model, whose name is hidden).
     /// </summary>
     static Peer EnterGame()
     {
@@ -28,34 +27,32 @@ public class SocialTests
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port);
         peer.Accept();
-        RoleData self = new RoleData { m_dbid = (PackedDbId)SelfId, m_name = "Self", m_lv = 30 };
-        Player player = new GameObject(self.alp).AddComponent<Player>();
-        player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-        player.updateRoleInfo(self);
-        SceneMng.instance.m_localPlayer = player;
-        SceneMng.instance.m_localPlayerActive = true;
+        // As the role list gives the role: id, name, the partner's stage.
+        RoleData self = new RoleData { m_dbid = (PackedDbId)SelfId, m_name = "Self" };
+        self.hairStyle.degree = (byte)Weight.STAGE_1;
+        SceneTests.SpawnLocalPlayer(self);
         Harness.Frames(1);
         return peer;
     }
 
     /// <summary>
-    /// A second player 2 m away, registered with the scene's role manager as SpawnRole leaves it (model left out, as above).
+    /// A second player 2 m away, from the server's packets: RoleWhInf (name, level 28, stage 1), PetSimInf and RoleMov. The
+    /// player-count setting (UISystem's slider) at 0 shows other roles as names only (SceneRoleManager.SpawnRole makes the role
+    /// without a model: a full one stops at the role bundle's hidden names, as the local player's does).
     /// </summary>
-    static Role SpawnPartner()
+    static Role SpawnPartner(Peer peer)
     {
         // The trade opens the bag, which reads the VIP row for its page count; the VIP table's file name is a hidden string, so
         // its one row (VIP 0, 4 bag pages) is put in as a table would hold it.
         Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-        RoleData other = new RoleData { m_dbid = (PackedDbId)PartnerId, m_name = "Partner", m_lv = 28, Pos = new Vector3(2f, 0f, 0f) };
-        Role role = new GameObject(other.alp).AddComponent<Role>();
-        role.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-        role.m_cachedTransform.position = other.Pos;
-        role.updateRoleInfo(other);
-        RoleInfoSync entry = Singleton<SceneRoleManager>.instance.GetRoleEntry((PackedDbId)PartnerId, false);
-        entry.Data = other;
-        entry.Owner = role;
-        entry.needsRefresh = true;
-        return role;
+        Singleton<SceneRoleManager>.instance.maxFullRoles = 0;
+        HudTests.RoleDetail(peer, PartnerId, "Partner", 0);
+        peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(PartnerId, (byte)Flags.COMMON, (byte)Weight.STAGE_1, "", (byte)28,
+            SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
+        peer.Reply(CommandCode.RolePosition, PartnerId, (ushort)0, (short)2, (short)0, (short)0, (byte)0, (byte)28);
+        RoleInfoSync entry = null;
+        Harness.FramesUntil(() => (entry = Singleton<SceneRoleManager>.instance.GetRoleEntry((PackedDbId)PartnerId, false)).Owner != null);
+        return entry.Owner;
     }
 
     /// <summary>An item as the server writes it for a trade slot (the Trade field mask leaves out the bag position).</summary>
@@ -118,7 +115,7 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            SpawnPartner();
+            SpawnPartner(peer);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 50000u);
             peer.Reply(CommandCode.BagSlot, BagItem(3, 1001, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.GetSlot(3) != null && Singleton<BagManager>.instance.Gold == 50000u);
@@ -201,7 +198,7 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            Role partner = SpawnPartner();
+            Role partner = SpawnPartner(peer);
             IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
             AssertRoleInfoRequests(peer, PartnerId);
             Harness.Click(UITrade.instance, "close");
@@ -320,7 +317,7 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            SpawnPartner();
+            SpawnPartner(peer);
             IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
             // The server's QryTeamMb (leader first) reaches TeamMng through NetMng.
             peer.Reply(CommandCode.QryTeamMb, (byte)2, SelfId, (byte)0, PartnerId, (byte)0);
@@ -510,7 +507,7 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            SpawnPartner();
+            SpawnPartner(peer);
             IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
 
             // NtfTeam (team id, player, kind) reaches TeamMng through NetMng; its queue lights the team notice. A join request is
