@@ -127,6 +127,29 @@ public class ItemTests
     }
 
     [Fact]
+    public void Rule_AnItemsLevelIsCheckedAgainstThePartnersLevelFromItsPackets()
+    {
+        using (Peer peer = Enter())
+        {
+            // A potion for level 12 and up; the partner is at level 10 (PetWhInf).
+            AddItemRow(503, Stage.Potion, 0).Level = 12;
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 503, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
+            UIBag bag = OpenBag();
+            // The tooltip's use option (StringTable 216, hidden: onClickItem fills it) is offered disabled...
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.False(UIShow.Options.listEnable[0]);
+            // ...until LevUpAoi brings the partner to level 12.
+            peer.Reply(CommandCode.RoleUpgrade, (int)(uint)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)12);
+            Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.amf.akx == 12);
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.True(UIShow.Options.listEnable[0]);
+        }
+    }
+
+    [Fact]
     public void Job35_SortUseSellAndUnlockSendItemOperationsAndRefsBagReplies()
     {
         using (Peer peer = Enter())
