@@ -84,7 +84,8 @@ public class HudTests
 			Harness.Click(share, "GuaiJi");
 			Assert.True(share.m_checkGuaiJi.isChecked);
 			Assert.True(SceneMng.instance.m_localPlayer.m_roleInfo.IsRoleInfoGuaJiState());
-			share.refreshCheckGuaiJi();
+			// Shown again, the HUD sets the box from the role's state: it stays on.
+			IBaseUI<UIShare>.simpleShow();
 			Assert.True(share.m_checkGuaiJi.isChecked);
 		}
 	}

@@ -192,7 +192,8 @@ public class SceneTests
 		{
 			const int otherId = 2002;
 			peer.Reply(CommandCode.Time, 100000);
-			// The player-count setting (UISystem's slider) at 0: other roles are shown as names only, without a model.
+			// The player-count setting (UISystem's slider) at 0: other roles are shown as names only, without a model (a full one,
+			// built with the stage RoleWhInf gives, stops at the role bundle's hidden names as the local player's does).
 			Singleton<SceneRoleManager>.Instance.maxFullRoles = 0;
 			// RoleWhInf: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.
 			peer.Reply(CommandCode.RoleDetailInfo, Values(otherId, "Other", (byte)SceneId, (byte)0, (byte)0,
