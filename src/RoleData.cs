@@ -277,7 +277,6 @@ public class RoleData
         public ushort alloc_wisdom { get { return BaseSpeed; } set { BaseSpeed = value; } }
         public ushort alloc_spirit { get { return BaseSpecial; } set { BaseSpecial = value; } }
         public ushort alloc_agility { get { return BaseSpecialDefense; } set { BaseSpecialDefense = value; } }
-        public uint strength, physical, wisdom, spirit, agility;
         public ushort physicAttack, magicAttack, physicDefense, magicDefense, hitRate, avoidRate, critRate, critDamage, attackSpeed;
         public ushort freezeRes, poisonRes, burnRes, bleedingRes;
         public ushort freePoints;
@@ -287,12 +286,12 @@ public class RoleData
         public ItemInstance[] wearCards = newItems(EquipSlotCount);
         public Group curPetSeal;
 
-        // 一级属性 = 基础 + 已分配的点
-        public uint getStrength() { return strength + alloc_strength; }
-        public uint getPhysical() { return physical + alloc_physical; }
-        public uint getWisdom() { return wisdom + alloc_wisdom; }
-        public uint getSpirit() { return spirit + alloc_spirit; }
-        public uint getAgility() { return agility + alloc_agility; }
+        // 一级属性：分配后的天资（上面五项加点）再加装备、技能、天使的加成
+        public uint getStrength() { return AttackStat(); }
+        public uint getPhysical() { return DefenseStat(); }
+        public uint getWisdom() { return SpeedStat(); }
+        public uint getSpirit() { return SpecialStat(); }
+        public uint getAgility() { return SpecialDefenseStat(); }
         public uint getMaxHP() { return MaxHp(); }
         public uint getMaxMP() { return MaxMana(); }
         public ushort getMinPhysicAttack() { return physicAttack; }
