@@ -256,12 +256,12 @@ public class RoleData
         public ItemInstance[] alf { get { return Parts; } }
         public Group m_petType { get { return ActiveSlot; } }
         public int m_nAngelLevel { get { return ItemId; } }
-        public bool m_canUpgrade;
         public uint getPower() { return PowerRating(); }
         public uint z() { return PowerRating(); }
         public uint D() { return ExperienceForLevel(); }
-        public bool y() { return m_canUpgrade; }
-        public bool Z() { return CanEvolve(); }
+        // 头像上的提示：有可学的技能（PlayerSkills 数出的）/ 有可用的天赋点（点头像时去天赋页）
+        public bool y() { return Singleton<PlayerSkills>.Instance.learnableSkillCount > 0; }
+        public bool Z() { return hasNaturalPointCanUse(); }
         // 转生要求四魔齐全
         public bool checkTran() { return HasValidParts(); }
 
