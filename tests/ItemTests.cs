@@ -382,8 +382,10 @@ public class ItemTests
             peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(4, 801, 1), BagItem(6, 802, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[6] != null);
             OpenBag();
+            Assert.True(UIRoleInfo.instance.transform.Find("offset/PetView/Attribute").gameObject.activeInHierarchy);
             Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
             UIAttribute attr = UIAttribute.instance;
+            Assert.True(attr.transform.Find("offset/Tabs/Stage").gameObject.activeInHierarchy);
             Harness.Click(attr, "offset/Tabs/Stage");
             Assert.Equal(UIAttribute.AttributeTab.eStage, attr.m_curTab);
             // The partner is at stage 2 (PetWhInf): its stage-up takes item 802, the one in bag slot 6 → UseItemRequest(time, 1, 6, 1).
