@@ -343,6 +343,18 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
             case CommandCode.FRIEND_LIST:
                 recvSocialRequestList(values);
                 break;
+            case CommandCode.TradeNotify: // 交易请求交给 UIShare 提示；交易开始则打开交易界面
+                KeyInfoPair trade = (KeyInfoPair)values[0];
+                if (trade.Info == Slot.kRequest)
+                    MonoSingleton<UIShare>.Instance.m_tradeMsg = trade;
+                else if (trade.Info == Slot.kBegin)
+                    IBaseUI<UITrade>.simpleShow(trade.DbId);
+                break;
+            case CommandCode.PK: // 切磋请求交给 UIShare 提示
+                RoleHandle pk = (RoleHandle)values[0];
+                if (pk.ExtraData == Key.Request)
+                    MonoSingleton<UIShare>.Instance.m_pkMsg = pk;
+                break;
             default:
                 break;
         }

@@ -218,6 +218,33 @@ public class HudTests
 	}
 
 	[Fact]
+	public void Job40_ExpAndLevelPacketsRedrawTheHud()
+	{
+		using (Peer peer = SceneTests.EnterScene())
+		{
+			// The HUD's role labels read the partner's level, exp and power, which no packet fills yet, and format them with hidden
+			// strings: its buff row is what shows the redraw. Buff 53's row is put in as its table (hidden file name) would hold it.
+			Singleton<TableLoader>.Instance.GetTable<BuffData>()[53] = new BuffData { Id = 53, Name = "b53", Title = "buff53" };
+			RoleDetail(peer, LocalId, "Hero", 0);
+			// A combat-error time (RefsgBuff): SceneRoleManager sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo.
+			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.ErrorTime, NetMng.instance.CurServerTime32 + 86400u);
+			Transform owner = UIShare.instance.m_buffOwner;
+			Harness.FramesUntil(() => owner.GetComponentInChildren<UISprite>() != null);
+			UISprite icon = owner.GetComponentInChildren<UISprite>();
+			Assert.Equal("buff53", icon.spriteName);
+
+			// Exp (MoneyUpdate) and level (RoleUpgrade): each redraw builds the row anew.
+			peer.Reply(CommandCode.MoneyUpdate, 4321u);
+			Harness.FramesUntil(() => icon == null);
+			icon = owner.GetComponentInChildren<UISprite>();
+			Assert.Equal("buff53", icon.spriteName);
+			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)13);
+			Harness.FramesUntil(() => icon == null);
+			Assert.NotNull(owner.GetComponentInChildren<UISprite>());
+		}
+	}
+
+	[Fact]
 	public void Job30_SoundSwitchesEnvironmentSoundsAndBuffIconsWithoutBundles()
 	{
 		using (Peer peer = SceneTests.EnterScene())

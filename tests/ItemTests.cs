@@ -327,6 +327,13 @@ public class ItemTests
             Assert.Equal(CommandCode.LearnSkillRequest, learn.Command);
             Assert.Equal(701, learn.UShort());
             Assert.True(learn.AtEnd);
+
+            // The reply (RefsSft: PlayerSkills sends REFRESH_SKILL, which UIAttribute hears as eLearnSkillResponse) redraws the
+            // page: the item holds the learned entry and its icon is lit.
+            Assert.Equal(0.5f, attr.m_skillItems[0].icon.alpha);
+            peer.Reply(CommandCode.REFRESH_SKILL, (ushort)701, (ushort)0);
+            Harness.FramesUntil(() => attr.m_skillItems[0].skill.bLearned);
+            Assert.Equal(1f, attr.m_skillItems[0].icon.alpha);
         }
     }
 

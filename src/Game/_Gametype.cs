@@ -211,12 +211,12 @@ namespace Game
 
 	public enum Slot : byte
 	{
+		kRequest,
+		Value1,
+		kBegin,
 		kCancel,
 		kLock,
 		kOk,
-		Value3,
-		Value4,
-		Value5,
 		Value6
 	}
 

@@ -361,7 +361,7 @@ namespace App.Codecs
 
 	public enum Key : byte
 	{
-		Value0,
+		Request,
 		Value1,
 		Value2
 	}
