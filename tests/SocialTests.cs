@@ -105,6 +105,12 @@ public class SocialTests
         }
     }
 
+    static void BeginTrade(Peer peer)
+    {
+        peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kBegin);
+        Harness.FramesUntil(() => IBaseUI<UITrade>.isSimpleShow());
+    }
+
     static void AssertTradeNotify(Sent s, Slot what)
     {
         Assert.Equal(CommandCode.TradeNotify, s.Command);
@@ -123,9 +129,8 @@ public class SocialTests
             peer.Reply(CommandCode.BagSlot, BagItem(3, 1001, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.GetSlot(3) != null && Singleton<BagManager>.instance.Gold == 50000u);
 
-            // Nothing in src opens the trade (the server's "trade begins" push is handled by code the commit lacks): open it as that
-            // code would, with the partner's id.
-            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            // The server's "trade begins" push (TrdNt kBegin with the partner) reaches SocialMng, which opens the trade.
+            BeginTrade(peer);
             UITrade trade = UITrade.instance;
             AssertRoleInfoRequests(peer, PartnerId);
             Assert.True(IBaseUI<UITrade>.isSimpleShow());
@@ -202,22 +207,21 @@ public class SocialTests
         using (Peer peer = EnterGame())
         {
             Role partner = SpawnPartner();
-            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            BeginTrade(peer);
             AssertRoleInfoRequests(peer, PartnerId);
             Harness.Click(UITrade.instance, "close");
             AssertTradeNotify(Next(peer), Slot.kCancel);
             Assert.False(IBaseUI<UITrade>.isSimpleShow());
 
-            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            BeginTrade(peer);
             Harness.Frames(1);
             peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kCancel);
             Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
             AssertTradeNotify(Next(peer), Slot.kCancel);
 
             // Walking more than 10 m apart cancels too.
-            IBaseUI<UITrade>.simpleShow((PackedDbId)PartnerId);
+            BeginTrade(peer);
             Harness.Frames(1);
-            Assert.True(IBaseUI<UITrade>.isSimpleShow());
             partner.m_cachedTransform.position = new Vector3(12f, 0f, 0f);
             Harness.Frames(1);
             Assert.False(IBaseUI<UITrade>.isSimpleShow());
@@ -535,9 +539,10 @@ public class SocialTests
             Assert.Equal((byte)1, invite.Byte());
             Assert.True(invite.AtEnd);
 
-            // The trade and PK requests come in pushes that no class of the commit takes in (UIShare's m_tradeMsg and m_pkMsg are
-            // filled by the missing code): they are put there as that code would. Accepting a trade: TradeRequest(2, player).
-            UIShare.instance.m_tradeMsg = new KeyInfoPair { DbId = (PackedDbId)PartnerId };
+            // The trade request push (TrdNt kRequest) reaches SocialMng, which hands it to UIShare: its notice lights. Accepting
+            // it: TradeRequest(2, player).
+            peer.Reply(CommandCode.TradeNotify, PartnerId, (byte)Slot.kRequest);
+            Harness.FramesUntil(() => UIShare.instance.transform.Find("Notices/TradeMsg").gameObject.activeSelf);
             Answer("TradeMsg", "onRequestTradeRet", true, (PackedDbId)PartnerId);
             Sent trade = Next(peer);
             Assert.Equal(CommandCode.TradeRequest, trade.Command);
@@ -545,8 +550,9 @@ public class SocialTests
             Assert.Equal(PartnerId, trade.Int());
             Assert.True(trade.AtEnd);
 
-            // Refusing a PK challenge: PKRequest(1, player).
-            UIShare.instance.m_pkMsg = new RoleHandle { RoleId = (PackedDbId)PartnerId };
+            // The PK challenge push (PK, kind Request) lights the PK notice the same way. Refusing it: PKRequest(1, player).
+            peer.Reply(CommandCode.PK, PartnerId, (byte)Key.Request);
+            Harness.FramesUntil(() => UIShare.instance.transform.Find("Notices/PKMsg").gameObject.activeSelf);
             Answer("PKMsg", "onRequestPKRet", false, (PackedDbId)PartnerId);
             Sent pk = Next(peer);
             Assert.Equal(CommandCode.PKRequest, pk.Command);
