@@ -137,6 +137,11 @@ public class SceneTests
 				if (!b.shown()) failed.Add(b.path);
 			}
 			Assert.Empty(failed);
+
+			// A top-up total (TotalRpln): ActivityRewards sends NormalActivity_TotalReplenish, which UIScene hears as CurCurrency:
+			// the first-top-up button goes.
+			peer.Reply(CommandCode.NET_TOTAL_REPLENISH, 100u);
+			Harness.FramesUntil(() => !scene.m_firstReplenishBtn.gameObject.activeSelf);
 		}
 	}
 

@@ -209,6 +209,7 @@ namespace Game
 		Value6
 	}
 
+	// 交易通知的状态：请求、拒绝、开始与 TradeRequest 的 0/1/2 同序，其后是取消、锁定、确认
 	public enum Slot : byte
 	{
 		kRequest,

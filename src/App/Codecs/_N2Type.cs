@@ -359,6 +359,7 @@ namespace App.Codecs
 		Value8
 	}
 
+	// 切磋通知的种类：请求、拒绝、接受，与 PKRequest 的 0/1/2 同序
 	public enum Key : byte
 	{
 		Request,
