@@ -559,7 +559,7 @@ namespace Game
 			set { Grade = value; }
 		}
 
-		public int Index
+		public byte Index
 		{
 			get { return Grade; }
 		}
