@@ -281,6 +281,12 @@ public class ItemTests
             Assert.Equal(CommandCode.PutonFashion, off.Command);
             off.UInt();
             Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
+
+            // A worn slot of the role refreshed (RefseqSlo): BagManager sends EquipRefresh with the slot, which Player hears as
+            // PLAYER_EQUIP_CHANGE and respawns itself through SceneRoleManager.SpawnRole, which registers the role.
+            Assert.False(Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
+            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Role, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            Harness.FramesUntil(() => Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
         }
     }
 
