@@ -304,6 +304,12 @@ public class ItemTests
             Assert.Equal(CommandCode.PutonFashion, off.Command);
             off.UInt();
             Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
+
+            // A worn slot of the role refreshed (RefseqSlo): BagManager sends EquipRefresh with the slot, which Player hears as
+            // PLAYER_EQUIP_CHANGE and respawns itself through SceneRoleManager.SpawnRole, which registers the role.
+            Assert.False(Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
+            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Role, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            Harness.FramesUntil(() => Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
         }
     }
 
@@ -350,6 +356,13 @@ public class ItemTests
             Assert.Equal(CommandCode.LearnSkillRequest, learn.Command);
             Assert.Equal(701, learn.UShort());
             Assert.True(learn.AtEnd);
+
+            // The reply (RefsSft: PlayerSkills sends REFRESH_SKILL, which UIAttribute hears as eLearnSkillResponse) redraws the
+            // page: the item holds the learned entry and its icon is lit.
+            Assert.Equal(0.5f, attr.m_skillItems[0].icon.alpha);
+            peer.Reply(CommandCode.REFRESH_SKILL, (ushort)701, (ushort)0);
+            Harness.FramesUntil(() => attr.m_skillItems[0].skill.bLearned);
+            Assert.Equal(1f, attr.m_skillItems[0].icon.alpha);
         }
     }
 
