@@ -258,10 +258,10 @@ public class HudTests
 			}
 			Assert.Equal(7, GuideMng.instance.CurGuideStep);
 
-			// The server's Guide packet (a step) is consumed as StateChange: SceneRoleManager.OnStateChanged writes it to the role's
-			// m_armed, the byte RoleWhInf also fills (GuideMng reads guideStep, not yet the same field).
+			// The server's Guide packet (a step) is consumed as StateChange: SceneRoleManager.OnStateChanged writes the role's guide
+			// step, and GuideMng goes on from there, recording the next step.
 			peer.Reply(CommandCode.Guide, (byte)20);
-			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_armed == 20);
+			Assert.Equal(21, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
 		}
 	}
 

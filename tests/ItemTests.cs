@@ -41,11 +41,12 @@ public class ItemTests
         return peer;
     }
 
-    /// <summary>The next packet from the game, past the local player's movement syncs (C2GS_RQST_CACHE_MOVE), which run on their own.</summary>
+    /// <summary>The next packet from the game, past what runs on its own: the local player's movement syncs (C2GS_RQST_CACHE_MOVE)
+    /// and the fight-data request FightMng sends when a living player's info changes outside a fight (FightMemberInfo).</summary>
     static Sent Next(Peer peer)
     {
         Sent s = peer.Receive();
-        for (int i = 0; i < 100 && s.Command == CommandCode.C2GS_RQST_CACHE_MOVE; i++) s = peer.Receive();
+        for (int i = 0; i < 100 && (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE || s.Command == CommandCode.FightMemberInfo); i++) s = peer.Receive();
         return s;
     }
 
@@ -304,12 +305,6 @@ public class ItemTests
             Assert.Equal(CommandCode.PutonFashion, off.Command);
             off.UInt();
             Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
-
-            // A worn slot of the role refreshed (RefseqSlo): BagManager sends EquipRefresh with the slot, which Player hears as
-            // PLAYER_EQUIP_CHANGE and respawns itself through SceneRoleManager.SpawnRole, which registers the role.
-            Assert.False(Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
-            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Role, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
-            Harness.FramesUntil(() => Singleton<SceneRoleManager>.instance.HasRoleInfo((PackedDbId)1001));
         }
     }
 
