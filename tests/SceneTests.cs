@@ -308,7 +308,7 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Job28_MailListAndUnreadCountFollowTheMailReplies()
+	public void Job28_MailBoxListsTheMailsAPageAtATimeAndFollowsTheMailReplies()
 	{
 		using (Peer peer = EnterScene())
 		{
@@ -321,28 +321,48 @@ public class SceneTests
 			Harness.FramesUntil(() => scene.m_mailNotReadCount.activeSelf);
 			Assert.Equal("2", scene.m_mailNotReadCountLabel.text);
 
-			// Reading the list asks for it once (bB); QryMail: count × (id, sender, title, time, status, gold, gems, attachments).
-			Assert.Null(mail.GetMailAt(0));
+			// The Mail button opens the mail box, which asks for the list (bB); QryMail: count × (id, sender, title, time, status,
+			// gold, gems, attachments). Six mails: five on the first page.
+			Harness.Click(scene, "ChainRight/Mail");
+			Assert.True(IBaseUI<UIMail>.isSimpleShow());
 			Assert.Equal(CommandCode.bB, ReceiveCommand(peer, CommandCode.bB).Command);
-			peer.Reply(CommandCode.QryMail, (byte)2,
-				7u, "GM", "welcome", 0u, (byte)Lane.A, 100u, 0u, (byte)0,
-				8u, "GM", "gift", 0u, (byte)Lane.B, 0u, 0u, (byte)0);
-			Harness.FramesUntil(() => mail.GetMailCount() == 2);
-			Assert.Equal("welcome", mail.GetMailAt(0).Title);
-			Assert.Equal(1, mail.UnreadMailCount());
+			var values = new List<object> { (byte)6 };
+			for (uint id = 1; id <= 6; id++)
+				values.AddRange(new object[] { id, "GM", "mail" + id, 0u, (byte)(id == 1 ? Lane.A : Lane.B), 0u, 0u, (byte)0 });
+			peer.Reply(CommandCode.QryMail, values.ToArray());
+			UIMail box = UIMail.instance;
+			Harness.FramesUntil(() => box.m_mailItems[0].gameObject.activeSelf);
+			Assert.Equal(new[] { "mail1", "mail2", "mail3", "mail4", "mail5" }, Titles(box));
+			Assert.Equal("GM", box.m_mailItems[0].FindChild("Sender").GetComponent<UILabel>().text);
+			Assert.Equal("1/2", box.m_page.text);
+			Assert.Equal("6", box.m_count.text);
 			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
 
-			// HdlMail: mail 7 deleted.
-			peer.Reply(CommandCode.HdlMail, 7u, (byte)Lane.C);
-			Harness.FramesUntil(() => mail.GetMailCount() == 1);
-			Assert.False(scene.m_mailNotReadCount.activeSelf);
+			Harness.Click(box, "offset/PageDown");
+			Assert.Equal(new[] { "mail6" }, Titles(box));
+			Assert.Equal("2/2", box.m_page.text);
+
+			// HdlMail: mail 6 deleted; the box goes back to the one page left.
+			peer.Reply(CommandCode.HdlMail, 6u, (byte)Lane.C);
+			Harness.FramesUntil(() => box.m_page.text == "1/1");
+			Assert.Equal(new[] { "mail1", "mail2", "mail3", "mail4", "mail5" }, Titles(box));
 
 			// RefshMail: a new mail arrives at the top, unread.
 			peer.Reply(CommandCode.RefshMail, 9u, "GM", "news", 0u, (byte)Lane.A, 0u, 0u, (byte)0);
-			Harness.FramesUntil(() => mail.GetMailCount() == 2);
-			Assert.Equal("news", mail.GetMailAt(0).Title);
-			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
+			Harness.FramesUntil(() => Titles(box)[0] == "news");
+			Assert.Equal("2", scene.m_mailNotReadCountLabel.text);
+
+			Harness.Click(box, "close");
+			Assert.False(IBaseUI<UIMail>.isSimpleShow());
 		}
+	}
+
+	static string[] Titles(UIMail box)
+	{
+		var titles = new List<string>();
+		foreach (Transform item in box.m_mailItems)
+			if (item.gameObject.activeSelf) titles.Add(item.FindChild("Title").GetComponent<UILabel>().text);
+		return titles.ToArray();
 	}
 
 	[Fact]
