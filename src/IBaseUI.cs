@@ -274,6 +274,17 @@ public abstract class IBaseUI<T> : MonoSingleton<T>, IProtocolHandler where T : 
         }
     }
     
+    // eShow
+    // show 中发给同层缓存窗口：同类型（m_screenShareType）的新窗口显示时，本窗口让出该层
+    void eShow(object[] p)
+    {
+        foreach (MonoBehaviour c in ((GameObject)p[0]).GetComponents<MonoBehaviour>())
+        {
+            System.Reflection.FieldInfo f = c.GetType().GetField("m_screenShareType");
+            if (f != null && (Selection)f.GetValue(c) == m_screenShareType) this.hide();
+        }
+    }
+
     // isShow
     public bool isShow()
     {

@@ -160,6 +160,7 @@ public class CardTests
 			Assert.Equal(4, UIModifyPrefix.instance.m_groupTabs.getCurSelectIndex());
 			Harness.Click(UIModifyPrefix.instance, "offset/Tabs/Tab2");
 			Assert.Equal(2, forge.m_groupTabs.getCurSelectIndex());
+			Assert.Equal(1, CardScreensShown());
 			Assert.Null(forge.m_cardSlot.item);    // reopening resets the forge
 		}
 	}
@@ -176,9 +177,11 @@ public class CardTests
 			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
 			SendBag(peer, BagItem(4, 520, 1), BagItem(9, 620, 3));
 
-			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab3");
+			UICardForge forge = OpenForgeFromBag();
+			Harness.Click(forge, "offset/Tabs/Tab3");
 			UICardInlay inlay = UICardInlay.instance;
 			Assert.True(IBaseUI<UICardInlay>.isSimpleShow());
+			Assert.False(IBaseUI<UICardForge>.isSimpleShow());   // the inlay takes the forge's place
 			Assert.Equal(inlay.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
 			PutFromBag(4);
 			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
@@ -198,6 +201,49 @@ public class CardTests
 			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)4);
 			Harness.FramesUntil(() => inlay.m_cardSlot.item.m_gemType1 == 2);
 			Assert.Null(inlay.m_gemSlot_1.item);   // the card was put again: its holes are empty
+			Assert.Null(forge.m_cardSlot.item);    // the inlay's reply (the same command as the forge's) leaves the forge alone
+		}
+	}
+
+	static int CardScreensShown()
+	{
+		bool[] shown = { IBaseUI<UICardUpgrade>.isSimpleShow(), IBaseUI<UICardSynthesis>.isSimpleShow(), IBaseUI<UICardForge>.isSimpleShow(),
+			IBaseUI<UICardInlay>.isSimpleShow(), IBaseUI<UIModifyPrefix>.isSimpleShow() };
+		return Array.FindAll(shown, x => x).Length;
+	}
+
+	[Fact]
+	public void Job41_AForgeReplyAfterTheInlayTabLeavesTheInlayUntouched()
+	{
+		using (Peer peer = EnterScene())
+		{
+			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
+			ItemTemplate card = AddItemRow(510, Stage.e);
+			card.Grade = Width.a;
+			card.Element = (Weight)1;
+			AddItemRow(601, Stage.Material);
+			AddItemRow(520, Stage.NORMAL);
+			SendBag(peer, BagItem(3, 510, 1), BagItem(4, 520, 1), BagItem(7, 601, 2));
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);
+
+			// The inlay tab, a card put in it, then back to the forge tab: one card screen is shown at a time.
+			UICardForge forge = OpenForgeFromBag();
+			Harness.Click(forge, "offset/Tabs/Tab3");
+			UICardInlay inlay = UICardInlay.instance;
+			PutFromBag(4);
+			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
+			Harness.Click(inlay, "offset/Tabs/Tab2");
+			Assert.True(IBaseUI<UICardForge>.isSimpleShow());
+			Assert.Equal(1, CardScreensShown());
+
+			PutFromBag(3);
+			Harness.Click(forge, "offset/OK");
+			ReceiveCommand(peer, CommandCode.bn);
+			peer.Reply(CommandCode.BagSlot, BagItem(3, 510, 1, 1));
+			peer.Reply(CommandCode.aQ, (byte)3);
+			Harness.FramesUntil(() => forge.m_cardSlot.item.ForgeLevel == 1);
+			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
 		}
 	}
 
