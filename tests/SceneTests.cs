@@ -226,7 +226,7 @@ public class SceneTests
 			UIChat.instance.m_input.text = "hi all";
 			Harness.Click(UIChat.instance, "offset/Send");
 			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
-			Assert.Equal(0, sent.Byte());
+			Assert.Equal((byte)ChatChannelText.ChatChannel.Common, sent.Byte());   // opened without a channel: the common one
 			Assert.Equal("", sent.String());
 			Assert.Equal("hi all", sent.String());
 			Assert.Equal("", UIChat.instance.m_input.text);
@@ -235,6 +235,58 @@ public class SceneTests
 			UIChat.instance.m_input.text = "again";
 			Harness.Click(UIChat.instance, "offset/Send");
 			Assert.Equal("again", UIChat.instance.m_input.text);
+		}
+	}
+
+	/// <summary>Rows as TableLoader.loadTable hands each line of a table to its row loader (the tables' file names are hidden).</summary>
+	internal static void LoadRows<T>(string loader, params string[] lines)
+	{
+		TableLoader tables = Singleton<TableLoader>.Instance;
+		var load = typeof(TableLoader).GetMethod(loader, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		foreach (string line in lines)
+		{
+			string[] fields = line.Split(',');
+			load.Invoke(tables, new object[] { fields, (ushort)GameTime.ToInt(fields[0]), tables.GetTable<T>() });
+		}
+	}
+
+	[Fact]
+	public void Job36_AWhisperGoesOutWithItsChannelTargetAndTheBagItemLinkedToIt()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The item table's row 602 (id, name, icon, type, …, tip: 23 columns) and the bag holding it in slot 3 (RefsBag: capacity,
+			// count, slot, id, bound, bonus count, durability, expiry, count, forge level, three gem ids).
+			LoadRows<ItemTemplate>("loadItemTable", "602,Sword,1,0,0,0,0,1,0,0,0,0,,1,,10,0,,,0,0,,");
+			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, (byte)3, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (ushort)1, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(3) != null);
+
+			// A whisper from Other while the chat window is closed: UIShare shows its notice, whose tap opens the window on the
+			// private channel.
+			peer.Reply(CommandCode.ChatReceive, (byte)ChatChannelText.ChatChannel.Private, 2002, "Other", (byte)3, (int)(uint)LocalId, "Hero", (byte)1, "psst");
+			Harness.FramesUntil(() => UIShare.instance.m_whisperMsgSprite.gameObject.activeSelf);
+			Harness.Click(UIShare.instance, "Notices/WhisperMsg");
+			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+
+			// The bag's item sent to the chat: the slot's tap (StringTable.GetString207) and its "send to chat" option
+			// (GetString221, UIBag.onItemSendChat) are hidden names, so the option's call is made here as UIShow would make it.
+			Harness.Click(UIScene.instance, "ChainBottom/Bag");
+			UIBag.instance.SendMessage("onItemSendChat", 3);
+			Assert.Equal("[Sword]", UIChat.instance.m_input.text);
+			// The window's prefill "@Other " is the hidden format StringTable.Fs: the player's text is written in front of the item.
+			UIChat.instance.m_input.text = "@Other look " + UIChat.instance.m_input.text;
+			Harness.FramesUntil(() => GameTime.realTime > ChatMng.SendCooldownSeconds, 1000);
+			Harness.Click(UIChat.instance, "offset/Send");
+
+			// ChatSend(channel, target, content): the item is its link, as ChatMng reads one (Control, then the item's code).
+			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
+			Assert.Equal((byte)ChatChannelText.ChatChannel.Private, sent.Byte());
+			Assert.Equal("Other", sent.String());
+			string content = sent.String();
+			Assert.StartsWith("look " + Delimiters.Control, content);
+			ItemInstance linked;
+			Assert.Equal(content.Length - 6, ItemInstance.Parse(content, 6, Sequence.Current, 127, out linked));
+			Assert.Equal(602, linked.templateId);
 		}
 	}
 
