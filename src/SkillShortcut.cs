@@ -4,7 +4,7 @@ using App.Net;
 
 //--------------------------------------
 // 战斗技能快捷键：技能图标；点击时向 m_target 发送 m_function(本快捷键)；
-// consumeEnable：当前金钱够付技能消耗
+// consumeEnable：技能当前可用（HP/MP 等够付消耗）
 //--------------------------------------
 [AddComponentMenu("Scripts/GUI/Widget/SkillShortcut")]
 public class SkillShortcut : MonoBehaviour
@@ -44,22 +44,13 @@ public class SkillShortcut : MonoBehaviour
 		return shortcut;
 	}
 
-	// value1..value4：施放者的数值（原样传入，消耗判断只用到金钱）
+	// value1..value4：施放者的 HP、HP 上限、MP、MP 上限；连同后三项原样交给技能自己的可用判断（SkillConfig.isAvailable）
 	public void setData(ushort skillID, uint value1, uint value2, uint value3, uint value4, uint gold, uint silver, uint gem)
 	{
 		this.skillID = skillID;
 		SkillConfig config = (skillID != 0) ? Game.Singleton<TableLoader>.A.GetRow<SkillConfig>(skillID) : null;
 		if (icon != null) icon.spriteName = (config != null) ? config.Icon : string.Empty;
-		consumeEnable = config != null;
-		if (config != null && config.Cost != null)
-		{
-			switch (config.Cost.Group)
-			{
-			case Priority2.Gold: consumeEnable = gold >= config.Cost.Packed; break;
-			case Priority2.Silver: consumeEnable = silver >= config.Cost.Packed; break;
-			case Priority2.Gem: consumeEnable = gem >= config.Cost.Packed; break;
-			}
-		}
+		consumeEnable = config != null && config.isAvailable(value1, value2, value3, value4, gold, silver, gem);
 	}
 
 	public void setAlpha(float alpha)

@@ -177,6 +177,30 @@ public class FightTests
         }
     }
 
+    [Fact]
+    public void Job32_ASkillWhoseMpCostIsNotMetShowsItsShortcutDisabled()
+    {
+        using (Peer peer = EnterScene())
+        {
+            // The skill table's row 2 (its file name is hidden): an active skill of the player's vocation that takes 60 MP
+            // (passive entry 101:0:60:0: MP, fixed reduce).
+            SceneTests.LoadRows<SkillConfig>("loadSkillTable", "2,Fireball,1,1,0,fire,,1,,,0,0,1,0,,2,,0,1,1,0,,1,,101:0:60:0,,");
+            // PlayerSkills lists only skills with a series, and the skill table has no column that the loader files under
+            // SkillConfig.series: put in here, as for the attack (a TableLoader gap, not this job's).
+            Singleton<TableLoader>.instance.GetRow<SkillConfig>(2).series = 2;
+            Singleton<PlayerSkills>.instance.RefreshSkillLists();
+            peer.Reply(CommandCode.GET_SKILL_LIST, (byte)2, AttackSkill, (ushort)2);
+
+            // FightMemberInfo gives the player 50 MP of 50: the attack (no cost) is usable, the fireball is not.
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            var shortcuts = UIFight.instance.m_listSkillShortcut;
+            SkillShortcut attack = shortcuts.Find(x => x.skillID == AttackSkill), fireball = shortcuts.Find(x => x.skillID == 2);
+            Assert.True(attack.consumeEnable);
+            Assert.False(fireball.consumeEnable);
+            Assert.Equal("fire", fireball.icon.spriteName);
+        }
+    }
+
     static int BuffCount(FightObj fighter)
     {
         return ((ICollection)typeof(FightObj).GetField("m_listBuffEffect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fighter)).Count;
