@@ -248,7 +248,7 @@ public class SceneTests
 			UIChat.instance.m_input.text = "hi all";
 			Harness.Click(UIChat.instance, "offset/Send");
 			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
-			Assert.Equal(0, sent.Byte());
+			Assert.Equal((byte)ChatChannelText.ChatChannel.Common, sent.Byte());   // opened without a channel: the common one
 			Assert.Equal("", sent.String());
 			Assert.Equal("hi all", sent.String());
 			Assert.Equal("", UIChat.instance.m_input.text);
@@ -257,6 +257,58 @@ public class SceneTests
 			UIChat.instance.m_input.text = "again";
 			Harness.Click(UIChat.instance, "offset/Send");
 			Assert.Equal("again", UIChat.instance.m_input.text);
+		}
+	}
+
+	/// <summary>Rows as TableLoader.loadTable hands each line of a table to its row loader (the tables' file names are hidden).</summary>
+	internal static void LoadRows<T>(string loader, params string[] lines)
+	{
+		TableLoader tables = Singleton<TableLoader>.Instance;
+		var load = typeof(TableLoader).GetMethod(loader, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		foreach (string line in lines)
+		{
+			string[] fields = line.Split(',');
+			load.Invoke(tables, new object[] { fields, (ushort)GameTime.ToInt(fields[0]), tables.GetTable<T>() });
+		}
+	}
+
+	[Fact]
+	public void Job36_AWhisperGoesOutWithItsChannelTargetAndTheBagItemLinkedToIt()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The item table's row 602 (id, name, icon, type, …, tip: 23 columns) and the bag holding it in slot 3 (RefsBag: capacity,
+			// count, slot, id, bound, bonus count, durability, expiry, count, forge level, three gem ids).
+			LoadRows<ItemTemplate>("loadItemTable", "602,Sword,1,0,0,0,0,1,0,0,0,0,,1,,10,0,,,0,0,,");
+			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, (byte)3, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (ushort)1, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(3) != null);
+
+			// A whisper from Other while the chat window is closed: UIShare shows its notice, whose tap opens the window on the
+			// private channel.
+			peer.Reply(CommandCode.ChatReceive, (byte)ChatChannelText.ChatChannel.Private, 2002, "Other", (byte)3, (int)(uint)LocalId, "Hero", (byte)1, "psst");
+			Harness.FramesUntil(() => UIShare.instance.m_whisperMsgSprite.gameObject.activeSelf);
+			Harness.Click(UIShare.instance, "Notices/WhisperMsg");
+			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+
+			// The bag's item sent to the chat: the slot's tap (StringTable.GetString207) and its "send to chat" option
+			// (GetString221, UIBag.onItemSendChat) are hidden names, so the option's call is made here as UIShow would make it.
+			Harness.Click(UIScene.instance, "ChainBottom/Bag");
+			UIBag.instance.SendMessage("onItemSendChat", 3);
+			Assert.Equal("[Sword]", UIChat.instance.m_input.text);
+			// The window's prefill "@Other " is the hidden format StringTable.Fs: the player's text is written in front of the item.
+			UIChat.instance.m_input.text = "@Other look " + UIChat.instance.m_input.text;
+			Harness.FramesUntil(() => GameTime.realTime > ChatMng.SendCooldownSeconds, 1000);
+			Harness.Click(UIChat.instance, "offset/Send");
+
+			// ChatSend(channel, target, content): the item is its link, as ChatMng reads one (Control, then the item's code).
+			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
+			Assert.Equal((byte)ChatChannelText.ChatChannel.Private, sent.Byte());
+			Assert.Equal("Other", sent.String());
+			string content = sent.String();
+			Assert.StartsWith("look " + Delimiters.Control, content);
+			ItemInstance linked;
+			Assert.Equal(content.Length - 6, ItemInstance.Parse(content, 6, Sequence.Current, 127, out linked));
+			Assert.Equal(602, linked.templateId);
 		}
 	}
 
@@ -354,7 +406,7 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Job28_MailListAndUnreadCountFollowTheMailReplies()
+	public void Job28_MailBoxListsTheMailsAPageAtATimeAndFollowsTheMailReplies()
 	{
 		using (Peer peer = EnterScene())
 		{
@@ -367,28 +419,48 @@ public class SceneTests
 			Harness.FramesUntil(() => scene.m_mailNotReadCount.activeSelf);
 			Assert.Equal("2", scene.m_mailNotReadCountLabel.text);
 
-			// Reading the list asks for it once (bB); QryMail: count × (id, sender, title, time, status, gold, gems, attachments).
-			Assert.Null(mail.GetMailAt(0));
+			// The Mail button opens the mail box, which asks for the list (bB); QryMail: count × (id, sender, title, time, status,
+			// gold, gems, attachments). Six mails: five on the first page.
+			Harness.Click(scene, "ChainRight/Mail");
+			Assert.True(IBaseUI<UIMail>.isSimpleShow());
 			Assert.Equal(CommandCode.bB, ReceiveCommand(peer, CommandCode.bB).Command);
-			peer.Reply(CommandCode.QryMail, (byte)2,
-				7u, "GM", "welcome", 0u, (byte)Lane.A, 100u, 0u, (byte)0,
-				8u, "GM", "gift", 0u, (byte)Lane.B, 0u, 0u, (byte)0);
-			Harness.FramesUntil(() => mail.GetMailCount() == 2);
-			Assert.Equal("welcome", mail.GetMailAt(0).Title);
-			Assert.Equal(1, mail.UnreadMailCount());
+			var values = new List<object> { (byte)6 };
+			for (uint id = 1; id <= 6; id++)
+				values.AddRange(new object[] { id, "GM", "mail" + id, 0u, (byte)(id == 1 ? Lane.A : Lane.B), 0u, 0u, (byte)0 });
+			peer.Reply(CommandCode.QryMail, values.ToArray());
+			UIMail box = UIMail.instance;
+			Harness.FramesUntil(() => box.m_mailItems[0].gameObject.activeSelf);
+			Assert.Equal(new[] { "mail1", "mail2", "mail3", "mail4", "mail5" }, Titles(box));
+			Assert.Equal("GM", box.m_mailItems[0].FindChild("Sender").GetComponent<UILabel>().text);
+			Assert.Equal("1/2", box.m_page.text);
+			Assert.Equal("6", box.m_count.text);
 			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
 
-			// HdlMail: mail 7 deleted.
-			peer.Reply(CommandCode.HdlMail, 7u, (byte)Lane.C);
-			Harness.FramesUntil(() => mail.GetMailCount() == 1);
-			Assert.False(scene.m_mailNotReadCount.activeSelf);
+			Harness.Click(box, "offset/PageDown");
+			Assert.Equal(new[] { "mail6" }, Titles(box));
+			Assert.Equal("2/2", box.m_page.text);
+
+			// HdlMail: mail 6 deleted; the box goes back to the one page left.
+			peer.Reply(CommandCode.HdlMail, 6u, (byte)Lane.C);
+			Harness.FramesUntil(() => box.m_page.text == "1/1");
+			Assert.Equal(new[] { "mail1", "mail2", "mail3", "mail4", "mail5" }, Titles(box));
 
 			// RefshMail: a new mail arrives at the top, unread.
 			peer.Reply(CommandCode.RefshMail, 9u, "GM", "news", 0u, (byte)Lane.A, 0u, 0u, (byte)0);
-			Harness.FramesUntil(() => mail.GetMailCount() == 2);
-			Assert.Equal("news", mail.GetMailAt(0).Title);
-			Assert.Equal("1", scene.m_mailNotReadCountLabel.text);
+			Harness.FramesUntil(() => Titles(box)[0] == "news");
+			Assert.Equal("2", scene.m_mailNotReadCountLabel.text);
+
+			Harness.Click(box, "close");
+			Assert.False(IBaseUI<UIMail>.isSimpleShow());
 		}
+	}
+
+	static string[] Titles(UIMail box)
+	{
+		var titles = new List<string>();
+		foreach (Transform item in box.m_mailItems)
+			if (item.gameObject.activeSelf) titles.Add(item.FindChild("Title").GetComponent<UILabel>().text);
+		return titles.ToArray();
 	}
 
 	[Fact]
