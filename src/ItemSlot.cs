@@ -76,7 +76,7 @@ public class ItemSlot : MonoBehaviour
 		this.m_dataFlag = flag;
 		if (icon != null)
 		{
-			icon.spriteName = (itemBase != null) ? itemBase.Icon : (emptyIcon ?? string.Empty);
+			icon.spriteName = (itemBase != null) ? itemBase.IconId.ToString() : (emptyIcon ?? string.Empty);   // the tables fill IconId; Icon is the fashion's model effect
 			icon.alpha = (itemBase != null && locker != null && !locker.Accepts(item, itemBase)) ? 0.5f : 1f;
 		}
 		if (quality != null)

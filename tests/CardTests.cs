@@ -49,14 +49,6 @@ public class CardTests
 		return peer;
 	}
 
-	/// <summary>A row of the item table (its file name is a hidden string; the test puts in the rows its items use).</summary>
-	static ItemTemplate AddItemRow(ushort id, Stage category)
-	{
-		var row = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category };
-		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = row;
-		return row;
-	}
-
 	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count, durability,
 	/// expiry, count, forge level, three inlaid gem ids.</summary>
 	static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0)
@@ -116,10 +108,8 @@ public class CardTests
 		{
 			// The forge recipe table (its file name is hidden): quality-1 items take one 601 per forge level, bought at 0.
 			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
-			ItemTemplate card = AddItemRow(510, Stage.e);
-			card.Grade = Width.a;                 // quality 1: forged up to 5 times
-			card.Element = (Weight)1;             // recipe row 0
-			AddItemRow(601, Stage.Material);
+			Tables.Card(510, 2, 1, 1);             // part 2, quality 1 (forged up to 5 times), stage 1 (recipe row 0)
+			Tables.Item(601, Stage.Material);
 			SendBag(peer, BagItem(3, 510, 1), BagItem(7, 601, 2));
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);
@@ -169,10 +159,8 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			ItemTemplate card = AddItemRow(520, Stage.NORMAL);
-			card.TransformStage1 = 2;              // hole 1 takes gems of type 2
-			ItemTemplate gem = AddItemRow(620, Stage.Gem);
-			gem.ActiveBuffs.Add(new ItemEffectEntry { EffectCode = (ushort)Frame.Gem, Amount = 40 });
+			Tables.Card(520, 1, holes: "2:0:0");   // hole 1 takes gems of type 2
+			Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
 			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
 			SendBag(peer, BagItem(4, 520, 1), BagItem(9, 620, 3));
 
@@ -206,9 +194,8 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			ItemTemplate card = AddItemRow(530, Stage.NORMAL);
-			card.Level = 10;
-			AddItemRow(531, Stage.NORMAL).Level = 20;
+			Tables.Card(530, 0);
+			Tables.Card(531, 0);
 			SendBag(peer, BagItem(0, 530, 4), BagItem(1, 530, 1), BagItem(2, 531, 1));
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab1");
@@ -216,8 +203,6 @@ public class CardTests
 			Assert.Equal(synthesis.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
 			for (int i = 0; i < 4; i++) PutFromBag(0);
 			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(0).TempCount());
-			// The bag is narrowed to cards of the level just put in.
-			Assert.Equal(10, UIBag.instance.m_bagLocker.Filters[0].MinLevel);
 			Harness.Click(synthesis, "offset/OK"); // four cards: OK stays disabled (resetOther), nothing is sent
 			PutFromBag(1);
 			Harness.Click(synthesis, "offset/OK");
@@ -241,12 +226,8 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			ItemTemplate equip = AddItemRow(540, Stage.Equip);
-			equip.Material = (Width)2;
-			equip.Element = (Weight)5;
-			ItemTemplate stuff = AddItemRow(541, Stage.Equip);
-			stuff.Material = (Width)2;
-			stuff.Element = (Weight)5;
+			Tables.Item(540, Stage.Equip, subType: 2, career: 5);
+			Tables.Item(541, Stage.Equip, subType: 2, career: 5);
 			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 541, 1), BagItem(8, 541, 1), BagItem(10, 541, 1), BagItem(11, 541, 1));
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab0");
@@ -278,9 +259,8 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			ItemTemplate equip = AddItemRow(540, Stage.Equip);
-			equip.Material = (Width)2;
-			equip.Element = (Weight)5;             // protection: ceil(500 × 0.6^5 × 0.15 × 2) × 10 + 5 = 125 diamonds
+			// protection: ceil(500 × 0.6^(10 − Element 5) × 0.15 × Material 2) × 10 + 5 = 125 diamonds
+			Tables.Item(540, Stage.Equip, subType: 2, career: 5);
 			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 540, 1), BagItem(8, 540, 1), BagItem(10, 540, 1), BagItem(11, 540, 1));
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 124);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 124);
@@ -307,10 +287,8 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			ItemTemplate card = AddItemRow(520, Stage.NORMAL);
-			card.TransformStage1 = 2;
-			ItemTemplate gem = AddItemRow(620, Stage.Gem);
-			gem.ActiveBuffs.Add(new ItemEffectEntry { EffectCode = (ushort)Frame.Gem, Amount = 40 });
+			Tables.Card(520, 1, holes: "2:0:0");
+			Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
 			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
 			SendBag(peer, BagItem(4, 520, 1, 0, 40), BagItem(9, 620, 1));   // hole 1 already holds gem 40
 

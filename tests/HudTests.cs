@@ -26,7 +26,7 @@ public class HudTests
 
 	static void AddItemRow(ushort id, Stage category)
 	{
-		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category };
+		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category };
 	}
 
 	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, id, bound, bonus count, durability, expiry,
@@ -88,7 +88,7 @@ public class HudTests
 			bag.ImprovedItems.Add(new ItemNotice { Stats = bag.Slots[3] });
 			UIShare share = UIShare.instance;
 			Harness.FramesUntil(() => share.m_quickEquipRoot.activeSelf);
-			Assert.Equal("icon602", share.m_quickEquipItemSlot.icon.spriteName);
+			Assert.Equal("602", share.m_quickEquipItemSlot.icon.spriteName);
 			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
 			Assert.False(share.m_quickEquipRoot.activeSelf);
 			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.

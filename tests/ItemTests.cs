@@ -55,7 +55,7 @@ public class ItemTests
     /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
     static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
     {
-        var row = new ItemTemplate { Id = id, Name = "item" + id, Icon = "icon" + id, Category = category, Price = price };
+        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price };
         Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
         return row;
     }
@@ -104,7 +104,7 @@ public class ItemTests
             Assert.True(IBaseUI<UIRoleInfo>.isSimpleShow());
             Assert.Equal(20, bag.m_listItemSlot.Count);
             Assert.Equal(501, bag.m_listItemSlot[0].item.ItemId);
-            Assert.Equal("icon501", bag.m_listItemSlot[0].icon.spriteName);
+            Assert.Equal("501", bag.m_listItemSlot[0].icon.spriteName);
             Assert.Null(bag.m_listItemSlot[1].item);
             Assert.False(bag.m_bagPageLockFlag[1].activeSelf);   // 40 slots: page 2 open, pages 3-4 locked
             Assert.True(bag.m_bagPageLockFlag[2].activeSelf);

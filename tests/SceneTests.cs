@@ -277,7 +277,7 @@ public class SceneTests
 			// The quest's row as the quest table would hold it (hidden file name): a main quest whose target is the bag, count 1,
 			// with no hand-in NPC (so it is submitted from the trace).
 			Singleton<TableLoader>.Instance.GetTable<MissionConfig>()[questId] = new MissionConfig
-				{ Id = questId, Name = "Q10", Target = Bit.A, Kind = Tile.C, Priority = 1, Description = "open the bag" };
+				{ Id = questId, Name = "Q10", MissionType = Bit.A, Kind = Tile.C, Priority = 1, Target = "open the bag" };
 			UIScene scene = UIScene.instance;
 			Assert.False(scene.m_mainMissionGroup.activeSelf);
 

@@ -97,23 +97,25 @@ namespace Game
 		MissionScroll,
 		Package,
 		Gem,
-		Fashion,
+		Value9,
 		Card,
-		Pet = 11,
-		Soul = 12,
-		SOUL_PIECE = 13,
-		Skill = 14,
-		ItemObject = 15,
-		MyItem = 16,
-		NORMAL = 17,
-		UseTypeOneGrid = 18,
-		E = 19,
-		F = 20,
-		e = 21,
-		eEquipFashion = 22,
-		EQUIPMENT = Equipment,
-		MATERIAL = Material,
-		Equip = Equipment
+		// Each item tip pairs the equipment (shown on the model, kept in the equipment section BagManager.cs:474/1280, tip from GetEquippedDescription) with the card (tip from GetSlotDescription): F/e (UIBag "使用装备 装备卡牌"), Pet/ItemObject, Equip/Soul, MATERIAL/EQUIPMENT, MyItem/Equipment, eEquipFashion; Gem is the inlay's gem, apart from the card (UICardInlay.putItem); SOUL_PIECE/NORMAL ("显示卡牌"); the fashion table's rows are that equipment, the card screens' filters (e, NORMAL) the card table's rows; Skill: the skill book; UseTypeOneGrid: the potion (its hit sound)
+		Fashion = Equipment,
+		F = Equipment,
+		Pet = Equipment,
+		MyItem = Equipment,
+		SOUL_PIECE = Equipment,
+		eEquipFashion = Equipment,
+		MATERIAL = Equipment,
+		Equip = Equipment,
+		e = Card,
+		E = Card,
+		NORMAL = Card,
+		ItemObject = Card,
+		Soul = Card,
+		EQUIPMENT = Card,
+		Skill = SkillBook,
+		UseTypeOneGrid = Potion
 	}
 
 	public enum Layer : byte
@@ -123,10 +125,11 @@ namespace Game
 		Bound,
 		Tradable,
 		kBottomMenu,
-		kTradeSelf = 4,
-		Layer1 = 5,
-		Layer2 = 6,
-		Layer3 = 7
+		// GetUseState gives 0-3: the stash takes the three states past Locked (UIStash.cs:93-101), the trade the two past Bound (UITrade.cs:106-111)
+		Layer1 = Bound,
+		Layer2 = Tradable,
+		Layer3 = kBottomMenu,
+		kTradeSelf = Tradable
 	}
 
 	public enum Sort : byte
@@ -156,13 +159,17 @@ namespace Game
 		eDebut = 3,
 		eTransmogrify = 4,
 		Last = 5,
-		MIN = 0,
-		A = 1,
-		a = 2,
+		Alt0 = 0,
+		Alt1 = 1,
+		Alt2 = 2,
 		Alt3 = 3,
 		Alt4 = 4,
 		Alt5 = 5,
-		Alt6 = 6
+		Alt6 = 6,
+		// A: the forge's twin of the upgrade's weapon factor (UICardForge.cs:79, UICardUpgrade.cs:35); a: RoleEquipTable.cs:38 fills all six default parts that UIMisc.cs:390/412 read from 0
+		A = Weapon,
+		a = First,
+		MIN = First
 	}
 
 	public enum Tier : byte
@@ -241,8 +248,9 @@ namespace Game
 		STAGE_8,
 		STAGE_9,
 		STAGE_10,
-		EMain = 11,
-		a = 12,
+		// a: RoleEquipTable.cs:52 reads the stage rows 1-10; EMain: nothing fills carrerType, so the guide (GuideMng.cs:1561) compares with the value it holds
+		EMain = None,
+		a = STAGE_1,
 		MIN = None,
 		Max = STAGE_10
 	}
@@ -312,9 +320,10 @@ namespace Game
 	{
 		Bag,
 		Equip,
-		Fashion = 2,
-		Default = 3,
-		Normal = 4,
+		// a fashion or equipment taken off goes back to the equipment section (BagManager.HasEnoughCost puts equipment there); the lottery's prize to the bag
+		Fashion = Equip,
+		Default = Bag,
+		Normal = Equip,
 		Role = Bag,	// 背包页签：道具 = 背包格，时装 = 装备格
 		cItem = Bag,
 		kBag = Bag,

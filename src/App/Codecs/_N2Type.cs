@@ -20,8 +20,9 @@ namespace App.Codecs
 		MidRound,
 		EndRound,
 		EndFightMoveOk,
-		Idle = 5,
-		End = 6
+		// End: FightObj finishes an action at EndFightMoveOk, FightMng.cs:492 waits for it; Idle: FightMng.cs:494 hands the fighter back to the None that :488 launches from
+		End = EndFightMoveOk,
+		Idle = None
 	}
 
 	public enum Rung : int
@@ -61,8 +62,9 @@ namespace App.Codecs
 		A = 1,
 		B = 4,
 		a = 2,
-		Tracked = 8,
-		ready = 16
+		// CountMissionsByKind keeps quests whose kind lies inside the mask: ready = the main kind A (GuideMng.checkMissionGet guides only the main quest, TryGetActiveMission); Tracked = the scroll quests' kind B, the kind MissionManager.cs:686 re-offers
+		ready = A,
+		Tracked = B
 	}
 
 	public enum Bucket2 : int
@@ -71,16 +73,21 @@ namespace App.Codecs
 		A = 0,
 		B,
 		b,
-		d,
-		e,
-		E,
-		F,
+		Value3,
+		Value4,
+		Value5,
+		Value6,
 		Value7,
 		Value8,
 		Value9,
 		Value10,
 		Value11,
-		Value12
+		Value12,
+		// MissionManager.FillCategorizedMissions files available main/side/daily quests in buckets 8/7/6 (ClassifyMission returns e/E/d for them) and finished ones in 9-11 (the loop from F to 11)
+		d = Value6,
+		E = Value7,
+		e = Value8,
+		F = Value9
 	}
 
 	public enum Span : int
@@ -280,17 +287,18 @@ namespace App.Codecs
 
 	public enum Ring : int
 	{
-		ready,
-		running,
+		C,
+		B,
 		a,
 		A,
 		b,
-		B = 5,
-		C = 6,
+		// RewardProgress.GetState gives C (set: handed in), B (in progress) or b (done); GetMissionState adds a (can accept) and A (none). QryTask's first list is the handed-in quests (Entrusted = C), its second and RefsgTask the accepted ones (Accepted = B); GuideMng traces at running (B) and submits at ready (b); a mission scroll needs Available (a)
+		ready = b,
+		running = B,
 		Accept = a,
-		Accepted = 8,
-		Available = 9,
-		Entrusted = 10,
+		Accepted = B,
+		Available = a,
+		Entrusted = C,
 		FinishTalk = b,
 		FinishChallenge = B
 	}
@@ -338,11 +346,12 @@ namespace App.Codecs
 		NIL,
 		SEX_BOY,
 		SEX_GIRL,
-		Any = 3,
-		All = 4,
-		Default = 5,
-		ALLI_GH = 6,
-		a = 7,
+		// Default: TableLoader gives items and cards no sex, so Any/All (BagManager, UIExchange, UIShare) = NIL; a: the boy's model uses the second equipment row (RoleEquipTable.cs:96, UIMisc.cs:390); ALLI_GH: one of the two sexes picks the role photo (UIShare.cs:183), which one the code does not say
+		Any = NIL,
+		All = NIL,
+		Default = NIL,
+		a = SEX_BOY,
+		ALLI_GH = SEX_BOY,
 		Male = SEX_BOY
 	}
 

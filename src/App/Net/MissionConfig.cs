@@ -11,7 +11,7 @@ namespace App.Net
 	{
 		public ushort Id;
 		public string Name;
-		public Bit Target;
+		public string Target;
 		public ushort MinLevel;
 		public ushort MaxLevel;
 		public ushort Step;
@@ -46,6 +46,11 @@ namespace App.Net
 			public ushort rewardNum;
 		}
 
+		// 任务表导入奖励时用的名字
+		public class RewardEntry : RewardSlot
+		{
+		}
+
 		public ushort NpcId;
 		public ushort SubmitNpcId;
 		public ushort SceneId;
@@ -56,11 +61,7 @@ namespace App.Net
 		public ushort b;
 		public bool aqx;
 
-		public Bit MissionType
-		{
-			get { return Target; }
-			set { Target = value; }
-		}
+		public Bit MissionType;
 
 		// 任务目标：类型、ID、数量
 		public Tile PrerequisiteType
@@ -111,7 +112,7 @@ namespace App.Net
 
 		public Bit aqp
 		{
-			get { return Target; }
+			get { return MissionType; }
 		}
 
 		public Tile aqr
@@ -122,12 +123,12 @@ namespace App.Net
 		// 目标位置 "场景:x:y:z"
 		public string aqs
 		{
-			get { return Description; }
+			get { return Target; }
 		}
 
 		public string m_missionArg1
 		{
-			get { return Description; }
+			get { return Target; }
 		}
 
 		public List<RewardSlot> aqt

@@ -602,11 +602,11 @@ namespace App.Net
             res.ItemType = (Stage)GameTime.ToInt(fields[3].Trim());
             res.SubType = (Width)GameTime.ToInt(fields[4].Trim());
             res.LayerType = (Layer)GameTime.ToInt(fields[5].Trim());
-            res.Element = (Weight)GameTime.ToInt(fields[6].Trim());
+            res.Element = (Flags)GameTime.ToInt(fields[6].Trim());
             res.RequiredLevel = (ushort)GameTime.ToInt(fields[7].Trim());
             res.Quality = (Weight)GameTime.ToInt(fields[8].Trim());
             res.Duration = (uint)(GameTime.ToInt(fields[9].Trim()) * 60);
-            res.Grade = (Width)GameTime.ToInt(fields[10].Trim());
+            res.Grade = (byte)GameTime.ToInt(fields[10].Trim());
             res.BindType = (Depth)GameTime.ToInt(fields[11].Trim());
             res.Usage = GameTime.ParseField(fields[12].Trim());
             res.MaxStack = (ushort)GameTime.ToInt(fields[13].Trim());
@@ -632,10 +632,10 @@ namespace App.Net
             res.Id = id;
             res.Name = fields[1].Trim();
             res.IconId = (ushort)GameTime.ToInt(fields[2].Trim());
-            res.Category = (Stage)GameTime.ToInt(fields[3].Trim());
+            res.Category = (Group)GameTime.ToInt(fields[3].Trim());
             res.SubType = (Width)GameTime.ToInt(fields[4].Trim());
             res.LayerType = (Layer)GameTime.ToInt(fields[5].Trim());
-            res.Element = (Weight)GameTime.ToInt(fields[6].Trim());
+            res.Element = (Flags)GameTime.ToInt(fields[6].Trim());
             res.Quality = (Weight)GameTime.ToInt(fields[7].Trim());
             res.Duration = (uint)(GameTime.ToInt(fields[8].Trim()) * 60);
             res.MaxStack = (ushort)GameTime.ToInt(fields[9].Trim());
@@ -675,7 +675,7 @@ namespace App.Net
             res.Name = fields[1].Trim();
             res.IconId = (ushort)GameTime.ToInt(fields[2].Trim());
             res.PadType = (global::App.Codecs.Pad)GameTime.ToInt(fields[3].Trim());
-            res.Category = (Stage)GameTime.ToInt(fields[4].Trim());
+            res.Category = (Group)GameTime.ToInt(fields[4].Trim());
             res.SubType = (Width)GameTime.ToInt(fields[5].Trim());
             res.LayerType = (Layer)GameTime.ToInt(fields[6].Trim());
             res.RequiredLevel = (ushort)GameTime.ToInt(fields[7].Trim());
@@ -853,11 +853,11 @@ namespace App.Net
             res.PrerequisiteType = (global::App.Codecs.Tile)GameTime.ToInt(preMissionInfo[0].Trim());
             res.PrerequisiteId = (ushort)GameTime.ToInt(preMissionInfo[1].Trim());
             res.PrerequisiteCount = (ushort)GameTime.ToInt(preMissionInfo[2].Trim());
-            res.Description = fields[10].Trim();
-            int arrLen = res.Description.Split(new char[] { ':' }).Length;
+            res.Target = fields[10].Trim();
+            int arrLen = res.Target.Split(new char[] { ':' }).Length;
             if (arrLen != 1 && arrLen != 4)
             {
-                Log.LogInfo(Rate.Config, string.Format(StringTable.GetString1476(), id, res.Description));
+                Log.LogInfo(Rate.Config, string.Format(StringTable.GetString1476(), id, res.Target));
             }
             string strReward = fields[12].Trim();
             if (!string.IsNullOrEmpty(strReward))
@@ -866,7 +866,7 @@ namespace App.Net
                 foreach (var reward in rewardInfo)
                 {
                     string[] rewardItem = reward.Split(':');
-                    MissionConfig.RewardSlot data = new MissionConfig.RewardSlot();
+                    MissionConfig.RewardEntry data = new MissionConfig.RewardEntry();
                     data.rewardFlag = (Priority2)GameTime.ToInt(rewardItem[0].Trim());
                     data.rewardID = (ushort)GameTime.ToInt(rewardItem[1].Trim());
                     data.rewardNum = (ushort)GameTime.ToInt(rewardItem[2].Trim());

@@ -10,18 +10,16 @@ namespace App.PetPlacement
 {
 	public class ItemTemplate : AttributeParser
 	{
-		public Group Slot;
 		public string Name;
-		public Width Grade;
+		public ItemGrade Grade;
 		public string Icon;
-		public Stage Category;
 		public Width Material;
 		public Depth Faction;
 		public bool IsLocked;
 		public Sort Rarity;
 		public bool IsTradable;
 		public ushort Level;
-		public Weight Element;
+		public Flags Element;
 		public Flags Job;
 		public Pad Stat;
 		/// <summary>
@@ -44,6 +42,8 @@ namespace App.PetPlacement
 		public ushort Sort;
 
 		// 表里读入、没有对应旧字段的列
+		public Stage ItemType;
+		public Group Usage;
 		public ushort Id;
 		public ushort IconId;
 		public Weight Quality;
@@ -124,40 +124,47 @@ namespace App.PetPlacement
 			get { return Stat; }
 		}
 
-		public Stage ItemType
+		// 卡牌表、时装表把部位写进 Category，背包按 Category 读物品类型：部位进 Effect，类型是 ItemType
+		public ItemCategory Category
 		{
-			get { return Category; }
-			set { Category = value; }
+			get { return new ItemCategory(ItemType, Effect); }
+			set { Effect = value.Part; }
+		}
+
+		// 装备部位：物品表第 17 列（Effect），卡牌、时装表的部位列
+		public Group Slot
+		{
+			get { return Effect; }
 		}
 
 		public Stage type
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Stage category
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Stage aov
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Stage m_type
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Stage m_bagItemType
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Stage useType
 		{
-			get { return Category; }
+			get { return ItemType; }
 		}
 
 		public Width SubType
@@ -168,17 +175,17 @@ namespace App.PetPlacement
 
 		public Width aow
 		{
-			get { return Grade; }
+			get { return Material; }
 		}
 
 		public Width rank
 		{
-			get { return Grade; }
+			get { return Material; }
 		}
 
 		public Width carrerLimit
 		{
-			get { return Grade; }
+			get { return Material; }
 		}
 
 		public Layer LayerType
@@ -194,17 +201,17 @@ namespace App.PetPlacement
 
 		public Weight apb
 		{
-			get { return Element; }
+			get { return Quality; }
 		}
 
 		public Weight resLv
 		{
-			get { return Element; }
+			get { return Quality; }
 		}
 
 		public Weight m_cardStage
 		{
-			get { return Element; }
+			get { return Quality; }
 		}
 
 		public Weight grade
@@ -244,36 +251,30 @@ namespace App.PetPlacement
 			get { return Faction; }
 		}
 
-		// 装备部位
-		public Group Usage
-		{
-			get { return Slot; }
-			set { Slot = value; }
-		}
 
 		public Group apg
 		{
-			get { return Slot; }
+			get { return Effect; }
 		}
 
 		public Group EquipPart
 		{
-			get { return Slot; }
+			get { return Effect; }
 		}
 
 		public Group degree
 		{
-			get { return Slot; }
+			get { return Effect; }
 		}
 
 		public Group itemID
 		{
-			get { return Slot; }
+			get { return Effect; }
 		}
 
 		public Group m_itemTypeValue
 		{
-			get { return Slot; }
+			get { return Effect; }
 		}
 
 		public Group itemSetId
@@ -317,27 +318,27 @@ namespace App.PetPlacement
 		// 职业限制
 		public Flags apc
 		{
-			get { return Job; }
+			get { return Element; }
 		}
 
 		public Flags vocation
 		{
-			get { return Job; }
+			get { return Element; }
 		}
 
 		public Flags Vocation
 		{
-			get { return Job; }
+			get { return Element; }
 		}
 
 		public Flags RequiredCareer
 		{
-			get { return Job; }
+			get { return Element; }
 		}
 
 		public Flags slot
 		{
-			get { return Job; }
+			get { return Element; }
 		}
 
 		public byte m_gemType1

@@ -1,0 +1,37 @@
+// Table rows as the program makes them: TableLoader.loadTable (whose file names are hidden strings) splits each line at commas,
+// takes the first field as the id and hands the fields to the table's own row loader, which is what these helpers call.
+using System.Reflection;
+using App.Net;
+using App.PetPlacement;
+using Game;
+
+public static class Tables
+{
+    public static T Load<T>(string rowLoader, string line)
+    {
+        TableLoader tables = Singleton<TableLoader>.instance;
+        string[] fields = line.Split(',');
+        ushort id = (ushort)GameTime.ToInt(fields[0]);
+        tables.GetTable<T>().Remove(id);   // a table file is loaded into an emptied table
+        typeof(TableLoader).GetMethod(rowLoader, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tables, new object[] { fields, id, tables.GetTable<T>() });
+        return tables.GetRow<T>(id);
+    }
+
+    /// <summary>An item table row: type, quality (Width), career (Flags), level, part and effects ("code:flags:amount:extra;...").</summary>
+    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, ushort level = 0)
+    {
+        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},0,{career},{level},0,0,0,0,0,99,,0,0,{part},{effects},0,0,,");
+    }
+
+    /// <summary>A card table row: part, quality (Width), stage (Weight) and the inlay holes' gem types ("2:0:0").</summary>
+    public static ItemTemplate Card(ushort id, byte part, byte subType = 0, byte stage = 1, string holes = "")
+    {
+        return Load<ItemTemplate>("loadCardTable", $"{id},card{id},{id},{part},{subType},0,0,{stage},0,1,0,0,0,{holes},,0,0,");
+    }
+
+    /// <summary>A fashion table row: sex, part, level and layer (Layer).</summary>
+    public static ItemTemplate Fashion(ushort id, byte sex, byte part, byte layer = 0)
+    {
+        return Load<ItemTemplate>("loadFashionTable", $"{id},fashion{id},{id},{sex},{part},0,{layer},0,1,,0,0,0,,0,");
+    }
+}
