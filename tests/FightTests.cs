@@ -14,8 +14,8 @@ public class FightTests
 {
     const ushort SceneID = 1;
     const ushort FightID = 7;
-    const int LocalDbid = (4 << 12) | 1;           // Stack.Player
-    const int EnemyDbid = (6 << 12) | (5 << 16);   // Stack.Monster, row 5
+    const int LocalDbid = ((int)App.Codecs.Stack.Player << 12) | 1;
+    const int EnemyDbid = ((int)App.Codecs.Stack.Monster << 12) | (5 << 16);   // row 5
     const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
 
     /// <summary>

@@ -147,7 +147,8 @@ namespace Game
 		Page = MIN,
 		Role = 3,
 		Equip,
-		kDefault = 5
+		// kDefault: the trade opens the bag at its first page (UITrade.cs:114)
+		kDefault = MIN
 	}
 
 	public enum Group : byte
@@ -188,10 +189,11 @@ namespace Game
 		B = 16,
 		b = 256,
 		C = 4096,
-		Material = 65536,
-		Potion = 1048576,
-		Plain = 16777216,
-		Common = 268435456
+		// the auto-sell switches UIBag.cs:706-755 set debris a, medicine B, plain cards b, excellent cards C; BagManager.cs:1158-1176 reads them as Material, Potion, Plain, Common
+		Material = a,
+		Potion = B,
+		Plain = b,
+		Common = C
 	}
 
 	public static class Delimiters
@@ -268,10 +270,11 @@ namespace Game
 		Evasion,
 		Luck,
 		CritRate,
-		CritDamage = 11,
-		DodgeRate = 12,
-		HitRate = 13,
-		MoveSpeed = 14
+		// the weight table serves 0-9 (IconResolver.ComputeWeightedAttribute), the pet's ten stats (Creature.cs); the role's rates (N.cs) take the stat they rest on, and the two crit rates the first commit's eleventh value, which the table leaves at 0
+		CritDamage = CritRate,
+		DodgeRate = Evasion,
+		HitRate = Accuracy,
+		MoveSpeed = Speed
 	}
 
 	public enum Sequence : int
@@ -304,7 +307,8 @@ namespace Game
 		b,
 		C,
 		Common,
-		Max = 6,
+		// Max: UIModuleManager's default top rank, the highest value
+		Max = Common,
 		Lowest = A,
 		Highest = C
 	}

@@ -43,9 +43,10 @@ namespace App.Codecs
 		g = 12,
 		H = 14,
 		h = 15,
-		Special = 16,
-		Text = 17,
-		Activity = 18
+		// Special: parseChatContent's other answer than Normal (Misc.cs:179/265); Text/Activity: the announcement's and the replenish reward's links carry the data the server writes (JSON), which the link switch runs only under B (ConditionFactory)
+		Special = a,
+		Text = B,
+		Activity = B
 	}
 
 	public enum Lane : byte
@@ -110,8 +111,9 @@ namespace App.Codecs
 		Trigger = 2,
 		Pickup = 3,
 		Decoration = 4,
-		Mercenary = 5,
-		Daily = 6
+		// the NPC loader only warns on them (TableLoader.cs:539/545): NPCs with daily talk or a linked mercenary are the talking kinds the scene lists (SceneConfig.cs:98)
+		Daily = Primary,
+		Mercenary = Secondary
 	}
 
 	public enum Mode2 : ushort
@@ -309,10 +311,13 @@ namespace App.Codecs
 		b,
 		c,
 		C,
-		Player,
-		Hero,
-		Monster = 6,
-		Robot = 7
+		Value4,
+		Value5,
+		// PackedDbId.GetKind: roles are a and C (GetRootId, UITargetSceneInfo.cs:46), monsters b (:141), mercenaries c (:152); FightObj reads Hero from the monster table and Monster from the mercenary table, FightMng.cs:1069 finds role entries for Player and Robot
+		Player = a,
+		Robot = C,
+		Hero = b,
+		Monster = c
 	}
 
 	public enum Cue : byte
@@ -406,7 +411,8 @@ namespace App.Codecs
 		PASSIVE = 4,
 		ACTIVE = 8,
 		STAGE = 16,
-		ExclusiveWeapon = 32,
+		// ExclusiveWeapon: HasMatchingItem asks for a skill CanLearnSkill passes, among the unlearned ones
+		ExclusiveWeapon = UNLEARNED,
 		Active = ACTIVE
 	}
 }

@@ -19,7 +19,8 @@ namespace App.Display
 		e = 8192,
 		f = 16384,
 		All = 65535,
-		C = 32768
+		// C: ModelLoader's missing model/material/mesh messages
+		C = Error
 	}
 
 	public enum Bias : byte

@@ -28,6 +28,7 @@ namespace App.PetPlacement
 		Value2,
 		Value3,
 		Value4,
+		// NONE: Stash.FromSlotIndex's answer for an index past the pages, which no page value can mean (the None = 255 of Layer, Stage and Group)
 		NONE = 255
 	}
 
