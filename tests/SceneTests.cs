@@ -140,11 +140,11 @@ public class SceneTests
 		}
 	}
 
-	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot and no count): item id, locked, no bonuses,
-	/// durability, expiry, tier, three attributes.</summary>
+	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot): item id, locked, no bonuses,
+	/// durability, expiry, count, tier, three attributes.</summary>
 	internal static object[] WornItem()
 	{
-		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
+		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (ushort)0, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
 	}
 
 	/// <summary>The next packet of this command (the client also asks for the info of roles it hears of: those are skipped).</summary>

@@ -849,25 +849,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// 各场合协议里不带的字段：背包格全带；装备格不带数量；角色、宠物穿戴由调用方给出格子，
-		/// 不带位置和数量；邮件附件、交易和聊天链接不带位置。直接给出的字段位原样保留。
+		/// 各场合的名字就是协议里不带的字段位（见 Sequence）。
 		/// </summary>
 		public static Sequence FieldMask(Sequence context)
 		{
-			Sequence mask = context & (Sequence.B | Sequence.a | Sequence.b | Sequence.C | Sequence.c | Sequence.D | Sequence.d | Sequence.E | Sequence.e);
-			if ((context & Sequence.Equip) != 0)
-			{
-				mask |= Sequence.d;
-			}
-			if ((context & (Sequence.RoleWear | Sequence.PetWear)) != 0)
-			{
-				mask |= Sequence.B | Sequence.d;
-			}
-			if ((context & (Sequence.Mail | Sequence.Trade | Sequence.Current)) != 0)
-			{
-				mask |= Sequence.B;
-			}
-			return mask;
+			return context;
 		}
 
 		public static ItemInstance Decode(SpaceDecoder decoder, Sequence context)

@@ -290,13 +290,14 @@ namespace Game
 		E = 128,
 		e = 256,
 		All = 65535,
-		Bag = 512,
-		Equip = 1024,
-		Mail = 2048,
-		PetWear = 4096,
-		RoleWear = 8192,
-		Trade = 16384,
-		Current = 32768
+		// ItemInstance.ReadFrom skips the fields whose bit is set (B the slot, d the count): a bag slot carries all, an equipment slot no count, worn items (slot given by the caller), mail, trade and chat links no slot (the chat link's B, LinkTextFormatter.cs:47, is Misc's Current)
+		Bag = None,
+		Equip = d,
+		Mail = B,
+		PetWear = B,
+		RoleWear = B,
+		Trade = B,
+		Current = B
 	}
 
 	public enum Width : byte
