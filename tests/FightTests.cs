@@ -241,6 +241,13 @@ public class FightTests
             Assert.Equal(Bank.BeginRound, self.m_curActionStage);
             Assert.Equal(80u, enemy.m_fightObjInfo.seed);
             Assert.Equal(Block.Action_Launch, fight.CurFightStage);
+
+            // Past those prefabs the play ends at EndFightMoveOk (put in here, as the blank names stop it): FightMng takes the
+            // action off, gives the fighter back to None for its next action, and the won fight ends the round.
+            self.m_curActionStage = Bank.EndFightMoveOk;
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
+            Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
+            Assert.Equal(Bank.None, self.m_curActionStage);
         }
     }
 

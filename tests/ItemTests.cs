@@ -234,10 +234,17 @@ public class ItemTests
             // With the stash open the bag is locked to it: the tooltip's one option (StringTable 223, hidden, stands for
             // onSendItemToLocker) hands the item to the locker, whose message to the stash is StringTable 205 (hidden, blank): the
             // hand-over stops there (the stash's deposit, onRecvItemFromBag, is job 39). The stash asks for its contents once.
+            // The stash takes what is not Locked: a bound 501 stays lit, a Locked 503 in slot 1 is dimmed.
+            Tables.Item(501, Stage.Material, layer: Layer.Bound);
+            Tables.Item(503, Stage.Material);
+            peer.Reply(CommandCode.BagSlot, BagItem(1, 503, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
             IBaseUI<UIStash>.simpleShow();
             Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
             Assert.NotNull(bag.m_bagLocker);
             Assert.Same(UIStash.instance.gameObject, bag.m_bagLocker.OwnerObject);
+            Assert.Equal(1f, bag.m_listItemSlot[0].icon.alpha);
+            Assert.Equal(0.5f, bag.m_listItemSlot[1].icon.alpha);
             UIShow.Options.reset();
             bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
             Assert.Single(UIShow.Options.listCallbackObj);
@@ -281,6 +288,28 @@ public class ItemTests
             Assert.Equal(CommandCode.PutonFashion, off.Command);
             off.UInt();
             Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
+
+            // A taken-off piece goes back to the equipment section. With it full (80 items from slot 80) and room in the bag,
+            // neither take-off sends anything. The fashion's option (StringTable 512, hidden, stands for onUnloadFashion) sits on
+            // the equipment tab's fashion slots, which stop at the hidden model names: it is delivered as the tooltip would.
+            object[] equipSection = new object[82];
+            equipSection[0] = (byte)40;
+            equipSection[1] = (byte)80;
+            for (int i = 0; i < 80; i++) equipSection[i + 2] = BagItem((byte)(80 + i), 501, 1);
+            peer.Reply(CommandCode.Bag, equipSection);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[159] != null);
+            info.gameObject.SendMessage("onUnloadEquip", (Group)2);
+            info.gameObject.SendMessage("onUnloadFashion", (Group)1);
+            NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+            Assert.Equal(CommandCode.Heartbeat, Next(peer).Command);
+            // With the bag full (2 of 2) and the equipment section empty, the fashion comes off.
+            peer.Reply(CommandCode.Bag, (byte)2, (byte)2, BagItem(0, 501, 1), BagItem(1, 501, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[159] == null);
+            info.gameObject.SendMessage("onUnloadFashion", (Group)1);
+            Sent fashionOff = Next(peer);
+            Assert.Equal(CommandCode.PutonFashion, fashionOff.Command);
+            fashionOff.UInt();
+            Assert.Equal(3, fashionOff.Byte()); Assert.Equal(1, fashionOff.Byte()); Assert.Equal(1, fashionOff.UShort());
         }
     }
 
