@@ -1660,7 +1660,7 @@ public class GuideMng : MonoSingleton<GuideMng>
         uint forceCancelCost = 0;
         for (int forceValue = lowestCardSlot.value + 1; forceValue <= 5; forceValue++)
         {
-            forceCancelCost += UICardForge.getForgeCost(attrInfo.resLv, attrInfo.carrerLimit, attrInfo.degree, forceValue).Packed;
+            forceCancelCost += UICardForge.getForgeCost(attrInfo.resLv, attrInfo.carrerLimit, attrInfo.degree, forceValue).m_cost;
         }
 
         if (Singleton<BagManager>.Instance.GetCurrency(Priority2.Coin) < forceCancelCost)

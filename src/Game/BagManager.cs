@@ -623,7 +623,7 @@ namespace Game
 						percent += rate;
 						if (value > 0 && item.ForgeLevel > 0)
 						{
-							total += UICardForge.calculateForgeAddition((Weight)data.Star, data.Grade, data.Slot, value, item.ForgeLevel);
+							total += UICardForge.calculateForgeAddition(data.Star, data.Grade, data.Slot, value, item.ForgeLevel);
 						}
 					}
 					if (item.Affixes != null)
@@ -933,7 +933,7 @@ namespace Game
 						
 						if (link.IsForgeable() && item != null && item.ForgeLevel > 0)
 						{
-							sb.AppendFormat( StringTable.GetString923(), UICardForge.calculateForgeAddition( (Weight)data.Star, data.Grade, data.Slot, (int)link.Value, item.ForgeLevel ) ); 
+							sb.AppendFormat( StringTable.GetString923(), UICardForge.calculateForgeAddition( data.Star, data.Grade, data.Slot, (int)link.Value, item.ForgeLevel ) ); 
 						}
 					}
 				}

@@ -115,7 +115,7 @@ namespace App.Codecs
 				}
 			}
 			stringBuilder.Append(StringTable.kL());
-			foreach(MissionConfig.RewardSlot reward in data.aqt)
+			foreach(MissionConfig.qp reward in data.aqt)
 			{
 				stringBuilder.Append(StringTable.kk());
 				if (reward.rewardFlag == Priority2.c)

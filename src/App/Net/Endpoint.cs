@@ -93,6 +93,11 @@ namespace App.Net
 			get { return Packed; }
 		}
 
+		public uint m_cost
+		{
+			get { return Packed; }
+		}
+
 		public int num
 		{
 			get { return (int)Packed; }

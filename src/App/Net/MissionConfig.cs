@@ -46,8 +46,12 @@ namespace App.Net
 			public ushort rewardNum;
 		}
 
-		// 任务表导入奖励时用的名字
-		public class RewardEntry : RewardSlot
+		// 任务表导入奖励、任务说明读奖励时用的名字
+		public class qp : RewardSlot
+		{
+		}
+
+		public class RewardEntry : qp
 		{
 		}
 

@@ -1,6 +1,7 @@
 /*
- * ItemTemplate.Grade: the item table writes the quality as a byte (TableLoader.loadItemTable), the bag reads it as a Width
- * (BagManager: RoleLabels, the auto-sell filter, calculateForgeAddition). One value under the two types.
+ * ItemTemplate.Grade and Star: the tables write them as bytes (TableLoader), the bag reads the grade as a Width (RoleLabels,
+ * the auto-sell filter) and hands the star to calculateForgeAddition as a Weight and to the affixes as a byte. One value
+ * under those types.
  */
 using Game;
 
@@ -16,6 +17,8 @@ namespace App.PetPlacement
 
 		public static implicit operator Width(ItemGrade grade) { return (Width)grade.value; }
 
-		public static explicit operator byte(ItemGrade grade) { return grade.value; }
+		public static implicit operator Weight(ItemGrade grade) { return (Weight)grade.value; }
+
+		public static implicit operator byte(ItemGrade grade) { return grade.value; }
 	}
 }

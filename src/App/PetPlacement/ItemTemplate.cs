@@ -51,7 +51,7 @@ namespace App.PetPlacement
 		public uint Duration;
 		public ushort MaxStack;
 		public ushort SetId;
-		public byte Star;
+		public ItemGrade Star;
 		public ushort ModelId;
 		public ushort EffectId;
 		// 卡牌的三个镶嵌孔类型（0 = 没有这个孔）
