@@ -200,7 +200,7 @@ public class UIStash : IBaseUI<UIStash>
             UIShow.instance.strContent = Singleton<BagManager>.instance.BuildDescription(item, system, false, false, false);
             UIShow.instance.attachTarget = m_back;
             if (system.category == Stage.MyItem)
-                UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetEquippedDescription(system.Slot, true);
+                UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetEquippedDescription(system.subType, true);
             else if(system.category == Stage.Equipment)
                 UIShow.instance.strContent2 = Singleton<BagManager>.instance.GetSlotDescription(item, system, true);
             UIShow.instance.contentPivot2 = UIWidget.WidgetPivot.Left;

@@ -119,9 +119,9 @@ namespace App.PetPlacement
 			get { return Stat; }
 		}
 
-		public Pad subType
+		public ItemSubType subType
 		{
-			get { return Stat; }
+			get { return new ItemSubType(Stat, Effect); }
 		}
 
 		// 卡牌表、时装表把部位写进 Category，背包按 Category 读物品类型：部位进 Effect，类型是 ItemType
