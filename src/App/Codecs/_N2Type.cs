@@ -63,7 +63,7 @@ namespace App.Codecs
 		A = 1,
 		B = 4,
 		a = 2,
-		// CountMissionsByKind keeps quests whose kind lies inside the mask: ready = the main kind A (GuideMng.checkMissionGet guides only the main quest, TryGetActiveMission); Tracked = the scroll quests' kind B, the kind MissionManager.cs:686 re-offers
+		// CountMissionsByKind keeps quests whose kind lies inside the mask: ready = the main kind A (GuideMng.checkMissionGet guides only the main quest, TryGetActiveMission); Tracked = the scroll quests' kind B, whose handed-in quests addMission drops (MissionManager.cs:686) so that a scroll can start them again
 		ready = A,
 		Tracked = B
 	}
