@@ -92,14 +92,14 @@ namespace Game
 		Equipment = 1,
 		Material,
 		Potion,
-		Artifact,
+		Value4,
 		SkillBook,
 		MissionScroll,
 		Package,
 		Gem,
 		Value9,
 		Card,
-		// Each item tip pairs the equipment (shown on the model, kept in the equipment section BagManager.cs:474/1280, tip from GetEquippedDescription) with the card (tip from GetSlotDescription): F/e (UIBag "使用装备 装备卡牌"), Pet/ItemObject, Equip/Soul, MATERIAL/EQUIPMENT, eEquipFashion; UIStash's MyItem/Equipment the other way round (both its branches taken); Gem is the inlay's gem, apart from the card (UICardInlay.putItem); SOUL_PIECE/NORMAL ("显示卡牌"); the fashion table's rows are that equipment, the card screens' filters (e, NORMAL) the card table's rows; Skill: the skill book; UseTypeOneGrid: the potion (its hit sound)
+		// Each item tip pairs the equipment (shown on the model, kept in the equipment section BagManager.cs:474/1280, tip from GetEquippedDescription) with the card (tip from GetSlotDescription): F/e (UIBag "使用装备 装备卡牌"), Pet/ItemObject, Equip/Soul, MATERIAL/EQUIPMENT, eEquipFashion; UIStash's MyItem/Equipment the other way round (both its branches taken); Gem is the inlay's gem, apart from the card (UICardInlay.putItem); SOUL_PIECE/NORMAL ("显示卡牌"); the fashion table's rows are that equipment, the card screens' filters (e, NORMAL) the card table's rows, which BagManager calls Artifact (worn in Equipment.Equips by part :1367, forged :923, sold by grade with the card switches :1166); Skill: the skill book; UseTypeOneGrid: the potion (its hit sound)
 		Fashion = Equipment,
 		F = Equipment,
 		Pet = Equipment,
@@ -114,6 +114,7 @@ namespace Game
 		ItemObject = Card,
 		Soul = Card,
 		EQUIPMENT = Card,
+		Artifact = Card,
 		Skill = SkillBook,
 		UseTypeOneGrid = Potion
 	}
