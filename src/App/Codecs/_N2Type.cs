@@ -226,15 +226,16 @@ namespace App.Codecs
 		Stamina = 86,
 		StaminaBonus = 87,
 		StaminaRegen = 88,
-		T = 89,
 		ThornsBonus = 90,
 		ThornsRegen = 91,
 		Ticket = 92,
-		U = 93,
 		WarningTime = 94,
 		X = 95,
 		kVipPrize = 96,
 		u = 97,
+		// T/U: the bag's use-cost in gold and gems (UIBag.cs:562-572), which BuildDescription reads as GoldCost/GemCost (BagManager.cs:908-915); the other names past 74 are effect codes and packet kinds that only the absent tables and server number
+		T = GoldCost,
+		U = GemCost,
 		NONE = None
 	}
 
