@@ -108,11 +108,12 @@ public class CardTests
 		{
 			// The forge recipe table (its file name is hidden): quality-1 items take one 601 per forge level, bought at 0.
 			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
-			Tables.Card(510, 2, 1, 1);             // part 2, quality 1 (forged up to 5 times), stage 1 (recipe row 0)
+			Tables.Card(510, 2, 1, 1);             // the weapon (part 2), quality 1 (forged up to 5 times), stage 1 (recipe row 0)
 			Tables.Item(601, Stage.Material);
 			SendBag(peer, BagItem(3, 510, 1), BagItem(7, 601, 2));
-			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
-			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);
+			// The first forge of a weapon costs round(80000 × 0.6^9 × 0.25 × 0.7 × 0.02) × 50 = 150 gold (0.15 for other parts).
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 149);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 149);
 
 			UICardForge forge = OpenForgeFromBag();
 			Harness.Click(forge, "offset/OK");     // no card yet: onOK returns at its own check, nothing is sent
@@ -120,6 +121,11 @@ public class CardTests
 			Assert.Equal(510, forge.m_cardSlot.item.ItemId);
 			Assert.Equal(601, forge.m_stuffSlot.item.ItemId);   // the material the recipe asks for
 			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(3).TempCount());   // the bag's card is held by the forge
+			Harness.Click(forge, "offset/OK");     // 149 < 150: UIShare refuses, nothing is sent
+			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 150);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 150);
 			Harness.Click(forge, "offset/OK");
 
 			Sent sent = ReceiveCommand(peer, CommandCode.bn);
