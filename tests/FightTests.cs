@@ -14,8 +14,8 @@ public class FightTests
 {
     const ushort SceneID = 1;
     const ushort FightID = 7;
-    const int LocalDbid = (4 << 12) | 1;           // Stack.Player
-    const int EnemyDbid = (6 << 12) | (5 << 16);   // Stack.Monster, row 5
+    const int LocalDbid = ((int)App.Codecs.Stack.Player << 12) | 1;
+    const int EnemyDbid = ((int)App.Codecs.Stack.Monster << 12) | (5 << 16);   // row 5
     const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
 
     /// <summary>
@@ -262,6 +262,13 @@ public class FightTests
             Assert.Equal(Bank.BeginRound, self.m_curActionStage);
             Assert.Equal(80u, enemy.m_fightObjInfo.seed);
             Assert.Equal(Block.Action_Launch, fight.CurFightStage);
+
+            // Past those prefabs the play ends at EndFightMoveOk (put in here, as the blank names stop it): FightMng takes the
+            // action off, gives the fighter back to None for its next action, and the won fight ends the round.
+            self.m_curActionStage = Bank.EndFightMoveOk;
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
+            Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
+            Assert.Equal(Bank.None, self.m_curActionStage);
         }
     }
 

@@ -161,11 +161,11 @@ public class SceneTests
 		}
 	}
 
-	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot and no count): item id, locked, no bonuses,
-	/// durability, expiry, tier, three attributes.</summary>
+	/// <summary>One worn item as the server writes it for a role (RoleWear: no slot): item id, locked, no bonuses,
+	/// durability, expiry, count, tier, three attributes.</summary>
 	internal static object[] WornItem()
 	{
-		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
+		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (ushort)0, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
 	}
 
 	/// <summary>The next packet of this command (the client also asks for the info of roles it hears of: those are skipped).</summary>
@@ -375,7 +375,7 @@ public class SceneTests
 			// The quest's row as the quest table would hold it (hidden file name): a main quest whose target is the bag, count 1,
 			// with no hand-in NPC (so it is submitted from the trace).
 			Singleton<TableLoader>.Instance.GetTable<MissionConfig>()[questId] = new MissionConfig
-				{ Id = questId, Name = "Q10", Target = Bit.A, Kind = Tile.C, Priority = 1, Description = "open the bag" };
+				{ Id = questId, Name = "Q10", MissionType = Bit.A, Kind = Tile.C, Priority = 1, Target = "open the bag" };
 			UIScene scene = UIScene.instance;
 			Assert.False(scene.m_mainMissionGroup.activeSelf);
 

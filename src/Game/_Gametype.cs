@@ -92,28 +92,31 @@ namespace Game
 		Equipment = 1,
 		Material,
 		Potion,
-		Artifact,
+		Value4,
 		SkillBook,
 		MissionScroll,
 		Package,
 		Gem,
-		Fashion,
+		Value9,
 		Card,
-		Pet = 11,
-		Soul = 12,
-		SOUL_PIECE = 13,
-		Skill = 14,
-		ItemObject = 15,
-		MyItem = 16,
-		NORMAL = 17,
-		UseTypeOneGrid = 18,
-		E = 19,
-		F = 20,
-		e = 21,
-		eEquipFashion = 22,
-		EQUIPMENT = Equipment,
-		MATERIAL = Material,
-		Equip = Equipment
+		// Each item tip pairs the equipment (shown on the model, kept in the equipment section BagManager.cs:474/1280, tip from GetEquippedDescription) with the card (tip from GetSlotDescription): F/e (UIBag "使用装备 装备卡牌"), Pet/ItemObject, Equip/Soul, MATERIAL/EQUIPMENT, eEquipFashion; UIStash's MyItem/Equipment the other way round (both its branches taken); Gem is the inlay's gem, apart from the card (UICardInlay.putItem); SOUL_PIECE/NORMAL ("显示卡牌"); the fashion table's rows are that equipment, the card screens' filters (e, NORMAL) the card table's rows, which BagManager calls Artifact (worn in Equipment.Equips by part :1367, forged :923, sold by grade with the card switches :1166); Skill: the skill book; UseTypeOneGrid: the potion (its hit sound)
+		Fashion = Equipment,
+		F = Equipment,
+		Pet = Equipment,
+		SOUL_PIECE = Equipment,
+		eEquipFashion = Equipment,
+		MATERIAL = Equipment,
+		Equip = Equipment,
+		e = Card,
+		E = Card,
+		NORMAL = Card,
+		MyItem = Card,
+		ItemObject = Card,
+		Soul = Card,
+		EQUIPMENT = Card,
+		Artifact = Card,
+		Skill = SkillBook,
+		UseTypeOneGrid = Potion
 	}
 
 	public enum Layer : byte
@@ -123,10 +126,11 @@ namespace Game
 		Bound,
 		Tradable,
 		kBottomMenu,
-		kTradeSelf = 4,
-		Layer1 = 5,
-		Layer2 = 6,
-		Layer3 = 7
+		// GetUseState gives 0-3: the stash takes the three states past Locked (UIStash.cs:93-101), the trade the two past Bound (UITrade.cs:106-111)
+		Layer1 = Bound,
+		Layer2 = Tradable,
+		Layer3 = kBottomMenu,
+		kTradeSelf = Tradable
 	}
 
 	public enum Sort : byte
@@ -144,7 +148,8 @@ namespace Game
 		Page = MIN,
 		Role = 3,
 		Equip,
-		kDefault = 5
+		// kDefault: the trade opens the bag at its first page (UITrade.cs:114)
+		kDefault = MIN
 	}
 
 	public enum Group : byte
@@ -156,13 +161,17 @@ namespace Game
 		eDebut = 3,
 		eTransmogrify = 4,
 		Last = 5,
-		MIN = 0,
-		A = 1,
-		a = 2,
+		Alt0 = 0,
+		Alt1 = 1,
+		Alt2 = 2,
 		Alt3 = 3,
 		Alt4 = 4,
 		Alt5 = 5,
-		Alt6 = 6
+		Alt6 = 6,
+		// A: the forge's twin of the upgrade's weapon factor (UICardForge.cs:79, UICardUpgrade.cs:35); a: RoleEquipTable.cs:38 fills all six default parts that UIMisc.cs:390/412 read from 0
+		A = Weapon,
+		a = First,
+		MIN = First
 	}
 
 	public enum Tier : byte
@@ -181,10 +190,11 @@ namespace Game
 		B = 16,
 		b = 256,
 		C = 4096,
-		Material = 65536,
-		Potion = 1048576,
-		Plain = 16777216,
-		Common = 268435456
+		// the auto-sell switches UIBag.cs:706-755 set debris a, medicine B, plain cards b, excellent cards C; BagManager.cs:1158-1176 reads them as Material, Potion, Plain, Common
+		Material = a,
+		Potion = B,
+		Plain = b,
+		Common = C
 	}
 
 	public static class Delimiters
@@ -242,8 +252,9 @@ namespace Game
 		STAGE_8,
 		STAGE_9,
 		STAGE_10,
-		EMain = 11,
-		a = 12,
+		// a: RoleEquipTable.cs:52 reads the stage rows 1-10; EMain: nothing fills carrerType, so the guide (GuideMng.cs:1561) compares with the value it holds
+		EMain = None,
+		a = STAGE_1,
 		MIN = None,
 		Max = STAGE_10
 	}
@@ -261,10 +272,11 @@ namespace Game
 		Evasion,
 		Luck,
 		CritRate,
-		CritDamage = 11,
-		DodgeRate = 12,
-		HitRate = 13,
-		MoveSpeed = 14
+		// the weight table serves 0-9 (IconResolver.ComputeWeightedAttribute), the pet's ten stats (Creature.cs); the role's rates (N.cs) take the stat they rest on, and the two crit rates the first commit's eleventh value, which the table leaves at 0
+		CritDamage = CritRate,
+		DodgeRate = Evasion,
+		HitRate = Accuracy,
+		MoveSpeed = Speed
 	}
 
 	public enum Sequence : int
@@ -280,13 +292,14 @@ namespace Game
 		E = 128,
 		e = 256,
 		All = 65535,
-		Bag = 512,
-		Equip = 1024,
-		Mail = 2048,
-		PetWear = 4096,
-		RoleWear = 8192,
-		Trade = 16384,
-		Current = 32768
+		// ItemInstance.ReadFrom skips the fields whose bit is set (B the slot, d the count): a bag slot carries all, an equipment slot no count, worn items (slot given by the caller), mail, trade and chat links no slot (the chat link's B, LinkTextFormatter.cs:47, is Misc's Current)
+		Bag = None,
+		Equip = d,
+		Mail = B,
+		PetWear = B,
+		RoleWear = B,
+		Trade = B,
+		Current = B
 	}
 
 	public enum Width : byte
@@ -297,7 +310,8 @@ namespace Game
 		b,
 		C,
 		Common,
-		Max = 6,
+		// Max: UIModuleManager's default top rank, the highest value
+		Max = Common,
 		Lowest = A,
 		Highest = C
 	}
@@ -313,9 +327,10 @@ namespace Game
 	{
 		Bag,
 		Equip,
-		Fashion = 2,
-		Default = 3,
-		Normal = 4,
+		// a fashion or equipment taken off goes back to the equipment section (BagManager.HasEnoughCost puts equipment there); the lottery's prize to the bag
+		Fashion = Equip,
+		Default = Bag,
+		Normal = Equip,
 		Role = Bag,	// 背包页签：道具 = 背包格，时装 = 装备格
 		cItem = Bag,
 		kBag = Bag,

@@ -20,8 +20,9 @@ namespace App.Codecs
 		MidRound,
 		EndRound,
 		EndFightMoveOk,
-		Idle = 5,
-		End = 6
+		// End: FightObj finishes an action at EndFightMoveOk, FightMng.cs:492 waits for it; Idle: FightMng.cs:494 hands the fighter back to the None that :488 launches from
+		End = EndFightMoveOk,
+		Idle = None
 	}
 
 	public enum Rung : int
@@ -42,9 +43,10 @@ namespace App.Codecs
 		g = 12,
 		H = 14,
 		h = 15,
-		Special = 16,
-		Text = 17,
-		Activity = 18
+		// Special: parseChatContent's other answer than Normal (Misc.cs:179/265); Text/Activity: the announcement's and the replenish reward's links carry the data the server writes (JSON), which the link switch runs only under B (ConditionFactory)
+		Special = a,
+		Text = B,
+		Activity = B
 	}
 
 	public enum Lane : byte
@@ -61,8 +63,9 @@ namespace App.Codecs
 		A = 1,
 		B = 4,
 		a = 2,
-		Tracked = 8,
-		ready = 16
+		// CountMissionsByKind keeps quests whose kind lies inside the mask: ready = the main kind A (GuideMng.checkMissionGet guides only the main quest, TryGetActiveMission); Tracked = the scroll quests' kind B, whose handed-in quests addMission drops (MissionManager.cs:686) so that a scroll can start them again
+		ready = A,
+		Tracked = B
 	}
 
 	public enum Bucket2 : int
@@ -71,16 +74,21 @@ namespace App.Codecs
 		A = 0,
 		B,
 		b,
-		d,
-		e,
-		E,
-		F,
+		Value3,
+		Value4,
+		Value5,
+		Value6,
 		Value7,
 		Value8,
 		Value9,
 		Value10,
 		Value11,
-		Value12
+		Value12,
+		// MissionManager.FillCategorizedMissions files available main/side/daily quests in buckets 8/7/6 (ClassifyMission returns e/E/d for them) and finished ones in 9-11 (the loop from F to 11)
+		d = Value6,
+		E = Value7,
+		e = Value8,
+		F = Value9
 	}
 
 	public enum Span : int
@@ -103,8 +111,9 @@ namespace App.Codecs
 		Trigger = 2,
 		Pickup = 3,
 		Decoration = 4,
-		Mercenary = 5,
-		Daily = 6
+		// the NPC loader only warns on them (TableLoader.cs:539/545): NPCs with daily talk or a linked mercenary are the talking kinds the scene lists (SceneConfig.cs:98)
+		Daily = Primary,
+		Mercenary = Secondary
 	}
 
 	public enum Mode2 : ushort
@@ -217,15 +226,16 @@ namespace App.Codecs
 		Stamina = 86,
 		StaminaBonus = 87,
 		StaminaRegen = 88,
-		T = 89,
 		ThornsBonus = 90,
 		ThornsRegen = 91,
 		Ticket = 92,
-		U = 93,
 		WarningTime = 94,
 		X = 95,
 		kVipPrize = 96,
 		u = 97,
+		// T/U: the bag's use-cost in gold and gems (UIBag.cs:562-572), which BuildDescription reads as GoldCost/GemCost (BagManager.cs:908-915); the other names past 74 are effect codes and packet kinds that only the absent tables and server number
+		T = GoldCost,
+		U = GemCost,
 		NONE = None
 	}
 
@@ -280,17 +290,18 @@ namespace App.Codecs
 
 	public enum Ring : int
 	{
-		ready,
-		running,
+		C,
+		B,
 		a,
 		A,
 		b,
-		B = 5,
-		C = 6,
+		// RewardProgress.GetState gives C (set: handed in), B (in progress) or b (done); GetMissionState adds a (can accept) and A (none). QryTask's first list is the handed-in quests (Entrusted = C), its second and RefsgTask the accepted ones (Accepted = B); GuideMng traces at running (B) and submits at ready (b); a mission scroll needs Available (a)
+		ready = b,
+		running = B,
 		Accept = a,
-		Accepted = 8,
-		Available = 9,
-		Entrusted = 10,
+		Accepted = B,
+		Available = a,
+		Entrusted = C,
 		FinishTalk = b,
 		FinishChallenge = B
 	}
@@ -301,10 +312,13 @@ namespace App.Codecs
 		b,
 		c,
 		C,
-		Player,
-		Hero,
-		Monster = 6,
-		Robot = 7
+		Value4,
+		Value5,
+		// PackedDbId.GetKind: roles are a and C (GetRootId, UITargetSceneInfo.cs:46), monsters b (:141), mercenaries c (:152); FightObj reads Hero from the monster table and Monster from the mercenary table, FightMng.cs:1069 finds role entries for Player and Robot
+		Player = a,
+		Robot = C,
+		Hero = b,
+		Monster = c
 	}
 
 	public enum Cue : byte
@@ -338,11 +352,12 @@ namespace App.Codecs
 		NIL,
 		SEX_BOY,
 		SEX_GIRL,
-		Any = 3,
-		All = 4,
-		Default = 5,
-		ALLI_GH = 6,
-		a = 7,
+		// Default: TableLoader gives items and cards no sex, so Any/All (BagManager, UIExchange, UIShare) = NIL; a: the boy's model uses the second equipment row (RoleEquipTable.cs:96, UIMisc.cs:390); ALLI_GH: one of the two sexes picks the role photo (UIShare.cs:183), which one the code does not say
+		Any = NIL,
+		All = NIL,
+		Default = NIL,
+		a = SEX_BOY,
+		ALLI_GH = SEX_BOY,
 		Male = SEX_BOY
 	}
 
@@ -398,7 +413,8 @@ namespace App.Codecs
 		PASSIVE = 4,
 		ACTIVE = 8,
 		STAGE = 16,
-		ExclusiveWeapon = 32,
+		// ExclusiveWeapon: HasMatchingItem asks for a skill CanLearnSkill passes, among the unlearned ones
+		ExclusiveWeapon = UNLEARNED,
 		Active = ACTIVE
 	}
 }
