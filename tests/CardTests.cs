@@ -206,11 +206,9 @@ public class CardTests
 		using (Peer peer = EnterScene())
 		{
 			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
-			ItemTemplate card = AddItemRow(510, Stage.e);
-			card.Grade = Width.a;
-			card.Element = (Weight)1;
-			AddItemRow(601, Stage.Material);
-			AddItemRow(520, Stage.NORMAL);
+			Tables.Card(510, 2, 1, 1);
+			Tables.Item(601, Stage.Material);
+			Tables.Card(520, 1);
 			SendBag(peer, BagItem(3, 510, 1), BagItem(4, 520, 1), BagItem(7, 601, 2));
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);

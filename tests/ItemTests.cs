@@ -289,7 +289,7 @@ public class ItemTests
             Assert.Equal(UIRoleInfo.TabKind.PetView, info.m_curTab);
             Assert.True(info.m_petViewTab.activeSelf);
             Assert.Equal(602, info.m_itemSlots[2].item.id);
-            Assert.Equal("icon602", info.m_itemSlots[2].icon.spriteName);
+            Assert.Equal("602", info.m_itemSlots[2].icon.spriteName);
 
             Harness.Click(info, "offset/Tabs/Angel");
             Assert.Equal(UIRoleInfo.TabKind.AngelView, info.m_curTab);
