@@ -78,17 +78,17 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
-			AddItemRow(602, Stage.Equipment);
+			// The item table's row 602: an artifact for slot 0 (column 12) that adds 20 attack power (column 18, 17:0:20:0).
+			SceneTests.LoadRows<ItemTemplate>("loadItemTable", "602,Ring,1,4,0,0,0,0,0,0,0,0,0,1,,10,0,,17:0:20:0,0,0,,");
 			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(3, 602, 1));
 			BagManager bag = Singleton<BagManager>.Instance;
 			Harness.FramesUntil(() => bag.Slots[3] != null);
-			// The item's row gives it MaxHp +20 (effect code 2, kind FixAdd), more than the empty slot it fits (slot 0) is worth:
-			// BagManager puts such a notice in ImprovedItems (recvItemHandleNotify), and UIShare.Update offers it.
-			Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(602).ActiveBuffs.Add(new ItemEffectEntry { EffectCode = 2, Amount = 20 });
-			bag.ImprovedItems.Add(new ItemNotice { Stats = bag.Slots[3] });
+			// ItemHandleResult (success, the bag slot 3, the item's slot pSlt 3): the new item scores more than the empty slot 0
+			// (0), so BagManager files it as an improvement and UIShare.Update offers it.
+			peer.Reply(CommandCode.ItemHandleResult, (byte)Tier.Success, (byte)3, (ushort)3);
 			UIShare share = UIShare.instance;
 			Harness.FramesUntil(() => share.m_quickEquipRoot.activeSelf);
-			Assert.Equal("icon602", share.m_quickEquipItemSlot.icon.spriteName);
+			Assert.Equal(602, share.m_quickEquipItemSlot.item.ItemId);
 			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
 			Assert.False(share.m_quickEquipRoot.activeSelf);
 			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.

@@ -1,18 +1,19 @@
 /*
  * A role's worn equipment (one slot per Group slot value 0-6) and what it adds up to: level,
  * star and vocation of the wearer, current hp/mp, and each stat summed over the equipment with
- * its percent bonus applied. Refresh recomputes the sums after a slot changes.
+ * its percent bonus applied. Refresh recomputes the sums after a slot changes. It is the wearer
+ * (Creature) that ItemInstance.CalcTotalScore scores an item for; its level is the creature's.
  */
 using App.Codecs;
+using App.PetPlacement;
 
 namespace Game
 {
-	public class EquipmentSet
+	public class EquipmentSet : Creature
 	{
 		public const int SlotCount = 7;
 
 		public ItemInstance[] Equips = new ItemInstance[SlotCount];
-		public byte Level;
 		public byte Star;
 		public Flags Vocation;
 		public uint Hp;

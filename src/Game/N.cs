@@ -821,31 +821,10 @@ namespace Game
 			SetTempCount(count);
 		}
 
-		/// <summary>
-		/// 战斗力：这件物品的七项属性（固定值加百分比）之和，与 EquipmentSet.Refresh 的算法相同。
-		/// </summary>
-		public uint CalcFightForce(EquipmentSet equipment)
-		{
-			ItemInstance[] items = new ItemInstance[] { this };
-			Frame[] stats = new Frame[] { Frame.MaxHp, Frame.MaxMana, Frame.Attack, Frame.MagicAttack, Frame.Defense, Frame.MagicDefense, Frame.Health };
-			uint force = 0u;
-			foreach (Frame stat in stats)
-			{
-				int total;
-				int percent;
-				Singleton<BagManager>.Instance.SumStats(items, stat, out total, out percent);
-				int value = total + total * percent / 100;
-				if (value > 0)
-				{
-					force += (uint)value;
-				}
-			}
-			return force;
-		}
-
+		// owner：本地角色的 amf；物品按同一角色的装备（穿戴者）计分
 		public uint F(object owner)
 		{
-			return CalcFightForce(null);
+			return this.CalcFightForce(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Equipment);
 		}
 
 		/// <summary>

@@ -339,8 +339,8 @@ namespace App.Codecs
 		SEX_BOY,
 		SEX_GIRL,
 		Any = 3,
-		All = 4,
-		Default = 5,
+		All = Any,        // 任意性别：物品表载入时给 Default，BagManager 比 Any，UIShare 比 All，是同一个值
+		Default = Any,
 		ALLI_GH = 6,
 		a = 7,
 		Male = SEX_BOY
