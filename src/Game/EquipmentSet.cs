@@ -23,6 +23,8 @@ namespace Game
 		public Flags Vocation { get { return m_owner.m_onlineData.Species; } }
 		public uint Hp { get { return m_owner.m_onlineData.CurrentHp; } }
 		public uint Mp { get { return m_owner.m_onlineData.CurrentMana; } }
+		// 穿戴者（ItemInstance.CalcTotalScore 为之评分的 Creature）：角色的伙伴
+		public Creature Wearer { get { return m_owner.m_onlineData; } }
 
 		private uint m_attack;
 		private uint m_magicAttack;
