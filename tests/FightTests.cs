@@ -181,7 +181,7 @@ public class FightTests
         {
             // The skill table's row 2 (its file name is hidden): an active skill of the player's vocation that takes 60 MP
             // (passive entry 101:0:60:0: MP, fixed reduce).
-            SceneTests.LoadRows<SkillConfig>("loadSkillTable", "2,Fireball,1,1,0,fire,,1,,,0,0,1,0,,2,,0,1,1,0,,1,,101:0:60:0,,");
+            Tables.Load<SkillConfig>("loadSkillTable", "2,Fireball,1,1,0,fire,,1,,,0,0,1,0,,2,,0,1,1,0,,1,,101:0:60:0,,");
             // PlayerSkills lists only skills with a series, and the skill table has no column that the loader files under
             // SkillConfig.series: put in here, as for the attack (a TableLoader gap, not this job's).
             Singleton<TableLoader>.instance.GetRow<SkillConfig>(2).series = 2;

@@ -119,8 +119,8 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
-			// The item table's row 602: an artifact for slot 0 (column 12) that adds 20 attack power (column 18, 17:0:20:0).
-			SceneTests.LoadRows<ItemTemplate>("loadItemTable", "602,Ring,1,4,0,0,0,0,0,0,0,0,0,1,,10,0,,17:0:20:0,0,0,,");
+			// The item table's row 602: an artifact for part 0 that adds 20 attack power (effect 17:0:20:0).
+			Tables.Item(602, Stage.Artifact, "17:0:20:0");
 			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(3, 602, 1));
 			BagManager bag = Singleton<BagManager>.Instance;
 			Harness.FramesUntil(() => bag.Slots[3] != null);

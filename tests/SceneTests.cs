@@ -260,18 +260,6 @@ public class SceneTests
 		}
 	}
 
-	/// <summary>Rows as TableLoader.loadTable hands each line of a table to its row loader (the tables' file names are hidden).</summary>
-	internal static void LoadRows<T>(string loader, params string[] lines)
-	{
-		TableLoader tables = Singleton<TableLoader>.Instance;
-		var load = typeof(TableLoader).GetMethod(loader, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-		foreach (string line in lines)
-		{
-			string[] fields = line.Split(',');
-			load.Invoke(tables, new object[] { fields, (ushort)GameTime.ToInt(fields[0]), tables.GetTable<T>() });
-		}
-	}
-
 	[Fact]
 	public void Job36_AWhisperGoesOutWithItsChannelTargetAndTheBagItemLinkedToIt()
 	{
@@ -279,7 +267,7 @@ public class SceneTests
 		{
 			// The item table's row 602 (id, name, icon, type, …, tip: 23 columns) and the bag holding it in slot 3 (RefsBag: capacity,
 			// count, slot, id, bound, bonus count, durability, expiry, count, forge level, three gem ids).
-			LoadRows<ItemTemplate>("loadItemTable", "602,Sword,1,0,0,0,0,1,0,0,0,0,,1,,10,0,,,0,0,,");
+			Tables.Load<ItemTemplate>("loadItemTable", "602,Sword,1,0,0,0,0,1,0,0,0,0,,1,,10,0,,,0,0,,");
 			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, (byte)3, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (ushort)1, (byte)0, (ushort)0, (ushort)0, (ushort)0);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(3) != null);
 
@@ -352,7 +340,7 @@ public class SceneTests
 			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[600] = new MissionTemplate { Id = 600, Name = "Giver", SceneId = SceneId, Position = new Vector3(5, 0, 5) };
 			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[601] = new MissionTemplate { Id = 601, Name = "Keeper", SceneId = SceneId, Position = new Vector3(30, 0, 30) };
 			// Quest 10 (id, name, type, giver, hand-in NPC, scene, chapter, levels, target kind:id:count, target, ...).
-			ShopTests.LoadRow<MissionConfig>("loadMissionTable", $"10,Q10,0,600,601,{SceneId},0,1,99,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
+			Tables.Load<MissionConfig>("loadMissionTable", $"10,Q10,0,600,601,{SceneId},0,1,99,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
 			Assert.Contains((ushort)10, Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(600).Missions);
 
 			// QryTask: the quest accepted; RefsgTask: its progress reaches the count, and the player sets off to hand it in.

@@ -5,6 +5,7 @@
  * each stat summed over the equipment with its percent bonus applied after a slot changes.
  */
 using App.Codecs;
+using App.PetPlacement;
 
 namespace Game
 {
