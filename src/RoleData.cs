@@ -277,11 +277,10 @@ public class RoleData
         public ushort alloc_wisdom { get { return BaseSpeed; } set { BaseSpeed = value; } }
         public ushort alloc_spirit { get { return BaseSpecial; } set { BaseSpecial = value; } }
         public ushort alloc_agility { get { return BaseSpecialDefense; } set { BaseSpecialDefense = value; } }
-        public ushort physicAttack, magicAttack, physicDefense, magicDefense, hitRate, avoidRate, critRate, critDamage, attackSpeed;
+        public ushort hitRate, avoidRate, critRate, critDamage;
         public ushort freezeRes, poisonRes, burnRes, bleedingRes;
         public ushort freePoints;
         public ushort naturalPoints;
-        public ushort triggerId;
         public Weight carrerType;
         public ItemInstance[] wearCards = newItems(EquipSlotCount);
         public Group curPetSeal;
@@ -294,21 +293,23 @@ public class RoleData
         public uint getAgility() { return SpecialDefenseStat(); }
         public uint getMaxHP() { return MaxHp(); }
         public uint getMaxMP() { return MaxMana(); }
-        public ushort getMinPhysicAttack() { return physicAttack; }
-        public ushort getMinMagicAttack() { return magicAttack; }
-        public ushort getMinPhysicDefense() { return physicDefense; }
-        public ushort getMinMagicDefense() { return magicDefense; }
+        // 二级属性：Creature 算出的总物攻、总法攻、总物防、总法防、总速度
+        public ushort getMinPhysicAttack() { return Attack(); }
+        public ushort getMinMagicAttack() { return SpecialAttack(); }
+        public ushort getMinPhysicDefense() { return Defense(); }
+        public ushort getMinMagicDefense() { return SpecialDefense(); }
         public ushort getHitRate() { return hitRate; }
         public ushort getAvoidRate() { return avoidRate; }
         public ushort getCritRate() { return critRate; }
         public ushort getCritDamage() { return critDamage; }
-        public ushort getMinAttackSpeed() { return attackSpeed; }
+        public ushort getMinAttackSpeed() { return Speed(); }
         public ushort getFreezeRes() { return freezeRes; }
         public ushort getPoisonRes() { return poisonRes; }
         public ushort getBurnRes() { return burnRes; }
         public ushort getBleedingRes() { return bleedingRes; }
         public uint getClassUpNeedEXP() { return ExperienceGrowth(); }
-        public ushort GetTriggerID() { return triggerId; }
+        // 升阶界面按它与它 +1 取本阶与下一阶的伙伴表行：伙伴表的键（种族×1000+阶）
+        public ushort GetTriggerID() { return FormId(); }
         public bool hasStagePointCanUse() { return CanEvolve(); }
         public bool hasNaturalPointCanUse() { return naturalPoints > 0 || freePoints > 0; }
         public bool isMaxStage() { return IsNatureCapped(); }
@@ -345,11 +346,11 @@ public class RoleData
         public Flags vocation { get { return m_owner.m_onlineData.Species; } set { m_owner.m_onlineData.Species = value; } }
         public ushort playerSkillId;
         public ushort activeId;
-        public ushort modelId;
         public int propertyVersion;
 
         public ushort getActiveId() { return activeId; }
-        public ushort getCurModelID() { return modelId; }
+        // 队伍界面的伙伴位（TeamPetViewItem）显示的模型：伙伴当前形态的模型
+        public ushort getCurModelID() { return m_owner.m_onlineData.petShow(); }
         // 技能变了，属性要重新算
         public void refreshPropertyUp() { ++propertyVersion; }
     }

@@ -416,8 +416,11 @@ public class ItemTests
             Singleton<IconResolver>.instance.LoadStageTable(new StringReader("#stage,exp,title,item,level\n1,100,s1,801,1\n2,200,s2,802,5\n3,300,s3,803,9\n"));
             AddItemRow(801, Stage.Material, 0);
             AddItemRow(802, Stage.Material, 0);
-            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(4, 801, 1), BagItem(6, 802, 1));
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[6] != null);
+            // The partner table's rows (hidden file name) of stage 2 and 3, keyed vocation×1000 + stage: the stage panel compares them.
+            Tables.Load<PetRow>("loadPetTable", "1002,p,p" + new string(',', 25));
+            Tables.Load<PetRow>("loadPetTable", "1003,p,p" + new string(',', 25));
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(4, 801, 1), BagItem(5, 802, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[5] != null);
             OpenBag();
             Assert.True(UIRoleInfo.instance.transform.Find("offset/PetView/Attribute").gameObject.activeInHierarchy);
             Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
@@ -428,6 +431,11 @@ public class ItemTests
             // The partner is at stage 2 (PetWhInf): its stage-up takes item 802, the one in bag slot 6 → UseItemRequest(time, 1, 6, 1).
             Assert.Equal(802, attr.m_stageStuff.itemBase.Id);
             Assert.True(attr.transform.Find("offset/Stage/Upgrade").gameObject.activeInHierarchy);
+            // Without the stage's 200 points the stage-up sends nothing; the item then moves to slot 6 and PointsUpdate brings 200.
+            Harness.Click(attr, "offset/Stage/Upgrade");
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(4, 801, 1), BagItem(6, 802, 1));
+            peer.Reply(CommandCode.PointsUpdate, (ushort)200);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[6] != null && SceneMng.instance.m_localPlayer.m_roleInfo.tmpRoleData.class_exp == 200);
             Harness.Click(attr, "offset/Stage/Upgrade");
             Sent use = Next(peer);
             Assert.Equal(CommandCode.UseItemRequest, use.Command);
