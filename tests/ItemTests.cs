@@ -151,6 +151,33 @@ public class ItemTests
     }
 
     [Fact]
+    public void Rule_AnItemsGoldAndGemUseCostsAreCheckedAgainstTheMoneyFromItsPackets()
+    {
+        using (Peer peer = Enter())
+        {
+            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list).
+            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,0,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 504, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
+            UIBag bag = OpenBag();
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.False(UIShow.Options.listEnable[0]);
+            // Gold alone is not enough; with the gems too the use option is offered.
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 5u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 5);
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.False(UIShow.Options.listEnable[0]);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 5u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gem == 5);
+            UIShow.Options.reset();
+            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+            Assert.True(UIShow.Options.listEnable[0]);
+        }
+    }
+
+    [Fact]
     public void Job35_SortUseSellAndUnlockSendItemOperationsAndRefsBagReplies()
     {
         using (Peer peer = Enter())

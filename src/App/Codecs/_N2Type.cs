@@ -198,7 +198,7 @@ namespace App.Codecs
 		Gem = 52,
 		GemCost = 53,
 		Gold = 54,
-		GoldCost = 55,
+		GoldCost = Anger,
 		Health = 56,
 		HealthRegen = 57,
 		Item = 58,
@@ -212,7 +212,7 @@ namespace App.Codecs
 		PLAYER_CARD = 67,
 		Physical = 72,
 		PowerReserve = 74,
-		Quantity = 75,
+		Quantity = GoldCost,
 		RageBonus = 76,
 		RageRegen = 77,
 		ShieldBonus = 78,
@@ -223,7 +223,7 @@ namespace App.Codecs
 		StageOne = 83,
 		StageThree = 84,
 		StageTwo = 85,
-		Stamina = 86,
+		Stamina = GemCost,
 		StaminaBonus = 87,
 		StaminaRegen = 88,
 		ThornsBonus = 90,
@@ -233,7 +233,7 @@ namespace App.Codecs
 		X = 95,
 		kVipPrize = 96,
 		u = 97,
-		// T/U: the bag's use-cost in gold and gems (UIBag.cs:562-572), which BuildDescription reads as GoldCost/GemCost (BagManager.cs:908-915); the other names past 74 are effect codes and packet kinds that only the absent tables and server number
+		// the use costs: CanApply's Anger/Energy/Stamina are checked against Gold/Silver/Gem (BagManager.cs:532, FightMng.cs:594), as BuildDescription's GoldCost/GemCost (BagManager.cs:908-915), the bag's T/U (UIBag.cs:562-572) and autoRestoreHpMp's gold Quantity (Player.cs:682); the other names past 74 are effect codes and packet kinds that only the absent tables and server number
 		T = GoldCost,
 		U = GemCost,
 		NONE = None
