@@ -355,22 +355,36 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Job18_QuestRepliesUpdateTheTraceAndItsActionOpensTheTargetThenSubmits()
+	public void Job18_AnAvailableQuestIsOfferedThenItsRepliesUpdateTheTraceAndItsActionOpensTheTargetThenSubmits()
 	{
 		using (Peer peer = EnterScene())
 		{
 			const ushort questId = 10;
-			// The quest's row as the quest table would hold it (hidden file name): a main quest whose target is the bag, count 1,
-			// with no hand-in NPC (so it is submitted from the trace).
-			Singleton<TableLoader>.Instance.GetTable<MissionConfig>()[questId] = new MissionConfig
-				{ Id = questId, Name = "Q10", MissionType = Bit.A, Kind = Tile.C, Priority = 1, Target = "open the bag" };
+			// RoleWhInf: the role's level, 12 (the finished guide step leaves UIScene's buttons to the test).
+			HudTests.RoleDetail(peer, (int)(uint)LocalId, "Hero", 0, GuideMng.CompleteStep);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_lv == 12);
+			// The giver (600), as in the test above (its row loader stops at the hidden GetString32/33). Quest 10: a main quest
+			// (type 0) of giver 600 with no hand-in NPC (submitted from the trace), for levels 10-20, whose target is the bag
+			// (count 1); quest 11, the same for levels 30-40.
+			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[600] = new MissionTemplate { Id = 600, Name = "Giver", SceneId = SceneId, Position = new Vector3(5, 0, 5) };
+			Tables.Load<MissionConfig>("loadMissionTable", $"{questId},Q10,0,600,0,{SceneId},0,10,20,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
+			Tables.Load<MissionConfig>("loadMissionTable", $"11,Q11,0,600,0,{SceneId},0,30,40,{(int)Tile.C}:0:1,later,,,a,p,c,0");
 			UIScene scene = UIScene.instance;
-			Assert.False(scene.m_mainMissionGroup.activeSelf);
+
+			// QryTask: nothing accepted. The quest within the role's levels is offered to accept, the other is not; tracing the
+			// offer walks to its giver.
+			peer.Reply(CommandCode.QryTask, (byte)0, (byte)0);
+			Harness.FramesUntil(() => scene.m_mainMissionGroup.activeSelf);
+			Assert.Equal(Ring.Accept, Singleton<MissionManager>.Instance.GetMissionState(questId));
+			Assert.Equal(Ring.A, Singleton<MissionManager>.Instance.GetMissionState(11));
+			Assert.Equal("ic_task_accepttask_normal", scene.m_mainMissionTraceBtn.normalSprite);
+			Harness.Click(scene, "MainMission/Trace");
+			Harness.FramesUntil(() => SceneMng.instance.m_listScenePathPoint != null);
+			Assert.Equal(600, SceneMng.instance.m_listScenePathPoint[SceneMng.instance.m_listScenePathPoint.Count - 1].Level);
 
 			// QryTask: no entrusted quests, one accepted quest with its progress.
 			peer.Reply(CommandCode.QryTask, (byte)0, (byte)1, questId, (ushort)0);
-			Harness.FramesUntil(() => scene.m_mainMissionGroup.activeSelf);
-			Assert.Equal(Ring.B, Singleton<MissionManager>.Instance.GetMissionState(questId));
+			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(questId) == Ring.B);
 			Assert.Equal("open the bag", scene.m_mainMissionTraceDesc.text);
 			Assert.Equal("ic_task_fighttask_normal", scene.m_mainMissionTraceBtn.normalSprite);
 
@@ -387,8 +401,9 @@ public class SceneTests
 			Assert.Equal(questId, sent.UShort());
 			Assert.Equal(2, sent.Byte());
 
-			// HdlTask: the server's operation 3 (removed once handed in) drops it and the trace hides.
-			peer.Reply(CommandCode.HdlTask, questId, (byte)Span.E);
+			// HdlTask: the server's operation 2 keeps it as handed in (state C, as QryTask's first list): it is not offered again,
+			// and with quest 11 above the role's level the trace hides.
+			peer.Reply(CommandCode.HdlTask, questId, (byte)Span.B);
 			Harness.FramesUntil(() => !scene.m_mainMissionGroup.activeSelf);
 		}
 	}

@@ -16,8 +16,9 @@ namespace App.Net
 		public ushort MaxLevel;
 		public ushort Step;
 		public ushort Count;
-		public ushort Group;
-		public ushort MaxRank;
+		// IsInLevelRange 的等级上下限就是任务表第 7、8 列（loadMissionTable 写 MinLevel/MaxLevel）
+		public ushort Group { get { return MinLevel; } set { MinLevel = value; } }
+		public ushort MaxRank { get { return MaxLevel; } set { MaxLevel = value; } }
 		public Tile Kind;
 		public ushort Order;
 		public ushort Priority;
