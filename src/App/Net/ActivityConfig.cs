@@ -17,11 +17,13 @@ namespace App.Net
 		public string Name;
 		public bool IsActive;
 		public string Days;
-		public string Times;
+		// 奖励页读的 "标题:物品;…" 与日常活动的时间段是同一列（loadActivityHelpTable 第 3 列写 TimeText）
+		public string Times { get { return TimeText; } set { TimeText = value; } }
 		public byte StartHour;
 		public byte EndHour;
 		public Endpoint Effect;
-		public string DayText;
+		// 开放的星期：表格第 2 列，loadActivityHelpTable 经 GameTime.ParseField 按一个数写进 OpenDays；0（空列）为每天
+		public string DayText { get { return OpenDays == Game.Group.First ? string.Empty : ((byte)OpenDays).ToString(); } }
 		public string TimeText;
 		public ConditionFactory Source;
 
