@@ -364,6 +364,34 @@ public class ItemTests
         }
     }
 
+    [Fact]
+    public void Job37_TheSpiritUpgradeAsksForItsStoneAndSendsUpAngelWithIt()
+    {
+        using (Peer peer = Enter())
+        {
+            // The spirit's first level (the partner's is 0, PetWhInf's last byte): its table row asks for stone 250 ×2 (column 4,
+            // "item:count"); the stone's row through the item loader.
+            Tables.Load<AngelRow>("loadAngelTable", "1,angel1,0,0:0,250:2,desc,");
+            Tables.Item(250, Stage.Material);
+            OpenBag();
+            UIRoleInfo info = UIRoleInfo.instance;
+            Harness.Click(info, "offset/Tabs/Angel");
+
+            // Without the stone (auto-buy off) the upgrade asks for it in a box and sends nothing.
+            Harness.Click(info, "offset/AngelView/Upgrade");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal((ushort)250, UIMsgbox.A.callbackParam);
+            NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+            Assert.Equal(CommandCode.Heartbeat, Next(peer).Command);
+
+            // RefsBag: two stones in the bag; the upgrade goes out.
+            peer.Reply(CommandCode.Bag, (byte)20, (byte)1, BagItem(0, 250, 2));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetItemCount(250) == 2);
+            Harness.Click(info, "offset/AngelView/Upgrade");
+            Assert.Equal(CommandCode.UpAngel, Next(peer).Command);
+        }
+    }
+
     /// <summary>A skill of the local role's vocation, COMMON as PetWhInf gave it (table rows as LoadAllTables would give, then its
     /// list refresh).</summary>
     static void AddSkillRow(ushort id, uint price)

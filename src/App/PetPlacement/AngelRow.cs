@@ -15,9 +15,10 @@ namespace App.PetPlacement
 		public Endpoint Setting = new Endpoint();
 
 		public ushort ModelId;
-		// 升级所需物品及数量
-		public ushort m_itemAid;
-		public int m_itemCnt;
+		// 升级所需物品及数量：loadAngelTable 把第 4 列 "物品:数量" 写进 Cost（Group 是一字节的 Priority2，物品号只留低 8 位）
+		public ushort m_itemAid { get { return (ushort)Cost.Group; } }
+		public int m_itemCnt { get { return (int)Cost.Packed; } }
+		// 品质：表格没有这一列
 		public int m_nQuality;
 
 		public string Name
@@ -49,10 +50,10 @@ namespace App.PetPlacement
 			get { return Note; }
 		}
 
-		// 物品不足时每个的补足价格
+		// 物品不足时每个的补足价格：表格没有这一列（Cost 是所需物品），是这一行自己的 Endpoint
 		public Endpoint m_cost
 		{
-			get { return Cost; }
+			get { return Setting; }
 		}
 	}
 }
