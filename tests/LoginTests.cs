@@ -9,20 +9,25 @@ using Xunit;
 
 public class LoginTests
 {
-    // Opens UIMisc on a page as callBackLoadLoginSceneDone does; the account server setting points at the peer.
-    static UIMisc Open(UIMisc.PageTab tab, Peer peer = null, bool boot = true)
+    // Boots with the account server settings (GAME_ACCOUNT_HOST/PORT, read when NetMng is made) at the peer; the start runs to
+    // returnLoginUI and the login scene, whose callback (StringTable.MJ, blank) would open UIMisc.
+    static void BootToLoginScene(Peer peer)
     {
-        if (boot)
-        {
-            Harness.BootPastAccountStore();
-            // The start runs to returnLoginUI and the login scene, whose callback (StringTable.MJ, blank) would open UIMisc.
-            Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-        }
         if (peer != null)
         {
-            NetMng.instance.m_strAccountServerHost = "127.0.0.1";
-            NetMng.instance.m_nAccountServerPort = peer.Port;
+            Environment.SetEnvironmentVariable("GAME_ACCOUNT_HOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("GAME_ACCOUNT_PORT", peer.Port.ToString());
         }
+        Harness.BootPastAccountStore();
+        Environment.SetEnvironmentVariable("GAME_ACCOUNT_HOST", null);
+        Environment.SetEnvironmentVariable("GAME_ACCOUNT_PORT", null);
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+    }
+
+    // Opens UIMisc on a page as callBackLoadLoginSceneDone does.
+    static UIMisc Open(UIMisc.PageTab tab, Peer peer = null, bool boot = true)
+    {
+        if (boot) BootToLoginScene(peer);
         IBaseUI<UIMisc>.simpleShow(new object[] { tab });
         Harness.Frames(1);
         return UIMisc.instance;
@@ -46,7 +51,7 @@ public class LoginTests
     }
 
     // Login, authenticate and the server list, up to the server list page.
-    static UIMisc LoginToServerList(Peer peer, ushort gamePort)
+    internal static UIMisc LoginToServerList(Peer peer, ushort gamePort)
     {
         UIMisc ui = OpenLoginAndType(peer, "player_1", "secret");
         Harness.Click(ui, "Pages/Login/Group/Login");
@@ -62,8 +67,7 @@ public class LoginTests
     [Fact]
     public void Job6_ServerNoticeShowsTheNoticeAndOkGoesOnToLogin()
     {
-        Harness.BootPastAccountStore();
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        BootToLoginScene(null);
         NetMng.instance.m_strServerNotice = "maintenance at noon";
         UIMisc ui = Open(UIMisc.PageTab.ServerNotice, null, false);
         Assert.Equal(ui.gameObject, UIManager.CachedUIRoot);
@@ -130,8 +134,7 @@ public class LoginTests
     {
         using (var peer = new Peer())
         {
-            Harness.BootPastAccountStore();
-            Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+            BootToLoginScene(peer);
             PlatformMng.instance.m_isAccessPlatformLogin = true;
             UIMisc ui = Open(UIMisc.PageTab.Login, peer, false);
             // Platform mode: the account group is hidden and the platform's own login is asked for at once (m_loginShowType Always).
@@ -202,6 +205,57 @@ public class LoginTests
         Assert.True(ui.m_accountMngPanel.activeSelf);
     }
 
+    // A tab of the account panel filled in and sent: the REQ_ACCOUNT_MANAGE that reaches the peer, answered with result.
+    static Sent SendAccountManage(UIMisc ui, Peer peer, int tab, string input1, string input2, string input3, Tone result)
+    {
+        Harness.Click(ui, "Pages/Login/AccountMng/Tab/Item" + tab);
+        Type(ui, "Pages/Login/AccountMng/Input1", input1);
+        Type(ui, "Pages/Login/AccountMng/Input2", input2);
+        Type(ui, "Pages/Login/AccountMng/Input3", input3);
+        Harness.Click(ui, "Pages/Login/AccountMng/OK");
+        peer.Accept();
+        Sent req = peer.Receive();
+        Assert.Equal(CommandCode.REQ_ACCOUNT_MANAGE, req.Command);
+        peer.Reply(CommandCode.ACCOUNT_MANAGE, (byte)result);
+        // The result closes the connection and shows its box; OK closes the box.
+        Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN && !NetMng.instance.m_tcpSession.IsConnected());
+        Harness.Click(UIMsgbox.instance, "offset/OK");
+        return req;
+    }
+
+    [Fact]
+    public void Job9_ChangePasswordResetKeyAndResetEmailSendTheirFields()
+    {
+        using (var peer = new Peer())
+        {
+            UIMisc ui = Open(UIMisc.PageTab.Login, peer);
+            // Change password (1): account, password, e-mail, no key.
+            Sent req = SendAccountManage(ui, peer, 1, "player_1", "newpass", "me@example.com", Tone.RET_CHPWD_SUCC);
+            Assert.Equal(1, req.Byte());
+            Assert.Equal("player_1", req.String());
+            Assert.Equal("newpass", req.String());
+            Assert.Equal("me@example.com", req.String());
+            Assert.Equal("", req.String());
+            Assert.True(req.AtEnd);
+
+            // Reset the key (2): account, password, no e-mail, the key.
+            req = SendAccountManage(ui, peer, 2, "player_1", "newpass", "key123", Tone.RET_CHKEY_SUCC);
+            Assert.Equal(2, req.Byte());
+            Assert.Equal("player_1", req.String());
+            Assert.Equal("newpass", req.String());
+            Assert.Equal("", req.String());
+            Assert.Equal("key123", req.String());
+
+            // Reset the e-mail (3): account, no password, the e-mail (the second input), the key.
+            req = SendAccountManage(ui, peer, 3, "player_1", "new@example.com", "key123", Tone.RET_CHEM_SUCC);
+            Assert.Equal(3, req.Byte());
+            Assert.Equal("player_1", req.String());
+            Assert.Equal("", req.String());
+            Assert.Equal("new@example.com", req.String());
+            Assert.Equal("key123", req.String());
+        }
+    }
+
     [Fact]
     public void Job10_ReportBugNeedsTextThenSendsTheMailAndCloses()
     {
@@ -223,7 +277,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job11_ExitAsksToQuit()
+    public void Job11_ExitAsksToQuitAndOkQuitsUpToTheSettingsSave()
     {
         UIMisc ui = Open(UIMisc.PageTab.Login);
         Harness.Click(ui, "Pages/Login/Exit");
@@ -232,6 +286,18 @@ public class LoginTests
         Assert.Equal("callBackQuit", UIMsgbox.instance.callbackFun);
         Harness.Click(UIMsgbox.instance, "offset/Cancel");
         Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.False(PlayerLoop.QuitRequested);
+
+        // OK: Main.callBackQuit → quit, which stops at AccountStore.save (its settings keys are hidden strings, blank) before
+        // Application.Quit.
+        Harness.Click(ui, "Pages/Login/Exit");
+        var log = new System.IO.StringWriter();
+        var was = Console.Out;
+        Console.SetOut(log);
+        try { Harness.Click(UIMsgbox.instance, "offset/OK"); }
+        finally { Console.SetOut(was); }
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        Assert.Contains("AccountStore.save", log.ToString());
         Assert.False(PlayerLoop.QuitRequested);
     }
 

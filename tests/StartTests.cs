@@ -44,10 +44,12 @@ public class StartTests
     public void Job3And4_ResourceLoadEndsInReturnLoginUIAskingForTheLoginScene()
     {
         Harness.BootPastAccountStore();
-        SceneMng.instance.m_curSceneID = 1;
         Harness.Frames(10);
-        // callBackBaseResUpdateDone → LoadAllTables (no config bundle: nothing loaded) → returnLoginUI → transScene(999).
-        Assert.Null(Singleton<TableLoader>.instance.GetRow<MissionConfig>(1));
+        // callBackBaseResUpdateDone → LoadAllTables, which looks for the config bundle (absent: no table is loaded) → returnLoginUI.
+        Assert.NotNull(WWWResourceMng.instance.getRes(WWWResourceMng.ConfigBundle));
+        Assert.False(WWWResourceMng.instance.hasResByKey(WWWResourceMng.ConfigBundle));
+        // returnLoginUI → transScene(999) after its delay.
+        Assert.Equal(0, SceneMng.instance.m_curSceneID);
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
         // The callback's method name (StringTable.MJ) is blank: UIMisc is never opened.
         Harness.Frames(60);
@@ -58,27 +60,34 @@ public class StartTests
     public void Job4_ReturnLoginUIWithoutPlatformMngStopsAtItsClear()
     {
         Harness.Boot();
-        SceneMng.instance.m_curSceneID = 1;
-        Harness.Frames(60);
-        // Main.Awake never created PlatformMng (the AccountStore stop), so returnLoginUI fails before transScene.
-        Assert.Equal(1, SceneMng.instance.m_curSceneID);
+        var log = new System.IO.StringWriter();
+        var was = Console.Out;
+        Console.SetOut(log);
+        try { Harness.Frames(120); }
+        finally { Console.SetOut(was); }
+        // Main.Awake never created PlatformMng (the AccountStore stop): returnLoginUI throws at MonoSingleton<PlatformMng>.A.clear(),
+        // so the login scene is never asked for.
+        Assert.True(WWWResourceMng.instance.getRes(WWWResourceMng.ConfigBundle) != null, "the resource load did not end");
+        Assert.Contains("NullReferenceException", log.ToString());
+        Assert.Contains("UIManager.returnLoginUI", log.ToString());
+        Assert.Equal(0, SceneMng.instance.m_curSceneID);
     }
 
     [Fact]
     public void Job5_EscapeAsksToQuitAndOkClosesTheConnectionUpToTheSettingsSave()
     {
-        Harness.BootPastAccountStore();
-        Harness.Frames(10);
-        Harness.Input("key Escape");
-        Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-        Harness.Click(UIMsgbox.instance, "offset/Cancel");
-        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
-        Assert.False(PlayerLoop.QuitRequested);
-
         using (var peer = new Peer())
+        using (var game = new Peer())
         {
-            NetMng.instance.createConnect("127.0.0.1", peer.Port);
-            peer.Accept();
+            // The login leaves the account server's connection open on the server list page.
+            LoginTests.LoginToServerList(peer, (ushort)game.Port);
+            Harness.Input("key Escape");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal("callBackQuit", UIMsgbox.instance.callbackFun);
+            Harness.Click(UIMsgbox.instance, "offset/Cancel");
+            Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.True(NetMng.instance.m_tcpSession.IsConnected());
+
             Harness.Input("key Escape");
             Harness.Click(UIMsgbox.instance, "offset/OK");
             // Main.quit closed the connection; AccountStore.save then throws on its blank keys, so Application.Quit is not reached.
