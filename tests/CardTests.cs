@@ -37,7 +37,7 @@ public class CardTests
 		var peer = new Peer();
 		NetMng.instance.createConnect("127.0.0.1", peer.Port);
 		peer.Accept();
-		SceneTests.SpawnLocalPlayer(SceneTests.MakeRole());
+		SceneTests.SpawnLocalPlayer(peer);
 		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)0, (short)0, (short)0);
 		Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
 		return peer;

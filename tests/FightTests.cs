@@ -38,19 +38,15 @@ public class FightTests
         Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
         WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
 
-        // The role as the role list gives it (id, the partner's vocation and stage; see SceneTests.MakeRole).
-        RoleData role = new RoleData();
-        role.m_dbid = LocalDbid;
-        role.hairStyle.fashId = Flags.COMMON;
-        role.hairStyle.degree = (byte)Weight.STAGE_1;
-        SceneMng.instance.transScene(SceneID, null, null);
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
-        SceneTests.SpawnLocalPlayer(role);
-        Harness.Frames(2);
-
         Peer peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port);
         peer.Accept();
+        SceneMng.instance.transScene(SceneID, null, null);
+        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
+        // The role list's role: id, the partner's vocation and stage.
+        SceneTests.SpawnLocalPlayer(peer, LocalDbid, vocation: Flags.COMMON);
+        Harness.Frames(2);
+
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
         peer.Reply(CommandCode.CounterUpdate, 100u, 50u);                // HpMp: the partner's HP and MP, alive
         Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());

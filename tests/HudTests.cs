@@ -99,7 +99,7 @@ public class HudTests
 			var levels = new System.Text.StringBuilder("#level,exp\n");
 			for (int i = 1; i <= 20; i++) levels.Append(i).Append(",100\n");
 			Singleton<IconResolver>.Instance.LoadUpgradeExp(new StringReader(levels.ToString()));
-			SceneTests.SpawnLocalPlayer(SceneTests.MakeRole());
+			SceneTests.SpawnLocalPlayer(peer);
 			RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
 			// PetWhInf gives the partner at level 11; LevUpAoi raises it to 12 and Exp sets 50 of the level's 100.
 			peer.Reply(CommandCode.RoleAppearanceInfo, PartnerInfo(LocalId, Flags.MAGIC, Weight.STAGE_1, 11, 0, 100, 50));

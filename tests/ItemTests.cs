@@ -32,8 +32,7 @@ public class ItemTests
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
         peer.Accept();
-        RoleData role = SceneTests.MakeRole();
-        SceneTests.SpawnLocalPlayer(role);
+        RoleData role = SceneTests.SpawnLocalPlayer(peer).m_roleInfo;
         peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
         Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
         peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);

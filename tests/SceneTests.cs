@@ -14,25 +14,34 @@ public class SceneTests
 	const ushort SceneId = 1;
 	static readonly PackedDbId LocalId = (PackedDbId)1001;
 
-	internal static RoleData MakeRole()
+	/// <summary>Hears the role list as PacketDispatcher hands it to every registered handler (UIMisc, its own receiver, hears it
+	/// only on its server-list page over the game connection it made itself: LoginTests.Job13 goes that way).</summary>
+	sealed class RoleListHandler : IProtocolHandler
 	{
-		// As the role list (SYN_ROLELIST) gives it to UIMisc, which hands it to SceneMng.transScene: id, index, name, the partner's
-		// stage (the role list's RoleData is not reachable once the model stops the spawn, see SpawnLocalPlayer).
-		RoleData role = new RoleData();
-		role.RoleId = LocalId;
-		role.index = 0;
-		role.m_name = "Hero";
-		role.amf.ako = Weight.STAGE_1;
-		return role;
+		public RoleData[] roles;
+		public void onNetProtocol(int connectionId, CommandCode command, object[] args) { if (command == CommandCode.SYN_ROLELIST) roles = (RoleData[])args; }
+		public void onLocalProtocol(ResultCode code, object[] args) { }
 	}
 
-	/// <summary>Boot to the login scene and connect a peer; the scene's row is the one its table would hold (the table's file
-	/// name is a hidden string, so no table is read).</summary>
+	/// <summary>The local role from the server's role list (SYN_ROLELIST) through the peer: id, index, position, sex, the partner's
+	/// vocation and stage, last update. It carries no name and no zone.</summary>
+	internal static RoleData RoleFromList(Peer peer, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
+	{
+		var handler = new RoleListHandler();
+		NetMng.instance.regeditNetEvent(handler);
+		peer.Reply(CommandCode.SYN_ROLELIST, (byte)1, id, (byte)0, (short)0, (short)0, (short)0, (byte)sex, (byte)vocation, (byte)stage, "2026-12-18");
+		Harness.FramesUntil(() => handler.roles != null);
+		return handler.roles[0];
+	}
+
+	/// <summary>Boot to the login scene and connect a peer; the scene's row goes through the scene table's row loader (the
+	/// table's file name is a hidden string, so no file is read).</summary>
 	internal static Peer BootToLogin()
 	{
 		Harness.BootPastAccountStore();
 		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
+		// id, name, resource (the map's title), layers, offset x, side, offset z, music, minimap, ..., view distance.
+		Tables.Load<SceneConfig>("loadSceneTable", $"{SceneId},Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
 		// The VIP level table (hidden file name) as the table would give its first level: LoadVipLevels reads it.
 		Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
 		var peer = new Peer();
@@ -42,18 +51,21 @@ public class SceneTests
 	}
 
 	/// <summary>
-	/// The local player as the program makes it: SceneMng.transScene(zone, role) → SceneRoleManager.SpawnRole enters the role's
-	/// entry in the scene's role map, and RoleEquipTable.BuildRole makes the Player object, then stops at the base model, whose
-	/// bundle and name (StringTable.Ml) are hidden (Job24 shows the stop). What the rest of BuildRole, SpawnRole and loadScene would
-	/// have made is put in: the player's role info and place, the entry's role and owner, SceneMng's local player.
+	/// The local player as the program makes it: the role list's role (RoleFromList) goes, as UIMisc.onRecvRoleListMsg hands it
+	/// on, to SceneMng.transScene(zone, role) → SceneRoleManager.SpawnRole, which enters the role's entry in the scene's role map,
+	/// and RoleEquipTable.BuildRole makes the Player object, then stops at the base model, whose bundle and name (StringTable.Ml)
+	/// are hidden (Job24 shows the stop). What the rest of BuildRole, SpawnRole and loadScene would have made is put in: the
+	/// player's role info and place, the entry's role and owner, SceneMng's local player.
 	/// </summary>
-	internal static Player SpawnLocalPlayer(RoleData role)
+	internal static Player SpawnLocalPlayer(Peer peer, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
 	{
+		RoleData role = RoleFromList(peer, id, sex, vocation, stage);
 		MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
 		Harness.Frames(1);
 		Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
 		RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(role.m_dbid, false);
 		Assert.Null(entry.Owner);
+		// Past StringTable.Ml:
 		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
 		player.updateRoleInfo(role);
 		entry.Owner = player;
@@ -69,7 +81,7 @@ public class SceneTests
 	internal static Peer EnterScene()
 	{
 		Peer peer = BootToLogin();
-		SpawnLocalPlayer(MakeRole());
+		SpawnLocalPlayer(peer);
 		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
 		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
 		return peer;
@@ -81,7 +93,7 @@ public class SceneTests
 		using (Peer peer = BootToLogin())
 		{
 			// As UIMisc does after REQ_SELECT_ROLE: the role list carries no zone, so the player is made in the current scene.
-			RoleData role = MakeRole();
+			RoleData role = RoleFromList(peer);
 			MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
 			Harness.Frames(3);
 			// RoleEquipTable.BuildRole → ModelLoader.CombineSkinnedModel: the role bundle is absent and the base model's name is the
@@ -197,9 +209,15 @@ public class SceneTests
 		{
 			const int otherId = 2002;
 			peer.Reply(CommandCode.Time, 100000);
-			// The player-count setting (UISystem's slider) at 0: other roles are shown as names only, without a model (a full one,
-			// built with the stage RoleWhInf gives, stops at the role bundle's hidden names as the local player's does).
-			Singleton<SceneRoleManager>.Instance.maxFullRoles = 0;
+			// The player-count setting at its least (UISystem's slider at 0: one full role, the local player's): other roles are
+			// shown as names only, without a model (a full one, built with the stage RoleWhInf gives, stops at the role bundle's
+			// hidden names as the local player's does). The bottom chain folds 0.3 s after the scene comes in: MenuSwitch opens it.
+			Harness.Frames(30);
+			Harness.Click(UIScene.instance, "MenuSwitch");
+			Harness.Click(UIScene.instance, "ChainBottom/System");
+			UISystem.instance.m_roleShowCount.sliderValue = 0f;
+			Assert.Equal(SceneRoleManager.MinRoleLimit, Singleton<SceneRoleManager>.Instance.maxFullRoles);
+			Harness.Click(UISystem.instance, "close");
 			// RoleWhInf: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.
 			peer.Reply(CommandCode.RoleDetailInfo, Values(otherId, "Other", (byte)SceneId, (byte)0, (byte)0,
 				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), 0, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));

@@ -27,10 +27,7 @@ public class SocialTests
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port);
         peer.Accept();
-        // As the role list gives the role: id, name, the partner's stage.
-        RoleData self = new RoleData { m_dbid = (PackedDbId)SelfId, m_name = "Self" };
-        self.hairStyle.degree = (byte)Weight.STAGE_1;
-        SceneTests.SpawnLocalPlayer(self);
+        SceneTests.SpawnLocalPlayer(peer, SelfId);
         Harness.Frames(1);
         return peer;
     }
