@@ -35,11 +35,6 @@ public class HudTests
 			(byte)Group.None, (byte)0);
 	}
 
-	static void AddItemRow(ushort id, Stage category)
-	{
-		Singleton<TableLoader>.Instance.GetTable<ItemTemplate>()[id] = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category };
-	}
-
 	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, id, bound, bonus count, durability, expiry,
 	/// count, forge level, three gem ids.</summary>
 	static byte[] BagItem(byte slot, ushort itemId, ushort count)
@@ -147,16 +142,15 @@ public class HudTests
 		using (Peer peer = SceneTests.EnterScene())
 		{
 			const ushort exchangeId = 5;
-			AddItemRow(501, Stage.Material);
-			AddItemRow(700, Stage.Material);
+			Tables.Item(501, Stage.Material);
+			Tables.Item(700, Stage.Material);
 			peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 501, 3));
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Slots[0] != null);
-			// The exchange row as its table (hidden file name) would hold it: item 700 ×1 for 2 × item 501, no money.
-			var row = new ExchangeConfig { Id = 700, Chapter = 1, Kind = Priority2.Null };
-			row.RequiredIds.Add(501);
-			row.OptionalIds.Add(2);
-			Singleton<TableLoader>.Instance.GetTable<ExchangeConfig>()[exchangeId] = row;
+			// The exchange row through its row loader: item 700 ×1 for 2 × item 501, no money.
+			Tables.Load<ExchangeConfig>("loadExchangeTable", $"{exchangeId},ex5,700:1,,501:2,tab");
 
+			// The exchange command (ConditionFactory's "exchange" action) is what calls showExchangePanel; its action names are
+			// hidden strings (StringTable.GetString85-91, all blank), so no command reaches it: the call is made as the command would.
 			UIShare share = UIShare.instance;
 			share.gameObject.SendMessage("showExchangePanel", new object[] { exchangeId, share.gameObject });
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
@@ -186,6 +180,12 @@ public class HudTests
 			peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(OtherId, (byte)Flags.MAGIC, (byte)Weight.STAGE_1, "", (byte)12,
 				SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.HasRoleInfo((PackedDbId)OtherId));
+			// RoleMov: within sight of the player (at 10, 0, 20), shown by name only (see SceneTests.ShowOtherRolesAsNames).
+			SceneTests.ShowOtherRolesAsNames();
+			peer.Reply(CommandCode.RolePosition, OtherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)12);
+			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)OtherId, false).Owner != null);
+			// Nothing in src opens the portrait for a role but a Physics pick of the role's collider in the scene (the engine
+			// stand-in has no physics); it is opened as that pick would open it, on the role's id.
 			IBaseUI<UITargetSceneInfo>.simpleShow(UITargetSceneInfo.TargetKind.RoleDbid, (PackedDbId)OtherId);
 			UITargetSceneInfo target = UITargetSceneInfo.instance;
 			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's.
@@ -200,11 +200,20 @@ public class HudTests
 			int shown = 0;
 			foreach (Transform option in menu.m_optionRoot) if (option.gameObject.activeSelf) shown++;
 			Assert.Equal(6, shown);
-			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam → TeamApplyRequest, Fw:
-			// onPrivateChat, Fx: onTradeRequest → TradeRequest, Fy: onPKRequest → PKRequest, fb: onViewRole), all blank:
-			// a tap on the first option reaches nothing and no TeamApplyRequest is sent — the menu stops here.
+			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam, Fw: onPrivateChat, Fy:
+			// onPKRequest, fb: onViewRole), all blank: a tap on the first option closes the menu and reaches nothing.
 			Harness.Click(menu, "offset/Options/Option(Clone)");
 			Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
+			// The options' calls, made as the taps would make them past Fv and Fy (to UIShare, with the role's id): a team request
+			// and, the role being within 10 m, a PK challenge. (The trade option, Fx → TradeRequest, is offered only when
+			// UIManager.m_tradeEnable, a field of the first scene's UIManager that the host leaves off.)
+			UIShare.instance.gameObject.SendMessage("onRequestTeam", (PackedDbId)OtherId);
+			Sent team = SceneTests.ReceiveCommand(peer, CommandCode.TeamApplyRequest);
+			Assert.Equal(OtherId, team.Int());
+			UIShare.instance.gameObject.SendMessage("onPKRequest", (PackedDbId)OtherId);
+			Sent pk = SceneTests.ReceiveCommand(peer, CommandCode.PKRequest);
+			Assert.Equal(0, pk.Byte());
+			Assert.Equal(OtherId, pk.Int());
 		}
 	}
 
@@ -220,8 +229,15 @@ public class HudTests
 			Assert.True(map.m_groupSubMap.gameObject.activeSelf);
 			Assert.True(map.m_groupNpcList.gameObject.activeSelf);
 			Assert.Equal("Scene1", map.m_title.text);
-			// The NPC list's items call the handler named by StringTable.Gz (hidden, blank; it stands for onClickFunNpcMenu →
-			// Player.findNpc): the auto-walk to an NPC stops there.
+			// The NPC list's items call the handler named by StringTable.Gz (hidden, blank; it stands for onClickFunNpcMenu), and
+			// the list is the scene's NPCs, whose row loader stops at the name's Replace (hidden GetString32/33): NPC 601's row is
+			// put in as the table would hold it, and the item's call is made as its tap would make it. Player.findNpc sets off.
+			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[601] = new MissionTemplate { Id = 601, Name = "Keeper", SceneId = SceneId, Position = new Vector3(30, 0, 30) };
+			map.gameObject.SendMessage("onClickFunNpcMenu", (ushort)601);
+			List<PetPlacement2> path = SceneMng.instance.m_listScenePathPoint;
+			Assert.NotNull(path);
+			Assert.Equal(601, path[path.Count - 1].Level);
+			Assert.Equal(new Vector3(30, 0, 30), path[path.Count - 1].Position);
 
 			Harness.Click(map, "offset/Sub/WorldBtn");
 			Assert.True(map.m_groupWorldMap.gameObject.activeSelf);

@@ -202,6 +202,19 @@ public class SceneTests
 		return list.ToArray();
 	}
 
+	/// <summary>The player-count setting at its least (UISystem's slider at 0: one full role, the local player's): other roles are
+	/// shown as names only, without a model (a full one, built with the stage RoleWhInf gives, stops at the role bundle's hidden
+	/// names as the local player's does). The bottom chain folds 0.3 s after the scene comes in: MenuSwitch opens it.</summary>
+	internal static void ShowOtherRolesAsNames()
+	{
+		Harness.Frames(30);
+		Harness.Click(UIScene.instance, "MenuSwitch");
+		Harness.Click(UIScene.instance, "ChainBottom/System");
+		UISystem.instance.m_roleShowCount.sliderValue = 0f;
+		Assert.Equal(SceneRoleManager.MinRoleLimit, Singleton<SceneRoleManager>.Instance.maxFullRoles);
+		Harness.Click(UISystem.instance, "close");
+	}
+
 	[Fact]
 	public void Job25_OtherRoleArrivesMovesIntoSightAndLeaves()
 	{
@@ -209,15 +222,7 @@ public class SceneTests
 		{
 			const int otherId = 2002;
 			peer.Reply(CommandCode.Time, 100000);
-			// The player-count setting at its least (UISystem's slider at 0: one full role, the local player's): other roles are
-			// shown as names only, without a model (a full one, built with the stage RoleWhInf gives, stops at the role bundle's
-			// hidden names as the local player's does). The bottom chain folds 0.3 s after the scene comes in: MenuSwitch opens it.
-			Harness.Frames(30);
-			Harness.Click(UIScene.instance, "MenuSwitch");
-			Harness.Click(UIScene.instance, "ChainBottom/System");
-			UISystem.instance.m_roleShowCount.sliderValue = 0f;
-			Assert.Equal(SceneRoleManager.MinRoleLimit, Singleton<SceneRoleManager>.Instance.maxFullRoles);
-			Harness.Click(UISystem.instance, "close");
+			ShowOtherRolesAsNames();
 			// RoleWhInf: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, armed, two times, level, stage.
 			peer.Reply(CommandCode.RoleDetailInfo, Values(otherId, "Other", (byte)SceneId, (byte)0, (byte)0,
 				WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), WornItem(), 0, 0, 0, (byte)0, 0, 0, (byte)12, (byte)1));
