@@ -160,9 +160,21 @@ public class HudTests
 			Assert.Equal("", UIMsgbox.A.callbackFun);
 			IBaseUI<UIMsgbox>.simpleHide();
 
-			// Short of bound gold: the store offer's callback is StringTable.FN (hidden, blank; it stands for
-			// callbackCheckMoneyCostLinkStore, which opens UIStore): the jump stops there.
-			Assert.False(share.checkMoneyCostEnough(Priority2.GoldBind, 100));
+			// Short of bound gold at the store: a store row (its row loader) selling item 700 for 100 bound gold; the store asks
+			// for its stock and RefsShp (count, id, stock) makes it ready.
+			Tables.Load<StoreItemData>("loadStoreTable", "21,0,700,1,4,100,,,s21,0,,,,0,0");
+			Harness.Click(UIScene.instance, "ChainUp/Store");
+			peer.Reply(CommandCode.RefsShp, (byte)1, (ushort)21, (ushort)5);
+			Harness.FramesUntil(() => Singleton<StoreController>.Instance.StoreReady);
+			Harness.Frames(1);
+			StoreMenuItem offer = null;
+			foreach (StoreMenuItem item in UIStore.instance.m_storeItemParent.GetComponentsInChildren<StoreMenuItem>())
+				if (item.storeItemID == 21) offer = item;
+			Assert.True(offer.gameObject.activeInHierarchy);
+			// The row's buy handler name is hidden (StringTable fu): onBuy is called as the row's buy would call it. UIShare's check
+			// offers the store; that box's callback is StringTable.FN (hidden, blank; it stands for callbackCheckMoneyCostLinkStore,
+			// which opens UIStore): the jump stops there.
+			UIStore.instance.SendMessage("onBuy", offer);
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
 			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
 			Assert.Equal("", UIMsgbox.A.callbackFun);
