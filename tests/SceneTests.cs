@@ -65,7 +65,7 @@ public class SceneTests
 		Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
 		RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(role.m_dbid, false);
 		Assert.Null(entry.Owner);
-		// Past StringTable.Ml:
+		// What BuildRole, SpawnRole and loadScene would have made past the hidden StringTable.Ml:
 		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
 		player.updateRoleInfo(role);
 		entry.Owner = player;
