@@ -32,8 +32,7 @@ public class ItemTests
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
         peer.Accept();
-        RoleData role = SceneTests.MakeRole();
-        SceneTests.SpawnLocalPlayer(role);
+        RoleData role = SceneTests.SpawnLocalPlayer(peer).m_roleInfo;
         peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
         Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
         peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
@@ -361,6 +360,34 @@ public class ItemTests
             Assert.Equal(CommandCode.PutonFashion, fashionOff.Command);
             fashionOff.UInt();
             Assert.Equal(3, fashionOff.Byte()); Assert.Equal(1, fashionOff.Byte()); Assert.Equal(1, fashionOff.UShort());
+        }
+    }
+
+    [Fact]
+    public void Job37_TheSpiritUpgradeAsksForItsStoneAndSendsUpAngelWithIt()
+    {
+        using (Peer peer = Enter())
+        {
+            // The spirit's first level (the partner's is 0, PetWhInf's last byte): its table row asks for stone 250 ×2 (column 4,
+            // "item:count"); the stone's row through the item loader.
+            Tables.Load<AngelRow>("loadAngelTable", "1,angel1,0,0:0,250:2,desc,");
+            Tables.Item(250, Stage.Material);
+            OpenBag();
+            UIRoleInfo info = UIRoleInfo.instance;
+            Harness.Click(info, "offset/Tabs/Angel");
+
+            // Without the stone (auto-buy off) the upgrade asks for it in a box and sends nothing.
+            Harness.Click(info, "offset/AngelView/Upgrade");
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            Assert.Equal((ushort)250, UIMsgbox.A.callbackParam);
+            NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+            Assert.Equal(CommandCode.Heartbeat, Next(peer).Command);
+
+            // RefsBag: two stones in the bag; the upgrade goes out.
+            peer.Reply(CommandCode.Bag, (byte)20, (byte)1, BagItem(0, 250, 2));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetItemCount(250) == 2);
+            Harness.Click(info, "offset/AngelView/Upgrade");
+            Assert.Equal(CommandCode.UpAngel, Next(peer).Command);
         }
     }
 
