@@ -326,7 +326,7 @@ public class LoginTests
     }
 
     // Up to the role list request on the game server.
-    static UIMisc LoginToRoleList(Peer peer, Peer game)
+    internal static UIMisc LoginToRoleList(Peer peer, Peer game)
     {
         UIMisc ui = LoginToServerList(peer, (ushort)game.Port);
         Harness.Click(ui, "Pages/ServerList/Enter");
