@@ -17,7 +17,10 @@ public class SocialTests
 
     /// <summary>
     /// Boots, lets the start run into the login scene (returnLoginUI clears the managers there) and connects to the peer. The
-    /// local player is then spawned as SceneTests.SpawnLocalPlayer shows (up to its model, whose name is hidden).
+    /// local player is then spawned as SceneTests.SpawnLocalPlayer shows (up to its model, whose name is hidden), and the
+    /// server's TransScn brings the scene in: SceneMng shows UIScene and UIShare. The VIP and scene tables' file names are hidden
+    /// strings: the VIP row (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels, the scene row by its
+    /// row loader.
     /// </summary>
     static Peer EnterGame()
     {
@@ -29,20 +32,23 @@ public class SocialTests
         peer.Accept();
         SceneTests.SpawnLocalPlayer(peer, SelfId);
         Harness.Frames(1);
+        Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
+        Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+        peer.Reply(CommandCode.TransScn, (byte)1, (short)0, (short)0, (short)0);
+        Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow() && IBaseUI<UIShare>.isSimpleShow());
         return peer;
     }
 
     /// <summary>
     /// A second player 2 m away, from the server's packets: RoleWhInf (name, level 28, stage 1), PetSimInf and RoleMov. The
-    /// player-count setting (UISystem's slider) at 0 shows other roles as names only (SceneRoleManager.SpawnRole makes the role
-    /// without a model: a full one stops at the role bundle's hidden names, as the local player's does).
+    /// player-count setting (UISystem's slider, dragged to its start) shows other roles as names only (SceneRoleManager.SpawnRole
+    /// makes the role without a model: a full one stops at the role bundle's hidden names, as the local player's does).
     /// </summary>
     static Role SpawnPartner(Peer peer)
     {
-        // The trade opens the bag, which reads the VIP row for its page count; the VIP table's file name is a hidden string, so
-        // its one row (VIP 0, 4 bag pages) is put in as a table would hold it.
-        Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-        Singleton<SceneRoleManager>.instance.maxFullRoles = 0;
+        ShopTests.TapScene("ChainBottom/System");
+        UISystem.instance.m_roleShowCount.sliderValue = 0f;
+        Harness.Click(UISystem.instance, "close");
         HudTests.RoleDetail(peer, PartnerId, "Partner", 0);
         peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(PartnerId, (byte)Flags.COMMON, (byte)Weight.STAGE_1, "", (byte)28,
             SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
@@ -120,8 +126,12 @@ public class SocialTests
         {
             SpawnPartner(peer);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 50000u);
+            // Item 1001 can be traded, 1002 cannot (the item table's use state column).
+            Tables.Item(1001, Stage.Material, layer: Layer.Tradable);
+            Tables.Item(1002, Stage.Material, layer: Layer.Locked);
             peer.Reply(CommandCode.BagSlot, BagItem(3, 1001, 1));
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetSlot(3) != null && Singleton<BagManager>.instance.Gold == 50000u);
+            peer.Reply(CommandCode.BagSlot, BagItem(4, 1002, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetSlot(4) != null && Singleton<BagManager>.instance.Gold == 50000u);
 
             // The server's "trade begins" push (TrdNt kBegin with the partner) reaches SocialMng, which opens the trade.
             BeginTrade(peer);
@@ -152,14 +162,27 @@ public class SocialTests
             Assert.Equal(5, UIInputNum.Options.maxVal);
             Harness.Click(UIInputNum.instance, "offset/OK");
             Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
-            trade.gameObject.SendMessage("onSetGoldOK", new object[] { null, 3 });
+            // Past the box's hidden callback name (StringTable 660): onSetGoldOK with the box's parameter and the count 3.
+            trade.gameObject.SendMessage("onSetGoldOK", new object[] { UIInputNum.Options.callbackParam, 3 });
             Sent money = Next(peer);
             Assert.Equal(CommandCode.TradePutMoney, money.Command);
             Assert.Equal(30000u, money.UInt());
             Assert.True(money.AtEnd);
 
-            // Own item: the bag hands the tapped item to its owner under a hidden name (FilterGroup.Broadcast, StringTable 205);
-            // delivered to the handler it names, a single item goes straight out as TradePutItem(bag slot, count, trade slot).
+            // Own item: the trade opened the bag locked to it. A bag slot's tap handler name is hidden (StringTable 207):
+            // onClickItem as the slot would call it shows the item's tip, whose "put in" is disabled for the untradable item.
+            UIBag bag = UIBag.instance;
+            Assert.True(IBaseUI<UIBag>.isSimpleShow());
+            ItemSlot[] bagSlots = bag.m_itemSlotParent.GetComponentsInChildren<ItemSlot>();
+            bag.SendMessage("onClickItem", bagSlots.First(slot => slot.item != null && slot.item.Position == 4));
+            Assert.True(IBaseUI<UIShow>.isSimpleShow());
+            Assert.Equal(new[] { false }, UIShow.Options.listEnable);
+            bag.SendMessage("onClickItem", bagSlots.First(slot => slot.item != null && slot.item.Position == 3));
+            Assert.Equal(new[] { true }, UIShow.Options.listEnable);
+            Assert.Equal((byte)3, UIShow.Options.listCallbackParam[0]);
+            // The option's handler name is hidden (StringTable 223), and so is the name under which the bag's locker hands the
+            // item to the trade (FilterGroup.Broadcast, StringTable 205): onRecvItemFromBag is delivered as it would be. A single
+            // item goes straight out as TradePutItem(bag slot, count, trade slot).
             trade.gameObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.instance.GetSlot(3));
             Sent put = Next(peer);
             Assert.Equal(CommandCode.TradePutItem, put.Command);
@@ -213,12 +236,12 @@ public class SocialTests
             Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
             AssertTradeNotify(Next(peer), Slot.kCancel);
 
-            // Walking more than 10 m apart cancels too.
+            // Walking more than 10 m apart cancels too: the server's RoleMov walks the partner to 12 m.
             BeginTrade(peer);
             Harness.Frames(1);
-            partner.m_cachedTransform.position = new Vector3(12f, 0f, 0f);
-            Harness.Frames(1);
-            Assert.False(IBaseUI<UITrade>.isSimpleShow());
+            peer.Reply(CommandCode.RolePosition, PartnerId, (ushort)0, (short)12, (short)0, (short)0, (byte)0, (byte)28);
+            Harness.FramesUntil(() => !IBaseUI<UITrade>.isSimpleShow());
+            Assert.True(partner.m_cachedTransform.position.x > 10f);
             AssertTradeNotify(Next(peer), Slot.kCancel);
         }
     }
@@ -244,6 +267,25 @@ public class SocialTests
         return values.ToArray();
     }
 
+    /// <summary>
+    /// A row's menu: the row's tap handler name is a hidden string (StringTable fL), so onClickMemberMenu is delivered with the
+    /// row's parameter as the row would; it asks for the player's latest info (once while it is fresh), the menu shows its options, and the tapped option closes it. The options' function
+    /// names are hidden too (StringTable fM, fa, Fz, fm): the SocialMng operation is then called with the option's parameter, the
+    /// row's name as the role entry gives it.
+    /// </summary>
+    static string RowMenu(Peer peer, UISocial social, int dbid, int options, int option, bool asks = true)
+    {
+        NormalMenuItem row = social.transform.Find("offset/List").GetComponentsInChildren<NormalMenuItem>().First(r => (int)(PackedDbId)r.callBackParam == dbid);
+        social.SendMessage("onClickMemberMenu", row.callBackParam);
+        if (asks) AssertRoleInfoRequests(peer, dbid);
+        Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
+        UIButtonMessage[] buttons = UIPopMenu.instance.m_optionRoot.GetComponentsInChildren<UIButtonMessage>();
+        Assert.Equal(options, buttons.Length);
+        Harness.Click(buttons[option], ".");
+        Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
+        return Singleton<SceneRoleManager>.instance.GetRoleEntry((PackedDbId)dbid, false).Data.name;
+    }
+
     static void AssertFriendOperation(Sent s, byte op, string name)
     {
         Assert.Equal(CommandCode.FRIEND_OPERATION, s.Command);
@@ -257,9 +299,9 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            // The social button toggles the screen; the friend tab asks for the list (FRIEND_LIST 0) and the QrySoc reply fills it,
-            // online players first, then by level.
-            IBaseUI<UISocial>.simpleToggleShowHide();
+            // UIScene's social button toggles the screen; the friend tab asks for the list (FRIEND_LIST 0) and the QrySoc reply
+            // fills it, online players first, then by level.
+            ShopTests.TapScene("ChainRight/Social");
             UISocial social = UISocial.instance;
             Sent ask = Next(peer);
             Assert.Equal(CommandCode.FRIEND_LIST, ask.Command);
@@ -270,6 +312,22 @@ public class SocialTests
             Assert.Equal(new[] { 0x20002, 0x20003, 0x20001 }, SocialRows(social));
             Assert.Equal("Carl", Singleton<SceneRoleManager>.instance.GetRoleName((PackedDbId)0x20003));
 
+            // A friend's menu (RowMenu): remove Alice asks first; the box's callback name is hidden (StringTable 1213), so OK sends
+            // nothing, and the handler it names, given the box's answer, sends FRIEND_OPERATION(1, name).
+            SocialMng.instance.onRemoveFriendRequest(RowMenu(peer, social, 0x20001, 5, 2));
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            object boxParam = UIMsgbox.instance.callbackParam;
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            SocialMng.instance.gameObject.SendMessage("callbackRequestRemoveFriend", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = boxParam });
+            AssertFriendOperation(Next(peer), 1, "Alice");
+            // Blacklist Bob asks first too (callback name hidden, StringTable 1215): FRIEND_OPERATION(2, name).
+            SocialMng.instance.onAddBacklistRequest(RowMenu(peer, social, 0x20002, 5, 3));
+            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+            boxParam = UIMsgbox.instance.callbackParam;
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            SocialMng.instance.gameObject.SendMessage("callbackRequestAddBacklist", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = boxParam });
+            AssertFriendOperation(Next(peer), 2, "Bob");
+
             // The blacklist tab asks for its list (FRIEND_LIST 1); the reply shows it.
             Harness.Click(social, "offset/Tabs/Blacklist");
             ask = Next(peer);
@@ -278,27 +336,12 @@ public class SocialTests
             peer.Reply(CommandCode.FRIEND_LIST, SocialList(Bucket.BLACK_LIST, SocialEntry("Dave", 0x20004, 15, true)));
             Harness.FramesUntil(() => SocialRows(social).Length == 1);
             Assert.Equal(0x20004, SocialRows(social)[0]);
-
-            // A row's tap (StringTable fL) and the menu options that lead to SocialMng (fM, fa, Fz, fm) are hidden names: the
-            // operations are reached here through SocialMng's own entry points. Add a friend: FRIEND_OPERATION(0, name).
-            SocialMng.instance.onAddFriendRequest("Erin");
-            AssertFriendOperation(Next(peer), 0, "Erin");
-            // Remove a friend asks first; the box's callback name is hidden (StringTable 1213), so OK sends nothing, and the
-            // handler it names, given the box's answer, sends FRIEND_OPERATION(1, name).
-            SocialMng.instance.onRemoveFriendRequest("Alice");
-            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-            Harness.Click(UIMsgbox.instance, "offset/OK");
-            SocialMng.instance.gameObject.SendMessage("callbackRequestRemoveFriend", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Alice" });
-            AssertFriendOperation(Next(peer), 1, "Alice");
-            // Blacklist asks first too (callback name hidden, StringTable 1215): FRIEND_OPERATION(2, name).
-            SocialMng.instance.onAddBacklistRequest("Bob");
-            Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-            Harness.Click(UIMsgbox.instance, "offset/OK");
-            SocialMng.instance.gameObject.SendMessage("callbackRequestAddBacklist", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = "Bob" });
-            AssertFriendOperation(Next(peer), 2, "Bob");
-            // Take off the blacklist: FRIEND_OPERATION(3, name).
-            SocialMng.instance.onRemoveBacklistRequest("Dave");
+            // A blacklisted player's menu has two options: take Dave off the blacklist, FRIEND_OPERATION(3, name), or add him as a
+            // friend, FRIEND_OPERATION(0, name).
+            SocialMng.instance.onRemoveBacklistRequest(RowMenu(peer, social, 0x20004, 2, 1));
             AssertFriendOperation(Next(peer), 3, "Dave");
+            SocialMng.instance.onAddFriendRequest(RowMenu(peer, social, 0x20004, 2, 0, false));
+            AssertFriendOperation(Next(peer), 0, "Dave");
 
             // The server's Soc notice (FRIEND_NOTIFY) moves Bob to the blacklist, and the shown list follows.
             peer.Reply(CommandCode.FRIEND_NOTIFY, new object[] { (byte)Unit.ADDED_BLACK_LIST }.Concat(SocialEntry("Bob", 0x20002, 10, true)).ToArray());
