@@ -431,10 +431,9 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
-            // The rankings button toggles the screen on the level board, page 0: EquipRecord asks for the board (t 4) and the
-            // page's ranks 1-6 (H).
-            IBaseUI<UITop>.simpleToggleShowHide();
+            // UIScene's rankings button toggles the screen on the level board, page 0: EquipRecord asks for the board (t 4) and
+            // the page's ranks 1-6 (H).
+            ShopTests.TapScene("ChainRight/Top");
             UITop top = UITop.instance;
             AssertTopRequests(peer, 4, Range2.LEVEL, 1, 6);
             Assert.True(top.transform.Find("offset/LoadWait").gameObject.activeSelf);
@@ -481,8 +480,8 @@ public class SocialTests
     {
         using (Peer peer = EnterGame())
         {
-            // The system button toggles the settings screen; each box reports to UISystem, which sets AccountStore's settings.
-            IBaseUI<UISystem>.simpleToggleShowHide();
+            // UIScene's system button toggles the settings screen; each box reports to UISystem, which sets AccountStore's settings.
+            ShopTests.TapScene("ChainBottom/System");
             UISystem system = UISystem.instance;
             Harness.Frames(1);
             Assert.True(Checked(system, "ShowRoleName"));
@@ -509,7 +508,7 @@ public class SocialTests
             Assert.False(IBaseUI<UISystem>.isSimpleShow());
 
             // Opened again, the screen reads the settings back.
-            IBaseUI<UISystem>.simpleToggleShowHide();
+            ShopTests.TapScene("ChainBottom/System");
             Assert.False(Checked(system, "ShowRoleName"));
             Assert.True(Checked(system, "ShowRolePet"));
             Assert.False(Checked(system, "BG"));
@@ -543,10 +542,12 @@ public class SocialTests
         Assert.True(share.transform.Find("Notices/" + notice).gameObject.activeSelf);
         Harness.Click(share, "Notices/" + notice);
         Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-        Assert.Equal(expectedParam, UIMsgbox.instance.callbackParam);
-        Assert.Equal(string.Empty, UIMsgbox.instance.callbackFun);
+        object boxParam = UIMsgbox.instance.callbackParam;
+        Assert.Equal(expectedParam, boxParam);
         Harness.Click(UIMsgbox.instance, ok ? "offset/OK" : "offset/Cancel");
-        share.gameObject.SendMessage(handler, new UIMsgbox.MsgboxResult { bOK = ok, callBackParam = expectedParam });
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        // Past the box's hidden callback name (StringTable FR, FS, Ft or Fu): the handler it names gets the box's answer.
+        share.gameObject.SendMessage(handler, new UIMsgbox.MsgboxResult { bOK = ok, callBackParam = boxParam });
     }
 
     [Fact]
@@ -555,7 +556,6 @@ public class SocialTests
         using (Peer peer = EnterGame())
         {
             SpawnPartner(peer);
-            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
 
             // NtfTeam (team id, player, kind) reaches TeamMng through NetMng; its queue lights the team notice. A join request is
             // answered with TeamResponseJoin(player, 0 = accept).
