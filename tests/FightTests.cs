@@ -19,9 +19,10 @@ public class FightTests
     const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
 
     /// <summary>
-    /// Boot past the start and let it settle in the login scene; give the tables the rows the fight reads (their files are
-    /// named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player (SceneTests.SpawnLocalPlayer),
-    /// connect to the peer, learn the attack through GET_SKILL_LIST and get the partner's HP through HpMp.
+    /// Boot past the start and let it settle in the login scene; load the rows the fight reads through the tables' row loaders
+    /// (their files are named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player
+    /// (SceneTests.SpawnLocalPlayer), connect to the peer, get the partner (vocation COMMON, stage 1, HP and MP) through PetWhInf
+    /// and learn the attack through GET_SKILL_LIST.
     /// </summary>
     static Peer EnterScene()
     {
@@ -29,20 +30,17 @@ public class FightTests
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
         Harness.Frames(5);
 
-        TableLoader tables = Singleton<TableLoader>.instance;
-        tables.GetTable<SceneConfig>()[SceneID] = new SceneConfig { Id = SceneID, Name = "Scene1", ResourceName = "Scene1", Label = string.Empty };
-        // The attack is an active skill of the player's vocation (one target, an enemy); escape (3) is the fight's own skill, on oneself.
-        tables.GetTable<SkillConfig>()[AttackSkill] = new SkillConfig { Id = AttackSkill, series = 1, CastType = Hatch.Value1, Vocation = Flags.COMMON, SortType = Sort.Value2, MaxTargets = 1 };
-        tables.GetTable<SkillConfig>()[EscapeSkill] = new SkillConfig { Id = EscapeSkill, SortType = Sort.self };
-        tables.GetTable<BuffData>()[PoisonBuff] = new BuffData { Id = PoisonBuff, Effect = "poison" };
+        Tables.Load<SceneConfig>("loadSceneTable", $"{SceneID},Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+        // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
+        // fight's own skill (series 0: no partner learns it), on oneself.
+        Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy, hits: 1);
+        Tables.Skill(EscapeSkill, 1, 0, cast: 0, side: (byte)Sort.self);
+        Tables.Buff(PoisonBuff, "poison", "poison");
         Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
         WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
 
-        // The role as the role list gives it (id, the partner's vocation and stage; see SceneTests.MakeRole).
         RoleData role = new RoleData();
         role.m_dbid = LocalDbid;
-        role.hairStyle.fashId = Flags.COMMON;
-        role.hairStyle.degree = (byte)Weight.STAGE_1;
         SceneMng.instance.transScene(SceneID, null, null);
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
         SceneTests.SpawnLocalPlayer(role);
@@ -51,8 +49,8 @@ public class FightTests
         Peer peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port);
         peer.Accept();
+        peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo(LocalDbid, Flags.COMMON, Weight.STAGE_1, 10, 0, 100, 50));
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
-        peer.Reply(CommandCode.CounterUpdate, 100u, 50u);                // HpMp: the partner's HP and MP, alive
         Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());
         return peer;
     }
@@ -131,25 +129,50 @@ public class FightTests
     }
 
     [Fact]
-    public void Job32_UIFightEscapeSendsFightSelfActionAndTheShortcutsStopAtTheirHiddenHandlerName()
+    public void Job32_APotionUsableInBattleIsOnTheItemBarAndGoesOutAsTheRoundsItemAction()
     {
         using (Peer peer = EnterScene())
         {
-            // A potion usable in battle, two in the bag's first slot.
-            Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[Potion] = new ItemTemplate { Id = Potion, Icon = "potion", UsableInBattle = true };
-            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, Potion, 2));
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
+            // A potion usable in battle (usage 2), on oneself, two in the bag's first slot; a tonic usable only out of battle
+            // (usage 1) in the second.
+            Tables.Item(Potion, Stage.Potion, usage: 2);
+            Tables.Item(Potion + 1, Stage.Potion, usage: 1);
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(0, Potion, 2), BagItem(1, Potion + 1, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
 
             StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
             FightMng fight = FightMng.instance;
             Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
 
-            // The potion got its shortcut; as for skills, its click handler's name is StringTable.GetString207 (blank).
-            ItemSlot slot = UIFight.instance.m_listItemShortcut[0];
-            Assert.Equal(Potion, slot.item.aaa);
-            Assert.Equal(2, slot.item.aag);
+            // Only the potion got a shortcut.
+            var items = UIFight.instance.m_listItemShortcut;
+            Assert.Equal(Potion, items[0].item.aaa);
+            Assert.Equal(2, items[0].item.aag);
+            Assert.DoesNotContain(items, x => x.item != null && x.item.aaa == Potion + 1);
+
+            // Its click handler's name is StringTable.GetString207 (blank), so the tap reaches nothing; what that handler
+            // (UIFight.onClickItem) runs sends the item on the player's own fighter.
             Harness.Click(UIFight.instance, "ItemList/Grid/ItemSlot");
             Assert.Equal(Block.Action_Ready_Countdown, fight.CurFightStage);
+            Assert.True(fight.useItemToSelectedFighter(items[0].item.aaa, null));
+            Sent act = Receive(peer);
+            Assert.Equal(CommandCode.FightSelfAction, act.Command);
+            act.UInt();
+            Assert.Equal(2, act.Byte());
+            Assert.Equal(0, act.Byte());
+            Assert.Equal(Potion, act.UShort());
+            Assert.True(act.AtEnd);
+        }
+    }
+
+    [Fact]
+    public void Job32_UIFightEscapeSendsFightSelfActionAndTheSkillShortcutStopsAtItsHiddenHandlerName()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
 
             // The learned attack got its shortcut; its click handler's name is StringTable.GetString372 (blank), so the click
             // reaches nothing and no action is chosen.
@@ -179,12 +202,8 @@ public class FightTests
     {
         using (Peer peer = EnterScene())
         {
-            // The skill table's row 2 (its file name is hidden): an active skill of the player's vocation that takes 60 MP
-            // (passive entry 101:0:60:0: MP, fixed reduce).
-            Tables.Load<SkillConfig>("loadSkillTable", "2,Fireball,1,1,0,fire,,1,,,0,0,1,0,,2,,0,1,1,0,,1,,101:0:60:0,,");
-            // PlayerSkills lists only skills with a series, and the skill table has no column that the loader files under
-            // SkillConfig.series: put in here, as for the attack (a TableLoader gap, not this job's).
-            Singleton<TableLoader>.instance.GetRow<SkillConfig>(2).series = 2;
+            // Skill 2 (series 2): an active skill of the player's vocation that takes 60 MP (passive entry 101:0:60:0: MP, fixed reduce).
+            Tables.Skill(2, 1, 2, passive: "101:0:60:0");
             Singleton<PlayerSkills>.instance.RefreshSkillLists();
             peer.Reply(CommandCode.GET_SKILL_LIST, (byte)2, AttackSkill, (ushort)2);
 
@@ -194,7 +213,7 @@ public class FightTests
             SkillShortcut attack = shortcuts.Find(x => x.skillID == AttackSkill), fireball = shortcuts.Find(x => x.skillID == 2);
             Assert.True(attack.consumeEnable);
             Assert.False(fireball.consumeEnable);
-            Assert.Equal("fire", fireball.icon.spriteName);
+            Assert.Equal("skill2", fireball.icon.spriteName);
         }
     }
 

@@ -53,7 +53,7 @@ public class ItemTests
     /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
     static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
     {
-        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price };
+        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price, Usage = (Group)1 };   // usage 1: out of battle
         Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
         return row;
     }
@@ -155,8 +155,8 @@ public class ItemTests
     {
         using (Peer peer = Enter())
         {
-            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list).
-            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,0,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
+            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list), usable out of battle (usage 1).
+            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,1,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
             peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 504, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
             UIBag bag = OpenBag();
@@ -364,15 +364,11 @@ public class ItemTests
         }
     }
 
-    /// <summary>A skill of the local role's vocation, COMMON as PetWhInf gave it (table rows as LoadAllTables would give, then its
-    /// list refresh).</summary>
+    /// <summary>A skill of series 1 for the local role's vocation, COMMON as PetWhInf gave it, at a price in gold (its row through
+    /// the skill table's row loader, then the list refresh LoadAllTables runs).</summary>
     static void AddSkillRow(ushort id, uint price)
     {
-        Singleton<TableLoader>.instance.GetTable<SkillConfig>()[id] = new SkillConfig
-        {
-            Id = id, Name = "skill" + id, Icon = "skill" + id, series = 1, Vocation = Flags.COMMON, CastType = (Hatch)1,
-            Cost = new Endpoint { Group = Priority2.Gold, Packed = price }
-        };
+        Tables.Skill(id, 1, 1, cost: $"{(byte)Priority2.Gold}:{price}");
         Singleton<PlayerSkills>.instance.RefreshSkillLists();
     }
 

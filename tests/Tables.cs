@@ -17,10 +17,25 @@ public static class Tables
         return tables.GetRow<T>(id);
     }
 
-    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part and effects ("code:flags:amount:extra;...").</summary>
-    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked)
+    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part, effects ("code:flags:amount:extra;...")
+    /// and usage (1 out of battle, 2 in battle, 3 both).</summary>
+    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked, byte usage = 1)
     {
-        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,0,99,,0,0,{part},{effects},0,0,,");
+        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,{usage},99,,0,0,{part},{effects},0,0,,");
+    }
+
+    /// <summary>A skill table row: level, series (column 20), cast type (Hatch), target side (Sort), area (Band), targets,
+    /// hit count, cost ("money type:amount"), vocation (Flags) and passive effects ("code:flags:amount:extra").</summary>
+    public static SkillConfig Skill(ushort id, byte level, ushort series, byte cast = 1, byte side = 2, byte area = 0, byte hits = 0,
+        string cost = "", byte vocation = 1, string passive = "")
+    {
+        return Load<SkillConfig>("loadSkillTable", $"{id},skill{id},{level},5,0,skill{id},,0,,,0,0,{cast},0,,{side},0,{area},1,{hits},{series},{cost},{vocation},,{passive},,");
+    }
+
+    /// <summary>A state table row: icon and effect.</summary>
+    public static BuffData Buff(ushort id, string icon, string effect = "")
+    {
+        return Load<BuffData>("loadStateTable", $"{id},buff{id},{icon},{effect},0,1,,,,,");
     }
 
     /// <summary>A card table row: part, quality (Width), stage (Weight) and the inlay holes' gem types ("2:0:0").</summary>

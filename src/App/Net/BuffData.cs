@@ -49,13 +49,44 @@ namespace App.Net
 			Body = 2,
 		}
 
-		public string Icon;
 		public string Effect;
-		public Group Stacking;
-		public string StartText;
-		public string EndText;
-		public string Sound;
-		public string Tip;
+
+		// 表格第 2、5、7-10 列按上面字段的次序：图标、有无时限、四种数值的描述格式
+		public string Icon
+		{
+			get { return Title; }
+			set { Title = value; }
+		}
+
+		public Group Stacking
+		{
+			get { return IsEnabled ? (Group)1 : Group.First; }
+			set { IsEnabled = value != Group.First; }
+		}
+
+		public string StartText
+		{
+			get { return Hint; }
+			set { Hint = value; }
+		}
+
+		public string EndText
+		{
+			get { return Note; }
+			set { Note = value; }
+		}
+
+		public string Sound
+		{
+			get { return Footer; }
+			set { Footer = value; }
+		}
+
+		public string Tip
+		{
+			get { return Extra; }
+			set { Extra = value; }
+		}
 
 		// 表格里的描述就是状态说明
 		public string Description

@@ -51,23 +51,74 @@ namespace App.Net
 		public Band AreaType;
 		public byte MaxTargets;
 		public byte HitCount;
-		public ushort BuffId;
 		public Flags Vocation;
 		public string Description;
 		public string UpgradeDescription;
 
-		// 表格中没有的列
-		public int series;
-		public ushort nextSkillId;
-		public ushort nextLvSkillId;
+		// 表格中没有的列：升级所需物品、击中特效与音效（美术名，空白）
 		public ushort needItemId;
-		public ushort requireItemType;
-		public int enchanceSlot;
-		public ushort enchanceTargetType;
-		public string hitEffect;
-		public string hitSEPath;
-		public byte shakeTimes;
-		public float animationTime;
+		public string hitEffect = string.Empty;
+		public string hitSEPath = string.Empty;
+
+		// 第 20 列：技能系（同一技能各阶共用的编号，0 = 不是角色技能）
+		public ushort BuffId
+		{
+			get { return Group; }
+			set { Group = value; }
+		}
+
+		public int series
+		{
+			get { return Group; }
+		}
+
+		// 下一阶技能：同系、等级为 NextLevel 的那一行
+		public ushort nextSkillId
+		{
+			get
+			{
+				foreach (SkillConfig skill in Singleton<TableLoader>.Instance.GetTable<SkillConfig>().Values)
+				{
+					if (series != 0 && skill.series == series && skill.Level == NextLevel)
+					{
+						return skill.Id;
+					}
+				}
+				return 0;
+			}
+		}
+
+		public ushort nextLvSkillId
+		{
+			get { return nextSkillId; }
+		}
+
+		public ushort enchanceTargetType
+		{
+			get { return nextSkillId; }
+		}
+
+		public ushort requireItemType
+		{
+			get { return needItemId; }
+		}
+
+		public int enchanceSlot
+		{
+			get { return stage; }
+		}
+
+		// 每次击中的震屏次数
+		public byte shakeTimes
+		{
+			get { return HitCount; }
+		}
+
+		// 击中副动作的时间（第 10 列）
+		public float animationTime
+		{
+			get { return Range; }
+		}
 
 		public ushort id
 		{

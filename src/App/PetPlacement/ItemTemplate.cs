@@ -60,8 +60,17 @@ namespace App.PetPlacement
 		public byte TransformStage3;
 		// 背包里这种物品的总数，由背包刷新时累加
 		public int Count;
-		public bool UsableInBattle;
-		public byte UsableOutOfBattle = 1;
+
+		// 第 12 列（Usage）：使用场合，1 = 战斗外，2 = 战斗中，3 = 两者皆可
+		public byte UsableOutOfBattle
+		{
+			get { return (byte)((byte)Usage & 1); }
+		}
+
+		public bool UsableInBattle
+		{
+			get { return ((byte)Usage & 2) != 0; }
+		}
 
 		public ushort A
 		{
