@@ -259,7 +259,7 @@ public class FightTests
     }
 
     [Fact]
-    public void Job33_FightActLaunchesTheSourceFighterAndStopsAtTheHiddenHPBarPrefabs()
+    public void Job33_FightActPlaysTheHitOnTheEnemyAndTheFighterComesBackForItsNextAction()
     {
         using (Peer peer = EnterScene())
         {
@@ -275,19 +275,30 @@ public class FightTests
             Harness.FramesUntil(() => self.m_curActionStage == Bank.BeginRound);
             Assert.Equal(45u, self.m_fightObjInfo.offset);
 
-            // The hit is played by FightObj.Update, which first builds the HP and MP bars from prefabs named by
-            // StringTable.GetString1278/1279 (blank): it stops there every frame, so the action never reaches the enemy.
-            Harness.Frames(60);
-            Assert.Equal(Bank.BeginRound, self.m_curActionStage);
-            Assert.Equal(80u, enemy.m_fightObjInfo.seed);
-            Assert.Equal(Block.Action_Launch, fight.CurFightStage);
+            // FightObj.Update first builds each fighter's HP and MP bars from prefabs named by StringTable.GetString1278/1279
+            // (blank), and stops there every frame: put in the sliders those prefabs would have given.
+            foreach (FightObj fighter in new[] { self, enemy })
+            {
+                foreach (string bar in new[] { "m_hpSlider", "m_mpSlider" })
+                {
+                    typeof(FightObj).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject(bar).AddComponent<UISlider>());
+                }
+            }
 
-            // Past those prefabs the play ends at EndFightMoveOk (put in here, as the blank names stop it): FightMng takes the
-            // action off, gives the fighter back to None for its next action, and the won fight ends the round.
-            self.m_curActionStage = Bank.EndFightMoveOk;
+            // The attacker walks to the enemy, hits it (its HP bar at 50 of 100), walks back, and FightMng takes the action
+            // off, giving the fighter back to None for its next action.
+            Harness.FramesUntil(() => self.m_curActionStage == Bank.MidRound, 600);
+            float far = Vector3.Distance(self.m_originalPos, enemy.m_cachedTransform.position);
+            Assert.True(Vector3.Distance(self.m_cachedTransform.position, enemy.m_cachedTransform.position) < far / 2);
+            Harness.FramesUntil(() => enemy.m_fightObjInfo.seed == 50u, 600);
+            UISlider enemyHp = (UISlider)typeof(FightObj).GetField("m_hpSlider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy);
+            Harness.FramesUntil(() => enemyHp.sliderValue == 0.5f);
+            Harness.FramesUntil(() => self.m_curActionStage == Bank.None, 600);
+            Assert.True(Vector3.Distance(self.m_originalPos, self.m_cachedTransform.position) < 0.01f);
+
+            // The won fight ends the round.
             peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
             Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
-            Assert.Equal(Bank.None, self.m_curActionStage);
         }
     }
 
