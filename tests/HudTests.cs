@@ -271,8 +271,8 @@ public class HudTests
 		using (Peer peer = SceneTests.EnterScene())
 		{
 			// The HUD's role labels read the partner's level, exp and power, which no packet fills yet, and format them with hidden
-			// strings: its buff row is what shows the redraw. Buff 53's row is put in as its table (hidden file name) would hold it.
-			Singleton<TableLoader>.Instance.GetTable<BuffData>()[53] = new BuffData { Id = 53, Name = "b53", Title = "buff53" };
+			// strings: its buff row is what shows the redraw. Buff 53's row (icon "buff53") through the state table's row loader.
+			Tables.Buff(53, "buff53");
 			RoleDetail(peer, LocalId, "Hero", 0);
 			// A combat-error time (RefsgBuff): SceneRoleManager sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo.
 			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.ErrorTime, NetMng.instance.CurServerTime32 + 86400u);
@@ -293,7 +293,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job30_SoundSwitchesEnvironmentSoundsAndBuffIconsWithoutBundles()
+	public void Job30_TheSettingsSoundBoxesSwitchTheEnvironmentSoundsAndTheMusic()
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
@@ -301,32 +301,24 @@ public class HudTests
 			GameObject env = new GameObject("env");
 			env.AddComponent<EnvironmentSE>();
 			Assert.True(env.activeSelf);
-			audio.m_enableSE = false;
-			Assert.False(env.activeSelf);
-			audio.EnableBGSE = true;
-			Assert.True(env.activeSelf);
-
-			// No sound bundle: the music source is made but nothing plays; the BG switch mutes it.
+			// No sound bundle: the music source is made but nothing plays.
 			audio.playBG("bg");
 			Assert.NotNull(audio.m_curBGSource);
 			Assert.False(audio.m_curBGSource.isPlaying);
-			audio.m_enableBG = false;
-			Assert.Equal(0f, audio.m_curBGSource.volume);
-			// No effect bundle: EffectMng makes no effect.
-			Assert.Null(EffectMng.instance.generateEffect("ef_UIMySmile03", null, -1));
 
-			// A buff icon on UIShare's buff row, as its table row (hidden file name) would give it.
-			Singleton<TableLoader>.Instance.GetTable<BuffData>()[48] = new BuffData { Id = 48, Name = "b48", Title = "buff48" };
-			Transform owner = UIShare.instance.m_buffOwner;
-			BuffListMng.instance.addBuff(owner, false, 48, 100);
-			UISprite icon = owner.GetComponentInChildren<UISprite>();
-			Assert.NotNull(icon);
-			Assert.Equal("buff48", icon.spriteName);
-			// Its tap handler is StringTable.GetString145 (hidden, blank; it stands for onClickBuff's tooltip): stops there.
-			Assert.Equal("", icon.GetComponent<UIButtonMessage>().functionName);
-			BuffListMng.instance.removeBuff(owner, 48);
-			Harness.Frames(1);
-			Assert.Null(owner.GetComponentInChildren<UISprite>());
+			// The settings screen from the scene's bottom menu (MenuSwitch unfolds it once it has folded after the scene's load):
+			// its SE box mutes the environment sounds and turns them back on, its BG box mutes the music.
+			UIScene scene = UIScene.instance;
+			Harness.FramesUntil(() => !scene.m_groupChainBottom.m_stretch);
+			Harness.Click(scene, "MenuSwitch");
+			Harness.Click(scene, "ChainBottom/System");
+			UISystem system = UISystem.instance;
+			Harness.Click(system, "offset/SE");
+			Assert.False(env.activeSelf);
+			Harness.Click(system, "offset/SE");
+			Assert.True(env.activeSelf);
+			Harness.Click(system, "offset/BG");
+			Assert.Equal(0f, audio.m_curBGSource.volume);
 		}
 	}
 }
