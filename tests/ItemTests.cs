@@ -366,9 +366,9 @@ public class ItemTests
 
     /// <summary>A skill of series 1 for the local role's vocation, COMMON as PetWhInf gave it, at a price in gold (its row through
     /// the skill table's row loader, then the list refresh LoadAllTables runs).</summary>
-    static void AddSkillRow(ushort id, uint price)
+    static void AddSkillRow(ushort id, uint price, byte stage = 1)
     {
-        Tables.Skill(id, 1, 1, cost: $"{(byte)Priority2.Gold}:{price}");
+        Tables.Skill(id, stage, 1, cost: $"{(byte)Priority2.Gold}:{price}");
         Singleton<PlayerSkills>.instance.RefreshSkillLists();
     }
 
@@ -378,6 +378,7 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             AddSkillRow(701, 50);
+            AddSkillRow(702, 400, 2);   // its second stage
             FillBag(peer);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
@@ -394,7 +395,8 @@ public class ItemTests
             Assert.True(attr.m_groupSkill.activeSelf);
             Assert.False(attr.m_groupAttr.activeSelf);
             Assert.Equal(701, attr.m_skillItems[0].skill.id);
-            Assert.Null(attr.m_skillItems[1].skill);
+            Assert.Equal(702, attr.m_skillItems[1].skill.id);
+            Assert.Null(attr.m_skillItems[2].skill);
 
             Harness.Click(attr, "offset/Skill/Item0");
             Assert.Equal(0, attr.m_curSelectSkillIndex);
@@ -410,6 +412,12 @@ public class ItemTests
             peer.Reply(CommandCode.REFRESH_SKILL, (ushort)701, (ushort)0);
             Harness.FramesUntil(() => attr.m_skillItems[0].skill.bLearned);
             Assert.Equal(1f, attr.m_skillItems[0].icon.alpha);
+
+            // Learned, its upgrade is priced by the next stage's row (702, 400 gold of the 500): the request goes out again.
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Sent upgrade = Next(peer);
+            Assert.Equal(CommandCode.LearnSkillRequest, upgrade.Command);
+            Assert.Equal(701, upgrade.UShort());
         }
     }
 
