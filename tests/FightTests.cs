@@ -313,8 +313,8 @@ public class FightTests
             // The countdown start selects the first active enemy (physics picks never hit here, so the selection stays).
             Assert.Same(fight.m_arrMembers[10], fight.CurSelectedFighter);
 
-            // What a skill click runs (UIFight.onClickSkillShortcut; the click's handler name is hidden): no target is given, so
-            // the selected fighter is taken, an enemy as the skill needs.
+            // What a skill click runs (UIFight.onClickSkillShortcut; the shortcut's handler name, StringTable.GetString372, is
+            // blank): no target is given, so the selected fighter is taken, an enemy as the skill needs.
             Assert.True(fight.useSkillToSelectedFighter(AttackSkill));
             Sent act = Receive(peer);
             Assert.Equal(CommandCode.FightSelfAction, act.Command);
