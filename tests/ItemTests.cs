@@ -50,12 +50,10 @@ public class ItemTests
         return s;
     }
 
-    /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
+    /// <summary>A row of the item table through its row loader: type, usable out of battle (usage 1), price.</summary>
     static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
     {
-        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price, Usage = (Group)1 };   // usage 1: out of battle
-        Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
-        return row;
+        return Tables.Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)category},0,0,0,0,0,0,0,0,1,0,,{price},0,0,,0,0,,");
     }
 
     /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count,
