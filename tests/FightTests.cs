@@ -19,9 +19,10 @@ public class FightTests
     const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
 
     /// <summary>
-    /// Boot past the start and let it settle in the login scene; give the tables the rows the fight reads (their files are
-    /// named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player (SceneTests.SpawnLocalPlayer),
-    /// connect to the peer, learn the attack through GET_SKILL_LIST and get the partner's HP through HpMp.
+    /// Boot past the start and let it settle in the login scene; load the rows the fight reads through the tables' row loaders
+    /// (their files are named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player
+    /// (SceneTests.SpawnLocalPlayer), connect to the peer, get the partner (vocation COMMON, stage 1, HP and MP) through PetWhInf
+    /// and learn the attack through GET_SKILL_LIST.
     /// </summary>
     static Peer EnterScene()
     {
@@ -29,12 +30,12 @@ public class FightTests
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
         Harness.Frames(5);
 
-        TableLoader tables = Singleton<TableLoader>.instance;
-        tables.GetTable<SceneConfig>()[SceneID] = new SceneConfig { Id = SceneID, Name = "Scene1", ResourceName = "Scene1", Label = string.Empty };
-        // The attack is an active skill of the player's vocation (one target, an enemy); escape (3) is the fight's own skill, on oneself.
-        tables.GetTable<SkillConfig>()[AttackSkill] = new SkillConfig { Id = AttackSkill, series = 1, CastType = Hatch.Value1, Vocation = Flags.COMMON, SortType = Sort.Value2, MaxTargets = 1 };
-        tables.GetTable<SkillConfig>()[EscapeSkill] = new SkillConfig { Id = EscapeSkill, SortType = Sort.self };
-        tables.GetTable<BuffData>()[PoisonBuff] = new BuffData { Id = PoisonBuff, Effect = "poison" };
+        Tables.Load<SceneConfig>("loadSceneTable", $"{SceneID},Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+        // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
+        // fight's own skill (series 0: no partner learns it), on oneself.
+        Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy, hits: 1);
+        Tables.Skill(EscapeSkill, 1, 0, cast: 0, side: (byte)Sort.self);
+        Tables.Buff(PoisonBuff, "poison", "poison");
         Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
         WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
 
@@ -46,9 +47,8 @@ public class FightTests
         // The role list's role: id, the partner's vocation and stage.
         SceneTests.SpawnLocalPlayer(peer, LocalDbid, vocation: Flags.COMMON);
         Harness.Frames(2);
-
+        peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo(LocalDbid, Flags.COMMON, Weight.STAGE_1, 10, 0, 100, 50));
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
-        peer.Reply(CommandCode.CounterUpdate, 100u, 50u);                // HpMp: the partner's HP and MP, alive
         Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());
         return peer;
     }
@@ -127,25 +127,50 @@ public class FightTests
     }
 
     [Fact]
-    public void Job32_UIFightEscapeSendsFightSelfActionAndTheShortcutsStopAtTheirHiddenHandlerName()
+    public void Job32_APotionUsableInBattleIsOnTheItemBarAndGoesOutAsTheRoundsItemAction()
     {
         using (Peer peer = EnterScene())
         {
-            // A potion usable in battle, two in the bag's first slot.
-            Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[Potion] = new ItemTemplate { Id = Potion, Icon = "potion", UsableInBattle = true };
-            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, Potion, 2));
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
+            // A potion usable in battle (usage 2), on oneself, two in the bag's first slot; a tonic usable only out of battle
+            // (usage 1) in the second.
+            Tables.Item(Potion, Stage.Potion, usage: 2);
+            Tables.Item(Potion + 1, Stage.Potion, usage: 1);
+            peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(0, Potion, 2), BagItem(1, Potion + 1, 1));
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
 
             StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
             FightMng fight = FightMng.instance;
             Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
 
-            // The potion got its shortcut; as for skills, its click handler's name is StringTable.GetString207 (blank).
-            ItemSlot slot = UIFight.instance.m_listItemShortcut[0];
-            Assert.Equal(Potion, slot.item.aaa);
-            Assert.Equal(2, slot.item.aag);
+            // Only the potion got a shortcut.
+            var items = UIFight.instance.m_listItemShortcut;
+            Assert.Equal(Potion, items[0].item.aaa);
+            Assert.Equal(2, items[0].item.aag);
+            Assert.DoesNotContain(items, x => x.item != null && x.item.aaa == Potion + 1);
+
+            // Its click handler's name is StringTable.GetString207 (blank), so the tap reaches nothing; what that handler
+            // (UIFight.onClickItem) runs sends the item on the player's own fighter.
             Harness.Click(UIFight.instance, "ItemList/Grid/ItemSlot");
             Assert.Equal(Block.Action_Ready_Countdown, fight.CurFightStage);
+            Assert.True(fight.useItemToSelectedFighter(items[0].item.aaa, null));
+            Sent act = Receive(peer);
+            Assert.Equal(CommandCode.FightSelfAction, act.Command);
+            act.UInt();
+            Assert.Equal(2, act.Byte());
+            Assert.Equal(0, act.Byte());
+            Assert.Equal(Potion, act.UShort());
+            Assert.True(act.AtEnd);
+        }
+    }
+
+    [Fact]
+    public void Job32_UIFightEscapeSendsFightSelfActionAndTheSkillShortcutStopsAtItsHiddenHandlerName()
+    {
+        using (Peer peer = EnterScene())
+        {
+            StartFight(peer, Member(LocalDbid, 0, 100, 50), Member(EnemyDbid, 10, 80, 0));
+            FightMng fight = FightMng.instance;
+            Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
 
             // The learned attack got its shortcut; its click handler's name is StringTable.GetString372 (blank), so the click
             // reaches nothing and no action is chosen.
@@ -175,12 +200,8 @@ public class FightTests
     {
         using (Peer peer = EnterScene())
         {
-            // The skill table's row 2 (its file name is hidden): an active skill of the player's vocation that takes 60 MP
-            // (passive entry 101:0:60:0: MP, fixed reduce).
-            Tables.Load<SkillConfig>("loadSkillTable", "2,Fireball,1,1,0,fire,,1,,,0,0,1,0,,2,,0,1,1,0,,1,,101:0:60:0,,");
-            // PlayerSkills lists only skills with a series, and the skill table has no column that the loader files under
-            // SkillConfig.series: put in here, as for the attack (a TableLoader gap, not this job's).
-            Singleton<TableLoader>.instance.GetRow<SkillConfig>(2).series = 2;
+            // Skill 2 (series 2): an active skill of the player's vocation that takes 60 MP (passive entry 101:0:60:0: MP, fixed reduce).
+            Tables.Skill(2, 1, 2, passive: "101:0:60:0");
             Singleton<PlayerSkills>.instance.RefreshSkillLists();
             peer.Reply(CommandCode.GET_SKILL_LIST, (byte)2, AttackSkill, (ushort)2);
 
@@ -190,7 +211,7 @@ public class FightTests
             SkillShortcut attack = shortcuts.Find(x => x.skillID == AttackSkill), fireball = shortcuts.Find(x => x.skillID == 2);
             Assert.True(attack.consumeEnable);
             Assert.False(fireball.consumeEnable);
-            Assert.Equal("fire", fireball.icon.spriteName);
+            Assert.Equal("skill2", fireball.icon.spriteName);
         }
     }
 
@@ -236,7 +257,7 @@ public class FightTests
     }
 
     [Fact]
-    public void Job33_FightActLaunchesTheSourceFighterAndStopsAtTheHiddenHPBarPrefabs()
+    public void Job33_FightActPlaysTheHitOnTheEnemyAndTheFighterComesBackForItsNextAction()
     {
         using (Peer peer = EnterScene())
         {
@@ -252,19 +273,30 @@ public class FightTests
             Harness.FramesUntil(() => self.m_curActionStage == Bank.BeginRound);
             Assert.Equal(45u, self.m_fightObjInfo.offset);
 
-            // The hit is played by FightObj.Update, which first builds the HP and MP bars from prefabs named by
-            // StringTable.GetString1278/1279 (blank): it stops there every frame, so the action never reaches the enemy.
-            Harness.Frames(60);
-            Assert.Equal(Bank.BeginRound, self.m_curActionStage);
-            Assert.Equal(80u, enemy.m_fightObjInfo.seed);
-            Assert.Equal(Block.Action_Launch, fight.CurFightStage);
+            // FightObj.Update first builds each fighter's HP and MP bars from prefabs named by StringTable.GetString1278/1279
+            // (blank), and stops there every frame: put in the sliders those prefabs would have given.
+            foreach (FightObj fighter in new[] { self, enemy })
+            {
+                foreach (string bar in new[] { "m_hpSlider", "m_mpSlider" })
+                {
+                    typeof(FightObj).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject(bar).AddComponent<UISlider>());
+                }
+            }
 
-            // Past those prefabs the play ends at EndFightMoveOk (put in here, as the blank names stop it): FightMng takes the
-            // action off, gives the fighter back to None for its next action, and the won fight ends the round.
-            self.m_curActionStage = Bank.EndFightMoveOk;
+            // The attacker walks to the enemy, hits it (its HP bar at 50 of 100), walks back, and FightMng takes the action
+            // off, giving the fighter back to None for its next action.
+            Harness.FramesUntil(() => self.m_curActionStage == Bank.MidRound, 600);
+            float far = Vector3.Distance(self.m_originalPos, enemy.m_cachedTransform.position);
+            Assert.True(Vector3.Distance(self.m_cachedTransform.position, enemy.m_cachedTransform.position) < far / 2);
+            Harness.FramesUntil(() => enemy.m_fightObjInfo.seed == 50u, 600);
+            UISlider enemyHp = (UISlider)typeof(FightObj).GetField("m_hpSlider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy);
+            Harness.FramesUntil(() => enemyHp.sliderValue == 0.5f);
+            Harness.FramesUntil(() => self.m_curActionStage == Bank.None, 600);
+            Assert.True(Vector3.Distance(self.m_originalPos, self.m_cachedTransform.position) < 0.01f);
+
+            // The won fight ends the round.
             peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
             Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
-            Assert.Equal(Bank.None, self.m_curActionStage);
         }
     }
 
@@ -279,8 +311,8 @@ public class FightTests
             // The countdown start selects the first active enemy (physics picks never hit here, so the selection stays).
             Assert.Same(fight.m_arrMembers[10], fight.CurSelectedFighter);
 
-            // What a skill click runs (UIFight.onClickSkillShortcut; the click's handler name is hidden): no target is given, so
-            // the selected fighter is taken, an enemy as the skill needs.
+            // What a skill click runs (UIFight.onClickSkillShortcut; the shortcut's handler name, StringTable.GetString372, is
+            // blank): no target is given, so the selected fighter is taken, an enemy as the skill needs.
             Assert.True(fight.useSkillToSelectedFighter(AttackSkill));
             Sent act = Receive(peer);
             Assert.Equal(CommandCode.FightSelfAction, act.Command);

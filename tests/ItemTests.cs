@@ -49,12 +49,10 @@ public class ItemTests
         return s;
     }
 
-    /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
+    /// <summary>A row of the item table through its row loader: type, usable out of battle (usage 1), price.</summary>
     static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
     {
-        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price };
-        Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
-        return row;
+        return Tables.Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)category},0,0,0,0,0,0,0,0,1,0,,{price},0,0,,0,0,,");
     }
 
     /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count,
@@ -154,8 +152,8 @@ public class ItemTests
     {
         using (Peer peer = Enter())
         {
-            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list).
-            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,0,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
+            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list), usable out of battle (usage 1).
+            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,1,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
             peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 504, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
             UIBag bag = OpenBag();
@@ -391,15 +389,11 @@ public class ItemTests
         }
     }
 
-    /// <summary>A skill of the local role's vocation, COMMON as PetWhInf gave it (table rows as LoadAllTables would give, then its
-    /// list refresh).</summary>
-    static void AddSkillRow(ushort id, uint price)
+    /// <summary>A skill of series 1 for the local role's vocation, COMMON as PetWhInf gave it, at a price in gold (its row through
+    /// the skill table's row loader, then the list refresh LoadAllTables runs).</summary>
+    static void AddSkillRow(ushort id, uint price, byte stage = 1)
     {
-        Singleton<TableLoader>.instance.GetTable<SkillConfig>()[id] = new SkillConfig
-        {
-            Id = id, Name = "skill" + id, Icon = "skill" + id, series = 1, Vocation = Flags.COMMON, CastType = (Hatch)1,
-            Cost = new Endpoint { Group = Priority2.Gold, Packed = price }
-        };
+        Tables.Skill(id, stage, 1, cost: $"{(byte)Priority2.Gold}:{price}");
         Singleton<PlayerSkills>.instance.RefreshSkillLists();
     }
 
@@ -409,6 +403,7 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             AddSkillRow(701, 50);
+            AddSkillRow(702, 400, 2);   // its second stage
             FillBag(peer);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
@@ -425,7 +420,8 @@ public class ItemTests
             Assert.True(attr.m_groupSkill.activeSelf);
             Assert.False(attr.m_groupAttr.activeSelf);
             Assert.Equal(701, attr.m_skillItems[0].skill.id);
-            Assert.Null(attr.m_skillItems[1].skill);
+            Assert.Equal(702, attr.m_skillItems[1].skill.id);
+            Assert.Null(attr.m_skillItems[2].skill);
 
             Harness.Click(attr, "offset/Skill/Item0");
             Assert.Equal(0, attr.m_curSelectSkillIndex);
@@ -441,6 +437,12 @@ public class ItemTests
             peer.Reply(CommandCode.REFRESH_SKILL, (ushort)701, (ushort)0);
             Harness.FramesUntil(() => attr.m_skillItems[0].skill.bLearned);
             Assert.Equal(1f, attr.m_skillItems[0].icon.alpha);
+
+            // Learned, its upgrade is priced by the next stage's row (702, 400 gold of the 500): the request goes out again.
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Sent upgrade = Next(peer);
+            Assert.Equal(CommandCode.LearnSkillRequest, upgrade.Command);
+            Assert.Equal(701, upgrade.UShort());
         }
     }
 
