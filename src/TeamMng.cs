@@ -79,10 +79,32 @@ public class TeamMng : MonoSingleton<TeamMng>, IProtocolHandler
                         SceneMng.instance.m_localPlayer.m_roleInfo.m_teamLeader = info.leaderDbid;
                         SceneMng.instance.m_localPlayer.m_roleInfo.m_teamMemberCount = info.members.Count;
                     }
-                    UIManager.instance.sendLocalMsg(left ? ResultCode.LEAVE_TEAM : ResultCode.UPDATE_ATTRIBUTE);
+                    if (left)
+                    {
+                        UIManager.instance.sendLocalMsg(ResultCode.LEAVE_TEAM);
+                    }
+                    // 主界面的队伍人数只在队伍变化消息上刷新（UIShare），离队后也要发
+                    UIManager.instance.sendLocalMsg(ResultCode.UPDATE_ATTRIBUTE);
                 }
                 break;
+            case CommandCode.QryLeadPos:
+                // 队长所在场景与坐标：跟随者用玩家自己的寻路走过去（同世界地图的自动寻路）
+                SceneMng.instance.m_localPlayer.findScene((ushort)args[0], new Vector3((float)args[1], (float)args[2], (float)args[3]));
+                break;
         }
+    }
+
+    // 队伍面板按钮（UITeam.Awake 指向本对象，函数名在 Resources/UITeam.view）
+    // 解散：队长发出的 SUB_CMD_TEAM_DISBAND(1, 0)，同 UITeam.onCheckLeaveAuto；空的 QryTeamMb 回来即离队
+    private void onDisbandTeam()
+    {
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.SUB_CMD_TEAM_DISBAND, (byte)1, (PackedDbId)0);
+    }
+
+    // 跟随：查询队长位置，回包 QryLeadPos 后寻路
+    private void onFollowLeader()
+    {
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.QryLeadPos);
     }
 
     public void onLocalProtocol(ResultCode code, object[] args)

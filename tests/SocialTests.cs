@@ -323,10 +323,13 @@ public class SocialTests
         {
             SpawnPartner(peer);
             IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
-            // The server's QryTeamMb (leader first) reaches TeamMng through NetMng.
+            UIShare hud = UIShare.instance;
+            // The server's QryTeamMb (leader first) reaches TeamMng through NetMng, and the HUD shows the count.
             peer.Reply(CommandCode.QryTeamMb, (byte)2, SelfId, (byte)0, PartnerId, (byte)0);
             Harness.FramesUntil(() => TeamMng.instance.CurTeamMemberCount == 2);
             Assert.Equal((PackedDbId)SelfId, TeamMng.instance.m_teamInfo.leaderDbid);
+            Assert.True(hud.m_teamMemberCount.activeSelf);
+            Assert.Equal("2", hud.m_teamMemberCountLabel.text);
             // The leader's "remove members who go offline" option is on, as AccountStore would have loaded it (its file name is a
             // hidden string, StringTable 111, so nothing is loaded here).
             Singleton<AccountStore>.instance.leaveAutoDelMember = true;
@@ -359,10 +362,51 @@ public class SocialTests
             Harness.Click(team, "offset/LeaveAuto");
             Assert.False(Singleton<AccountStore>.instance.leaveAutoDelMember);
 
-            // An empty member list is leaving the team: LEAVE_TEAM empties the places.
+            // The leader's Disband button (TeamMng.onDisbandTeam) sends SUB_CMD_TEAM_DISBAND(1, 0); Follow is the members' only.
+            Harness.Click(team, "offset/Follow");
+            Harness.Click(team, "offset/Disband");
+            disband = Next(peer);
+            Assert.Equal(CommandCode.SUB_CMD_TEAM_DISBAND, disband.Command);
+            Assert.Equal((byte)1, disband.Byte());
+            Assert.Equal(0, disband.Int());
+            Assert.True(disband.AtEnd);
+
+            // The server's empty member list is leaving the team: LEAVE_TEAM empties the places, and the team-changed message
+            // refreshes the HUD, which shows no count for a role in no team.
             peer.Reply(CommandCode.QryTeamMb, (byte)0);
             Harness.FramesUntil(() => TeamPlaces(team)[1] == 0);
             Assert.Equal(new[] { 0, 0, 0, 0, 0 }, TeamPlaces(team));
+            Assert.False(hud.m_teamMemberCount.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void Job55_AMembersFollowAsksForTheLeadersPlaceAndWalksThere()
+    {
+        using (Peer peer = SceneTests.EnterScene())
+        {
+            SpawnPartner(peer);
+            // HpMp: with its HP the player may act. The partner leads a team the local role is in.
+            peer.Reply(CommandCode.CounterUpdate, 100u, 50u);
+            peer.Reply(CommandCode.QryTeamMb, (byte)2, PartnerId, (byte)0, (int)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)0);
+            Harness.FramesUntil(() => TeamMng.instance.CurTeamMemberCount == 2);
+            IBaseUI<UITeam>.simpleToggleShowHide();
+            UITeam team = UITeam.instance;
+            AssertRoleInfoRequests(peer, PartnerId);
+
+            // Follow (TeamMng.onFollowLeader) asks for the leader's place: QryLeadPos.
+            Harness.Click(team, "offset/Follow");
+            Sent follow = SceneTests.ReceiveCommand(peer, CommandCode.QryLeadPos);
+            Assert.Equal(CommandCode.QryLeadPos, follow.Command);
+            Assert.True(follow.AtEnd);
+
+            // The reply (scene, x, y, z) sets the player walking there through its own path-finding.
+            Player player = SceneMng.instance.m_localPlayer;
+            Vector3 leader = new Vector3(30, 0, 40);
+            float before = Vector3.Distance(player.m_cachedTransform.position, leader);
+            peer.Reply(CommandCode.QryLeadPos, (byte)SceneMng.instance.m_curSceneID, (short)30, (short)0, (short)40);
+            Harness.FramesUntil(() => Vector3.Distance(player.m_cachedTransform.position, leader) < before - 1f);
+            Assert.Equal(leader, player.m_curSubPathPoint.Position);
         }
     }
 
