@@ -3,9 +3,7 @@
 //
 // Hidden strings on the way from the bag to a forging screen: the bag's item slots are made with click handler
 // StringTable.GetString207 (blank), the bag's UIShow option that hands the item on calls GetString223 (blank), and
-// FilterGroup.Broadcast sends the item to the screen under GetString205 (blank). So the bag never reaches the screen; the tests
-// take the item from BagManager and deliver it to the object that holds the bag's locker (FilterGroup.OwnerObject) under the
-// handler name every forging screen defines, onRecvItemFromBag, as Broadcast would.
+// FilterGroup.Broadcast sends the item to the screen under GetString205 (blank). So the bag never reaches the screen (see PutFromBag).
 using System;
 using System.IO;
 using App.Codecs;
@@ -26,13 +24,13 @@ public class CardTests
 	/// drops bag packets while SceneMng.m_localPlayer is null) is completed as SceneTests.SpawnLocalPlayer shows; then the
 	/// server's TransScn brings the scene in and SceneMng shows UIScene and UIShare (whose cost checks the forge asks). The VIP
 	/// table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the fifth forge tab and the protection scroll
-	/// switched on) is the row a table would hold, and so is the scene's row.
+	/// switched on) is the row a table would hold; the scene's row goes through the scene table's row loader.
 	/// </summary>
 	static Peer EnterScene()
 	{
 		Harness.BootPastAccountStore();
 		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-		Singleton<TableLoader>.Instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "" };
+		Tables.Load<SceneConfig>("loadSceneTable", SceneId + ",Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
 		Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
 		var peer = new Peer();
 		NetMng.instance.createConnect("127.0.0.1", peer.Port);
@@ -65,12 +63,26 @@ public class CardTests
 		Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(items[0][0]) != null);
 	}
 
-	/// <summary>What FilterGroup.Broadcast would do with its blank handler name: the bag's item goes to the locker's owner.</summary>
-	static void PutFromBag(int bagSlot)
+	/// <summary>
+	/// A bag item handed to the forging screen. The slot's tap stops at its blank handler (GetString207); the handler it names,
+	/// onClickItem, offers the hand-over option (callback GetString223, blank), on when the screen's locker takes the item, and
+	/// FilterGroup.Broadcast would send the item to the locker's owner under GetString205 (blank): onRecvItemFromBag, the handler
+	/// every forging screen defines, is what that blank name stands for.
+	/// </summary>
+	static void PutFromBag(int bagSlot, bool accepted = true)
 	{
-		FilterGroup locker = UIBag.instance.m_bagLocker;
-		Assert.NotNull(locker);
-		locker.OwnerObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.Instance.GetSlot(bagSlot));
+		UIBag bag = UIBag.instance;
+		UIShow.Options.reset();
+		bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[bagSlot]);
+		Assert.Equal(accepted, UIShow.Options.listEnable[0]);
+		if (accepted) bag.m_bagLocker.OwnerObject.SendMessage("onRecvItemFromBag", Singleton<BagManager>.Instance.GetSlot(bagSlot));
+	}
+
+	/// <summary>The gem table's row 40 (attribute, gem type 2, grade 5) and gem item 620 that carries it.</summary>
+	static void GemRows()
+	{
+		Tables.Load<GemData>("loadSuffixTable", "40," + (ushort)Frame.MaxHp + ":0:10:0,2,5");
+		Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
 	}
 
 	/// <summary>The next packet of this command (other traffic of the scene, if any, is passed over).</summary>
@@ -161,9 +173,10 @@ public class CardTests
 		using (Peer peer = EnterScene())
 		{
 			Tables.Card(520, 1, holes: "2:0:0");   // hole 1 takes gems of type 2
-			Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
-			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
-			SendBag(peer, BagItem(4, 520, 1), BagItem(9, 620, 3));
+			GemRows();
+			Tables.Load<GemData>("loadSuffixTable", "41," + (ushort)Frame.MaxHp + ":0:10:0,5,2");   // gem 621: type 5, grade 2
+			Tables.Item(621, Stage.Gem, (ushort)Frame.Gem + ":0:41:0");
+			SendBag(peer, BagItem(4, 520, 1), BagItem(9, 620, 3), BagItem(10, 621, 1));
 
 			UICardForge forge = OpenForgeFromBag();
 			Harness.Click(forge, "offset/Tabs/Tab3");
@@ -174,6 +187,7 @@ public class CardTests
 			PutFromBag(4);
 			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
 			Harness.Click(inlay, "offset/OK");     // a card and no gem: onOK returns at its own check, nothing is sent
+			PutFromBag(10, false);                 // the bag offers no inlay for a gem of another type
 			PutFromBag(9);
 			Assert.Equal(620, inlay.m_gemSlot_1.item.ItemId);
 			Harness.Click(inlay, "offset/OK");
@@ -185,7 +199,7 @@ public class CardTests
 			Assert.Equal(0, sent.Byte());          // hole 1
 			Assert.True(sent.AtEnd);
 
-			peer.Reply(CommandCode.BagSlot, BagItem(4, 520, 1, 0, 40));
+			peer.Reply(CommandCode.BagSlot, BagItem(4, 520, 1, 0, 620));
 			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)4);
 			Harness.FramesUntil(() => inlay.m_cardSlot.item.m_gemType1 == 2);
 			Assert.Null(inlay.m_gemSlot_1.item);   // the card was put again: its holes are empty
@@ -238,8 +252,9 @@ public class CardTests
 	{
 		using (Peer peer = EnterScene())
 		{
-			Tables.Card(530, 0);
-			Tables.Card(531, 0);
+			// Card rows whose attribute column carries the player-card entry the synthesis's filter asks for (Frame.PLAYER_CARD).
+			foreach (ushort id in new ushort[] { 530, 531 })
+				Tables.Load<ItemTemplate>("loadCardTable", $"{id},card{id},{id},0,0,0,0,1,0,1,0,0,0,,{(ushort)Frame.PLAYER_CARD}:0:0:0,0,0,");
 			SendBag(peer, BagItem(0, 530, 4), BagItem(1, 530, 1), BagItem(2, 531, 1));
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab1");
@@ -266,13 +281,16 @@ public class CardTests
 	}
 
 	[Fact]
-	public void Job44_UpgradeWithFourMaterialsFromTheForgeTabSendsECardUpgradeSendAndTheReplyRefillsTheSlots()
+	public void Job44_UpgradeWithFourMaterialsAndTheProtectionScrollFromTheForgeTabSendsECardUpgradeSendAndTheReplyRefillsTheSlots()
 	{
 		using (Peer peer = EnterScene())
 		{
 			Tables.Item(540, Stage.Equip, subType: 2, career: 5);
 			Tables.Item(541, Stage.Equip, subType: 2, career: 5);
 			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 541, 1), BagItem(8, 541, 1), BagItem(10, 541, 1), BagItem(11, 541, 1));
+			// protection: ceil(500 × 0.6^(10 − Element 5) × 0.15 × Material 2) × 10 + 5 = 125 diamonds
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 124);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 124);
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab0");
 			UICardUpgrade upgrade = UICardUpgrade.instance;
@@ -280,10 +298,17 @@ public class CardTests
 			foreach (int slot in new[] { 5, 6, 8, 10 }) PutFromBag(slot);
 			Harness.Click(upgrade, "offset/OK");   // a slot empty: OK stays disabled (resetOther), nothing is sent
 			PutFromBag(11);
+			Harness.Click(upgrade, "offset/SafeScroll");
+			Assert.True(upgrade.m_safeScroll.isChecked);
+			Harness.Click(upgrade, "offset/OK");   // 124 < 125: UIShare.checkMoneyCostEnough refuses, nothing is sent
+			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
+			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 125);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 125);
 			Harness.Click(upgrade, "offset/OK");
 
 			Sent sent = ReceiveCommand(peer, CommandCode.eCardUpgradeSend);
-			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 0 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
+			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
 			Assert.True(sent.AtEnd);
 
 			// The upgrade failed and took two materials: the reply names what is still there.
@@ -299,42 +324,13 @@ public class CardTests
 	}
 
 	[Fact]
-	public void Job44_TheProtectionScrollSendsNothingUntilUIShareFindsItsDiamondCost()
-	{
-		using (Peer peer = EnterScene())
-		{
-			// protection: ceil(500 × 0.6^(10 − Element 5) × 0.15 × Material 2) × 10 + 5 = 125 diamonds
-			Tables.Item(540, Stage.Equip, subType: 2, career: 5);
-			SendBag(peer, BagItem(5, 540, 1), BagItem(6, 540, 1), BagItem(8, 540, 1), BagItem(10, 540, 1), BagItem(11, 540, 1));
-			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 124);
-			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 124);
-
-			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab0");
-			UICardUpgrade upgrade = UICardUpgrade.instance;
-			foreach (int slot in new[] { 5, 6, 8, 10, 11 }) PutFromBag(slot);
-			Harness.Click(upgrade, "offset/SafeScroll");
-			Assert.True(upgrade.m_safeScroll.isChecked);
-			Harness.Click(upgrade, "offset/OK");   // 124 < 125: UIShare.checkMoneyCostEnough refuses, nothing is sent
-			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
-			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 125);
-			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 125);
-			Harness.Click(upgrade, "offset/OK");
-
-			Sent sent = ReceiveCommand(peer, CommandCode.eCardUpgradeSend);
-			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
-		}
-	}
-
-	[Fact]
 	public void Job42_AGemOverAnInlaidHoleAsksFirstAndTheAnswerStopsAtItsHiddenCallbackName()
 	{
 		using (Peer peer = EnterScene())
 		{
 			Tables.Card(520, 1, holes: "2:0:0");
-			Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
-			Singleton<TableLoader>.Instance.GetTable<GemData>()[40] = new GemData { Level = 1, Grade = 2 };
-			SendBag(peer, BagItem(4, 520, 1, 0, 40), BagItem(9, 620, 1));   // hole 1 already holds gem 40
+			GemRows();
+			SendBag(peer, BagItem(4, 520, 1, 0, 620), BagItem(9, 620, 1));   // hole 1 already holds gem 620
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab3");
 			UICardInlay inlay = UICardInlay.instance;

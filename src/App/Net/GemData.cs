@@ -27,9 +27,10 @@ namespace App.Net
 			get { return Level; }
 		}
 
+		// 宝石的类型：背包的镶嵌过滤（level）与镶嵌界面（m_gemType）拿同一个孔的类型来比，是同一列
 		public byte m_gemType
 		{
-			get { return Grade; }
+			get { return Level; }
 		}
 	}
 }
