@@ -2,7 +2,8 @@
  * Partner (pet) table row, keyed by species×1000 + stage (Creature.FormId). Besides name, icon,
  * model and skills it holds five stat pairs in the order the talent code uses them (attack,
  * defense, speed, special, special defense): the pair's type byte is the base talent and its
- * value the growth per level. The other columns are not read by TableLoader yet and stay 0.
+ * value the growth per level. loadPetTable reads no column for Talent, BaseHp, BaseMana, BaseSpirit,
+ * anf, ang, anh, reinforced and intensify (it skips columns 18-22, 24 and 25): they stay 0.
  */
 using Game;
 
@@ -39,12 +40,32 @@ namespace App.PetPlacement
 		public uint ang;
 		public uint anh;
 
-		// 升阶时显示的属性变化
-		public int strength;
-		public int physical;
-		public int wisdom;
-		public int spirit;
-		public int agility;
+		// 升阶时显示的属性变化：五项是本阶与下一阶行里的基础天资（RoleData 的 alloc_strength…alloc_agility 即这五项天资）
+		public int strength
+		{
+			get { return Stat1Type; }
+		}
+
+		public int physical
+		{
+			get { return Stat2Type; }
+		}
+
+		public int wisdom
+		{
+			get { return Stat3Type; }
+		}
+
+		public int spirit
+		{
+			get { return Stat4Type; }
+		}
+
+		public int agility
+		{
+			get { return Stat5Type; }
+		}
+
 		public int reinforced;
 		public int intensify;
 
