@@ -1,13 +1,3 @@
-/*
- * Item synthesis recipe row: the material items (id and count) that make the item.
- */
-using System.Collections.Generic;
-using App.Net;
-
-namespace Game
-{
-	public class ItemComposition
-	{
-		public List<ItemGroupData.ItemGroupEntry> Materials = new List<ItemGroupData.ItemGroupEntry>();
-	}
-}
+// BagManager.GetComposedCount 按收集任务（MissionConfig）的物品组号取 ItemComposition：它就是物品组表的行（loadItemGroupTable
+// 读入的 ItemGroupData），Materials 是其中的 Entries（物品、数量、任务、权重）
+global using ItemComposition = App.Net.ItemGroupData;

@@ -23,5 +23,11 @@ namespace App.Net
 		public ItemGroupKind Kind;
 		public ushort DropCount;
 		public List<ItemGroupEntry> Entries = new List<ItemGroupEntry>();
+
+		// BagManager.GetComposedCount 数一个物品组里各物品在背包中的数量
+		public List<ItemGroupEntry> Materials
+		{
+			get { return Entries; }
+		}
 	}
 }

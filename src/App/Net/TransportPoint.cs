@@ -11,6 +11,12 @@ namespace App.Net
 		public Vector3 Position;
 		public string Name;
 
+		// 寻路按传送目标的场景继续找（Player.scenePathFind）
+		public ushort target_id
+		{
+			get { return SceneId; }
+		}
+
 		// 传送菜单上显示的文字
 		public string GetLabel()
 		{
