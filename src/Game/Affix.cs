@@ -1,5 +1,5 @@
 /*
- * One affix on an item instance: the affix row (ItemEffect) id and its level.
+ * One affix on an item instance: the affix row (ItemEffect, the affix table's AffixConfig) id and its level.
  */
 namespace Game
 {

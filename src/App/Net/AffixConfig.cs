@@ -3,6 +3,7 @@
  * attribute.
  */
 using System;
+using System.Collections.Generic;
 using App.PetPlacement;
 using Game;
 
@@ -28,6 +29,28 @@ namespace App.Net
 		public void Entry(Weight grade, Func<ItemEffectEntry.EffectKind> kind)
 		{
 			Kinds[(int)grade] = kind();
+		}
+
+		// 物品上的词缀（ItemInstance.Affixes 的 Id 即本表的行）：按物品的星级取一档属性，数值是词缀 1 级的量，按词缀等级放大
+		private Dictionary<ItemEffectEntry, uint> m_baseAmounts = new Dictionary<ItemEffectEntry, uint>();
+
+		public AttributeParser GetAttributes(byte star)
+		{
+			return Entry((Weight)star);
+		}
+
+		public void SetLevel(byte star, uint level)
+		{
+			foreach (ItemEffectEntry entry in GetAttributes(star).ActiveBuffs)
+			{
+				uint baseAmount;
+				if (!m_baseAmounts.TryGetValue(entry, out baseAmount))
+				{
+					baseAmount = entry.Amount;
+					m_baseAmounts.Add(entry, baseAmount);
+				}
+				entry.Amount = baseAmount * level;
+			}
 		}
 	}
 }
