@@ -27,7 +27,6 @@ namespace App.Net
 
 		public uint EndTime;
 		public Game.Group Badge;
-		public Game.Group Highlight;
 		// 服务器刷新（RefsShp）的剩余可售数量；服务器没有列出的商品不限量
 		public ushort c = ushort.MaxValue;
 
@@ -124,6 +123,13 @@ namespace App.Net
 		public bool aqb
 		{
 			get { return IsStackable; }
+		}
+
+		// 表的第 12 列（读入的字段按表列的次序与类型排列：…、Icon 为第 10 列、IsHidden 与 IsStackable 为第 11、12 列的开关、Rank 为第 13 列）
+		public Game.Group Highlight
+		{
+			get { return IsStackable ? (Game.Group)1 : (Game.Group)0; }
+			set { IsStackable = value != 0; }
 		}
 	}
 }
