@@ -41,13 +41,16 @@ public class CardTests
 		return peer;
 	}
 
-	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count, durability,
-	/// expiry, count, forge level, three inlaid gem ids.</summary>
-	static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0)
+	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count and pairs (affix
+	/// level, affix id), durability, expiry, count, forge level, three inlaid gem ids.</summary>
+	static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0, byte affixLevel = 0, ushort affixId = 0)
 	{
 		var s = new MemoryStream();
 		var w = new BinaryWriter(s);
-		w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
+		w.Write(slot); w.Write(itemId); w.Write((byte)0);
+		if (affixId == 0) w.Write((byte)0);
+		else { w.Write((byte)1); w.Write(affixLevel); w.Write(affixId); }
+		w.Write((ushort)0); w.Write(0u);
 		w.Write(count); w.Write(forgeLevel); w.Write(gem1); w.Write((ushort)0); w.Write((ushort)0);
 		return s.ToArray();
 	}
@@ -320,6 +323,25 @@ public class CardTests
 			Assert.Null(upgrade.m_stuffSlot[2].item);
 			Assert.Equal(10, upgrade.m_stuffSlot[3].item.Grade);
 			Assert.Equal(11, upgrade.m_stuffSlot[4].item.Grade);
+		}
+	}
+
+	[Fact]
+	public void Rule_ACardsAffixFromItsBagPacketAddsTheAffixRowsAttributeForTheCardsStarTimesTheAffixLevel()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// The affix table's row 7: one attribute set per star (columns 3-12), +10 MaxHp at star 1, +1 at the others.
+			string one = (ushort)Frame.MaxHp + ":0:1:0";
+			Tables.Load<AffixConfig>("loadPrefixTable", "7,affix,0," + (ushort)Frame.MaxHp + ":0:10:0," + string.Join(",", new[] { one, one, one, one, one, one, one, one, one }));
+			Tables.Load<ItemTemplate>("loadCardTable", "550,card550,550,1,0,0,0,1,0,1,0,0,0,,,0,1,");   // a star-1 card
+			SendBag(peer, BagItem(3, 550, 1, affixLevel: 2, affixId: 7));   // the card carries affix row 7 at level 2
+
+			int total, percent;
+			Singleton<BagManager>.Instance.SumStats(new[] { Singleton<BagManager>.Instance.GetSlot(3) }, Frame.MaxHp, out total, out percent);
+			Assert.Equal(20, total);
+			Singleton<BagManager>.Instance.SumStats(new[] { Singleton<BagManager>.Instance.GetSlot(3) }, Frame.MaxHp, out total, out percent);
+			Assert.Equal(20, total);   // the level scales the row's level-1 amount, not the last result
 		}
 	}
 
