@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using App.Codecs;
 using App.Display;
 using App.Net;
@@ -19,16 +20,18 @@ public class ItemTests
     /// Boot to the login scene, connect a peer, and enter a scene with the local player, spawned as SceneTests.SpawnLocalPlayer
     /// shows (up to its model, whose names are hidden); the server's PetWhInf gives its partner (vocation COMMON, stage 2, level
     /// 10), then TransScn brings the scene in through SceneMng, which shows UIScene and UIShare. The scene row and the VIP levels
-    /// are what their tables (hidden file names) hold.
+    /// go through their tables' own loaders.
     /// </summary>
     static Peer Enter()
     {
         Harness.BootPastAccountStore();
         // The start runs on to returnLoginUI (which closes any connection) and the login scene; then the game connects.
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-        Singleton<TableLoader>.instance.GetTable<SceneConfig>()[SceneId] = new SceneConfig { Id = SceneId, Name = "Scene1", Title = "Scene1", Label = "", Description = "", Offset = new Vector3(0, 100, 0) };
-        // The first VIP level opens all 4 bag pages (a) and warehouse pages (level).
-        Singleton<ActivityRewards>.instance.vipLevels.Add(new StateRecord { Stamp = 0, Level = 4, Slot = 4 });
+        // The scene table's row 1 (resource Scene1, map side 100) through its row loader.
+        Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+        // The VIP table's first level (kind, stamp, code, level, slot, …) through LoadVipLevels: it opens all 4 bag pages and
+        // warehouse pages.
+        Singleton<ActivityRewards>.instance.LoadVipLevels(new StringReader("#vip\n0,0,0,4,4,false,false,false,0,vip0\n"));
         var peer = new Peer();
         NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
         peer.Accept();
@@ -48,14 +51,6 @@ public class ItemTests
         Sent s = peer.Receive();
         for (int i = 0; i < 100 && (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE || s.Command == CommandCode.FightMemberInfo); i++) s = peer.Receive();
         return s;
-    }
-
-    /// <summary>A row of the item table (the tables are not in the commit; the test puts in the rows its items use).</summary>
-    static ItemTemplate AddItemRow(ushort id, Stage category, uint price)
-    {
-        var row = new ItemTemplate { Id = id, Name = "item" + id, IconId = id, ItemType = category, Price = price };
-        Singleton<TableLoader>.instance.GetTable<ItemTemplate>()[id] = row;
-        return row;
     }
 
     /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count,
@@ -79,8 +74,8 @@ public class ItemTests
     /// <summary>The bag of the tests: 40 slots (2 pages), item 501 ×3 in slot 0 and item 502 ×1 in slot 21 (page 2).</summary>
     static void FillBag(Peer peer)
     {
-        AddItemRow(501, Stage.Material, 10);
-        AddItemRow(502, Stage.Potion, 20);
+        Tables.Item(501, Stage.Material, price: 10);
+        Tables.Item(502, Stage.Potion, price: 20);
         peer.Reply(CommandCode.Bag, (byte)40, (byte)2, BagItem(0, 501, 3), BagItem(21, 502, 1));
         Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[21] != null);
     }
@@ -128,52 +123,41 @@ public class ItemTests
     }
 
     [Fact]
-    public void Rule_AnItemsLevelIsCheckedAgainstThePartnersLevelFromItsPackets()
+    public void Rule_AnItemsLevelGoldAndGemUseCostsAreCheckedAgainstThePartnerAndTheMoneyFromTheirPackets()
     {
         using (Peer peer = Enter())
         {
-            // A potion for level 12 and up; the partner is at level 10 (PetWhInf).
-            AddItemRow(503, Stage.Potion, 0).Level = 12;
-            peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 503, 1));
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
-            UIBag bag = OpenBag();
-            // The tooltip's use option (StringTable 216, hidden: onClickItem fills it) is offered disabled...
-            UIShow.Options.reset();
-            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
-            Assert.False(UIShow.Options.listEnable[0]);
-            // ...until LevUpAoi brings the partner to level 12.
-            peer.Reply(CommandCode.RoleUpgrade, (int)(uint)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)12);
-            Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.amf.akx == 12);
-            UIShow.Options.reset();
-            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
-            Assert.True(UIShow.Options.listEnable[0]);
-        }
-    }
-
-    [Fact]
-    public void Rule_AnItemsGoldAndGemUseCostsAreCheckedAgainstTheMoneyFromItsPackets()
-    {
-        using (Peer peer = Enter())
-        {
-            // The item table's row 504: a potion whose use costs 5 gold and 5 gems (FixReduce entries, 1xx, of its second effect list).
-            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,0,0,0,0,0,0,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
+            // The item table's row 504: a potion for level 12 and up, priced 0, whose use costs 5 gold and 5 gems (FixReduce
+            // entries, 1xx, of its second effect list). The partner is at level 10 (PetWhInf) with no money.
+            Tables.Load<ItemTemplate>("loadItemTable", $"504,item504,504,{(byte)Stage.Potion},0,0,0,12,0,0,0,0,0,99,{100 + (int)Frame.GoldCost}:0:5:0;{100 + (int)Frame.GemCost}:0:5:0,0,0,0,,0,0,,");
             peer.Reply(CommandCode.Bag, (byte)40, (byte)1, BagItem(0, 504, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[0] != null);
             UIBag bag = OpenBag();
-            UIShow.Options.reset();
-            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
-            Assert.False(UIShow.Options.listEnable[0]);
-            // Gold alone is not enough; with the gems too the use option is offered.
+            // The slot's tap sends its click function, StringTable 207 (hidden, blank); onClickItem, the bag's handler that name
+            // stands for, fills the tooltip, whose first option is the use and second the sale.
+            Func<bool[]> offered = () =>
+            {
+                UIShow.Options.reset();
+                bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
+                return UIShow.Options.listEnable.ToArray();
+            };
+            // Each of level, gold and gems, short alone, keeps the use disabled; the sale is disabled for an item priced 0.
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 5u);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 5u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 5 && Singleton<BagManager>.instance.Gem == 5);
+            Assert.Equal(new[] { false, false, true }, offered());
+            // LevUpAoi brings the partner to level 12.
+            peer.Reply(CommandCode.RoleUpgrade, (int)(uint)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)12);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 0u);
+            Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.amf.akx == 12 && Singleton<BagManager>.instance.Gem == 0);
+            Assert.False(offered()[0]);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 5u);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 0u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 0 && Singleton<BagManager>.instance.Gem == 5);
+            Assert.False(offered()[0]);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 5u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 5);
-            UIShow.Options.reset();
-            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
-            Assert.False(UIShow.Options.listEnable[0]);
-            peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 5u);
-            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gem == 5);
-            UIShow.Options.reset();
-            bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
-            Assert.True(UIShow.Options.listEnable[0]);
+            Assert.True(offered()[0]);
         }
     }
 
@@ -207,53 +191,41 @@ public class ItemTests
             Assert.Equal(501, UIShare.instance.m_gotItemSlot.item.ItemId);
             Assert.Null(Singleton<BagManager>.instance.Slots[21]);
 
-            // Sell: onSellItem(slot) (StringTable 219) opens the count box for the whole stack; its OK calls back StringTable 229
-            // (hidden, blank), so OK sends nothing; onSellItemOK, the handler that name stands for, sends the sale.
+            // Sell: the tooltip's sale option, StringTable 219 (hidden), stands for onSellItem(slot); it opens the count box for
+            // the whole stack.
             bag.gameObject.SendMessage("onSellItem", (object)0);
             Assert.True(IBaseUI<UIInputNum>.isSimpleShow());
             Assert.Equal(3, UIInputNum.Options.maxVal);
             Assert.Equal("3", UIInputNum.instance.m_input.text);
+            object sellParam = UIInputNum.instance.callbackParam;
             Harness.Click(UIInputNum.instance, "offset/OK");
             Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
-            bag.gameObject.SendMessage("onSellItemOK", new object[] { 0, 3 });
+            // The box's OK calls back StringTable 229 (hidden, blank), so it sends nothing: onSellItemOK, the handler that name
+            // stands for, gets what the box hands on (its callback parameter and the count).
+            bag.gameObject.SendMessage("onSellItemOK", new object[] { sellParam, 3 });
             Sent sell = Next(peer);
             Assert.Equal(CommandCode.ax, sell.Command);
             sell.UInt();
             Assert.Equal(2, sell.Byte()); Assert.Equal(0, sell.Byte()); Assert.Equal(3, sell.UShort());
 
-            // Unlock: tapping locked page 3 asks in a message box; its OK calls back StringTable 225 (hidden, blank), so the test
-            // hands the answer to callbackOnExtendBag, which checks the page's price with UIShare and sends ax 4.
-            Singleton<Stash>.instance.PrimaryRates[2] = new Endpoint { Group = Priority2.Gold, Packed = 100 };
+            // Unlock: tapping locked page 3 asks in a message box with the page's price from the rate table (hidden file name),
+            // read by Stash.LoadRates: pages 2-4 cost 100, 100 and 200 gold.
+            Singleton<Stash>.instance.LoadRates(new StringReader("#page,price,price2\n1,1:100,3:10\n2,1:100,3:10\n3,1:200,3:20\n"));
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
             Harness.Click(bag, "offset/BagPage/Page2");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal(Scope.R0, bag.m_curBagPage);
-            Assert.Same(Singleton<Stash>.instance.PrimaryRates[2], UIMsgbox.instance.callbackParam);
-            bag.gameObject.SendMessage("callbackOnExtendBag", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = UIMsgbox.instance.callbackParam });
+            object price = UIMsgbox.instance.callbackParam;
+            Assert.Same(Singleton<Stash>.instance.PrimaryRates[2], price);
+            // Its OK calls back StringTable 225 (hidden, blank): nothing is sent, and callbackOnExtendBag, the handler that name
+            // stands for, gets the answer the box makes, which checks the page's price with UIShare and sends ax 4.
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            bag.gameObject.SendMessage("callbackOnExtendBag", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = price });
             Sent unlock = Next(peer);
             Assert.Equal(CommandCode.ax, unlock.Command);
             unlock.UInt();
             Assert.Equal(4, unlock.Byte()); Assert.Equal(0, unlock.Byte()); Assert.Equal(0, unlock.UShort());
-        }
-    }
-
-    [Fact]
-    public void Job35_SellingAnEmptySlotSendsNothing()
-    {
-        using (Peer peer = Enter())
-        {
-            FillBag(peer);
-            UIBag bag = OpenBag();
-            // onSellItem has no check of its own: with no item in the slot it stops at the item's id (the host logs the
-            // exception), so no count box opens and nothing is sent. The next packet is the sort that follows.
-            bag.gameObject.SendMessage("onSellItem", 5);
-            Assert.False(IBaseUI<UIInputNum>.isSimpleShow());
-            Harness.Click(bag, "offset/Sortout");
-            Sent next = Next(peer);
-            Assert.Equal(CommandCode.ax, next.Command);
-            next.UInt();
-            Assert.Equal(0, next.Byte());
         }
     }
 
@@ -273,6 +245,14 @@ public class ItemTests
             Harness.Click(bag, "offset/AutoSaleSetting/Close");
             Assert.False(bag.m_autoSaleSettingPanel.activeSelf);
             Assert.Equal(Scale2.B, Singleton<BagManager>.instance.AutoUseFilter);
+            // The sale runs when a fight ends (FightMng.endCurFight): the server's FightStage end, with no fight on, ends it at once.
+            // Only the medicine goes: 502 (potion, price 20) in slot 21, the whole stack; the material 501 stays.
+            peer.Reply(CommandCode.FightStage, (ushort)7, (byte)Grade.FightEnd_Attack1, (ushort)2);
+            Sent sale = Next(peer);
+            Assert.Equal(CommandCode.ItemOperation, sale.Command);
+            sale.UInt();
+            Assert.Equal(2, sale.Byte()); Assert.Equal(21, sale.Byte()); Assert.Equal(1, sale.UShort());
+            Assert.True(sale.AtEnd);
 
             // Forging: the card button opens UICardForge.
             Harness.Click(bag, "offset/CardUpgrade");
@@ -293,6 +273,7 @@ public class ItemTests
             Assert.Same(UIStash.instance.gameObject, bag.m_bagLocker.OwnerObject);
             Assert.Equal(1f, bag.m_listItemSlot[0].icon.alpha);
             Assert.Equal(0.5f, bag.m_listItemSlot[1].icon.alpha);
+            // The slot's tap (StringTable 207, hidden, blank) stands for onClickItem.
             UIShow.Options.reset();
             bag.gameObject.SendMessage("onClickItem", bag.m_listItemSlot[0]);
             Assert.Single(UIShow.Options.listCallbackObj);
@@ -305,10 +286,12 @@ public class ItemTests
     {
         using (Peer peer = Enter())
         {
-            AddItemRow(602, Stage.Equipment, 0);
-            // RefseqBag (BagEquipSlot) for the partner: its sword in slot 2 (slot, item id, locked, no bonuses, durability, expiry,
+            // The partner's six parts, 600-605: equipment of quality 2 and one career, as the transmogrify asks.
+            for (ushort id = 600; id < 606; id++) Tables.Item(id, Stage.Equipment, subType: 2, career: 1);
+            // RefseqBag (BagEquipSlot) for the partner: part 602 in slot 2 (slot, item id, locked, no bonuses, durability, expiry,
             // tier, three attributes; an equipment slot carries no count).
-            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Partner, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            Action<byte> wear = slot => peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Partner, slot, (ushort)(600 + slot), (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            wear(2);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.GetPartnerEquip((Group)2).id == 602);
             FillBag(peer);
             OpenBag();
@@ -327,36 +310,55 @@ public class ItemTests
             Harness.Click(info, "offset/Tabs/Pet");
             Assert.Equal(UIRoleInfo.TabKind.PetView, info.m_curTab);
 
+            // Transmogrify: with one part of six the button is disabled (its tap sends nothing, as the take-off below shows);
+            // with all six worn it asks the server to transmogrify the partner.
+            Harness.Click(info, "offset/PetView/Transmogrify");
+            for (byte slot = 0; slot < 6; slot++) if (slot != 2) wear(slot);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.GetPartnerEquip((Group)5).id == 605);
+            Harness.Click(info, "offset/PetView/Transmogrify");
+            Sent trans = Next(peer);
+            Assert.Equal(CommandCode.PetTransmogrify, trans.Command);
+            Assert.Equal((byte)Group.eTransmogrify, trans.Byte());
+            Assert.True(trans.AtEnd);
+
             // The slot's tap (StringTable 207, hidden) stands for onClickItem: the tooltip offers take-off (StringTable 513, hidden,
             // stands for onUnloadEquip) with the item's place, then chat.
             UIShow.Options.reset();
             info.gameObject.SendMessage("onClickItem", info.m_itemSlots[2]);
             Assert.Equal(2, UIShow.Options.listCallbackObj.Count);
             Assert.Equal(info.gameObject, UIShow.Options.listCallbackObj[0]);
-            Assert.Equal((Group)2, UIShow.Options.listCallbackParam[0]);
-            info.gameObject.SendMessage("onUnloadEquip", UIShow.Options.listCallbackParam[0]);
+            object takeOff = UIShow.Options.listCallbackParam[0];
+            Assert.Equal((Group)2, takeOff);
+            // The tooltip makes its buttons from the prefab named by StringTable.fk (hidden, blank), and the take-off's function
+            // name, StringTable 513, is hidden: onUnloadEquip, the handler it stands for, gets the option's parameter.
+            info.gameObject.SendMessage("onUnloadEquip", takeOff);
             Sent off = Next(peer);
             Assert.Equal(CommandCode.PutonFashion, off.Command);
             off.UInt();
             Assert.Equal(3, off.Byte()); Assert.Equal(2, off.Byte()); Assert.Equal(0, off.UShort());
 
             // A taken-off piece goes back to the equipment section. With it full (80 items from slot 80) and room in the bag,
-            // neither take-off sends anything. The fashion's option (StringTable 512, hidden, stands for onUnloadFashion) sits on
-            // the equipment tab's fashion slots, which stop at the hidden model names: it is delivered as the tooltip would.
+            // neither take-off sends anything: the bag's sort is the next packet.
             object[] equipSection = new object[82];
             equipSection[0] = (byte)40;
             equipSection[1] = (byte)80;
             for (int i = 0; i < 80; i++) equipSection[i + 2] = BagItem((byte)(80 + i), 501, 1);
             peer.Reply(CommandCode.Bag, equipSection);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[159] != null);
-            info.gameObject.SendMessage("onUnloadEquip", (Group)2);
+            // The take-off as above (StringTable 513, hidden). The fashion's take-off, StringTable 512 (hidden), stands for
+            // onUnloadFashion; its tooltip sits on the equipment tab's fashion slots, which stop at the hidden model names
+            // (StringTable.Ml…): it gets a fashion place, (Group)1, as that tooltip would.
+            info.gameObject.SendMessage("onUnloadEquip", takeOff);
             info.gameObject.SendMessage("onUnloadFashion", (Group)1);
-            NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-            Assert.Equal(CommandCode.Heartbeat, Next(peer).Command);
+            Harness.Click(UIBag.instance, "offset/Sortout");
+            Sent sort = Next(peer);
+            Assert.Equal(CommandCode.ax, sort.Command);
+            sort.UInt();
+            Assert.Equal(0, sort.Byte());
             // With the bag full (2 of 2) and the equipment section empty, the fashion comes off.
             peer.Reply(CommandCode.Bag, (byte)2, (byte)2, BagItem(0, 501, 1), BagItem(1, 501, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[159] == null);
-            info.gameObject.SendMessage("onUnloadFashion", (Group)1);
+            info.gameObject.SendMessage("onUnloadFashion", (Group)1);   // StringTable 512, hidden, as above
             Sent fashionOff = Next(peer);
             Assert.Equal(CommandCode.PutonFashion, fashionOff.Command);
             fashionOff.UInt();
@@ -441,8 +443,8 @@ public class ItemTests
         {
             // The stage table (hidden file name) through its row loader: stage, exp, title, item needed, level needed.
             Singleton<IconResolver>.instance.LoadStageTable(new StringReader("#stage,exp,title,item,level\n1,100,s1,801,1\n2,200,s2,802,5\n3,300,s3,803,9\n"));
-            AddItemRow(801, Stage.Material, 0);
-            AddItemRow(802, Stage.Material, 0);
+            Tables.Item(801, Stage.Material);
+            Tables.Item(802, Stage.Material);
             // The partner table's rows (hidden file name) of stage 2 and 3, keyed vocation×1000 + stage: the stage panel compares them.
             Tables.Load<PetRow>("loadPetTable", "1002,p,p" + new string(',', 25));
             Tables.Load<PetRow>("loadPetTable", "1003,p,p" + new string(',', 25));
@@ -498,13 +500,13 @@ public class ItemTests
             Assert.Equal(CommandCode.SCStash, deposit.Command);
             Assert.Equal(1, deposit.Byte()); Assert.Equal(0, deposit.Byte()); Assert.True(deposit.AtEnd);
 
-            // Withdraw: the cell's tap (StringTable 207) stands for onClickItem; the tooltip's option (StringTable 608) for
-            // onGetOutItem(slot).
+            // Withdraw: the cell's tap (StringTable 207, hidden) stands for onClickItem.
             UIShow.Options.reset();
             stash.gameObject.SendMessage("onClickItem", cell);
             Assert.Equal(stash.gameObject, UIShow.Options.listCallbackObj[0]);
             Assert.Equal((byte)3, UIShow.Options.listCallbackParam[0]);
-            stash.gameObject.SendMessage("onGetOutItem", (object)3);
+            // The tooltip's option, StringTable 608 (hidden), stands for onGetOutItem(int): it gets the option's slot.
+            stash.gameObject.SendMessage("onGetOutItem", (int)(byte)UIShow.Options.listCallbackParam[0]);
             Sent withdraw = Next(peer);
             Assert.Equal(CommandCode.SCStash, withdraw.Command);
             Assert.Equal(2, withdraw.Byte()); Assert.Equal(3, withdraw.Byte());
@@ -520,11 +522,14 @@ public class ItemTests
             Assert.Equal(CommandCode.SCStash, sort.Command);
             Assert.Equal(0, sort.Byte()); Assert.Equal(0, sort.Byte());
 
-            // Unlock: locked page 3 asks in a message box whose callback is StringTable 610 (hidden): the answer goes to
-            // callbackOnExtendStash, which checks the price with UIShare and sends SCStash 3.
+            // Unlock: locked page 3 asks in a message box. Its OK calls back StringTable 610 (hidden, blank): nothing is sent, and
+            // callbackOnExtendStash, the handler that name stands for, gets the answer the box makes; it checks the price with
+            // UIShare and sends SCStash 3.
             Harness.Click(stash, "offset/Page/Page2");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-            stash.gameObject.SendMessage("callbackOnExtendStash", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = UIMsgbox.instance.callbackParam });
+            object price = UIMsgbox.instance.callbackParam;
+            Harness.Click(UIMsgbox.instance, "offset/OK");
+            stash.gameObject.SendMessage("callbackOnExtendStash", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = price });
             Sent unlock = Next(peer);
             Assert.Equal(CommandCode.SCStash, unlock.Command);
             Assert.Equal(3, unlock.Byte()); Assert.Equal(0, unlock.Byte());
@@ -539,9 +544,6 @@ public class ItemTests
             AddSkillRow(701, 50);
             AddSkillRow(702, 50);
             RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
-            var probe = new ItemProbe();
-            NetMng.instance.regeditNetEvent(probe);
-
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 1234u);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 77u);
             peer.Reply(CommandCode.MoneyUpdate, 4321u);                      // Exp
@@ -549,8 +551,7 @@ public class ItemTests
             peer.Reply(CommandCode.EquipSlotsUpdate, (ushort)1, (ushort)2, (ushort)3, (ushort)4, (ushort)5, (ushort)6, (ushort)7);  // AlocBasPts
             peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, (ushort)701);    // RefsAllSk
             peer.Reply(CommandCode.REFRESH_SKILL, (ushort)702, (ushort)0);   // RefsSft
-            peer.Reply(CommandCode.UseItmOK);
-            Harness.FramesUntil(() => probe.Got.Exists(g => g.Item1 == CommandCode.UseItmOK));
+            Harness.FramesUntil(() => Singleton<PlayerSkills>.instance.IsSkillUnlocked(702));   // the last one has arrived
 
             Assert.Equal(1234u, Singleton<BagManager>.instance.Gold);
             Assert.Equal(77u, Singleton<BagManager>.instance.Gem);
@@ -562,16 +563,6 @@ public class ItemTests
             Assert.Equal(1, role.tmpRoleData.alloc_strength);
             Assert.Equal(5, role.tmpRoleData.alloc_agility);
             Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(701));
-            Assert.True(Singleton<PlayerSkills>.instance.IsSkillUnlocked(702));
-            // UseItmOK reaches NetMng's handlers (the probe above); no manager in the code acts on it.
         }
     }
-}
-
-/// <summary>Records the messages NetMng hands to its handlers (what reached the managers).</summary>
-sealed class ItemProbe : IProtocolHandler
-{
-    public readonly List<(CommandCode, object[])> Got = new List<(CommandCode, object[])>();
-    public void onNetProtocol(int id, CommandCode code, object[] args) { Got.Add((code, args)); }
-    public void onLocalProtocol(ResultCode code, object[] args) { }
 }

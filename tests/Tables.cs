@@ -17,10 +17,10 @@ public static class Tables
         return tables.GetRow<T>(id);
     }
 
-    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part and effects ("code:flags:amount:extra;...").</summary>
-    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked)
+    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part, effects ("code:flags:amount:extra;...") and price.</summary>
+    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked, uint price = 0)
     {
-        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,0,99,,0,0,{part},{effects},0,0,,");
+        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,0,99,,{price},0,{part},{effects},0,0,,");
     }
 
     /// <summary>A card table row: part, quality (Width), stage (Weight) and the inlay holes' gem types ("2:0:0").</summary>
