@@ -17,11 +17,11 @@ public static class Tables
         return tables.GetRow<T>(id);
     }
 
-    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part, effects ("code:flags:amount:extra;...")
-    /// and usage (1 out of battle, 2 in battle, 3 both).</summary>
-    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked, byte usage = 1)
+    /// <summary>An item table row: type, quality (Width), career (Flags), use state (Layer), part, effects ("code:flags:amount:extra;..."),
+    /// usage (1 out of battle, 2 in battle, 3 both) and price.</summary>
+    public static ItemTemplate Item(ushort id, Stage type, string effects = "", byte part = 0, byte subType = 0, byte career = 0, Layer layer = Layer.Locked, byte usage = 1, uint price = 0)
     {
-        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,{usage},99,,0,0,{part},{effects},0,0,,");
+        return Load<ItemTemplate>("loadItemTable", $"{id},item{id},{id},{(byte)type},{subType},{(byte)layer},{career},0,0,0,0,0,{usage},99,,{price},0,{part},{effects},0,0,,");
     }
 
     /// <summary>A skill table row: level, series (column 20), cast type (Hatch), target side (Sort), area (Band), targets,
