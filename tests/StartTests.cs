@@ -86,4 +86,31 @@ public class StartTests
             Assert.False(PlayerLoop.QuitRequested);
         }
     }
+
+    [Fact]
+    public void Job2_StoryPagesTurnOnTapsAndTheLastEntersTheResourceLoad()
+    {
+        Harness.BootPastAccountStore();
+        // The atlas bundle's file name (StringTable.GetString603) is hidden: put in the texture its load would have set.
+        UIManager.instance.m_uiAtlas.spriteMaterial.mainTexture = new Texture();
+        Harness.Frames(1);
+        UIStartUp story = UIStartUp.instance;
+        Assert.True(story.m_page_1.gameObject.activeSelf);
+        Assert.True(story.m_labelTipSkip.gameObject.activeSelf);
+        Assert.False(story.m_imgLoadTip.gameObject.activeSelf);
+        Transform[] pages = { story.m_page_2, story.m_page_3, story.m_page_4 };
+        for (int i = 0; i < pages.Length; i++)
+        {
+            Harness.Input("touch");
+            Harness.Frames(1);
+            Assert.True(pages[i].gameObject.activeSelf, "page " + (i + 2));
+            Assert.False((i == 0 ? story.m_page_1 : pages[i - 1]).gameObject.activeSelf);
+        }
+        Assert.Equal("", WWWResourceMng.instance.m_dataRootFolder);
+        Harness.Input("touch");
+        Harness.Frames(1);
+        // After the last page UIStartUp hides and calls Main.enter, which starts the resource load.
+        Assert.False(IBaseUI<UIStartUp>.isSimpleShow());
+        Assert.Equal("2", WWWResourceMng.instance.m_dataRootFolder);
+    }
 }
