@@ -98,6 +98,9 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
 
         if (sceneID != 0 && sceneID != m_curSceneID)
         {
+            // 换场景：释放登记的场景界面（UIScene 等在新场景重新创建，Awake 读新场景的名字和小地图），等一帧销毁生效
+            MonoSingleton<UIManager>.Instance.releaseRegeditedGameUI();
+            yield return null;
             if (m_sceneView != null)
             {
                 Object.Destroy(m_sceneView);

@@ -474,4 +474,22 @@ public class SceneTests
 			Assert.True(replay.AtEnd);
 		}
 	}
+
+	[Fact]
+	public void Job24_ASecondTransScnShowsTheNewScenesNameAndMinimap()
+	{
+		using (Peer peer = EnterScene())
+		{
+			Assert.Equal("Scene1", UIScene.instance.m_sceneNameLabel.text);
+			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,scene2,,0,100,0,,map2,,,,0,,0,0,0,0,,,,,,,,0");
+			peer.Reply(CommandCode.TransScn, (byte)2, (short)30, (short)0, (short)40);
+			// The scene change releases the scene's screens; UIScene is made again and reads the new scene.
+			Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == 2 && IBaseUI<UIScene>.isSimpleShow());
+			Assert.Equal("Scene2", UIScene.instance.m_sceneNameLabel.text);
+			Assert.Equal("map2", UIScene.instance.m_smallMap.spriteName);
+			Assert.True(IBaseUI<UIShare>.isSimpleShow());
+			Assert.Equal(new Vector3(30, 0, 40), SceneMng.instance.m_localPlayer.m_cachedTransform.position);
+		}
+	}
 }
+
