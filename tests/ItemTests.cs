@@ -566,6 +566,30 @@ public class ItemTests
             // UseItmOK reaches NetMng's handlers (the probe above); no manager in the code acts on it.
         }
     }
+
+    [Fact]
+    public void Job38_AttributePageRedrawsWhenAWornItemChanges()
+    {
+        using (Peer peer = Enter())
+        {
+            AddSkillRow(701, 50);
+            OpenBag();
+            Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
+            UIAttribute attr = UIAttribute.instance;
+            Harness.Click(attr, "offset/Tabs/Skill");
+            Assert.Equal(0.5f, attr.m_skillItems[0].icon.alpha);
+            // RefsAllSk (GET_SKILL_LIST) learns 701; PlayerSkills announces REFRESH_SKILL_ALL, which this page does not hear.
+            peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, (ushort)701);
+            Harness.FramesUntil(() => Singleton<PlayerSkills>.instance.GetVocationSkills(Flags.COMMON, Glow.Active)[0].bLearned);
+            Assert.Equal(0.5f, attr.m_skillItems[0].icon.alpha);
+            // RefseqBag for a partner's slot (a forge's result): BagManager's PartnerEquipRefresh is the eStrengthenResponse the page
+            // redraws on.
+            peer.Reply(CommandCode.BagEquipSlot, (byte)Rank.Partner, (byte)2, (ushort)602, (byte)0, (byte)0, (ushort)0, 0u, (byte)0, (ushort)0, (ushort)0, (ushort)0);
+            Harness.FramesUntil(() => attr.m_skillItems[0].icon.alpha == 1f);
+            // The role's slot (wearing) sends EquipRefresh, the page's eWearStateResponse; the local Player hears it first (as
+            // PLAYER_EQUIP_CHANGE) and rebuilds its model, which stops at the hidden model name (StringTable.Ml) before the page hears it.
+        }
+    }
 }
 
 /// <summary>Records the messages NetMng hands to its handlers (what reached the managers).</summary>

@@ -491,5 +491,22 @@ public class SceneTests
 			Assert.Equal(new Vector3(30, 0, 40), SceneMng.instance.m_localPlayer.m_cachedTransform.position);
 		}
 	}
+
+	[Fact]
+	public void Job16_TheWelfareBadgeCountsTheBlessingAndUpgradeRewardsTheServerAnnounces()
+	{
+		using (Peer peer = EnterScene())
+		{
+			UIScene scene = UIScene.instance;
+			Assert.False(scene.m_rewardsCount.activeSelf);
+			// NET_E_BLESSING (state, claimed): ActivityRewards sends NormalActivity_Blessing, which UIScene hears as ActivePointAwardState.
+			peer.Reply(CommandCode.NET_E_BLESSING, (byte)2, (byte)0);
+			Harness.FramesUntil(() => scene.m_rewardsCount.activeSelf);
+			Assert.Equal("1", scene.m_rewardsCountLabel.text);
+			// NET_UPGRADE_REWARD (state 1: to claim): NormalActivity_UpgradeReward, heard as SuperGiftItemRefresh.
+			peer.Reply(CommandCode.NET_UPGRADE_REWARD, (byte)1);
+			Harness.FramesUntil(() => scene.m_rewardsCountLabel.text == "2");
+		}
+	}
 }
 
