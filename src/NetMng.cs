@@ -102,7 +102,7 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
             }
             catch (Exception e)
             {
-                Log.LogWarning(Rate.INFO, e);
+                Debug.LogException(e);  // Log.LogWarning 的格式（GetString143）是隐藏字符串，空白，看不到异常
             }
         }
     }
