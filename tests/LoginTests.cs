@@ -64,6 +64,7 @@ public class LoginTests
     {
         Harness.BootPastAccountStore();
         Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+        // No line of the scripts writes the notice (NetMng.m_strServerNotice): the test puts one in.
         NetMng.instance.m_strServerNotice = "maintenance at noon";
         UIMisc ui = Open(UIMisc.PageTab.ServerNotice, null, false);
         Assert.Equal(ui.gameObject, UIManager.CachedUIRoot);
@@ -319,8 +320,9 @@ public class LoginTests
         using (var game = new Peer())
         {
             UIMisc ui = LoginToCreateRole(peer, game);
-            // resetCreateRole stops at RoleEquipTable.CreateModel: the role model bundle (WWWResourceMng.B/b) is never loaded,
-            // because the resource load's file names are hidden strings. No sex is preselected.
+            // resetCreateRole stops in RoleEquipTable.CreateModel: the preview's equipment ids come from the stat table, whose file
+            // name (StringTable.GetString1447) is hidden, so they are 0 and ResolveEquipIds indexes stage 0 - 1; past it, the role
+            // model bundle (WWWResourceMng.B/b, hidden file names) is never loaded. No sex is preselected.
             Harness.Click(ui, "Pages/CreateRole/OK");
             Assert.Equal(UIMisc.PageTab.CreateRole, ui.m_curTab);
 
