@@ -512,4 +512,39 @@ public class SceneTests
 			Assert.True(replay.AtEnd);
 		}
 	}
+
+	[Fact]
+	public void Job24_ASecondTransScnShowsTheNewScenesNameAndMinimap()
+	{
+		using (Peer peer = EnterScene())
+		{
+			Assert.Equal("Scene1", UIScene.instance.m_sceneNameLabel.text);
+			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,scene2,,0,100,0,,map2,,,,0,,0,0,0,0,,,,,,,,0");
+			peer.Reply(CommandCode.TransScn, (byte)2, (short)30, (short)0, (short)40);
+			// The scene change releases the scene's screens; UIScene is made again and reads the new scene.
+			Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == 2 && IBaseUI<UIScene>.isSimpleShow());
+			Assert.Equal("Scene2", UIScene.instance.m_sceneNameLabel.text);
+			Assert.Equal("map2", UIScene.instance.m_smallMap.spriteName);
+			Assert.True(IBaseUI<UIShare>.isSimpleShow());
+			Assert.Equal(new Vector3(30, 0, 40), SceneMng.instance.m_localPlayer.m_cachedTransform.position);
+		}
+	}
+
+	[Fact]
+	public void Job16_TheWelfareBadgeCountsTheBlessingAndUpgradeRewardsTheServerAnnounces()
+	{
+		using (Peer peer = EnterScene())
+		{
+			UIScene scene = UIScene.instance;
+			Assert.False(scene.m_rewardsCount.activeSelf);
+			// NET_E_BLESSING (state, claimed): ActivityRewards sends NormalActivity_Blessing, which UIScene hears as ActivePointAwardState.
+			peer.Reply(CommandCode.NET_E_BLESSING, (byte)2, (byte)0);
+			Harness.FramesUntil(() => scene.m_rewardsCount.activeSelf);
+			Assert.Equal("1", scene.m_rewardsCountLabel.text);
+			// NET_UPGRADE_REWARD (state 1: to claim): NormalActivity_UpgradeReward, heard as SuperGiftItemRefresh.
+			peer.Reply(CommandCode.NET_UPGRADE_REWARD, (byte)1);
+			Harness.FramesUntil(() => scene.m_rewardsCountLabel.text == "2");
+		}
+	}
 }
+
