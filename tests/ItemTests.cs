@@ -266,6 +266,8 @@ public class ItemTests
             Tables.Item(503, Stage.Material);
             peer.Reply(CommandCode.BagSlot, BagItem(1, 503, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
+            // An NPC's openUI command opens the stash (ConditionFactory.openUI calls IBaseUI<UIStash>'s static method named by the
+            // hidden StringTable.GetString96): opened here as that method does.
             IBaseUI<UIStash>.simpleShow();
             Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
             Assert.NotNull(bag.m_bagLocker);
@@ -512,6 +514,8 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             FillBag(peer);
+            // An NPC's openUI command opens the stash (ConditionFactory.openUI calls IBaseUI<UIStash>'s static method named by the
+            // hidden StringTable.GetString96): opened here as that method does.
             IBaseUI<UIStash>.simpleShow();
             UIStash stash = UIStash.instance;
             Assert.True(IBaseUI<UIBag>.isSimpleShow());   // the stash opens the bag beside it, locked to itself

@@ -362,7 +362,6 @@ public class SocialTests
         using (Peer peer = EnterGame())
         {
             SpawnPartner(peer);
-            IBaseUI<UIShare>.simpleShow();  // the HUD, which SceneMng shows on entering a scene
             UIShare hud = UIShare.instance;
             // The server's QryTeamMb (leader first) reaches TeamMng through NetMng, and the HUD shows the count.
             peer.Reply(CommandCode.QryTeamMb, (byte)2, SelfId, (byte)0, PartnerId, (byte)0);
@@ -374,9 +373,9 @@ public class SocialTests
             // hidden string, StringTable 111, so nothing is loaded here).
             Singleton<AccountStore>.instance.leaveAutoDelMember = true;
 
-            // The team button toggles the panel: the members take their places (the partner's latest info is asked for), and the
+            // The HUD's team button toggles the panel: the members take their places (the partner's latest info is asked for), and the
             // option box, reporting its state when it starts, sends SUB_CMD_TEAM_DISBAND(1, 0) for the leader and shows its notice.
-            IBaseUI<UITeam>.simpleToggleShowHide();
+            Harness.Click(UIShare.instance, "Team");   // the HUD's team button (UIShare.onOpenTeam)
             UITeam team = UITeam.instance;
             Assert.Equal(new[] { SelfId, PartnerId, 0, 0, 0 }, TeamPlaces(team));
             AssertRoleInfoRequests(peer, PartnerId);
@@ -430,7 +429,7 @@ public class SocialTests
             peer.Reply(CommandCode.CounterUpdate, 100u, 50u);
             peer.Reply(CommandCode.QryTeamMb, (byte)2, PartnerId, (byte)0, (int)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)0);
             Harness.FramesUntil(() => TeamMng.instance.CurTeamMemberCount == 2);
-            IBaseUI<UITeam>.simpleToggleShowHide();
+            Harness.Click(UIShare.instance, "Team");   // the HUD's team button (UIShare.onOpenTeam)
             UITeam team = UITeam.instance;
             AssertRoleInfoRequests(peer, PartnerId);
 
