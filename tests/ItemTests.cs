@@ -452,16 +452,22 @@ public class ItemTests
         }
     }
 
+    /// <summary>The bag's role page, its Attribute button, then the attribute screen's Skill tab.</summary>
+    static UIAttribute OpenSkillTab()
+    {
+        OpenBag();
+        Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
+        Harness.Click(UIAttribute.instance, "offset/Tabs/Skill");
+        return UIAttribute.instance;
+    }
+
     [Fact]
     public void Job38_ASkillDearerThanTheMoneySendsNothing()
     {
         using (Peer peer = Enter())
         {
             AddSkillRow(701, 50);
-            OpenBag();
-            Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
-            UIAttribute attr = UIAttribute.instance;
-            Harness.Click(attr, "offset/Tabs/Skill");
+            UIAttribute attr = OpenSkillTab();
             // No gold: UIShare's check refuses (a tip), nothing is sent; the sort after it is the next packet.
             Harness.Click(attr, "offset/Skill/Upgrade");
             Harness.Click(UIBag.instance, "offset/Sortout");
@@ -607,10 +613,7 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             AddSkillRow(701, 50);
-            OpenBag();
-            Harness.Click(UIRoleInfo.instance, "offset/PetView/Attribute");
-            UIAttribute attr = UIAttribute.instance;
-            Harness.Click(attr, "offset/Tabs/Skill");
+            UIAttribute attr = OpenSkillTab();
             Assert.Equal(0.5f, attr.m_skillItems[0].icon.alpha);
             // RefsAllSk (GET_SKILL_LIST) learns 701; PlayerSkills announces REFRESH_SKILL_ALL, which this page does not hear.
             peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, (ushort)701);
