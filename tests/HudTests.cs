@@ -208,20 +208,23 @@ public class HudTests
 			Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
 			UIPopMenu menu = UIPopMenu.instance;
 			Assert.Equal("Other", menu.m_titleLabel.text);
-			// Team, whisper, PK, the two social options and view info (trade only when UIManager.m_tradeEnable).
+			// Team, whisper, trade (offered as the first scene's UIManager.m_tradeEnable is on), PK, the two social options and view info.
 			int shown = 0;
 			foreach (Transform option in menu.m_optionRoot) if (option.gameObject.activeSelf) shown++;
-			Assert.Equal(6, shown);
-			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam, Fw: onPrivateChat, Fy:
-			// onPKRequest, fb: onViewRole), all blank: a tap on the first option closes the menu and reaches nothing.
+			Assert.Equal(7, shown);
+			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam, Fw: onPrivateChat, Fx:
+			// onTradeRequest, Fy: onPKRequest, fb: onViewRole), all blank: a tap on the first option closes the menu and reaches nothing.
 			Harness.Click(menu, "offset/Options/Option(Clone)");
 			Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
-			// The options' calls, made as the taps would make them past Fv and Fy (to UIShare, with the role's id): a team request
-			// and, the role being within 10 m, a PK challenge. (The trade option, Fx → TradeRequest, is offered only when
-			// UIManager.m_tradeEnable, a field of the first scene's UIManager that the host leaves off.)
+			// The options' calls, made as the taps would make them past Fv, Fx and Fy (to UIShare, with the role's id): a team
+			// request and, the role being within 10 m, a trade request and a PK challenge.
 			UIShare.instance.gameObject.SendMessage("onRequestTeam", (PackedDbId)OtherId);
 			Sent team = SceneTests.ReceiveCommand(peer, CommandCode.TeamApplyRequest);
 			Assert.Equal(OtherId, team.Int());
+			UIShare.instance.gameObject.SendMessage("onTradeRequest", (PackedDbId)OtherId);
+			Sent trade = SceneTests.ReceiveCommand(peer, CommandCode.TradeRequest);
+			Assert.Equal(0, trade.Byte());
+			Assert.Equal(OtherId, trade.Int());
 			UIShare.instance.gameObject.SendMessage("onPKRequest", (PackedDbId)OtherId);
 			Sent pk = SceneTests.ReceiveCommand(peer, CommandCode.PKRequest);
 			Assert.Equal(0, pk.Byte());

@@ -56,6 +56,7 @@ public static class Program
         manager.m_uiAtlas.transform.parent = ui.transform;
         manager.m_uiFont = new GameObject("Font").AddComponent<UIFont>();
         manager.m_uiFont.transform.parent = ui.transform;
+        manager.m_tradeEnable = true;   // the scene's trade switch: the player menu's trade option and the bag's tradability (jobs 22, 52)
         ui.SetActive(true);
         GameObject mainCamera = new GameObject("Main Camera");  // the world camera: the local player follows it, FightMng takes it over
         mainCamera.tag = "MainCamera";
