@@ -172,11 +172,7 @@ public class LoginTests
 
             Sent req = peer.Receive();
             Assert.Equal(CommandCode.REQ_ACCOUNT_MANAGE, req.Command);
-            Assert.Equal(0, req.Byte());
-            Assert.Equal("new_player", req.String());
-            Assert.Equal("pass123", req.String());
-            Assert.Equal("me@example.com", req.String());
-            Assert.Equal("", req.String());
+            AssertAccountManage(req, 0, "new_player", "pass123", "me@example.com", "");
 
             peer.Reply(CommandCode.ACCOUNT_MANAGE, (byte)Tone.RET_REG_SUCC);
             Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN && !NetMng.instance.m_tcpSession.IsConnected());
@@ -224,6 +220,14 @@ public class LoginTests
         return req;
     }
 
+    // REQ_ACCOUNT_MANAGE's fields: the operation, then account, password, e-mail and key.
+    static void AssertAccountManage(Sent req, byte op, params string[] fields)
+    {
+        Assert.Equal(op, req.Byte());
+        foreach (string field in fields) Assert.Equal(field, req.String());
+        Assert.True(req.AtEnd);
+    }
+
     [Fact]
     public void Job9_ChangePasswordResetKeyAndResetEmailSendTheirFields()
     {
@@ -231,29 +235,14 @@ public class LoginTests
         {
             UIMisc ui = Open(UIMisc.PageTab.Login, peer);
             // Change password (1): account, password, e-mail, no key.
-            Sent req = SendAccountManage(ui, peer, 1, "player_1", "newpass", "me@example.com", Tone.RET_CHPWD_SUCC);
-            Assert.Equal(1, req.Byte());
-            Assert.Equal("player_1", req.String());
-            Assert.Equal("newpass", req.String());
-            Assert.Equal("me@example.com", req.String());
-            Assert.Equal("", req.String());
-            Assert.True(req.AtEnd);
-
+            AssertAccountManage(SendAccountManage(ui, peer, 1, "player_1", "newpass", "me@example.com", Tone.RET_CHPWD_SUCC),
+                1, "player_1", "newpass", "me@example.com", "");
             // Reset the key (2): account, password, no e-mail, the key.
-            req = SendAccountManage(ui, peer, 2, "player_1", "newpass", "key123", Tone.RET_CHKEY_SUCC);
-            Assert.Equal(2, req.Byte());
-            Assert.Equal("player_1", req.String());
-            Assert.Equal("newpass", req.String());
-            Assert.Equal("", req.String());
-            Assert.Equal("key123", req.String());
-
+            AssertAccountManage(SendAccountManage(ui, peer, 2, "player_1", "newpass", "key123", Tone.RET_CHKEY_SUCC),
+                2, "player_1", "newpass", "", "key123");
             // Reset the e-mail (3): account, no password, the e-mail (the second input), the key.
-            req = SendAccountManage(ui, peer, 3, "player_1", "new@example.com", "key123", Tone.RET_CHEM_SUCC);
-            Assert.Equal(3, req.Byte());
-            Assert.Equal("player_1", req.String());
-            Assert.Equal("", req.String());
-            Assert.Equal("new@example.com", req.String());
-            Assert.Equal("key123", req.String());
+            AssertAccountManage(SendAccountManage(ui, peer, 3, "player_1", "new@example.com", "key123", Tone.RET_CHEM_SUCC),
+                3, "player_1", "", "new@example.com", "key123");
         }
     }
 

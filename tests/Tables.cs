@@ -43,10 +43,4 @@ public static class Tables
     {
         return Load<ItemTemplate>("loadCardTable", $"{id},card{id},{id},{part},{subType},0,0,{stage},0,1,0,0,0,{holes},,0,0,");
     }
-
-    /// <summary>A fashion table row: sex, part, level and layer (Layer).</summary>
-    public static ItemTemplate Fashion(ushort id, byte sex, byte part, byte layer = 0)
-    {
-        return Load<ItemTemplate>("loadFashionTable", $"{id},fashion{id},{id},{sex},{part},0,{layer},0,1,,0,0,0,,0,");
-    }
 }
