@@ -96,11 +96,14 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
         if (delay > 0f)
             yield return new WaitForSeconds(delay);
 
-        if (sceneID != 0 && sceneID != m_curSceneID)
+        if (sceneID == 0 || sceneID != m_curSceneID)
         {
-            // 换场景：释放登记的场景界面（UIScene 等在新场景重新创建，Awake 读新场景的名字和小地图），等一帧销毁生效
+            // 换场景或回到当前场景（如战斗结束）：释放登记的场景界面（UIFight 等；UIScene 等重新创建，Awake 读场景的名字和小地图），等一帧销毁生效
             MonoSingleton<UIManager>.Instance.releaseRegeditedGameUI();
             yield return null;
+        }
+        if (sceneID != 0 && sceneID != m_curSceneID)
+        {
             if (m_sceneView != null)
             {
                 Object.Destroy(m_sceneView);

@@ -253,6 +253,9 @@ public class ItemTests
             Assert.Equal(2, sale.Byte()); Assert.Equal(21, sale.Byte()); Assert.Equal(1, sale.UShort());
             Assert.True(sale.AtEnd);
 
+            // The fight's end went back to the scene (SceneMng.transScene(0)), which released the registered screens: the bag opens again.
+            Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
+            bag = OpenBag();
             // Forging: the card button opens UICardForge.
             Harness.Click(bag, "offset/CardUpgrade");
             Assert.True(IBaseUI<UICardForge>.isSimpleShow());

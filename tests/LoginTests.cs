@@ -349,13 +349,14 @@ public class LoginTests
             Assert.Equal(2, select.Byte());
             Assert.True(select.AtEnd);
             // SceneMng.transScene(role.ZoneID, role): the role list carries no zone (ZoneID 0 keeps the current scene; the server's
-            // TransScn moves it), and the local player is spawned from the role. Its model stops at the role model bundle
-            // (WWWResourceMng.B/b), never loaded because the resource load's file names are hidden strings.
+            // TransScn moves it), the registered screens (the login screen among them) are released, and the local player is
+            // spawned from the role. Its model stops at the role model bundle (WWWResourceMng.B/b), never loaded because the
+            // resource load's file names are hidden strings.
             Harness.FramesUntil(() => UnityEngine.Object.FindObjectOfType(typeof(Player)) != null);
             Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
             Assert.Equal(Pad.SEX_GIRL, player.m_modelSex);
-            // AccountStore.save throws on its blank settings keys (hidden strings), so selectRole and hide() are not reached.
-            Assert.True(IBaseUI<UIMisc>.isSimpleShow());
+            // AccountStore.save throws on its blank settings keys (hidden strings), so selectRole is not reached.
+            Assert.False(IBaseUI<UIMisc>.isSimpleShow());
         }
     }
 
