@@ -1,5 +1,6 @@
 // Jobs 6-15: the login screen (UIMisc), opened as UIManager.callBackLoadLoginSceneDone opens it, against a loopback account server.
 using System;
+using System.Linq;
 using App.Codecs;
 using App.Display;
 using App.Net;
@@ -388,6 +389,33 @@ public class LoginTests
             Assert.Equal("Kai", ui.m_inputCreateName.text);   // the validator drops '!'
             Harness.Click(ui, "Pages/CreateRole/OK");
             Assert.Equal(UIMisc.PageTab.CreatePet, ui.m_curTab);
+        }
+    }
+
+    [Fact]
+    public void Job14_RandomNameTakesAFamilyNameAndABoysOrAGirlsNameFromTheNameFiles()
+    {
+        using (var peer = new Peer())
+        using (var game = new Peer())
+        {
+            UIMisc ui = LoginToRoleList(peer, game);
+            // The preview models that RoleEquipTable.CreateModel would have made (the stat table, StringTable.GetString1447, and
+            // the role model bundles, WWWResourceMng.B/b, are hidden files): resetCreateRole then loads the name files and stops
+            // at the flag effect (CommandTable.EF_FLAG, missing art).
+            foreach (string model in new[] { "m_boyViewTrans", "m_girlViewTrans" })
+                typeof(UIMisc).GetField(model, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(ui, new GameObject(model).AddComponent<Animation>().transform);
+            game.Reply(CommandCode.SYN_ROLELIST, (byte)0);
+            Harness.FramesUntil(() => ui.m_curTab == UIMisc.PageTab.CreateRole);
+
+            Harness.Frames(3);   // the three name files, StreamingAssets/name1.txt, boyname.txt and girlname.txt, load a frame each
+            string[] family = { "Varo", "Kesh", "Lunden", "Brask" }, boys = { "Tomir", "Edrin", "Pallo" }, girls = { "Sela", "Imna", "Reva" };
+            Harness.Click(ui, "Pages/CreateRole/BoyFlag");
+            Harness.Click(ui, "Pages/CreateRole/Random");
+            Assert.Contains(ui.m_inputCreateName.text, family.SelectMany(f => boys.Select(b => f + b)));
+            Harness.Click(ui, "Pages/CreateRole/GirlFlag");
+            Harness.Click(ui, "Pages/CreateRole/Random");
+            Assert.Contains(ui.m_inputCreateName.text, family.SelectMany(f => girls.Select(g => f + g)));
         }
     }
 
