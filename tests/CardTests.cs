@@ -13,46 +13,25 @@ using App.PetPlacement;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class CardTests
 {
 	const ushort SceneId = 1;
 
 	/// <summary>
-	/// Boot to the login scene, connect a peer, and enter the scene. SceneMng.transScene(role) stops at the player's model (its
-	/// name is the hidden StringTable.Ml, see SceneTests.Job24), so the local player that BagManager waits for (onNetProtocol
-	/// drops bag packets while SceneMng.m_localPlayer is null) is completed as SceneTests.SpawnLocalPlayer shows; then the
-	/// server's TransScn brings the scene in and SceneMng shows UIScene and UIShare (whose cost checks the forge asks). The VIP
-	/// table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the fifth forge tab and the protection scroll
-	/// switched on) is the row a table would hold; the scene's row goes through the scene table's row loader.
+	/// The way into the game (Harness.EnterGame: BagManager drops bag packets while SceneMng.m_localPlayer is null, and UIShare
+	/// makes the cost checks the forge asks). The VIP table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the
+	/// fifth forge tab and the protection scroll switched on) is read by LoadVipLevels; the scene's row goes through the scene
+	/// table's row loader.
 	/// </summary>
 	static Peer EnterScene()
 	{
-		Harness.BootPastAccountStore();
-		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-		Tables.Load<SceneConfig>("loadSceneTable", SceneId + ",Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-		Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-		var peer = new Peer();
-		NetMng.instance.createConnect("127.0.0.1", peer.Port);
-		peer.Accept();
-		SceneTests.SpawnLocalPlayer(peer);
-		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)0, (short)0, (short)0);
-		Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
-		return peer;
-	}
-
-	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count and pairs (affix
-	/// level, affix id), durability, expiry, count, forge level, three inlaid gem ids.</summary>
-	static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0, byte affixLevel = 0, ushort affixId = 0)
-	{
-		var s = new MemoryStream();
-		var w = new BinaryWriter(s);
-		w.Write(slot); w.Write(itemId); w.Write((byte)0);
-		if (affixId == 0) w.Write((byte)0);
-		else { w.Write((byte)1); w.Write(affixLevel); w.Write(affixId); }
-		w.Write((ushort)0); w.Write(0u);
-		w.Write(count); w.Write(forgeLevel); w.Write(gem1); w.Write((ushort)0); w.Write((ushort)0);
-		return s.ToArray();
+		return Harness.EnterGame(peer =>
+		{
+			Tables.Load<SceneConfig>("loadSceneTable", SceneId + ",Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+			Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
+		});
 	}
 
 	/// <summary>The server's RefsBag (capacity 40), waited for until BagManager holds the first item.</summary>

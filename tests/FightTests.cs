@@ -9,8 +9,9 @@ using App.PetPlacement;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
-public class FightTests
+public class FightTests : IDisposable
 {
     const ushort SceneID = 1;
     const ushort FightID = 7;
@@ -19,38 +20,49 @@ public class FightTests
     const ushort AttackSkill = 1, EscapeSkill = 3, PoisonBuff = 9, Potion = 601;
 
     /// <summary>
-    /// Boot past the start and let it settle in the login scene; load the rows the fight reads through the tables' row loaders
-    /// (their files are named by hidden strings), enter scene 1 through SceneMng.transScene and spawn the local player
-    /// (SceneTests.SpawnLocalPlayer), connect to the peer, get the partner (vocation COMMON, stage 1, HP and MP) through PetWhInf
-    /// and learn the attack through GET_SKILL_LIST.
+    /// The way into the game (Harness.EnterGame) with the local player's id and its partner's vocation (COMMON); before the scene
+    /// comes in, the rows the fight reads go through the tables' row loaders (their files are named by hidden strings). Then the
+    /// partner (stage 1, HP and MP) comes through PetWhInf and the attack is learned through GET_SKILL_LIST. From here on the
+    /// log is kept, and an exception in it fails the test (Dispose).
     /// </summary>
     static Peer EnterScene()
     {
-        Harness.BootPastAccountStore();
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-        Harness.Frames(5);
-
-        Tables.Load<SceneConfig>("loadSceneTable", $"{SceneID},Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-        // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
-        // fight's own skill (series 0: no partner learns it), on oneself.
-        Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy, hits: 1);
-        Tables.Skill(EscapeSkill, 1, 0, cast: 0, side: (byte)Sort.self);
-        Tables.Buff(PoisonBuff, "poison", "poison");
-        Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
-        WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
-
-        Peer peer = new Peer();
-        NetMng.instance.createConnect("127.0.0.1", peer.Port);
-        peer.Accept();
-        SceneMng.instance.transScene(SceneID, null, null);
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneID);
-        // The role list's role: id, the partner's vocation and stage.
-        SceneTests.SpawnLocalPlayer(peer, LocalDbid, vocation: Flags.COMMON);
-        Harness.Frames(2);
+        Peer peer = Harness.EnterGame(p =>
+        {
+            Tables.Load<SceneConfig>("loadSceneTable", $"{SceneID},Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+            // The VIP level table's first level (hidden file name), which UIScene reads, through LoadVipLevels.
+            Singleton<ActivityRewards>.instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
+            // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
+            // fight's own skill (series 0: no partner learns it), on oneself.
+            Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy, hits: 1);
+            Tables.Skill(EscapeSkill, 1, 0, cast: 0, side: (byte)Sort.self);
+            Tables.Buff(PoisonBuff, "poison", "poison");
+            Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table
+            // The enemies' row 5 (name, description, model, element, category, ..., rank): a Monster id is read from the
+            // mercenary table (FightObj, UITargetSceneInfo), through its row loader.
+            Tables.Load<MercenaryRow>("loadMercenaryTable", "5,Wolf,wolf,5,0,0,0,0,1");
+            WWWResourceMng.m_bundleEffect = new AssetBundle { name = WWWResourceMng.EffectPath };   // the effect bundle, blank art
+        }, LocalDbid, vocation: Flags.COMMON);
         peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo(LocalDbid, Flags.COMMON, Weight.STAGE_1, 10, 0, 100, 50));
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
         Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());
+        s_console = Console.Out;
+        Console.SetOut(s_log = new System.IO.StringWriter());
         return peer;
+    }
+
+    static System.IO.TextWriter s_console;
+    static System.IO.StringWriter s_log;
+
+    /// <summary>A fight test fails on an exception that the loop caught and logged (Debug.LogException) after EnterScene.</summary>
+    public void Dispose()
+    {
+        if (s_log == null) return;
+        Console.SetOut(s_console);
+        string log = s_log.ToString();
+        s_log = null;
+        int at = ("\n" + log).IndexOf("\nException: ");
+        Assert.True(at < 0, at < 0 ? "" : log.Substring(at, Math.Min(1500, log.Length - at)));
     }
 
     /// <summary>The next packet of the fight: the local player's periodic position reports (C2GS_RQST_CACHE_MOVE) are passed over.</summary>
@@ -59,17 +71,6 @@ public class FightTests
         Sent s = peer.Receive();
         while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
         return s;
-    }
-
-    /// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, item id, bound, bonus count, durability,
-    /// expiry, count, forge level, three gem ids.</summary>
-    static byte[] BagItem(byte slot, ushort itemId, ushort count)
-    {
-        var s = new System.IO.MemoryStream();
-        var w = new System.IO.BinaryWriter(s);
-        w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
-        w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
-        return s.ToArray();
     }
 
     static object[] Member(int dbid, byte index, int hp, int mp)
@@ -89,6 +90,15 @@ public class FightTests
         foreach (object[] m in members) values.AddRange(m);
         peer.Reply(CommandCode.FightMemberInfo, values.ToArray());
         Harness.FramesUntil(() => IBaseUI<UIFight>.isSimpleShow());
+        // The fighters are made with UIFight, and their first Update (FightObj.updateShowText) builds each one's HP and MP bars
+        // from prefabs named by StringTable.GetString1279/1278 (blank) and stops there every frame: put in the sliders those
+        // prefabs would have given.
+        foreach (FightObj fighter in FightMng.instance.m_arrMembers)
+        {
+            if (fighter == null) continue;
+            if (fighter.m_showHP) typeof(FightObj).GetField("m_hpSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject("hp").AddComponent<UISlider>());
+            if (fighter.m_showMP) typeof(FightObj).GetField("m_mpSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject("mp").AddComponent<UISlider>());
+        }
     }
 
     [Fact]
@@ -273,16 +283,6 @@ public class FightTests
             Harness.FramesUntil(() => self.m_curActionStage == Bank.BeginRound);
             Assert.Equal(45u, self.m_fightObjInfo.offset);
 
-            // FightObj.Update first builds each fighter's HP and MP bars from prefabs named by StringTable.GetString1278/1279
-            // (blank), and stops there every frame: put in the sliders those prefabs would have given.
-            foreach (FightObj fighter in new[] { self, enemy })
-            {
-                foreach (string bar in new[] { "m_hpSlider", "m_mpSlider" })
-                {
-                    typeof(FightObj).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject(bar).AddComponent<UISlider>());
-                }
-            }
-
             // The attacker walks to the enemy, hits it (its HP bar at 50 of 100), walks back, and FightMng takes the action
             // off, giving the fighter back to None for its next action.
             Harness.FramesUntil(() => self.m_curActionStage == Bank.MidRound, 600);
@@ -310,6 +310,9 @@ public class FightTests
             Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
             // The countdown start selects the first active enemy (physics picks never hit here, so the selection stays).
             Assert.Same(fight.m_arrMembers[10], fight.CurSelectedFighter);
+            // UITargetSceneInfo shows it from the mercenary row (at its 0.2 s text refresh).
+            Harness.FramesUntil(() => UITargetSceneInfo.instance.m_showName.text == "Wolf", 30);
+            Assert.Equal("1", UITargetSceneInfo.instance.m_level.text);
 
             // What a skill click runs (UIFight.onClickSkillShortcut; the shortcut's handler name, StringTable.GetString372, is
             // blank): no target is given, so the selected fighter is taken, an enemy as the skill needs.

@@ -7,6 +7,8 @@ using System.Net.Sockets;
 using System.Text;
 using App.Codecs;
 using App.Net;
+using App.PetPlacement;
+using Game;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +42,84 @@ public static class Harness
         obj = new GameObject("GuideMng");
         obj.AddComponent<GuideMng>();
         obj.transform.parent = Main.instance.m_cachedTransform;
+    }
+
+    /// <summary>Hears the role list as PacketDispatcher hands it to every registered handler, as UIMisc hears it.</summary>
+    sealed class RoleListHandler : IProtocolHandler
+    {
+        public RoleData[] roles;
+        public void onNetProtocol(int connectionId, CommandCode command, object[] args) { if (command == CommandCode.SYN_ROLELIST) roles = (RoleData[])args; }
+        public void onLocalProtocol(ResultCode code, object[] args) { }
+    }
+
+    /// <summary>
+    /// The login screen's own way in, up to the game server's role list (LoginTests.LoginToRoleList): login on an account peer,
+    /// the server list, its Enter dials the game server. Returns the game server's peer.
+    /// </summary>
+    public static Peer LoginToRoleList()
+    {
+        var game = new Peer();
+        using (var account = new Peer()) LoginTests.LoginToRoleList(account, game);   // the game connection closed the account one
+        return game;
+    }
+
+    /// <summary>
+    /// The game server's role list with one role (id, index 0, position, sex, the partner's vocation and stage, last update; no
+    /// name, no zone): UIMisc.onRecvRoleListMsg sends REQ_SELECT_ROLE and calls SceneMng.transScene(0, role) →
+    /// SceneRoleManager.SpawnRole, which enters the role in the scene's role map, and RoleEquipTable.BuildRole makes the Player,
+    /// then stops at the base model, whose bundle and name (StringTable.Ml) are hidden (SceneTests.Job24 shows the stop). What
+    /// BuildRole, SpawnRole and loadScene would have made past Ml is put in: the player's role info and place, the entry's role
+    /// and owner, SceneMng's local player.
+    /// </summary>
+    public static Player SelectRole(Peer game, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
+    {
+        var handler = new RoleListHandler();
+        NetMng.instance.regeditNetEvent(handler);
+        game.Reply(CommandCode.SYN_ROLELIST, (byte)1, id, (byte)0, (short)0, (short)0, (short)0, (byte)sex, (byte)vocation, (byte)stage, "2026-12-18");
+        Assert.Equal(CommandCode.REQ_SELECT_ROLE, game.Receive().Command);
+        FramesUntil(() => handler.roles != null && UnityEngine.Object.FindObjectOfType(typeof(Player)) != null);
+        RoleData role = handler.roles[0];
+        Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
+        RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(role.m_dbid, false);
+        Assert.Null(entry.Owner);
+        Assert.Null(SceneMng.instance.m_localPlayer);
+        // What BuildRole, SpawnRole and loadScene would have made past the hidden StringTable.Ml:
+        player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
+        player.updateRoleInfo(role);
+        entry.Owner = player;
+        entry.Data = role;
+        SceneMng.instance.m_localPlayer = player;
+        return player;
+    }
+
+    /// <summary>
+    /// The way into the game: LoginToRoleList, SelectRole, then beforeScene (the area's tables and the server's packets about the
+    /// role; scene 1's row among them), then the server's TransScn (scene 1, x, 0, z) brings the scene in: SceneMng shows UIScene
+    /// and UIShare.
+    /// </summary>
+    public static Peer EnterGame(Action<Peer> beforeScene = null, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags),
+        Weight stage = Weight.STAGE_1, short x = 0, short z = 0)
+    {
+        Peer game = LoginToRoleList();
+        SelectRole(game, id, sex, vocation, stage);
+        beforeScene?.Invoke(game);
+        game.Reply(CommandCode.TransScn, (byte)1, x, (short)0, z);
+        FramesUntil(() => IBaseUI<UIScene>.isSimpleShow() && IBaseUI<UIShare>.isSimpleShow());
+        return game;
+    }
+
+    /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count and
+    /// pairs (affix level, affix id), durability, expiry, count, forge level, three inlaid gem ids.</summary>
+    public static byte[] BagItem(byte slot, ushort itemId, ushort count, byte forgeLevel = 0, ushort gem1 = 0, byte affixLevel = 0, ushort affixId = 0)
+    {
+        var s = new MemoryStream();
+        var w = new BinaryWriter(s);
+        w.Write(slot); w.Write(itemId); w.Write((byte)0);
+        if (affixId == 0) w.Write((byte)0);
+        else { w.Write((byte)1); w.Write(affixLevel); w.Write(affixId); }
+        w.Write((ushort)0); w.Write(0u);
+        w.Write(count); w.Write(forgeLevel); w.Write(gem1); w.Write((ushort)0); w.Write((ushort)0);
+        return s.ToArray();
     }
 
     static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }

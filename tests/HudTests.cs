@@ -10,6 +10,7 @@ using App.PetPlacement;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class HudTests
 {
@@ -33,17 +34,6 @@ public class HudTests
 			(ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0,
 			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(),
 			(byte)Group.None, (byte)0);
-	}
-
-	/// <summary>One bag item as ItemInstance.Decode(…, Sequence.Bag) reads it: slot, id, bound, bonus count, durability, expiry,
-	/// count, forge level, three gem ids.</summary>
-	static byte[] BagItem(byte slot, ushort itemId, ushort count)
-	{
-		var s = new MemoryStream();
-		var w = new BinaryWriter(s);
-		w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
-		w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
-		return s.ToArray();
 	}
 
 	[Fact]

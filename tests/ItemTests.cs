@@ -11,36 +11,30 @@ using App.PetPlacement;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class ItemTests
 {
     const ushort SceneId = 1;
 
     /// <summary>
-    /// Boot to the login scene, connect a peer, and enter a scene with the local player, spawned as SceneTests.SpawnLocalPlayer
-    /// shows (up to its model, whose names are hidden); the server's PetWhInf gives its partner (vocation COMMON, stage 2, level
-    /// 10), then TransScn brings the scene in through SceneMng, which shows UIScene and UIShare. The scene row and the VIP levels
-    /// go through their tables' own loaders.
+    /// The way into the game (Harness.EnterGame). Before the scene comes in: the scene row and the VIP levels go through their
+    /// tables' own loaders, and the server's PetWhInf gives the partner (vocation COMMON, stage 2, level 10); then TransScn brings
+    /// the scene in through SceneMng, which shows UIScene and UIShare.
     /// </summary>
     static Peer Enter()
     {
-        Harness.BootPastAccountStore();
-        // The start runs on to returnLoginUI (which closes any connection) and the login scene; then the game connects.
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-        // The scene table's row 1 (resource Scene1, map side 100) through its row loader.
-        Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-        // The VIP table's first level (kind, stamp, code, level, slot, …) through LoadVipLevels: it opens all 4 bag pages and
-        // warehouse pages.
-        Singleton<ActivityRewards>.instance.LoadVipLevels(new StringReader("#vip\n0,0,0,4,4,false,false,false,0,vip0\n"));
-        var peer = new Peer();
-        NetMng.instance.createConnect("127.0.0.1", peer.Port, 0, true);
-        peer.Accept();
-        RoleData role = SceneTests.SpawnLocalPlayer(peer).m_roleInfo;
-        peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
-        Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
-        peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
-        Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
-        return peer;
+        return Harness.EnterGame(peer =>
+        {
+            // The scene table's row 1 (resource Scene1, map side 100) through its row loader.
+            Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+            // The VIP table's first level (kind, stamp, code, level, slot, …) through LoadVipLevels: it opens all 4 bag pages and
+            // warehouse pages.
+            Singleton<ActivityRewards>.instance.LoadVipLevels(new StringReader("#vip\n0,0,0,4,4,false,false,false,0,vip0\n"));
+            RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
+            peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
+            Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
+        }, x: 10, z: 20);
     }
 
     /// <summary>The next packet from the game, past what runs on its own: the local player's movement syncs (C2GS_RQST_CACHE_MOVE)
@@ -50,17 +44,6 @@ public class ItemTests
         Sent s = peer.Receive();
         for (int i = 0; i < 100 && (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE || s.Command == CommandCode.FightMemberInfo); i++) s = peer.Receive();
         return s;
-    }
-
-    /// <summary>One bag item as the server writes it for ItemInstance.Decode(…, Sequence.Bag): slot, item id, bound, bonus count,
-    /// durability, expiry, count, forge level, three gem ids.</summary>
-    static byte[] BagItem(byte slot, ushort itemId, ushort count)
-    {
-        var s = new MemoryStream();
-        var w = new BinaryWriter(s);
-        w.Write(slot); w.Write(itemId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u);
-        w.Write(count); w.Write((byte)0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
-        return s.ToArray();
     }
 
     /// <summary>Opens the bag with UIScene's bag button (onOpenBagUI: the bag, then the character sheet on the partner tab).</summary>

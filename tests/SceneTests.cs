@@ -14,103 +14,52 @@ public class SceneTests
 	const ushort SceneId = 1;
 	static readonly PackedDbId LocalId = (PackedDbId)1001;
 
-	/// <summary>Hears the role list as PacketDispatcher hands it to every registered handler (UIMisc, its own receiver, hears it
-	/// only on its server-list page over the game connection it made itself: LoginTests.Job13 goes that way).</summary>
-	sealed class RoleListHandler : IProtocolHandler
-	{
-		public RoleData[] roles;
-		public void onNetProtocol(int connectionId, CommandCode command, object[] args) { if (command == CommandCode.SYN_ROLELIST) roles = (RoleData[])args; }
-		public void onLocalProtocol(ResultCode code, object[] args) { }
-	}
-
-	/// <summary>The local role from the server's role list (SYN_ROLELIST) through the peer: id, index, position, sex, the partner's
-	/// vocation and stage, last update. It carries no name and no zone.</summary>
-	internal static RoleData RoleFromList(Peer peer, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
-	{
-		var handler = new RoleListHandler();
-		NetMng.instance.regeditNetEvent(handler);
-		peer.Reply(CommandCode.SYN_ROLELIST, (byte)1, id, (byte)0, (short)0, (short)0, (short)0, (byte)sex, (byte)vocation, (byte)stage, "2026-12-18");
-		Harness.FramesUntil(() => handler.roles != null);
-		return handler.roles[0];
-	}
-
-	/// <summary>Boot to the login scene and connect a peer; the scene's row goes through the scene table's row loader (the
-	/// table's file name is a hidden string, so no file is read).</summary>
+	/// <summary>Through the login screen to the game server's role list (Harness.LoginToRoleList), with the scene's rows.</summary>
 	internal static Peer BootToLogin()
 	{
-		Harness.BootPastAccountStore();
-		Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+		Peer peer = Harness.LoginToRoleList();
+		LoadRows();
+		return peer;
+	}
+
+	/// <summary>The scene's row through the scene table's row loader (the table's file name is a hidden string, so no file is
+	/// read) and the VIP level table's first level as LoadVipLevels reads it (hidden file name too).</summary>
+	static void LoadRows()
+	{
 		// id, name, resource (the map's title), layers, offset x, side, offset z, music, minimap, ..., view distance.
 		Tables.Load<SceneConfig>("loadSceneTable", $"{SceneId},Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-		// The VIP level table (hidden file name) as the table would give its first level: LoadVipLevels reads it.
 		Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
-		var peer = new Peer();
-		NetMng.instance.createConnect("127.0.0.1", peer.Port);
-		peer.Accept();
-		return peer;
 	}
 
-	/// <summary>
-	/// The local player as the program makes it: the role list's role (RoleFromList) goes, as UIMisc.onRecvRoleListMsg hands it
-	/// on, to SceneMng.transScene(zone, role) → SceneRoleManager.SpawnRole, which enters the role's entry in the scene's role map,
-	/// and RoleEquipTable.BuildRole makes the Player object, then stops at the base model, whose bundle and name (StringTable.Ml)
-	/// are hidden (Job24 shows the stop). What the rest of BuildRole, SpawnRole and loadScene would have made is put in: the
-	/// player's role info and place, the entry's role and owner, SceneMng's local player.
-	/// </summary>
+	/// <summary>The local player from the role list's role, as Harness.SelectRole makes it (up to its model, StringTable.Ml).</summary>
 	internal static Player SpawnLocalPlayer(Peer peer, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
 	{
-		RoleData role = RoleFromList(peer, id, sex, vocation, stage);
-		MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
-		Harness.Frames(1);
-		Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
-		RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(role.m_dbid, false);
-		Assert.Null(entry.Owner);
-		// What BuildRole, SpawnRole and loadScene would have made past the hidden StringTable.Ml:
-		player.m_cachedTransform.parent = SceneMng.instance.m_normalRoot;
-		player.updateRoleInfo(role);
-		entry.Owner = player;
-		entry.Data = role;
-		SceneMng.instance.m_localPlayer = player;
-		return player;
+		return Harness.SelectRole(peer, id, sex, vocation, stage);
 	}
 
-	/// <summary>
-	/// The scene as the jobs after the role selection see it: the local player is spawned (up to its model), then the server's
-	/// TransScn brings the scene in through SceneMng, which shows UIScene and UIShare.
-	/// </summary>
+	/// <summary>The scene as the jobs after the role selection see it: the way in of Harness.EnterGame, with the TransScn at 10/0/20.</summary>
 	internal static Peer EnterScene()
 	{
-		Peer peer = BootToLogin();
-		SpawnLocalPlayer(peer);
-		peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
-		Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
-		return peer;
+		return Harness.EnterGame(peer => LoadRows(), x: 10, z: 20);
 	}
 
 	[Fact]
-	public void Job24_RoleSelectionStopsAtThePlayerModel()
+	public void Job24_RoleSelectionStopsAtThePlayerModelAndTransScnShowsUISceneAndUIShare()
 	{
 		using (Peer peer = BootToLogin())
 		{
-			// As UIMisc does after REQ_SELECT_ROLE: the role list carries no zone, so the player is made in the current scene.
-			RoleData role = RoleFromList(peer);
-			MonoSingleton<SceneMng>.Instance.transScene(role.ZoneID, role, null, string.Empty);
+			// UIMisc selects the role list's role and SceneMng.transScene makes its Player: RoleEquipTable.BuildRole →
+			// ModelLoader.CombineSkinnedModel stops there (the role bundle is absent and the base model's name is the hidden
+			// StringTable.Ml), so SceneMng has no local player and the HUD is not shown; Harness.SelectRole checks the stop and
+			// puts in what the spawn would have made.
+			Player player = SpawnLocalPlayer(peer);
 			Harness.Frames(3);
-			// RoleEquipTable.BuildRole → ModelLoader.CombineSkinnedModel: the role bundle is absent and the base model's name is the
-			// hidden StringTable.Ml, so the model (and the player) is not made and the HUD is not shown.
-			Assert.Null(SceneMng.instance.m_localPlayer);
 			Assert.False(IBaseUI<UIScene>.isSimpleShow());
-		}
-	}
 
-	[Fact]
-	public void Job24_TransScnLoadsTheSceneAndShowsUISceneAndUIShare()
-	{
-		using (Peer peer = EnterScene())
-		{
+			peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
+			Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow());
 			Assert.Equal(SceneId, SceneMng.instance.m_curSceneID);
-			Player player = SceneMng.instance.m_localPlayer;
-			Assert.NotNull(player);
+			Assert.Same(player, SceneMng.instance.m_localPlayer);
 			Assert.Equal(LocalId, player.m_roleInfo.m_dbid);
 			Assert.Equal(new Vector3(10, 0, 20), player.m_cachedTransform.position);
 			Assert.True(IBaseUI<UIShare>.isSimpleShow());
@@ -329,7 +278,8 @@ public class SceneTests
 		using (Peer peer = EnterScene())
 		{
 			const ushort npcId = 500;
-			// The NPC's row as the NPC table would hold it (its file name is hidden): placed by the server, not by the table.
+			// The NPC's row as the NPC table would hold it: its row loader stops at the name's Replace (StringTable.GetString32/33
+			// are blank, TableLoader.loadNpcTable). Placed by the server, not by the table.
 			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[npcId] = new MissionTemplate { Id = npcId, Name = "Guard", SpawnMode = 1 };
 			SceneNpcManager npcs = Singleton<SceneNpcManager>.Instance;
 			Assert.Null(npcs.GetNpc(npcId));

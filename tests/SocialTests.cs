@@ -9,6 +9,7 @@ using App.PetPlacement;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class SocialTests
 {
@@ -16,27 +17,17 @@ public class SocialTests
     const int PartnerId = 0x10002;
 
     /// <summary>
-    /// Boots, lets the start run into the login scene (returnLoginUI clears the managers there) and connects to the peer. The
-    /// local player is then spawned as SceneTests.SpawnLocalPlayer shows (up to its model, whose name is hidden), and the
-    /// server's TransScn brings the scene in: SceneMng shows UIScene and UIShare. The VIP and scene tables' file names are hidden
+    /// The way into the game (Harness.EnterGame) with the local role's id. The VIP and scene tables' file names are hidden
     /// strings: the VIP row (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels, the scene row by its
     /// row loader.
     /// </summary>
     static Peer EnterGame()
     {
-        Harness.BootPastAccountStore();
-        Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
-        Harness.Frames(2);
-        var peer = new Peer();
-        NetMng.instance.createConnect("127.0.0.1", peer.Port);
-        peer.Accept();
-        SceneTests.SpawnLocalPlayer(peer, SelfId);
-        Harness.Frames(1);
-        Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-        Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-        peer.Reply(CommandCode.TransScn, (byte)1, (short)0, (short)0, (short)0);
-        Harness.FramesUntil(() => IBaseUI<UIScene>.isSimpleShow() && IBaseUI<UIShare>.isSimpleShow());
-        return peer;
+        return Harness.EnterGame(peer =>
+        {
+            Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
+            Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+        }, SelfId);
     }
 
     /// <summary>
@@ -65,16 +56,6 @@ public class SocialTests
         var w = new BinaryWriter(s);
         w.Write(templateId); w.Write((byte)0); w.Write((byte)0); w.Write((ushort)0); w.Write(0u); w.Write(count); w.Write((byte)0);
         w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
-        return s.ToArray();
-    }
-
-    /// <summary>A bag slot as the server writes it (BagSlot: the position first).</summary>
-    static byte[] BagItem(byte position, ushort templateId, ushort count)
-    {
-        var s = new MemoryStream();
-        s.WriteByte(position);
-        byte[] rest = TradeItem(templateId, count);
-        s.Write(rest, 0, rest.Length);
         return s.ToArray();
     }
 
