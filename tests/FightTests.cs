@@ -73,6 +73,19 @@ public class FightTests : IDisposable
         return s;
     }
 
+    /// <summary>The next FightSelfAction: the server time, the action's kind (1 a skill, 2 an item), the target's place in the
+    /// fight and the skill or item id, and nothing after.</summary>
+    static void ReceiveSelfAction(Peer peer, byte kind, byte target, ushort id)
+    {
+        Sent act = Receive(peer);
+        Assert.Equal(CommandCode.FightSelfAction, act.Command);
+        Assert.Equal(NetMng.instance.CurServerTime32, act.UInt(), 5u);
+        Assert.Equal(kind, act.Byte());
+        Assert.Equal(target, act.Byte());
+        Assert.Equal(id, act.UShort());
+        Assert.True(act.AtEnd);
+    }
+
     static object[] Member(int dbid, byte index, int hp, int mp)
     {
         return new object[] { dbid, index, hp, 100, mp, 50 };
@@ -125,13 +138,7 @@ public class FightTests : IDisposable
             // Auto-fight: the checkbox turns it on; 1.5 s into the countdown the default skill goes to the first enemy.
             Harness.Click(UIFight.instance, "AutoFight");
             Assert.True(fight.m_autoFight);
-            Sent act = Receive(peer);
-            Assert.Equal(CommandCode.FightSelfAction, act.Command);
-            act.UInt();
-            Assert.Equal(1, act.Byte());
-            Assert.Equal(10, act.Byte());
-            Assert.Equal(AttackSkill, act.UShort());
-            Assert.True(act.AtEnd);
+            ReceiveSelfAction(peer, 1, 10, AttackSkill);
             Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
         }
     }
@@ -163,13 +170,7 @@ public class FightTests : IDisposable
             Harness.Click(UIFight.instance, "ItemList/Grid/ItemSlot");
             Assert.Equal(Block.Action_Ready_Countdown, fight.CurFightStage);
             Assert.True(fight.useItemToSelectedFighter(items[0].item.aaa, null));
-            Sent act = Receive(peer);
-            Assert.Equal(CommandCode.FightSelfAction, act.Command);
-            act.UInt();
-            Assert.Equal(2, act.Byte());
-            Assert.Equal(0, act.Byte());
-            Assert.Equal(Potion, act.UShort());
-            Assert.True(act.AtEnd);
+            ReceiveSelfAction(peer, 2, 0, Potion);
         }
     }
 
@@ -193,13 +194,7 @@ public class FightTests : IDisposable
 
             // Escape: skill 3 on oneself.
             Harness.Click(UIFight.instance, "Escape");
-            Sent act = Receive(peer);
-            Assert.Equal(CommandCode.FightSelfAction, act.Command);
-            Assert.Equal(NetMng.instance.CurServerTime32, act.UInt(), 5u);
-            Assert.Equal(1, act.Byte());
-            Assert.Equal(0, act.Byte());
-            Assert.Equal(EscapeSkill, act.UShort());
-            Assert.True(act.AtEnd);
+            ReceiveSelfAction(peer, 1, 0, EscapeSkill);
             Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
             Harness.FramesUntil(() => shortcut.icon.alpha == 0f);   // and fade out once it is chosen
         }
@@ -317,12 +312,7 @@ public class FightTests : IDisposable
             // What a skill click runs (UIFight.onClickSkillShortcut; the shortcut's handler name, StringTable.GetString372, is
             // blank): no target is given, so the selected fighter is taken, an enemy as the skill needs.
             Assert.True(fight.useSkillToSelectedFighter(AttackSkill));
-            Sent act = Receive(peer);
-            Assert.Equal(CommandCode.FightSelfAction, act.Command);
-            act.UInt();
-            Assert.Equal(1, act.Byte());
-            Assert.Equal(10, act.Byte());
-            Assert.Equal(AttackSkill, act.UShort());
+            ReceiveSelfAction(peer, 1, 10, AttackSkill);
 
             // The action of this round is chosen: a second one is refused and nothing is sent.
             Assert.False(fight.useSkillToSelectedFighter(AttackSkill));
@@ -343,12 +333,7 @@ public class FightTests : IDisposable
                 Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
                 Assert.False(fight.m_autoFight);
                 Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Self_OK, 700);
-                Sent act = Receive(peer);
-                Assert.Equal(CommandCode.FightSelfAction, act.Command);
-                act.UInt();
-                Assert.Equal(1, act.Byte());
-                Assert.Equal(10, act.Byte());
-                Assert.Equal(AttackSkill, act.UShort());
+                ReceiveSelfAction(peer, 1, 10, AttackSkill);
                 Assert.Equal(round, fight.m_readyTimeOutCount);
                 if (round == 1)
                 {

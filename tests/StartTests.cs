@@ -21,10 +21,28 @@ public class StartTests
         // Main.Awake stops inside `new AccountStore()`: its settings keys are hidden strings, blank, so Save adds "" twice.
         Assert.Null(MonoSingleton<PlatformMng>.instance);
 
-        Harness.Frames(70);
-        Assert.True(GameTime.curRealTime > 1f);
-        Assert.Equal(Time.time, GameTime.curTime);
-        Assert.True(GameTime.fps > 0f);
+        // Each frame Main.Update copies the clocks and sets each period's timer on the first frame past its period since it last
+        // fired (5 s of frames: the 5 s timer fires once, the others again and again), and the blink's even second and wave.
+        var timers = new (Func<bool> fired, float period)[] { (() => GameTime.is005sTiming, 0.05f), (() => GameTime.is01sTiming, 0.1f),
+            (() => GameTime.is02sTiming, 0.2f), (() => GameTime.is05sTiming, 0.5f), (() => GameTime.is1sTiming, 1f), (() => GameTime.is2sTiming, 2f),
+            (() => GameTime.is5sTiming, 5f) };
+        var last = new float[timers.Length];   // the clocks start at 0, as Main's last firing times do
+        for (int frame = 0; frame < 310; frame++)
+        {
+            Harness.Frames(1);
+            Assert.Equal(Time.time, GameTime.curTime);
+            Assert.Equal(Time.realtimeSinceStartup, GameTime.curRealTime);
+            Assert.Equal((int)Time.time % 2 == 0, GameTime.isEvenTiming);
+            Assert.InRange(GameTime.curOddEvenTime, 0f, 1f);
+            for (int i = 0; i < timers.Length; i++)
+            {
+                if (!timers[i].fired()) continue;
+                Assert.InRange(GameTime.curRealTime - last[i], timers[i].period, timers[i].period + Program.FrameStep + 0.001f);
+                last[i] = GameTime.curRealTime;
+            }
+        }
+        for (int i = 0; i < timers.Length; i++)
+            Assert.InRange(GameTime.curRealTime - last[i], 0f, timers[i].period + Program.FrameStep + 0.001f);   // none is overdue
     }
 
     [Fact]
