@@ -78,6 +78,15 @@ public class CardTests
 		throw new Xunit.Sdk.XunitException("no " + command + " among the next 50 packets");
 	}
 
+	/// <summary>A tap that sends nothing: the player's own position report (C2GS_RQST_CACHE_MOVE, every 3 s from Player.Update)
+	/// comes, then the tap, and the next packet the server sees is the next report.</summary>
+	static void TapSendsNothing(Peer peer, Component screen, string path)
+	{
+		ReceiveCommand(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
+		Harness.Click(screen, path);
+		Assert.Equal(CommandCode.C2GS_RQST_CACHE_MOVE, peer.Receive().Command);
+	}
+
 	/// <summary>The bag from UIScene's bag button, then the bag's forging button: UICardForge opens with the bag locked to it.</summary>
 	static UICardForge OpenForgeFromBag()
 	{
@@ -98,20 +107,28 @@ public class CardTests
 			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
 			Tables.Card(510, 2, 1, 1);             // the weapon (part 2), quality 1 (forged up to 5 times), stage 1 (recipe row 0)
 			Tables.Item(601, Stage.Material);
-			SendBag(peer, BagItem(3, 510, 1), BagItem(7, 601, 2));
+			Tables.Card(520, 1);
+			SendBag(peer, BagItem(3, 510, 1), BagItem(4, 520, 1), BagItem(7, 601, 2));
 			// The first forge of a weapon costs round(80000 × 0.6^9 × 0.25 × 0.7 × 0.02) × 50 = 150 gold (0.15 for other parts).
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 149);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 149);
 
 			UICardForge forge = OpenForgeFromBag();
 			Harness.Click(forge, "offset/OK");     // no card yet: onOK returns at its own check, nothing is sent
+			// The inlay tab, a card put in it, then back to the forge tab: one card screen is shown at a time.
+			Harness.Click(forge, "offset/Tabs/Tab3");
+			UICardInlay inlay = UICardInlay.instance;
+			PutFromBag(4);
+			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
+			Harness.Click(inlay, "offset/Tabs/Tab2");
+			Assert.True(IBaseUI<UICardForge>.isSimpleShow());
+			Assert.Equal(1, CardScreensShown());
+
 			PutFromBag(3);
 			Assert.Equal(510, forge.m_cardSlot.item.ItemId);
 			Assert.Equal(601, forge.m_stuffSlot.item.ItemId);   // the material the recipe asks for
 			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(3).TempCount());   // the bag's card is held by the forge
-			Harness.Click(forge, "offset/OK");     // 149 < 150: UIShare refuses, nothing is sent
-			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+			TapSendsNothing(peer, forge, "offset/OK");   // 149 < 150: UIShare refuses
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 150);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 150);
 			Harness.Click(forge, "offset/OK");
@@ -128,6 +145,7 @@ public class CardTests
 			peer.Reply(CommandCode.aQ, (byte)3);
 			Harness.FramesUntil(() => forge.m_cardSlot.item.ForgeLevel == 1);
 			Assert.Equal(510, forge.m_cardSlot.item.ItemId);
+			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);   // the forge's reply leaves the inlay's card alone
 
 			// The five tabs: each opens its screen, which selects its own tab.
 			Harness.Click(forge, "offset/Tabs/Tab1");
@@ -183,7 +201,8 @@ public class CardTests
 
 			peer.Reply(CommandCode.BagSlot, BagItem(4, 520, 1, 0, 620));
 			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)4);
-			Harness.FramesUntil(() => inlay.m_cardSlot.item.m_gemType1 == 2);
+			Harness.FramesUntil(() => inlay.m_cardSlot.item.Strength == 620);   // the card's first gem, from BagSlot
+			Assert.Equal(2, inlay.m_cardSlot.item.m_gemType1);                  // in hole 1, of the hole's type
 			Assert.Null(inlay.m_gemSlot_1.item);   // the card was put again: its holes are empty
 			Assert.Null(forge.m_cardSlot.item);    // the inlay's reply (the same command as the forge's) leaves the forge alone
 		}
@@ -194,39 +213,6 @@ public class CardTests
 		bool[] shown = { IBaseUI<UICardUpgrade>.isSimpleShow(), IBaseUI<UICardSynthesis>.isSimpleShow(), IBaseUI<UICardForge>.isSimpleShow(),
 			IBaseUI<UICardInlay>.isSimpleShow(), IBaseUI<UIModifyPrefix>.isSimpleShow() };
 		return Array.FindAll(shown, x => x).Length;
-	}
-
-	[Fact]
-	public void Job41_AForgeReplyAfterTheInlayTabLeavesTheInlayUntouched()
-	{
-		using (Peer peer = EnterScene())
-		{
-			UICardForge.loadCardForgeTable(new StringReader("id,stuff,price\n0,601,\n"));
-			Tables.Card(510, 2, 1, 1);
-			Tables.Item(601, Stage.Material);
-			Tables.Card(520, 1);
-			SendBag(peer, BagItem(3, 510, 1), BagItem(4, 520, 1), BagItem(7, 601, 2));
-			peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 100000);
-			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 100000);
-
-			// The inlay tab, a card put in it, then back to the forge tab: one card screen is shown at a time.
-			UICardForge forge = OpenForgeFromBag();
-			Harness.Click(forge, "offset/Tabs/Tab3");
-			UICardInlay inlay = UICardInlay.instance;
-			PutFromBag(4);
-			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
-			Harness.Click(inlay, "offset/Tabs/Tab2");
-			Assert.True(IBaseUI<UICardForge>.isSimpleShow());
-			Assert.Equal(1, CardScreensShown());
-
-			PutFromBag(3);
-			Harness.Click(forge, "offset/OK");
-			ReceiveCommand(peer, CommandCode.bn);
-			peer.Reply(CommandCode.BagSlot, BagItem(3, 510, 1, 1));
-			peer.Reply(CommandCode.aQ, (byte)3);
-			Harness.FramesUntil(() => forge.m_cardSlot.item.ForgeLevel == 1);
-			Assert.Equal(520, inlay.m_cardSlot.item.ItemId);
-		}
 	}
 
 	[Fact]
@@ -282,9 +268,7 @@ public class CardTests
 			PutFromBag(11);
 			Harness.Click(upgrade, "offset/SafeScroll");
 			Assert.True(upgrade.m_safeScroll.isChecked);
-			Harness.Click(upgrade, "offset/OK");   // 124 < 125: UIShare.checkMoneyCostEnough refuses, nothing is sent
-			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
+			TapSendsNothing(peer, upgrade, "offset/OK");   // 124 < 125: UIShare.checkMoneyCostEnough refuses
 			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 125);
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 125);
 			Harness.Click(upgrade, "offset/OK");
@@ -340,10 +324,8 @@ public class CardTests
 			Harness.Click(inlay, "offset/OK");
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
 			// The box calls back StringTable.GetString258 (blank, would be callbackOnOK): OK reaches no handler, nothing is sent.
-			Harness.Click(UIMsgbox.instance, "offset/OK");
+			TapSendsNothing(peer, UIMsgbox.instance, "offset/OK");
 			Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
-			NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-			Assert.Equal(CommandCode.Heartbeat, peer.Receive().Command);
 		}
 	}
 }
