@@ -270,10 +270,10 @@ public class SocialTests
     /// <summary>
     /// A row's menu: the row's tap handler name is a hidden string (StringTable fL), so onClickMemberMenu is delivered with the
     /// row's parameter as the row would; it asks for the player's latest info (once while it is fresh), the menu shows its options, and the tapped option closes it. The options' function
-    /// names are hidden too (StringTable fM, fa, Fz, fm): the SocialMng operation is then called with the option's parameter, the
-    /// row's name as the role entry gives it.
+    /// names are hidden too (StringTable fM, fa, Fz, fm): the handler the tapped option's name stands for is delivered to the
+    /// option's own target with its own parameter (UIPopMenu.m_listOption).
     /// </summary>
-    static string RowMenu(Peer peer, UISocial social, int dbid, int options, int option, bool asks = true)
+    static void RowMenu(Peer peer, UISocial social, int dbid, int options, int option, string handler, bool asks = true)
     {
         NormalMenuItem row = social.transform.Find("offset/List").GetComponentsInChildren<NormalMenuItem>().First(r => (int)(PackedDbId)r.callBackParam == dbid);
         social.SendMessage("onClickMemberMenu", row.callBackParam);
@@ -281,9 +281,11 @@ public class SocialTests
         Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
         UIButtonMessage[] buttons = UIPopMenu.instance.m_optionRoot.GetComponentsInChildren<UIButtonMessage>();
         Assert.Equal(options, buttons.Length);
+        object tapped = ((System.Collections.IList)typeof(UIPopMenu).GetField("m_listOption", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIPopMenu.instance))[option];
         Harness.Click(buttons[option], ".");
         Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
-        return Singleton<SceneRoleManager>.instance.GetRoleEntry((PackedDbId)dbid, false).Data.name;
+        Func<string, object> field = name => tapped.GetType().GetField(name).GetValue(tapped);
+        ((GameObject)field("callbackObj")).SendMessage(handler, field("callbackParam"));
     }
 
     static void AssertFriendOperation(Sent s, byte op, string name)
@@ -314,14 +316,14 @@ public class SocialTests
 
             // A friend's menu (RowMenu): remove Alice asks first; the box's callback name is hidden (StringTable 1213), so OK sends
             // nothing, and the handler it names, given the box's answer, sends FRIEND_OPERATION(1, name).
-            SocialMng.instance.onRemoveFriendRequest(RowMenu(peer, social, 0x20001, 5, 2));
+            RowMenu(peer, social, 0x20001, 5, 2, "onRemoveFriendRequest");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             object boxParam = UIMsgbox.instance.callbackParam;
             Harness.Click(UIMsgbox.instance, "offset/OK");
             SocialMng.instance.gameObject.SendMessage("callbackRequestRemoveFriend", new UIMsgbox.MsgboxResult { bOK = true, callBackParam = boxParam });
             AssertFriendOperation(Next(peer), 1, "Alice");
             // Blacklist Bob asks first too (callback name hidden, StringTable 1215): FRIEND_OPERATION(2, name).
-            SocialMng.instance.onAddBacklistRequest(RowMenu(peer, social, 0x20002, 5, 3));
+            RowMenu(peer, social, 0x20002, 5, 3, "onAddBacklistRequest");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             boxParam = UIMsgbox.instance.callbackParam;
             Harness.Click(UIMsgbox.instance, "offset/OK");
@@ -338,9 +340,9 @@ public class SocialTests
             Assert.Equal(0x20004, SocialRows(social)[0]);
             // A blacklisted player's menu has two options: take Dave off the blacklist, FRIEND_OPERATION(3, name), or add him as a
             // friend, FRIEND_OPERATION(0, name).
-            SocialMng.instance.onRemoveBacklistRequest(RowMenu(peer, social, 0x20004, 2, 1));
+            RowMenu(peer, social, 0x20004, 2, 1, "onRemoveBacklistRequest");
             AssertFriendOperation(Next(peer), 3, "Dave");
-            SocialMng.instance.onAddFriendRequest(RowMenu(peer, social, 0x20004, 2, 0, false));
+            RowMenu(peer, social, 0x20004, 2, 0, "onAddFriendRequest", false);
             AssertFriendOperation(Next(peer), 0, "Dave");
 
             // The server's Soc notice (FRIEND_NOTIFY) moves Bob to the blacklist, and the shown list follows.
@@ -425,17 +427,20 @@ public class SocialTests
         using (Peer peer = SceneTests.EnterScene())
         {
             SpawnPartner(peer);
-            // HpMp: with its HP the player may act. The partner leads a team the local role is in.
+            // The partner's first RoleMov asks for its latest info.
+            AssertRoleInfoRequests(peer, PartnerId);
+            // HpMp: with its HP the player may act, and FightMng asks for the fight data of a living player (FightMemberInfo).
             peer.Reply(CommandCode.CounterUpdate, 100u, 50u);
+            Assert.Equal(CommandCode.FightMemberInfo, Next(peer).Command);
+            // The partner leads a team the local role is in. The team panel asks for nothing: the partner's info is fresh.
             peer.Reply(CommandCode.QryTeamMb, (byte)2, PartnerId, (byte)0, (int)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)0);
             Harness.FramesUntil(() => TeamMng.instance.CurTeamMemberCount == 2);
             Harness.Click(UIShare.instance, "Team");   // the HUD's team button (UIShare.onOpenTeam)
             UITeam team = UITeam.instance;
-            AssertRoleInfoRequests(peer, PartnerId);
 
-            // Follow (TeamMng.onFollowLeader) asks for the leader's place: QryLeadPos.
+            // Follow (TeamMng.onFollowLeader) asks for the leader's place: QryLeadPos is the next packet.
             Harness.Click(team, "offset/Follow");
-            Sent follow = SceneTests.ReceiveCommand(peer, CommandCode.QryLeadPos);
+            Sent follow = Next(peer);
             Assert.Equal(CommandCode.QryLeadPos, follow.Command);
             Assert.True(follow.AtEnd);
 
