@@ -335,12 +335,12 @@ public class RoleData
         public uint val_max_mp() { return MaxMana(); }
     }
 
-    // 基本信息（社交、技能）：等级、VIP 等级、职业是角色与伙伴本身的，社交包也写到那里
+    // 基本信息（社交、技能）：等级、职业是伙伴的（升级包写伙伴等级后重算可学技能），VIP 等级是角色的，社交包也写到那里
     public class BaseInfo
     {
         readonly RoleData m_owner;
         public BaseInfo(RoleData owner) { m_owner = owner; }
-        public byte level { get { return m_owner.m_lv; } set { m_owner.m_lv = value; } }
+        public byte level { get { return m_owner.m_onlineData.m_level; } set { m_owner.m_onlineData.m_level = value; } }
         public byte vipLevel { get { return m_owner.vipLevel; } set { m_owner.vipLevel = value; } }
         public Weight socialStatus;
         public Flags vocation { get { return m_owner.m_onlineData.Species; } set { m_owner.m_onlineData.Species = value; } }

@@ -256,7 +256,8 @@ public class ItemTests
             // Forging: the card button opens UICardForge.
             Harness.Click(bag, "offset/CardUpgrade");
             Assert.True(IBaseUI<UICardForge>.isSimpleShow());
-            IBaseUI<UICardForge>.simpleHide();
+            Harness.Click(UICardForge.instance, "offset/close");
+            Assert.False(IBaseUI<UICardForge>.isSimpleShow());
 
             // With the stash open the bag is locked to it: the tooltip's one option (StringTable 223, hidden, stands for
             // onSendItemToLocker) hands the item to the locker, whose message to the stash is StringTable 205 (hidden, blank): the
@@ -266,8 +267,8 @@ public class ItemTests
             Tables.Item(503, Stage.Material);
             peer.Reply(CommandCode.BagSlot, BagItem(1, 503, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
-            // An NPC's openUI command opens the stash (ConditionFactory.openUI calls IBaseUI<UIStash>'s static method named by the
-            // hidden StringTable.GetString96): opened here as that method does.
+            // An NPC's command opens the stash through ConditionFactory.Execute, which stops first at its action table (its names,
+            // StringTable 85 and 86, are blank: App/Display/A.cs:111-112 adds one key twice): opened here as its openUI would.
             IBaseUI<UIStash>.simpleShow();
             Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
             Assert.NotNull(bag.m_bagLocker);
@@ -384,8 +385,9 @@ public class ItemTests
             Harness.Click(info, "offset/AngelView/Upgrade");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal((ushort)250, UIMsgbox.A.callbackParam);
-            NetMng.instance.m_tcpSession.Send(CommandCode.Heartbeat);   // the test's marker: the next packet the server sees
-            Assert.Equal(CommandCode.Heartbeat, Next(peer).Command);
+            // The bag's sort, tapped next, is the next packet the server sees.
+            Harness.Click(UIBag.instance, "offset/Sortout");
+            Assert.Equal(CommandCode.ax, Next(peer).Command);
 
             // RefsBag: two stones in the bag; the upgrade goes out.
             peer.Reply(CommandCode.Bag, (byte)20, (byte)1, BagItem(0, 250, 2));
@@ -395,11 +397,11 @@ public class ItemTests
         }
     }
 
-    /// <summary>A skill of series 1 for the local role's vocation, COMMON as PetWhInf gave it, at a price in gold (its row through
-    /// the skill table's row loader, then the list refresh LoadAllTables runs).</summary>
-    static void AddSkillRow(ushort id, uint price, byte stage = 1)
+    /// <summary>A skill of series 1 for the local role's vocation, COMMON as PetWhInf gave it, at a price in gold, for a role of
+    /// the level given (its row through the skill table's row loader, then the list refresh LoadAllTables runs).</summary>
+    static void AddSkillRow(ushort id, uint price, byte stage = 1, byte requiredLevel = 0)
     {
-        Tables.Skill(id, stage, 1, cost: $"{(byte)Priority2.Gold}:{price}");
+        Tables.Skill(id, stage, 1, cost: $"{(byte)Priority2.Gold}:{price}", requiredLevel: requiredLevel);
         Singleton<PlayerSkills>.instance.RefreshSkillLists();
     }
 
@@ -409,7 +411,7 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             AddSkillRow(701, 50);
-            AddSkillRow(702, 400, 2);   // its second stage
+            AddSkillRow(702, 600, 2);   // its second stage
             FillBag(peer);
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
@@ -444,7 +446,13 @@ public class ItemTests
             Harness.FramesUntil(() => attr.m_skillItems[0].skill.bLearned);
             Assert.Equal(1f, attr.m_skillItems[0].icon.alpha);
 
-            // Learned, its upgrade is priced by the next stage's row (702, 400 gold of the 500): the request goes out again.
+            // Learned, its upgrade is priced by the next stage's row (702, 600 gold): with 500 UIShare's check refuses (a tip) and
+            // nothing is sent, the bag's sort after it is the next packet; with 600 the request goes out again.
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Harness.Click(UIBag.instance, "offset/Sortout");
+            Assert.Equal(CommandCode.ax, Next(peer).Command);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 600u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 600);
             Harness.Click(attr, "offset/Skill/Upgrade");
             Sent upgrade = Next(peer);
             Assert.Equal(CommandCode.LearnSkillRequest, upgrade.Command);
@@ -462,16 +470,28 @@ public class ItemTests
     }
 
     [Fact]
-    public void Job38_ASkillDearerThanTheMoneySendsNothing()
+    public void Job38_ASkillAboveThePartnersLevelSendsNothingUntilItsLevelUp()
     {
         using (Peer peer = Enter())
         {
-            AddSkillRow(701, 50);
+            // 701 needs level 12; the partner is at 10 (PetWhInf), with the gold for it.
+            AddSkillRow(701, 50, requiredLevel: 12);
+            peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 50u);
+            Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 50);
             UIAttribute attr = OpenSkillTab();
-            // No gold: UIShare's check refuses (a tip), nothing is sent; the sort after it is the next packet.
+            // PlayerSkills.CanLearnSkill disables the upgrade: its tap sends nothing, the sort after it is the next packet.
             Harness.Click(attr, "offset/Skill/Upgrade");
             Harness.Click(UIBag.instance, "offset/Sortout");
             Assert.Equal(CommandCode.ax, Next(peer).Command);
+            // LevUpAoi brings the partner to 12 (and asks for the level's reward); the skill's tap selects it again, and the
+            // upgrade goes out.
+            peer.Reply(CommandCode.RoleUpgrade, (int)(uint)SceneMng.instance.m_localPlayer.m_roleInfo.m_dbid, (byte)12);
+            Assert.Equal(CommandCode.NET_UPGRADE_REWARD, Next(peer).Command);
+            Harness.Click(attr, "offset/Skill/Item0");
+            Harness.Click(attr, "offset/Skill/Upgrade");
+            Sent learn = Next(peer);
+            Assert.Equal(CommandCode.LearnSkillRequest, learn.Command);
+            Assert.Equal(701, learn.UShort());
         }
     }
 
@@ -520,8 +540,8 @@ public class ItemTests
         using (Peer peer = Enter())
         {
             FillBag(peer);
-            // An NPC's openUI command opens the stash (ConditionFactory.openUI calls IBaseUI<UIStash>'s static method named by the
-            // hidden StringTable.GetString96): opened here as that method does.
+            // An NPC's command opens the stash through ConditionFactory.Execute, which stops first at its action table (its names,
+            // StringTable 85 and 86, are blank: App/Display/A.cs:111-112 adds one key twice): opened here as its openUI would.
             IBaseUI<UIStash>.simpleShow();
             UIStash stash = UIStash.instance;
             Assert.True(IBaseUI<UIBag>.isSimpleShow());   // the stash opens the bag beside it, locked to itself
