@@ -248,27 +248,13 @@ public class FightTests : IDisposable
             Assert.Equal(1, BuffCount(enemy));
 
             // The fight is won: the round ends, then after the closing wait FightMng leaves the fight through SceneMng, whose
-            // return releases the registered screens (UIFight among them) and shows UIScene and UIShare. Their rows: the enemy's
-            // (mercenary 5: name, text, model, element, kind, .., .., rank) and the VIP levels UIScene reads (hidden file names);
-            // the HP and MP bars' prefabs (StringTable.GetString1278/1279, blank) put in as their sliders.
-            Tables.Load<MercenaryRow>("loadMercenaryTable", "5,enemy,,0,0,0,,,1");
-            Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
-            foreach (FightObj fighter in new[] { fight.m_arrMembers[0], enemy })
-                foreach (string bar in new[] { "m_hpSlider", "m_mpSlider" })
-                    typeof(FightObj).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fighter, new GameObject(bar).AddComponent<UISlider>());
-            var log = new System.IO.StringWriter();
-            var was = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
-                Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
-                Assert.Equal(Zone.Win_FirstTry, fight.CurFightResult);
-                Harness.FramesUntil(() => !fight.IsFighting, 600);
-                Harness.Frames(2);
-            }
-            finally { Console.SetOut(was); }
-            Assert.DoesNotContain("Exception", log.ToString());
+            // return releases the registered screens (UIFight among them) and shows UIScene and UIShare; no exception on the
+            // way (Dispose).
+            peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
+            Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
+            Assert.Equal(Zone.Win_FirstTry, fight.CurFightResult);
+            Harness.FramesUntil(() => !fight.IsFighting, 600);
+            Harness.Frames(2);
             Assert.True(SceneMng.instance.m_normalRoot.gameObject.activeSelf);
             Assert.Equal(SceneID, SceneMng.instance.m_curSceneID);
             Assert.Equal(Block.None, fight.CurFightStage);
