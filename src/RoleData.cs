@@ -116,7 +116,7 @@ public class RoleData
     public LevelInfo Attr { get { return new LevelInfo(m_lv); } }
     public byte LevelCap { get { return m_onlineData.m_level > 0 ? m_onlineData.m_level : m_lv; } }
     public CareerData CareerInfo { get { return new CareerData(m_baseInfo.vocation); } }
-    public ushort amb { get { return (ushort)m_onlineData.m_nAngelLevel; } }
+    public ushort amb { get { return (ushort)m_frameKind; } }
     public byte amd { get { return m_bossAchieveCount; } }
 
     static ItemInstance[] newItems(int count)

@@ -352,4 +352,18 @@ public class HudTests
 			Assert.Equal(0f, audio.m_curBGSource.volume);
 		}
 	}
+
+	[Fact]
+	public void Job30_AStageTimeShowsTheStagesBuffIcon()
+	{
+		using (Peer peer = SceneTests.EnterScene())
+		{
+			// RefsgBuff with a stage kind gives the HUD's third timed buff, whose id is that kind: its row through the state table's loader.
+			Tables.Buff((ushort)Frame.StageOne, "stage1");
+			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.StageOne, NetMng.instance.CurServerTime32 + 86400u);
+			Transform owner = UIShare.instance.m_buffOwner;
+			Harness.FramesUntil(() => owner.GetComponentInChildren<UISprite>() != null);
+			Assert.Equal("stage1", owner.GetComponentInChildren<UISprite>().spriteName);
+		}
+	}
 }
