@@ -112,9 +112,9 @@ public class RoleData
     }
 
     // 等级、职业的几种叫法
-    public LevelInfo Attributes { get { return new LevelInfo(m_lv); } }
-    public LevelInfo Attr { get { return new LevelInfo(m_lv); } }
-    public byte LevelCap { get { return m_onlineData.m_level > 0 ? m_onlineData.m_level : m_lv; } }
+    public LevelInfo Attributes { get { return new LevelInfo(m_onlineData.m_level); } }
+    public LevelInfo Attr { get { return new LevelInfo(m_onlineData.m_level); } }
+    public byte LevelCap { get { return m_bossAchieveCount; } }
     public CareerData CareerInfo { get { return new CareerData(m_baseInfo.vocation); } }
     public ushort amb { get { return (ushort)m_frameKind; } }
     public byte amd { get { return m_bossAchieveCount; } }

@@ -383,9 +383,10 @@ public class SceneTests
 		using (Peer peer = EnterScene())
 		{
 			const ushort questId = 10;
-			// RoleWhInf: the role's level, 12 (the finished guide step leaves UIScene's buttons to the test).
+			// RoleWhInf (the finished guide step leaves UIScene's buttons to the test); PetWhInf: the role's level, 12.
 			HudTests.RoleDetail(peer, (int)(uint)LocalId, "Hero", 0, GuideMng.CompleteStep);
-			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_lv == 12);
+			peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)LocalId, Flags.MAGIC, Weight.STAGE_1, 12, 0, 100, 50));
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_onlineData.m_level == 12);
 			// The giver (600), as in the test above (its row loader stops at the hidden GetString32/33). Quest 10: a main quest
 			// (type 0) of giver 600 with no hand-in NPC (submitted from the trace), for levels 10-20, whose target is the bag
 			// (count 1); quest 11, the same for levels 30-40.
@@ -428,6 +429,19 @@ public class SceneTests
 			// and with quest 11 above the role's level the trace hides.
 			peer.Reply(CommandCode.HdlTask, questId, (byte)Span.B);
 			Harness.FramesUntil(() => !scene.m_mainMissionGroup.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void Job18_ALevelUpOffersTheQuestOfTheNewRange()
+	{
+		using (Peer peer = EnterScene())
+		{
+			// A main quest for levels 30-40 is not offered below them; LevupAoi raises the role to 30 and it is.
+			Tables.Load<MissionConfig>("loadMissionTable", $"11,Q11,0,600,0,{SceneId},0,30,40,{(int)Tile.C}:0:1,later,,,a,p,c,0");
+			Assert.Equal(Ring.A, Singleton<MissionManager>.Instance.GetMissionState(11));
+			peer.Reply(CommandCode.RoleUpgrade, (int)(uint)LocalId, (byte)30);
+			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(11) == Ring.Accept);
 		}
 	}
 
