@@ -16,9 +16,8 @@ namespace App.Net
 		public ushort MaxLevel;
 		public ushort Step;
 		public ushort Count;
-		// IsInLevelRange 的等级上下限就是任务表第 7、8 列（loadMissionTable 写 MinLevel/MaxLevel）
-		public ushort Group { get { return MinLevel; } set { MinLevel = value; } }
-		public ushort MaxRank { get { return MaxLevel; } set { MaxLevel = value; } }
+		public ushort Group;
+		public ushort MaxRank;
 		public Tile Kind;
 		public ushort Order;
 		public ushort Priority;
@@ -34,9 +33,9 @@ namespace App.Net
 			get
 			{
 				byte level = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Attributes.Level;
-				// The bounds come from Group and MaxRank, not MinLevel/MaxLevel, and both are
+				// The bounds are MinLevel and MaxLevel (the quest table's columns 7 and 8), both
 				// inclusive: with 10 and 20, level 20 passes and 21 fails.
-				return level >= Group && level <= MaxRank;
+				return level >= MinLevel && level <= MaxLevel;
 			}
 		}
 
