@@ -55,10 +55,12 @@ namespace App.Net
 		public string Description;
 		public string UpgradeDescription;
 
-		// 表格中没有的列：升级所需物品、击中特效与音效（美术名，空白）
+		// 表格中没有的列：升级所需物品、击中特效与音效（美术名，空白）、震屏次数、击中副动作的时间（FightObj 取 0.5 秒）
 		public ushort needItemId;
 		public string hitEffect = string.Empty;
 		public string hitSEPath = string.Empty;
+		public byte shakeTimes;
+		public float animationTime;
 
 		// 第 20 列：技能系（同一技能各阶共用的编号，0 = 不是角色技能）
 		public ushort BuffId
@@ -106,18 +108,6 @@ namespace App.Net
 		public int enchanceSlot
 		{
 			get { return stage; }
-		}
-
-		// 每次击中的震屏次数
-		public byte shakeTimes
-		{
-			get { return HitCount; }
-		}
-
-		// 击中副动作的时间（第 10 列）
-		public float animationTime
-		{
-			get { return Range; }
 		}
 
 		public ushort id
