@@ -369,9 +369,9 @@ public class SocialTests
             Assert.Equal((PackedDbId)SelfId, TeamMng.instance.m_teamInfo.leaderDbid);
             Assert.True(hud.m_teamMemberCount.activeSelf);
             Assert.Equal("2", hud.m_teamMemberCountLabel.text);
-            // The leader's "remove members who go offline" option is on, as AccountStore would have loaded it (its file name is a
-            // hidden string, StringTable 111, so nothing is loaded here).
-            Singleton<AccountStore>.instance.leaveAutoDelMember = true;
+            // The leader's "remove members who go offline" option is on, as AccountStore.Load would have set it from its key 133 (the
+            // file name is a hidden string, StringTable 111, so nothing is loaded here).
+            Singleton<AccountStore>.instance.ShowDamageNumbers = true;
 
             // The HUD's team button toggles the panel: the members take their places (the partner's latest info is asked for), and the
             // option box, reporting its state when it starts, sends SUB_CMD_TEAM_DISBAND(1, 0) for the leader and shows its notice.

@@ -367,13 +367,13 @@ public class AccountStore : Singleton<AccountStore> {
     public bool tr;
     // 省电模式
     public bool tg;
-    // 组队：队长自动拒绝申请、队员自动同意邀请、自动同意跟随、离线队员自动踢出
-    public bool leaderAutoRefuse;
-    public bool memberAutoAgree;
-    public bool followAutoAgree;
-    public bool leaveAutoDelMember;
-    // 有免费招募时自动招募（UIScene 在没有可用的免费招募时把它关掉）
-    public bool bOverdue;
+    // 组队：队长自动拒绝申请、队员自动同意邀请、自动同意跟随、离线队员自动踢出（UITeam 的四个选项，存为键 130-133）
+    public bool leaderAutoRefuse { get { return ShowTips; } }
+    public bool memberAutoAgree { get { return ShowSubtitles; } }
+    public bool followAutoAgree { get { return ShowHud; } }
+    public bool leaveAutoDelMember { get { return ShowDamageNumbers; } }
+    // 有免费招募时自动招募（UIScene 在没有可用的免费招募时把它关掉），存为键 136
+    public bool bOverdue { get { return AutoSave; } }
     // 正在切换场景、载入中：不生成远处角色
     public bool isLoading;
 
@@ -404,50 +404,11 @@ public class AccountStore : Singleton<AccountStore> {
         Save();
     }
 
-    public void setTeamLeaderAutoRefuse(bool value, bool save) {
-        if (leaderAutoRefuse != value) {
-            leaderAutoRefuse = value;
-            if (save) {
-                Save();
-            }
-        }
-    }
-
-    public void setTeamMemberAutoAgree(bool value, bool save) {
-        if (memberAutoAgree != value) {
-            memberAutoAgree = value;
-            if (save) {
-                Save();
-            }
-        }
-    }
-
-    public void setTeamFollowAutoAgree(bool value, bool save) {
-        if (followAutoAgree != value) {
-            followAutoAgree = value;
-            if (save) {
-                Save();
-            }
-        }
-    }
-
-    public void setLeaveAutoDelTeamMember(bool value, bool save) {
-        if (leaveAutoDelMember != value) {
-            leaveAutoDelMember = value;
-            if (save) {
-                Save();
-            }
-        }
-    }
-
-    public void SetOverdue(bool value, bool save) {
-        if (bOverdue != value) {
-            bOverdue = value;
-            if (save) {
-                Save();
-            }
-        }
-    }
+    public void setTeamLeaderAutoRefuse(bool value, bool save) { SetTips(value, save); }
+    public void setTeamMemberAutoAgree(bool value, bool save) { SetSubtitles(value, save); }
+    public void setTeamFollowAutoAgree(bool value, bool save) { SetHud(value, save); }
+    public void setLeaveAutoDelTeamMember(bool value, bool save) { SetDamageNumbers(value, save); }
+    public void SetOverdue(bool value, bool save) { SetAutoSave(value, save); }
 
     public void ClearDirty() {
         IsDirty = false;
