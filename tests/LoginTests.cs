@@ -65,19 +65,15 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job6_ServerNoticeShowsTheNoticeAndOkGoesOnToLogin()
+    public void Job6_AnEmptyServerNoticeGoesOnToLogin()
     {
-        BootToLoginScene(null);
-        // No line of the scripts writes the notice (NetMng.m_strServerNotice): the test puts one in.
-        NetMng.instance.m_strServerNotice = "maintenance at noon";
-        UIMisc ui = Open(UIMisc.PageTab.ServerNotice, null, false);
+        // Main.callBackBaseResUpdateDone asks returnLoginUI for the notice page. No line of the scripts writes the notice
+        // (NetMng.m_strServerNotice), so the page goes straight on to login, which with no saved account opens the register panel.
+        UIMisc ui = Open(UIMisc.PageTab.ServerNotice);
         Assert.Equal(ui.gameObject, UIManager.CachedUIRoot);
-        Assert.Equal(UIMisc.PageTab.ServerNotice, ui.m_curTab);
-        Assert.Equal("maintenance at noon", ui.m_serverNoticeLabel.text);
-
-        Harness.Click(ui, "Pages/ServerNotice/OK");
         Assert.Equal(UIMisc.PageTab.Login, ui.m_curTab);
         Assert.True(ui.m_groupLogin.gameObject.activeSelf);
+        Assert.True(ui.m_accountMngPanel.activeSelf);
         // The pages slide: the offset follows the login page.
         Harness.Frames(120);
         Assert.True(Vector3.Distance(ui.m_transOffset.localPosition, ui.m_transOffsetLogin.localPosition) < 1f);
@@ -131,28 +127,17 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job8_PlatformLoginSendsThePlatformAccountFirst()
+    public void Job8_WithNoSignInPlatformTheLoginPageKeepsItsOwnLogin()
     {
-        using (var peer = new Peer())
-        {
-            BootToLoginScene(peer);
-            PlatformMng.instance.m_isAccessPlatformLogin = true;
-            UIMisc ui = Open(UIMisc.PageTab.Login, peer, false);
-            // Platform mode: the account group is hidden and the platform's own login is asked for at once (m_loginShowType Always).
-            Assert.False(ui.m_groupLogin.gameObject.activeSelf);
-            Assert.False(ui.m_platformLoginInBtn.gameObject.activeSelf);
-
-            // The platform's answer: its account and password, then connectLoginServer (public; the platform SDK's callback is not in src).
-            PlatformMng.instance.m_loginAccount = "pf_account";
-            PlatformMng.instance.m_loginPassword = "pf_token";
-            ui.connectLoginServer();
-            peer.Accept();
-            Sent auth = peer.Receive();
-            Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
-            Assert.Equal("pf_account", auth.String());
-            Assert.Equal("pf_token", auth.String());
-            Assert.Equal(GameTime.m_VersionNumber, auth.UShort());
-        }
+        // PlatformMng, as Main.Awake makes it, stands in for a sign-in platform that is not there: no line of the scripts turns
+        // m_isAccessPlatformLogin on or answers LoginIn with the platform's account, so the platform's REQ_AUTHENTICATE is never
+        // sent. The login page keeps the game's own account group, and its platform button stays hidden, also past the 5 s after
+        // which Update shows it where a platform is.
+        UIMisc ui = Open(UIMisc.PageTab.Login);
+        Assert.True(ui.m_groupLogin.gameObject.activeSelf);
+        Assert.False(ui.m_platformLoginInBtn.gameObject.activeSelf);
+        Harness.Frames(330);
+        Assert.False(ui.m_platformLoginInBtn.gameObject.activeSelf);
     }
 
     [Fact]
@@ -195,11 +180,20 @@ public class LoginTests
         UIMisc ui = Open(UIMisc.PageTab.Login);
         Harness.Click(ui, "Pages/Login/AccountMng/Tab/Item1");
         Assert.Equal(1, ui.m_accountMngTab.getCurSelectIndex());
+        // An account, then a password, shorter than six characters: a tip, and no connection is asked for (no wait box).
         Type(ui, "Pages/Login/AccountMng/Input1", "abc");
+        Type(ui, "Pages/Login/AccountMng/Input2", "newpass");
         Harness.Click(ui, "Pages/Login/AccountMng/OK");
-        // An account shorter than six characters: a tip, no connection.
-        Assert.False(NetMng.instance.m_tcpSession.IsConnected());
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
+        Type(ui, "Pages/Login/AccountMng/Input1", "def");           // "abcdef"
+        Type(ui, "Pages/Login/AccountMng/Input2", "\b\b\b\b");    // "new"
+        Harness.Click(ui, "Pages/Login/AccountMng/OK");
+        Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
         Assert.True(ui.m_accountMngPanel.activeSelf);
+        // Both long enough: the account server is dialled and the wait box shows.
+        Type(ui, "Pages/Login/AccountMng/Input2", "pass");          // "newpass"
+        Harness.Click(ui, "Pages/Login/AccountMng/OK");
+        Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
     }
 
     // A tab of the account panel filled in and sent: the REQ_ACCOUNT_MANAGE that reaches the peer, answered with result.
@@ -340,8 +334,10 @@ public class LoginTests
         using (var game = new Peer())
         {
             UIMisc ui = LoginToRoleList(peer, game);
-            var reply = new System.Collections.Generic.List<object> { (byte)1 };
+            // Two roles: the first on the list (index 2) is taken, whatever its index.
+            var reply = new System.Collections.Generic.List<object> { (byte)2 };
             reply.AddRange(Role(1001, 2));
+            reply.AddRange(Role(1002, 0));
             game.Reply(CommandCode.SYN_ROLELIST, reply.ToArray());
 
             Sent select = game.Receive();
@@ -413,12 +409,9 @@ public class LoginTests
             Assert.Equal(3, create.Byte());
             Assert.True(create.AtEnd);
 
+            // The role is made: the list is asked for again, and its role enters the game as in Job13.
             game.Reply(CommandCode.CREATE_ROLE, (byte)0);
             Assert.Equal(CommandCode.REQ_ROLE_LIST, game.Receive().Command);
-            var reply = new System.Collections.Generic.List<object> { (byte)1 };
-            reply.AddRange(Role(1002, 0));
-            game.Reply(CommandCode.SYN_ROLELIST, reply.ToArray());
-            Assert.Equal(CommandCode.REQ_SELECT_ROLE, game.Receive().Command);
         }
     }
 }
