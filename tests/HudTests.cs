@@ -54,7 +54,8 @@ public class HudTests
 			UIShare share = UIShare.instance;
 			Harness.Click(share, "RoleInfo/Photo");
 			Assert.True(SceneTests.Shown<UIRoleInfo>());
-			IBaseUI<UIRoleInfo>.simpleHide();
+			Harness.Click(UIRoleInfo.instance, "close");
+			Assert.False(SceneTests.Shown<UIRoleInfo>());
 
 			Harness.Click(share, "SimpleChat");
 			Assert.True(IBaseUI<UIChat>.isSimpleShow());
@@ -79,10 +80,21 @@ public class HudTests
 			Harness.Click(share, "GuaiJi");
 			Assert.True(share.m_checkGuaiJi.isChecked);
 			Assert.True(SceneMng.instance.m_localPlayer.m_roleInfo.IsRoleInfoGuaJiState());
-			// Shown again, the HUD sets the box from the role's state: it stays on.
-			IBaseUI<UIShare>.simpleShow();
-			Assert.True(share.m_checkGuaiJi.isChecked);
+			// The server's TransScn to another scene (its row through the scene table's row loader) makes the HUD anew; shown, it
+			// sets the box from the role's state: it is on.
+			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,Scene2,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+			peer.Reply(CommandCode.TransScn, (byte)2, (short)10, (short)0, (short)20);
+			Harness.FramesUntil(() => UIShare.instance != share && IBaseUI<UIShare>.isSimpleShow());
+			Assert.True(UIShare.instance.m_checkGuaiJi.isChecked);
 		}
+	}
+
+	/// <summary>The level table (hidden file name) through its row loader: 100 exp a level.</summary>
+	static void LevelTable()
+	{
+		var levels = new System.Text.StringBuilder("#level,exp\n");
+		for (int i = 1; i <= 20; i++) levels.Append(i).Append(",100\n");
+		Singleton<IconResolver>.Instance.LoadUpgradeExp(new StringReader(levels.ToString()));
 	}
 
 	[Fact]
@@ -90,10 +102,7 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.BootToLogin())
 		{
-			// The level table (hidden file name) through its row loader: 100 exp a level.
-			var levels = new System.Text.StringBuilder("#level,exp\n");
-			for (int i = 1; i <= 20; i++) levels.Append(i).Append(",100\n");
-			Singleton<IconResolver>.Instance.LoadUpgradeExp(new StringReader(levels.ToString()));
+			LevelTable();
 			SceneTests.SpawnLocalPlayer(peer);
 			RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
 			// PetWhInf gives the partner at level 11; LevUpAoi raises it to 12 and Exp sets 50 of the level's 100.
@@ -153,12 +162,14 @@ public class HudTests
 			// hidden strings (StringTable.GetString85-91, all blank), so no command reaches it: the call is made as the command would.
 			UIShare share = UIShare.instance;
 			share.gameObject.SendMessage("showExchangePanel", new object[] { exchangeId, share.gameObject });
+			// An OK/Cancel box on the exchange's id, answering UIShare: its OK goes to the callback named by StringTable.fE (hidden,
+			// blank; it stands for callbackExchange, which sends TidyAndLoseItemOrSkill): the exchange stops here. Cancel closes it.
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.A.style);
 			Assert.Equal(exchangeId, (ushort)UIMsgbox.A.callbackParam);
-			// Its OK goes to the callback named by StringTable.fE (hidden, blank; it stands for callbackExchange, which sends
-			// TidyAndLoseItemOrSkill): the exchange stops here.
-			Assert.Equal("", UIMsgbox.A.callbackFun);
-			IBaseUI<UIMsgbox>.simpleHide();
+			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
+			Harness.Click(UIMsgbox.A, "offset/Cancel");
+			Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
 
 			// Short of bound gold at the store: a store row (its row loader) selling item 700 for 100 bound gold; the store asks
 			// for its stock and RefsShp (count, id, stock) makes it ready.
@@ -172,12 +183,13 @@ public class HudTests
 				if (item.storeItemID == 21) offer = item;
 			Assert.True(offer.gameObject.activeInHierarchy);
 			// The row's buy handler name is hidden (StringTable fu): onBuy is called as the row's buy would call it. UIShare's check
-			// offers the store; that box's callback is StringTable.FN (hidden, blank; it stands for callbackCheckMoneyCostLinkStore,
-			// which opens UIStore): the jump stops there.
+			// offers the store in its own OK/Cancel box (not the store's confirmation, which answers UIStore); that box's callback is
+			// StringTable.FN (hidden, blank; it stands for callbackCheckMoneyCostLinkStore, which opens UIStore): the jump stops there.
 			UIStore.instance.SendMessage("onBuy", offer);
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.A.style);
 			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
-			Assert.Equal("", UIMsgbox.A.callbackFun);
+			Assert.Same(share.gameObject, UIMsgbox.A.owner);
 		}
 	}
 
@@ -301,25 +313,21 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
-			// The HUD's role labels read the partner's level, exp and power, which no packet fills yet, and format them with hidden
-			// strings: its buff row is what shows the redraw. Buff 53's row (icon "buff53") through the state table's row loader.
+			LevelTable();
+			// Buff 53's row (icon "buff53") through the state table's row loader. A combat-error time (RefsgBuff): SceneRoleManager
+			// sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo: its buff row shows the buff.
 			Tables.Buff(53, "buff53");
 			RoleDetail(peer, LocalId, "Hero", 0);
-			// A combat-error time (RefsgBuff): SceneRoleManager sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo.
 			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.ErrorTime, NetMng.instance.CurServerTime32 + 86400u);
-			Transform owner = UIShare.instance.m_buffOwner;
-			Harness.FramesUntil(() => owner.GetComponentInChildren<UISprite>() != null);
-			UISprite icon = owner.GetComponentInChildren<UISprite>();
-			Assert.Equal("buff53", icon.spriteName);
+			UIShare share = UIShare.instance;
+			Harness.FramesUntil(() => share.m_buffOwner.GetComponentInChildren<UISprite>() != null);
+			Assert.Equal("buff53", share.m_buffOwner.GetComponentInChildren<UISprite>().spriteName);
 
-			// Exp (MoneyUpdate) and level (RoleUpgrade): each redraw builds the row anew.
-			peer.Reply(CommandCode.MoneyUpdate, 4321u);
-			Harness.FramesUntil(() => icon == null);
-			icon = owner.GetComponentInChildren<UISprite>();
-			Assert.Equal("buff53", icon.spriteName);
+			// Level (RoleUpgrade) and exp (MoneyUpdate) redraw the shown HUD's partner level and exp bar: 50 of level 13's 100.
 			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)13);
-			Harness.FramesUntil(() => icon == null);
-			Assert.NotNull(owner.GetComponentInChildren<UISprite>());
+			Harness.FramesUntil(() => share.m_petLevel.text == "13");
+			peer.Reply(CommandCode.MoneyUpdate, 50u);
+			Harness.FramesUntil(() => share.m_expSlider.sliderValue == 0.5f);
 		}
 	}
 
@@ -328,27 +336,26 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
+			// UIScene, shown by TransScn, plays the scene row's music (column 7, SceneConfig.Music): no sound bundle, so the music
+			// source is made but nothing plays.
 			AudioMng audio = AudioMng.instance;
-			GameObject env = new GameObject("env");
-			env.AddComponent<EnvironmentSE>();
-			Assert.True(env.activeSelf);
-			// No sound bundle: the music source is made but nothing plays.
-			audio.playBG("bg");
 			Assert.NotNull(audio.m_curBGSource);
 			Assert.False(audio.m_curBGSource.isPlaying);
 
 			// The settings screen from the scene's bottom menu (MenuSwitch unfolds it once it has folded after the scene's load):
-			// its SE box mutes the environment sounds and turns them back on, its BG box mutes the music.
+			// its SE box switches the environment sounds off and back on (the EnvironmentSE objects that AudioMng switches with it
+			// come only with a scene's art, which is not part of the scripts), its BG box mutes the music.
 			UIScene scene = UIScene.instance;
 			Harness.FramesUntil(() => !scene.m_groupChainBottom.m_stretch);
 			Harness.Click(scene, "MenuSwitch");
 			Harness.Click(scene, "ChainBottom/System");
 			UISystem system = UISystem.instance;
 			Harness.Click(system, "offset/SE");
-			Assert.False(env.activeSelf);
+			Assert.False(audio.m_enableSE);
 			Harness.Click(system, "offset/SE");
-			Assert.True(env.activeSelf);
+			Assert.True(audio.m_enableSE);
 			Harness.Click(system, "offset/BG");
+			Assert.False(audio.m_enableBG);
 			Assert.Equal(0f, audio.m_curBGSource.volume);
 		}
 	}
