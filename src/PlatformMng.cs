@@ -47,7 +47,7 @@ public class PlatformMng : MonoSingleton<PlatformMng>
     // 支付：无计费平台，不成交
     public void Buy(string productInfo)
     {
-        Log.LogInfo(Rate.INFO, "PlatformMng.Buy: no billing, not paid: " + productInfo);
+        Debug.Log("PlatformMng.Buy: no billing, not paid: " + productInfo);  // the project's Log formats with a hidden string (GetString143): blank
     }
 
     public void EnterReplenishPage()
