@@ -3,7 +3,7 @@ using Game;
 using App.Display;
 using App.PetPlacement;
 //===============================
-// 平台接入（登录、支付、统计）。本版本未接入任何平台：使用游戏自己的帐号登录，支付不成交
+// 平台接入（登录、支付、统计）的替身（stand-in）：本版本未接入任何平台，使用游戏自己的帐号登录，支付不成交
 //===============================
 public class PlatformMng : MonoSingleton<PlatformMng>
 {

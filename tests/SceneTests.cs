@@ -352,8 +352,9 @@ public class SceneTests
 			Assert.Equal(Ring.Accept, Singleton<MissionManager>.Instance.GetMissionState(questId));
 			Assert.Equal(Ring.A, Singleton<MissionManager>.Instance.GetMissionState(11));
 			Assert.Equal("ic_task_accepttask_normal", scene.m_mainMissionTraceBtn.normalSprite);
-			Harness.Click(scene, "MainMission/Trace");
-			Harness.FramesUntil(() => SceneMng.instance.m_listScenePathPoint != null);
+			// The tap's handler sets the path at once, and the player's next Update (half a second after it was made) takes its
+			// point off: the path is read as the tap leaves it, before a frame runs.
+			scene.transform.Find("MainMission/Trace").gameObject.SendMessage("OnClick");
 			Assert.Equal(600, SceneMng.instance.m_listScenePathPoint[SceneMng.instance.m_listScenePathPoint.Count - 1].Level);
 
 			// QryTask: no entrusted quests, one accepted quest with its progress.
