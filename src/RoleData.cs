@@ -175,7 +175,7 @@ public class RoleData
         }
         if (withLevel)
         {
-            text = text + separator + m_lv;
+            text = text + separator + m_baseInfo.level;
         }
         return text;
     }

@@ -293,6 +293,8 @@ public class SocialTests
             peer.Reply(CommandCode.FRIEND_LIST, SocialList(Bucket.ALL, SocialEntry("Alice", 0x20001, 20, false), SocialEntry("Bob", 0x20002, 10, true), SocialEntry("Carl", 0x20003, 40, false)));
             Harness.FramesUntil(() => SocialRows(social).Length == 3);
             Assert.Equal(new[] { 0x20002, 0x20003, 0x20001 }, SocialRows(social));
+            // Each row shows the name and the level its entry carries (the separator, StringTable.eN, is blank).
+            Assert.Contains(social.transform.Find("offset/List").GetComponentsInChildren<NormalMenuItem>(true), row => row.label.text == "Carl40");
             Assert.Equal("Carl", Singleton<SceneRoleManager>.instance.GetRoleName((PackedDbId)0x20003));
 
             // A friend's menu (RowMenu): remove Alice asks first; the box's callback name is hidden (StringTable 1213), so OK sends
