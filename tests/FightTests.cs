@@ -319,7 +319,7 @@ public class FightTests : IDisposable
             Assert.True(fight.useSkillToSelectedFighter(AttackSkill));
             ReceiveSelfAction(peer, 1, 10, AttackSkill);
 
-            // The action of this round is chosen: a second one is refused and nothing is sent.
+            // The action of this round is chosen: a second one is refused.
             Assert.False(fight.useSkillToSelectedFighter(AttackSkill));
             Assert.Equal(Block.Action_Ready_Self_OK, fight.CurFightStage);
         }

@@ -147,6 +147,17 @@ public static class Harness
         Frames(1);
     }
 
+    /// <summary>Taps the pop-up menu's option (UIPopMenu.m_listOption[option]), which closes the menu; past the menu's hidden callback
+    /// name, hands the option's own parameter to handler on the option's own target.</summary>
+    public static void TapMenuOption(int option, string handler)
+    {
+        object tapped = ((System.Collections.IList)typeof(UIPopMenu).GetField("m_listOption", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIPopMenu.instance))[option];
+        Click(UIPopMenu.instance.m_optionRoot.GetComponentsInChildren<UIButtonMessage>()[option], ".");
+        Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
+        Func<string, object> field = name => tapped.GetType().GetField(name).GetValue(tapped);
+        ((GameObject)field("callbackObj")).SendMessage(handler, field("callbackParam"));
+    }
+
     /// <summary>Delivers OnClick to a child of a screen, as UICamera does for a tap on it.</summary>
     public static void Click(Component screen, string path)
     {

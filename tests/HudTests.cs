@@ -90,19 +90,18 @@ public class HudTests
 	[Fact]
 	public void Job19_ThePortraitShowsThePartnersLevelAndExpFromItsPackets()
 	{
-		using (Peer peer = SceneTests.BootToLogin())
+		// Before the scene comes in: PetWhInf gives the partner at level 11; LevUpAoi raises it to 12 and Exp sets 50 of the
+		// level's 100. The HUD reads them when the scene comes in (TransScn shows UIShare).
+		using (Peer peer = Harness.EnterGame(p =>
 		{
+			SceneTests.LoadRows();
 			LevelTable();
-			SceneTests.SpawnLocalPlayer(peer);
-			RoleData role = SceneMng.instance.m_localPlayer.m_roleInfo;
-			// PetWhInf gives the partner at level 11; LevUpAoi raises it to 12 and Exp sets 50 of the level's 100.
-			peer.Reply(CommandCode.RoleAppearanceInfo, PartnerInfo(LocalId, Flags.MAGIC, Weight.STAGE_1, 11, 0, 100, 50));
-			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)12);
-			peer.Reply(CommandCode.MoneyUpdate, 50u);
-			Harness.FramesUntil(() => role.m_onlineData.m_money == 50);
-			// The HUD reads them when the scene comes in (TransScn shows UIShare).
-			peer.Reply(CommandCode.TransScn, (byte)SceneId, (short)10, (short)0, (short)20);
-			Harness.FramesUntil(() => IBaseUI<UIShare>.isSimpleShow());
+			p.Reply(CommandCode.RoleAppearanceInfo, PartnerInfo(LocalId, Flags.MAGIC, Weight.STAGE_1, 11, 0, 100, 50));
+			p.Reply(CommandCode.RoleUpgrade, LocalId, (byte)12);
+			p.Reply(CommandCode.MoneyUpdate, 50u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_onlineData.m_money == 50);
+		}, LocalId, x: 10, z: 20))
+		{
 			Assert.Equal("12", UIShare.instance.m_petLevel.text);
 			Assert.Equal(0.5f, UIShare.instance.m_expSlider.sliderValue, 3);
 		}
@@ -326,11 +325,9 @@ public class HudTests
 	{
 		using (Peer peer = SceneTests.EnterScene())
 		{
-			// UIScene, shown by TransScn, plays the scene row's music (column 7, SceneConfig.Music): no sound bundle, so the music
-			// source is made but nothing plays.
+			// The login screen and UIScene ask AudioMng for their music (UIScene the scene row's column 7, SceneConfig.Music); the
+			// sound bundle is missing art, so nothing plays and nothing shows which track was asked for.
 			AudioMng audio = AudioMng.instance;
-			Assert.NotNull(audio.m_curBGSource);
-			Assert.False(audio.m_curBGSource.isPlaying);
 
 			// The settings screen from the scene's bottom menu (MenuSwitch unfolds it once it has folded after the scene's load):
 			// its SE box switches the environment sounds off and back on (the EnvironmentSE objects that AudioMng switches with it

@@ -347,8 +347,8 @@ public class LoginTests
             Assert.True(select.AtEnd);
             // SceneMng.transScene(role.ZoneID, role): the role list carries no zone (ZoneID 0 keeps the current scene; the server's
             // TransScn moves it), the registered screens (the login screen among them) are released, and the local player is
-            // spawned from the role. Its model stops at the role model bundle (WWWResourceMng.B/b), never loaded because the
-            // resource load's file names are hidden strings.
+            // spawned from the role. Its model stops at the role model bundle (WWWResourceMng.B/b, missing art) and the base
+            // model's name (StringTable.Ml, hidden).
             Harness.FramesUntil(() => UnityEngine.Object.FindObjectOfType(typeof(Player)) != null);
             Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
             Assert.Equal(Pad.SEX_GIRL, player.m_modelSex);
@@ -375,7 +375,7 @@ public class LoginTests
             UIMisc ui = LoginToCreateRole(peer, game);
             // resetCreateRole stops in RoleEquipTable.CreateModel: the preview's equipment ids come from the stat table, whose file
             // name (StringTable.GetString1447) is hidden, so they are 0 and ResolveEquipIds indexes stage 0 - 1; past it, the role
-            // model bundle (WWWResourceMng.B/b, hidden file names) is never loaded. No sex is preselected.
+            // model bundle (WWWResourceMng.B/b) is missing art. No sex is preselected.
             Harness.Click(ui, "Pages/CreateRole/OK");
             Assert.Equal(UIMisc.PageTab.CreateRole, ui.m_curTab);
 
@@ -395,8 +395,8 @@ public class LoginTests
         using (var game = new Peer())
         {
             UIMisc ui = LoginToRoleList(peer, game);
-            // The preview models that RoleEquipTable.CreateModel would have made (the stat table, StringTable.GetString1447, and
-            // the role model bundles, WWWResourceMng.B/b, are hidden files): resetCreateRole then loads the name files and stops
+            // The preview models that RoleEquipTable.CreateModel would have made (the stat table's file name, StringTable.GetString1447,
+            // is hidden, and the role model bundles, WWWResourceMng.B/b, are missing art): resetCreateRole then loads the name files and stops
             // at the flag effect (CommandTable.EF_FLAG, missing art).
             foreach (string model in new[] { "m_boyViewTrans", "m_girlViewTrans" })
                 typeof(UIMisc).GetField(model, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)

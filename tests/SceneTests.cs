@@ -24,7 +24,7 @@ public class SceneTests
 
 	/// <summary>The scene's row through the scene table's row loader (the table's file name is a hidden string, so no file is
 	/// read) and the VIP level table's first level as LoadVipLevels reads it (hidden file name too).</summary>
-	static void LoadRows()
+	internal static void LoadRows()
 	{
 		// id, name, resource (the map's title), layers, offset x, side, offset z, music, minimap, ..., view distance.
 		Tables.Load<SceneConfig>("loadSceneTable", $"{SceneId},Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");

@@ -260,13 +260,8 @@ public class SocialTests
         social.SendMessage("onClickMemberMenu", row.callBackParam);
         if (asks) AssertRoleInfoRequests(peer, dbid);
         Assert.True(IBaseUI<UIPopMenu>.isSimpleShow());
-        UIButtonMessage[] buttons = UIPopMenu.instance.m_optionRoot.GetComponentsInChildren<UIButtonMessage>();
-        Assert.Equal(options, buttons.Length);
-        object tapped = ((System.Collections.IList)typeof(UIPopMenu).GetField("m_listOption", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIPopMenu.instance))[option];
-        Harness.Click(buttons[option], ".");
-        Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
-        Func<string, object> field = name => tapped.GetType().GetField(name).GetValue(tapped);
-        ((GameObject)field("callbackObj")).SendMessage(handler, field("callbackParam"));
+        Assert.Equal(options, UIPopMenu.instance.m_optionRoot.GetComponentsInChildren<UIButtonMessage>().Length);
+        Harness.TapMenuOption(option, handler);
     }
 
     static void AssertFriendOperation(Sent s, byte op, string name)
