@@ -52,14 +52,83 @@ public static class Harness
         public void onLocalProtocol(ResultCode code, object[] args) { }
     }
 
+    // The login screen (UIMisc), as UIManager.callBackLoadLoginSceneDone opens it, against a loopback account server.
+
+    // Boots with the account server settings (GAME_ACCOUNT_HOST/PORT, read when NetMng is made) at the peer; the start runs to
+    // returnLoginUI and the login scene, whose callback (StringTable.MJ, blank) would open UIMisc.
+    public static void BootToLoginScene(Peer peer)
+    {
+        if (peer != null)
+        {
+            Environment.SetEnvironmentVariable("GAME_ACCOUNT_HOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("GAME_ACCOUNT_PORT", peer.Port.ToString());
+        }
+        BootPastAccountStore();
+        Environment.SetEnvironmentVariable("GAME_ACCOUNT_HOST", null);
+        Environment.SetEnvironmentVariable("GAME_ACCOUNT_PORT", null);
+        FramesUntil(() => SceneMng.instance.m_curSceneID == SceneMng.LoginSceneID);
+    }
+
+    // Opens UIMisc on a page as callBackLoadLoginSceneDone does.
+    public static UIMisc Open(UIMisc.PageTab tab, Peer peer = null, bool boot = true)
+    {
+        if (boot) BootToLoginScene(peer);
+        IBaseUI<UIMisc>.simpleShow(new object[] { tab });
+        Frames(1);
+        return UIMisc.instance;
+    }
+
+    // Characters typed into an input, as UICamera delivers them.
+    public static void Type(UIMisc ui, string path, string text)
+    {
+        ui.transform.Find(path).gameObject.SendMessage("OnInput", text);
+    }
+
+    // The login page with no saved account opens the register panel; close it and type an account and password.
+    public static UIMisc OpenLoginAndType(Peer peer, string account, string password)
+    {
+        UIMisc ui = Open(UIMisc.PageTab.Login, peer);
+        Assert.True(ui.m_accountMngPanel.activeSelf);
+        Click(ui, "Pages/Login/AccountMng/Cancel");
+        Type(ui, "Pages/Login/Group/Account", account);
+        Type(ui, "Pages/Login/Group/Password", password);
+        return ui;
+    }
+
+    // Login, authenticate and the server list, up to the server list page.
+    public static UIMisc LoginToServerList(Peer peer, ushort gamePort)
+    {
+        UIMisc ui = OpenLoginAndType(peer, "player_1", "secret");
+        Click(ui, "Pages/Login/Group/Login");
+        peer.Accept();
+        Assert.Equal(CommandCode.REQ_AUTHENTICATE, peer.Receive().Command);
+        peer.Reply(CommandCode.Auth, (byte)0, "session-1", "player_1");
+        Assert.Equal(CommandCode.REQ_SERVER_LIST, peer.Receive().Command);
+        peer.Reply(CommandCode.SYN_SERVERINFO, (ushort)1, "Server A", "127.0.0.1", gamePort, (byte)0, 1);
+        FramesUntil(() => ui.m_curTab == UIMisc.PageTab.ServerList);
+        return ui;
+    }
+
+    // Up to the role list request on the game server.
+    public static UIMisc LoginToRoleList(Peer peer, Peer game)
+    {
+        UIMisc ui = LoginToServerList(peer, (ushort)game.Port);
+        Click(ui, "Pages/ServerList/Enter");
+        game.Accept();
+        Assert.Equal(CommandCode.REQ_LOGIN_SERVER, game.Receive().Command);
+        game.Reply(CommandCode.LOGIN_SERVER_RESULT, (byte)0);
+        Assert.Equal(CommandCode.REQ_ROLE_LIST, game.Receive().Command);
+        return ui;
+    }
+
     /// <summary>
-    /// The login screen's own way in, up to the game server's role list (LoginTests.LoginToRoleList): login on an account peer,
+    /// The login screen's own way in, up to the game server's role list (LoginToRoleList): login on an account peer,
     /// the server list, its Enter dials the game server. Returns the game server's peer.
     /// </summary>
     public static Peer LoginToRoleList()
     {
         var game = new Peer();
-        using (var account = new Peer()) LoginTests.LoginToRoleList(account, game);   // the game connection closed the account one
+        using (var account = new Peer()) LoginToRoleList(account, game);   // the game connection closed the account one
         return game;
     }
 

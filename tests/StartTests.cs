@@ -98,7 +98,7 @@ public class StartTests
         using (var game = new Peer())
         {
             // The login leaves the account server's connection open on the server list page.
-            LoginTests.LoginToServerList(peer, (ushort)game.Port);
+            Harness.LoginToServerList(peer, (ushort)game.Port);
             Harness.Input("key Escape");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal("callBackQuit", UIMsgbox.instance.callbackFun);
