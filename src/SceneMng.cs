@@ -100,7 +100,8 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
         {
             // 换场景或回到当前场景（如战斗结束）：释放登记的场景界面（UIFight 等；UIScene 等重新创建，Awake 读场景的名字和小地图），等一帧销毁生效
             MonoSingleton<UIManager>.Instance.releaseRegeditedGameUI();
-            yield return null;
+            if (sceneID != 0 || roleData == null)   // 选角色（留在当前场景）时本地玩家立即生成，服务器随后的 TransScn 能找到它
+                yield return null;
         }
         if (sceneID != 0 && sceneID != m_curSceneID)
         {
