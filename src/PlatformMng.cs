@@ -47,7 +47,7 @@ public class PlatformMng : MonoSingleton<PlatformMng>
     // 支付：无计费平台，不成交
     public void Buy(string productInfo)
     {
-        Debug.Log("PlatformMng.Buy: no billing, not paid: " + productInfo);  // the project's Log formats with a hidden string (GetString143): blank
+        Debug.Log("PlatformMng.Buy: no billing, not paid: " + productInfo);  // Log.LogInfo 的格式串（StringTable.GetString143）是隐藏串，为空
     }
 
     public void EnterReplenishPage()

@@ -14,14 +14,6 @@ public class SceneTests
 	const ushort SceneId = 1;
 	static readonly PackedDbId LocalId = (PackedDbId)1001;
 
-	/// <summary>Through the login screen to the game server's role list (Harness.LoginToRoleList), with the scene's rows.</summary>
-	internal static Peer BootToLogin()
-	{
-		Peer peer = Harness.LoginToRoleList();
-		LoadRows();
-		return peer;
-	}
-
 	/// <summary>The scene's row through the scene table's row loader (the table's file name is a hidden string, so no file is
 	/// read) and the VIP level table's first level as LoadVipLevels reads it (hidden file name too).</summary>
 	internal static void LoadRows()
@@ -29,12 +21,6 @@ public class SceneTests
 		// id, name, resource (the map's title), layers, offset x, side, offset z, music, minimap, ..., view distance.
 		Tables.Load<SceneConfig>("loadSceneTable", $"{SceneId},Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
 		Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
-	}
-
-	/// <summary>The local player from the role list's role, as Harness.SelectRole makes it (up to its model, StringTable.Ml).</summary>
-	internal static Player SpawnLocalPlayer(Peer peer, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags), Weight stage = Weight.STAGE_1)
-	{
-		return Harness.SelectRole(peer, id, sex, vocation, stage);
 	}
 
 	/// <summary>The scene as the jobs after the role selection see it: the way in of Harness.EnterGame, with the TransScn at 10/0/20.</summary>
@@ -46,13 +32,14 @@ public class SceneTests
 	[Fact]
 	public void Job24_RoleSelectionStopsAtThePlayerModelAndTransScnShowsUISceneAndUIShare()
 	{
-		using (Peer peer = BootToLogin())
+		using (Peer peer = Harness.LoginToRoleList())
 		{
 			// UIMisc selects the role list's role and SceneMng.transScene makes its Player: RoleEquipTable.BuildRole →
 			// ModelLoader.CombineSkinnedModel stops there (the role bundle is absent and the base model's name is the hidden
 			// StringTable.Ml), so SceneMng has no local player and the HUD is not shown; Harness.SelectRole checks the stop and
 			// puts in what the spawn would have made.
-			Player player = SpawnLocalPlayer(peer);
+			LoadRows();
+			Player player = Harness.SelectRole(peer);
 			Harness.Frames(3);
 			Assert.False(IBaseUI<UIScene>.isSimpleShow());
 
