@@ -5,6 +5,7 @@ using App.PetPlacement;
 //===============================
 // 平台接入（登录、支付、统计）的替身（stand-in）：本版本未接入任何平台，使用游戏自己的帐号登录，支付不成交
 //===============================
+// 日志用 Debug.Log：Log.LogInfo 的格式串（StringTable.GetString143）是隐藏串，为空
 public class PlatformMng : MonoSingleton<PlatformMng>
 {
     // 平台帐号登录时保存的密码占位
@@ -24,7 +25,7 @@ public class PlatformMng : MonoSingleton<PlatformMng>
     // 平台登录界面（无平台）
     public void LoginIn()
     {
-        Log.LogInfo(Rate.INFO, "PlatformMng.LoginIn: no platform");
+        Debug.Log("PlatformMng.LoginIn: no platform");
     }
 
     // 注销：回到登录界面
@@ -47,17 +48,17 @@ public class PlatformMng : MonoSingleton<PlatformMng>
     // 支付：无计费平台，不成交
     public void Buy(string productInfo)
     {
-        Debug.Log("PlatformMng.Buy: no billing, not paid: " + productInfo);  // Log.LogInfo 的格式串（StringTable.GetString143）是隐藏串，为空
+        Debug.Log("PlatformMng.Buy: no billing, not paid: " + productInfo);
     }
 
     public void EnterReplenishPage()
     {
-        Log.LogInfo(Rate.INFO, "PlatformMng.EnterReplenishPage: no platform");
+        Debug.Log("PlatformMng.EnterReplenishPage: no platform");
     }
 
     public void gotoAppLink()
     {
-        Log.LogInfo(Rate.INFO, "PlatformMng.gotoAppLink: no platform");
+        Debug.Log("PlatformMng.gotoAppLink: no platform");
     }
 
     public void showUpdateVersionUrl(string url)

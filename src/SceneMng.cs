@@ -85,7 +85,7 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
     }
 
     //======================切换场景======================
-    // sceneID 为 0 时留在当前场景；roleData 不为空时在新场景生成本地玩家；完成后 callbackObj.SendMessage(callbackFun, callbackParam)
+    // sceneID 为 0 时留在当前场景；roleData 不为空时生成本地玩家（sceneID 为 0 时在当前场景，否则在新场景）；完成后 callbackObj.SendMessage(callbackFun, callbackParam)
     public void transScene(int sceneID, RoleData roleData, GameObject callbackObj, string callbackFun = null, object callbackParam = null, float delay = 0f, bool showLoading = true)
     {
         StartCoroutine(loadScene((ushort)sceneID, roleData, callbackObj, callbackFun, callbackParam, delay));
@@ -127,12 +127,14 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
 
         if (roleData != null)
         {
+            Singleton<SceneRoleManager>.Instance.selectedRoleKey = roleData.m_dbid;
             m_localPlayer = Singleton<SceneRoleManager>.Instance.SpawnRole<Player>(roleData, 0u, true);
         }
 
-        // 场景就绪：显示场景主界面
+        // 场景就绪：显示场景主界面和头顶文字（战斗开始时关掉）
         if (m_curSceneID != LoginSceneID && m_localPlayer != null)
         {
+            MonoSingleton<Text3DMng>.Instance.gameObject.SetActive(true);
             IBaseUI<UIScene>.simpleShow();
             IBaseUI<UIShare>.simpleShow();
         }

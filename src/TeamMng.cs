@@ -53,7 +53,16 @@ public class TeamMng : MonoSingleton<TeamMng>, IProtocolHandler
             case CommandCode.NtfTeam:
                 {
                     StoreSlot ntf = (StoreSlot)args[0];
-                    if (ntf.Desire == Spread.Request || ntf.Desire == Spread.Invite)
+                    // 队伍选项开着时直接回复（同 UIShare 的回复：拒绝申请 1，同意邀请 0），否则排队等 UIShare 弹框
+                    if (ntf.Desire == Spread.Request && Singleton<AccountStore>.Instance.leaderAutoRefuse)
+                    {
+                        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TeamResponseJoin, ntf.Currency, (byte)1);
+                    }
+                    else if (ntf.Desire == Spread.Invite && Singleton<AccountStore>.Instance.memberAutoAgree)
+                    {
+                        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TeamResponseInvitation, ntf.ItemId, (byte)0);
+                    }
+                    else if (ntf.Desire == Spread.Request || ntf.Desire == Spread.Invite)
                     {
                         m_queueTeamMsg.Enqueue(ntf);
                     }

@@ -234,6 +234,8 @@ public class FightTests : IDisposable
             FightMng fight = FightMng.instance;
             FightObj enemy = fight.m_arrMembers[10];
             Harness.FramesUntil(() => fight.CurFightStage == Block.Action_Ready_Countdown);
+            // The names over heads (Text3DMng: the local player's among them) are hidden during the fight.
+            Assert.Empty(Text3DMng.instance.GetComponentsInChildren<UILabel>());
 
             // The enemy has chosen its action.
             Assert.True(enemy.m_actionReadying);
@@ -248,8 +250,8 @@ public class FightTests : IDisposable
             Assert.Equal(1, BuffCount(enemy));
 
             // The fight is won: the round ends, then after the closing wait FightMng leaves the fight through SceneMng, whose
-            // return releases the registered screens (UIFight among them) and shows UIScene and UIShare; no exception on the
-            // way (Dispose).
+            // return releases the registered screens (UIFight among them) and shows UIScene, UIShare and the names over heads
+            // again; no exception on the way (Dispose).
             peer.Reply(CommandCode.FightStage, FightID, (byte)Grade.FightEnd_Attack1, (ushort)2);
             Harness.FramesUntil(() => fight.CurFightStage == Block.End_CurFight);
             Assert.Equal(Zone.Win_FirstTry, fight.CurFightResult);
@@ -263,6 +265,7 @@ public class FightTests : IDisposable
             Assert.False(IBaseUI<UIFight>.isSimpleShow());
             Assert.True(IBaseUI<UIScene>.isSimpleShow());
             Assert.True(IBaseUI<UIShare>.isSimpleShow());
+            Assert.Contains(Text3DMng.instance.GetComponentsInChildren<UILabel>(), l => l.name == "Text3DName");
         }
     }
 

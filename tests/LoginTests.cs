@@ -339,10 +339,11 @@ public class LoginTests
             Harness.FramesUntil(() => ui.m_curTab == UIMisc.PageTab.CreateRole);
 
             Harness.Frames(3);   // the three name files, StreamingAssets/name1.txt, boyname.txt and girlname.txt, load a frame each
-            string[] family = { "Varo", "Kesh", "Lunden", "Brask" }, boys = { "Tomir", "Edrin", "Pallo" }, girls = { "Sela", "Imna", "Reva" };
+            string[] family = { "Vo", "Kel", "Lun", "Bra" }, boys = { "Tom", "Ed", "Pal" }, girls = { "Sel", "Im", "Rev" };
             Harness.Click(ui, "Pages/CreateRole/BoyFlag");
             Harness.Click(ui, "Pages/CreateRole/Random");
             Assert.Contains(ui.m_inputCreateName.text, family.SelectMany(f => boys.Select(b => f + b)));
+            Assert.InRange(ui.m_inputCreateName.text.Length, 1, ui.m_inputCreateName.maxChars);   // the name fits the name box
             Harness.Click(ui, "Pages/CreateRole/GirlFlag");
             Harness.Click(ui, "Pages/CreateRole/Random");
             Assert.Contains(ui.m_inputCreateName.text, family.SelectMany(f => girls.Select(g => f + g)));

@@ -381,6 +381,24 @@ public class SocialTests
             Harness.Click(team, "offset/LeaveAuto");
             Assert.False(Singleton<AccountStore>.instance.leaveAutoDelMember);
 
+            // With the leader's "refuse requests" and the member's "accept invitations" boxes on, TeamMng answers as UIShare's boxes
+            // would and queues nothing: TeamResponseJoin(player, 1 = refuse), TeamResponseInvitation(team id, 0 = accept).
+            Harness.Click(team, "offset/LeaderAuto");
+            Harness.Click(team, "offset/MemberAuto");
+            peer.Reply(CommandCode.NtfTeam, (ushort)7, PartnerId, (byte)Spread.Request);
+            Sent refuse = Next(peer);
+            Assert.Equal(CommandCode.TeamResponseJoin, refuse.Command);
+            Assert.Equal(PartnerId, refuse.Int());
+            Assert.Equal((byte)1, refuse.Byte());
+            Assert.True(refuse.AtEnd);
+            peer.Reply(CommandCode.NtfTeam, (ushort)8, PartnerId, (byte)Spread.Invite);
+            Sent accept = Next(peer);
+            Assert.Equal(CommandCode.TeamResponseInvitation, accept.Command);
+            Assert.Equal((ushort)8, accept.UShort());
+            Assert.Equal((byte)0, accept.Byte());
+            Assert.True(accept.AtEnd);
+            Assert.Equal(0, TeamMng.instance.getTeamMsgCount());
+
             // The leader's Disband button (TeamMng.onDisbandTeam) sends SUB_CMD_TEAM_DISBAND(1, 0); Follow is the members' only.
             Harness.Click(team, "offset/Follow");
             Harness.Click(team, "offset/Disband");
