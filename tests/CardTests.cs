@@ -17,21 +17,15 @@ using static Harness;
 
 public class CardTests
 {
-	const ushort SceneId = 1;
-
 	/// <summary>
 	/// The way into the game (Harness.EnterGame: BagManager drops bag packets while SceneMng.m_localPlayer is null, and UIShare
 	/// makes the cost checks the forge asks). The VIP table's file name is a hidden string: its one row (VIP 0, 4 bag pages, the
-	/// fifth forge tab and the protection scroll switched on) is read by LoadVipLevels; the scene's row goes through the scene
-	/// table's row loader.
+	/// fifth forge tab and the protection scroll switched on) is read by LoadVipLevels.
 	/// </summary>
 	static Peer EnterScene()
 	{
 		return Harness.EnterGame(peer =>
-		{
-			Tables.Load<SceneConfig>("loadSceneTable", SceneId + ",Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-			Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-		});
+			Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n")));
 	}
 
 	/// <summary>The server's RefsBag (capacity 40), waited for until BagManager holds the first item.</summary>
@@ -67,22 +61,11 @@ public class CardTests
 		Tables.Item(620, Stage.Gem, (ushort)Frame.Gem + ":0:40:0");
 	}
 
-	/// <summary>The next packet of this command (other traffic of the scene, if any, is passed over).</summary>
-	static Sent ReceiveCommand(Peer peer, CommandCode command)
-	{
-		for (int i = 0; i < 50; i++)
-		{
-			Sent sent = peer.Receive();
-			if (sent.Command == command) return sent;
-		}
-		throw new Xunit.Sdk.XunitException("no " + command + " among the next 50 packets");
-	}
-
 	/// <summary>A tap that sends nothing: the player's own position report (C2GS_RQST_CACHE_MOVE, every 3 s from Player.Update)
 	/// comes, then the tap, and the next packet the server sees is the next report.</summary>
 	static void TapSendsNothing(Peer peer, Component screen, string path)
 	{
-		ReceiveCommand(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
+		Next(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
 		Harness.Click(screen, path);
 		Assert.Equal(CommandCode.C2GS_RQST_CACHE_MOVE, peer.Receive().Command);
 	}
@@ -133,7 +116,7 @@ public class CardTests
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gold == 150);
 			Harness.Click(forge, "offset/OK");
 
-			Sent sent = ReceiveCommand(peer, CommandCode.bn);
+			Sent sent = Next(peer, CommandCode.bn);
 			Assert.Equal(3, sent.Byte());          // the card's bag slot
 			Assert.Equal(2, sent.Byte());
 			Assert.Equal(7, sent.Byte());          // the material's bag slot
@@ -192,7 +175,7 @@ public class CardTests
 			Assert.Equal(620, inlay.m_gemSlot_1.item.ItemId);
 			Harness.Click(inlay, "offset/OK");
 
-			Sent sent = ReceiveCommand(peer, CommandCode.ITEM_GEM_INLAY);
+			Sent sent = Next(peer, CommandCode.ITEM_GEM_INLAY);
 			Assert.Equal(4, sent.Byte());          // the card's bag slot
 			Assert.Equal(3, sent.Byte());
 			Assert.Equal(9, sent.Byte());          // the gem's bag slot
@@ -234,7 +217,7 @@ public class CardTests
 			PutFromBag(1);
 			Harness.Click(synthesis, "offset/OK");
 
-			Sent sent = ReceiveCommand(peer, CommandCode.IM_CARD_COMPOSE);
+			Sent sent = Next(peer, CommandCode.IM_CARD_COMPOSE);
 			Assert.Equal(new byte[] { 0, 0, 0, 0, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
 			Assert.True(sent.AtEnd);
 
@@ -273,7 +256,7 @@ public class CardTests
 			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 125);
 			Harness.Click(upgrade, "offset/OK");
 
-			Sent sent = ReceiveCommand(peer, CommandCode.eCardUpgradeSend);
+			Sent sent = Next(peer, CommandCode.eCardUpgradeSend);
 			Assert.Equal(new byte[] { 5, 6, 8, 10, 11, 1 }, new[] { sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte(), sent.Byte() });
 			Assert.True(sent.AtEnd);
 

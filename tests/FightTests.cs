@@ -29,7 +29,6 @@ public class FightTests : IDisposable
     {
         Peer peer = Harness.EnterGame(p =>
         {
-            Tables.Load<SceneConfig>("loadSceneTable", $"{SceneID},Scene1,Scene1,,0,0,0,,,,,,0,,0,0,0,0,,,,,,,,0");
             // The VIP level table's first level (hidden file name), which UIScene reads, through LoadVipLevels.
             Singleton<ActivityRewards>.instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
             // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
@@ -46,38 +45,28 @@ public class FightTests : IDisposable
         peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo(LocalDbid, Flags.COMMON, Weight.STAGE_1, 10, 0, 100, 50));
         peer.Reply(CommandCode.GET_SKILL_LIST, (byte)1, AttackSkill);   // the attack is learned
         Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.isAlive());
-        s_console = Console.Out;
-        Console.SetOut(s_log = new System.IO.StringWriter());
+        s_log = new LogCapture();
         return peer;
     }
 
-    static System.IO.TextWriter s_console;
-    static System.IO.StringWriter s_log;
+    static LogCapture s_log;
 
     /// <summary>A fight test fails on an exception that the loop caught and logged (Debug.LogException) after EnterScene.</summary>
     public void Dispose()
     {
         if (s_log == null) return;
-        Console.SetOut(s_console);
+        s_log.Dispose();
         string log = s_log.ToString();
         s_log = null;
         int at = ("\n" + log).IndexOf("\nException: ");
         Assert.True(at < 0, at < 0 ? "" : log.Substring(at, Math.Min(1500, log.Length - at)));
     }
 
-    /// <summary>The next packet of the fight: the local player's periodic position reports (C2GS_RQST_CACHE_MOVE) are passed over.</summary>
-    static Sent Receive(Peer peer)
-    {
-        Sent s = peer.Receive();
-        while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
-        return s;
-    }
-
     /// <summary>The next FightSelfAction: the server time, the action's kind (1 a skill, 2 an item), the target's place in the
     /// fight and the skill or item id, and nothing after.</summary>
     static void ReceiveSelfAction(Peer peer, byte kind, byte target, ushort id)
     {
-        Sent act = Receive(peer);
+        Sent act = Next(peer);
         Assert.Equal(CommandCode.FightSelfAction, act.Command);
         Assert.Equal(NetMng.instance.CurServerTime32, act.UInt(), 5u);
         Assert.Equal(kind, act.Byte());
@@ -95,7 +84,7 @@ public class FightTests : IDisposable
     static void StartFight(Peer peer, params object[][] members)
     {
         peer.Reply(CommandCode.FightStage, FightID, (byte)1, (ushort)1);
-        Sent ask = Receive(peer);
+        Sent ask = Next(peer);
         Assert.Equal(CommandCode.FightMemberInfo, ask.Command);
         Assert.True(ask.AtEnd);
 

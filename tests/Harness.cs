@@ -70,18 +70,18 @@ public static class Harness
     }
 
     // Opens UIMisc on a page as callBackLoadLoginSceneDone does.
-    public static UIMisc Open(UIMisc.PageTab tab, Peer peer = null, bool boot = true)
+    public static UIMisc Open(UIMisc.PageTab tab, Peer peer = null)
     {
-        if (boot) BootToLoginScene(peer);
+        BootToLoginScene(peer);
         IBaseUI<UIMisc>.simpleShow(new object[] { tab });
         Frames(1);
         return UIMisc.instance;
     }
 
-    // Characters typed into an input, as UICamera delivers them.
-    public static void Type(UIMisc ui, string path, string text)
+    // Characters typed into an input of a screen, as UICamera delivers them.
+    public static void Type(Component screen, string path, string text)
     {
-        ui.transform.Find(path).gameObject.SendMessage("OnInput", text);
+        screen.transform.Find(path).gameObject.SendMessage("OnInput", text);
     }
 
     // The login page with no saved account opens the register panel; close it and type an account and password.
@@ -162,15 +162,16 @@ public static class Harness
     }
 
     /// <summary>
-    /// The way into the game: LoginToRoleList, SelectRole, then beforeScene (the area's tables and the server's packets about the
-    /// role; scene 1's row among them), then the server's TransScn (scene 1, x, 0, z) brings the scene in: SceneMng shows UIScene
-    /// and UIShare.
+    /// The way into the game: LoginToRoleList, SelectRole, scene 1's row (Tables.Scene), then beforeScene (the area's other tables
+    /// and the server's packets about the role), then the server's TransScn (scene 1, x, 0, z) brings the scene in: SceneMng shows
+    /// UIScene and UIShare.
     /// </summary>
     public static Peer EnterGame(Action<Peer> beforeScene = null, int id = 1001, Pad sex = default(Pad), Flags vocation = default(Flags),
         Weight stage = Weight.STAGE_1, short x = 0, short z = 0)
     {
         Peer game = LoginToRoleList();
         SelectRole(game, id, sex, vocation, stage);
+        Tables.Scene(1);
         beforeScene?.Invoke(game);
         game.Reply(CommandCode.TransScn, (byte)1, x, (short)0, z);
         FramesUntil(() => IBaseUI<UIScene>.isSimpleShow() && IBaseUI<UIShare>.isSimpleShow());
@@ -209,6 +210,16 @@ public static class Harness
         Assert.True(done(), "condition not reached after " + maxFrames + " frames");
     }
 
+    /// <summary>The next packet the client sends, past its position reports (C2GS_RQST_CACHE_MOVE: Player sends one every few seconds
+    /// of game time, so how many come depends on the socket's pace); with a command, the next packet of that command, past whatever
+    /// else the client sends on its own before it (a query on opening a page, the info of a role it hears of).</summary>
+    public static Sent Next(Peer peer, CommandCode? command = null)
+    {
+        Sent s = peer.Receive();
+        while (command == null ? s.Command == CommandCode.C2GS_RQST_CACHE_MOVE : s.Command != command) s = peer.Receive();
+        return s;
+    }
+
     /// <summary>Host input, as the Player program takes it (`click path`, `key Escape`, `touch`).</summary>
     public static void Input(string line)
     {
@@ -236,6 +247,16 @@ public static class Harness
         target.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         Frames(1);
     }
+}
+
+/// <summary>The log (standard output, where the host prints Debug.Log and the project's Log) from its making until Dispose.</summary>
+public sealed class LogCapture : IDisposable
+{
+    readonly TextWriter m_was = Console.Out;
+    readonly StringWriter m_log = new StringWriter();
+    public LogCapture() { Console.SetOut(m_log); }
+    public override string ToString() { return m_log.ToString(); }
+    public void Dispose() { Console.SetOut(m_was); }
 }
 
 /// <summary>One decoded packet from the game client: its command and a reader over its body.</summary>

@@ -72,7 +72,7 @@ public class HudTests
 			Assert.True(SceneMng.instance.m_localPlayer.m_roleInfo.IsRoleInfoGuaJiState());
 			// The server's TransScn to another scene (its row through the scene table's row loader) makes the HUD anew; shown, it
 			// sets the box from the role's state: it is on.
-			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,Scene2,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+			Tables.Scene(2);
 			peer.Reply(CommandCode.TransScn, (byte)2, (short)10, (short)0, (short)20);
 			Harness.FramesUntil(() => UIShare.instance != share && IBaseUI<UIShare>.isSimpleShow());
 			Assert.True(UIShare.instance.m_checkGuaiJi.isChecked);
@@ -126,7 +126,7 @@ public class HudTests
 			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
 			Assert.False(share.m_quickEquipRoot.activeSelf);
 			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.
-			Sent sent = SceneTests.ReceiveCommand(peer, CommandCode.ItemOperationRequest);
+			Sent sent = Next(peer, CommandCode.ItemOperationRequest);
 			sent.UInt();
 			Assert.Equal(1, sent.Byte());
 			Assert.Equal(3, sent.Byte());
@@ -220,14 +220,14 @@ public class HudTests
 			// The options' calls, made as the taps would make them past Fv, Fx and Fy (to UIShare, with the role's id): a team
 			// request and, the role being within 10 m, a trade request and a PK challenge.
 			UIShare.instance.gameObject.SendMessage("onRequestTeam", (PackedDbId)OtherId);
-			Sent team = SceneTests.ReceiveCommand(peer, CommandCode.TeamApplyRequest);
+			Sent team = Next(peer, CommandCode.TeamApplyRequest);
 			Assert.Equal(OtherId, team.Int());
 			UIShare.instance.gameObject.SendMessage("onTradeRequest", (PackedDbId)OtherId);
-			Sent trade = SceneTests.ReceiveCommand(peer, CommandCode.TradeRequest);
+			Sent trade = Next(peer, CommandCode.TradeRequest);
 			Assert.Equal(0, trade.Byte());
 			Assert.Equal(OtherId, trade.Int());
 			UIShare.instance.gameObject.SendMessage("onPKRequest", (PackedDbId)OtherId);
-			Sent pk = SceneTests.ReceiveCommand(peer, CommandCode.PKRequest);
+			Sent pk = Next(peer, CommandCode.PKRequest);
 			Assert.Equal(0, pk.Byte());
 			Assert.Equal(OtherId, pk.Int());
 		}
@@ -281,19 +281,19 @@ public class HudTests
 			Assert.Equal(1, GuideMng.instance.CurGuideStep);
 			Assert.True(UIGuide.instance.transform.Find("offset/Type3").gameObject.activeInHierarchy);
 			Harness.Click(UIGuide.instance, "offset/Type3");
-			Assert.Equal(2, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(2, Next(peer, CommandCode.cs_generic_setup).Byte());
 
 			// Steps 2-6 are the first NPC fight, already past for a role that has them: recorded up to 7.
 			for (byte step = 3; step <= 7; step++)
 			{
-				Assert.Equal(step, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+				Assert.Equal(step, Next(peer, CommandCode.cs_generic_setup).Byte());
 			}
 			Assert.Equal(7, GuideMng.instance.CurGuideStep);
 
 			// The server's Guide packet (a step) is consumed as StateChange: SceneRoleManager.OnStateChanged writes the role's guide
 			// step, and GuideMng goes on from there, recording the next step.
 			peer.Reply(CommandCode.Guide, (byte)20);
-			Assert.Equal(21, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(21, Next(peer, CommandCode.cs_generic_setup).Byte());
 		}
 	}
 

@@ -18,16 +18,14 @@ public class ItemTests
     const ushort SceneId = 1;
 
     /// <summary>
-    /// The way into the game (Harness.EnterGame). Before the scene comes in: the scene row and the VIP levels go through their
-    /// tables' own loaders, and the server's PetWhInf gives the partner (vocation COMMON, stage 2, level 10); then TransScn brings
-    /// the scene in through SceneMng, which shows UIScene and UIShare.
+    /// The way into the game (Harness.EnterGame). Before the scene comes in: the VIP levels go through their table's own loader,
+    /// and the server's PetWhInf gives the partner (vocation COMMON, stage 2, level 10); then TransScn brings the scene in through
+    /// SceneMng, which shows UIScene and UIShare. The partner living, FightMng asks for its fight data (FightMemberInfo) first.
     /// </summary>
     static Peer Enter()
     {
-        return Harness.EnterGame(peer =>
+        Peer game = Harness.EnterGame(peer =>
         {
-            // The scene table's row 1 (resource Scene1, map side 100) through its row loader.
-            Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
             // The VIP table's first level (kind, stamp, code, level, slot, …) through LoadVipLevels: it opens all 4 bag pages and
             // warehouse pages.
             Singleton<ActivityRewards>.instance.LoadVipLevels(new StringReader("#vip\n0,0,0,4,4,false,false,false,0,vip0\n"));
@@ -35,15 +33,8 @@ public class ItemTests
             peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)role.m_dbid, Flags.COMMON, Weight.STAGE_2, 10, 0, 100, 50));
             Harness.FramesUntil(() => role.m_onlineData.m_level == 10);
         }, x: 10, z: 20);
-    }
-
-    /// <summary>The next packet from the game, past what runs on its own: the local player's movement syncs (C2GS_RQST_CACHE_MOVE)
-    /// and the fight-data request FightMng sends when a living player's info changes outside a fight (FightMemberInfo).</summary>
-    static Sent Next(Peer peer)
-    {
-        Sent s = peer.Receive();
-        for (int i = 0; i < 100 && (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE || s.Command == CommandCode.FightMemberInfo); i++) s = peer.Receive();
-        return s;
+        Assert.Equal(CommandCode.FightMemberInfo, Next(game).Command);
+        return game;
     }
 
     /// <summary>Opens the bag with UIScene's bag button (onOpenBagUI: the bag, then the character sheet on the partner tab).</summary>

@@ -198,11 +198,8 @@ public class LoginTests
         Assert.True(ui.m_reportBugPanel.activeSelf);   // empty text: a tip only
 
         Type(ui, "Pages/Login/ReportBug/Input", "stuck on the bridge");
-        var log = new System.IO.StringWriter();
-        var was = Console.Out;
-        Console.SetOut(log);
-        try { Harness.Click(ui, "Pages/Login/ReportBug/OK"); }
-        finally { Console.SetOut(was); }
+        var log = new LogCapture();
+        using (log) Harness.Click(ui, "Pages/Login/ReportBug/OK");
         Assert.False(ui.m_reportBugPanel.activeSelf);
         Assert.Contains("stuck on the bridge", log.ToString());
     }
@@ -222,11 +219,8 @@ public class LoginTests
         // OK: Main.callBackQuit → quit, which stops at AccountStore.save (its settings keys are hidden strings, blank) before
         // Application.Quit.
         Harness.Click(ui, "Pages/Login/Exit");
-        var log = new System.IO.StringWriter();
-        var was = Console.Out;
-        Console.SetOut(log);
-        try { Harness.Click(UIMsgbox.instance, "offset/OK"); }
-        finally { Console.SetOut(was); }
+        var log = new LogCapture();
+        using (log) Harness.Click(UIMsgbox.instance, "offset/OK");
         Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
         Assert.Contains("AccountStore.save", log.ToString());
         Assert.False(PlayerLoop.QuitRequested);
@@ -286,7 +280,7 @@ public class LoginTests
             Harness.FramesUntil(() => UnityEngine.Object.FindObjectOfType(typeof(Player)) != null);
             Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
             Assert.Equal(Pad.SEX_GIRL, player.m_modelSex);
-            // AccountStore.save throws on its blank settings keys (hidden strings), so selectRole is not reached.
+            // transScene released the registered screens, the login screen among them.
             Assert.False(IBaseUI<UIMisc>.isSimpleShow());
         }
     }

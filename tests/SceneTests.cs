@@ -14,12 +14,10 @@ public class SceneTests
 	const ushort SceneId = 1;
 	static readonly PackedDbId LocalId = (PackedDbId)1001;
 
-	/// <summary>The scene's row through the scene table's row loader (the table's file name is a hidden string, so no file is
-	/// read) and the VIP level table's first level as LoadVipLevels reads it (hidden file name too).</summary>
+	/// <summary>The VIP level table's first level as LoadVipLevels reads it (the table's file name is a hidden string, so no file is
+	/// read).</summary>
 	internal static void LoadRows()
 	{
-		// id, name, resource (the map's title), layers, offset x, side, offset z, music, minimap, ..., view distance.
-		Tables.Load<SceneConfig>("loadSceneTable", $"{SceneId},Scene1,Scene1,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
 		Singleton<ActivityRewards>.Instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
 	}
 
@@ -38,6 +36,7 @@ public class SceneTests
 			// ModelLoader.CombineSkinnedModel stops there (the role bundle is absent and the base model's name is the hidden
 			// StringTable.Ml), so SceneMng has no local player and the HUD is not shown; Harness.SelectRole checks the stop and
 			// puts in what the spawn would have made.
+			Tables.Scene(SceneId);
 			LoadRows();
 			Player player = Harness.SelectRole(peer);
 			Harness.Frames(3);
@@ -51,7 +50,7 @@ public class SceneTests
 			Assert.Equal(new Vector3(10, 0, 20), player.m_cachedTransform.position);
 			Assert.True(IBaseUI<UIShare>.isSimpleShow());
 			// The player keeps the server told of its position: C2GS_RQST_CACHE_MOVE(server time, x, y, z).
-			Sent move = ReceiveCommand(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
+			Sent move = Harness.Next(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
 			move.UInt();
 			Assert.Equal(10f, move.Float());
 			Assert.Equal(0f, move.Float());
@@ -114,17 +113,6 @@ public class SceneTests
 	internal static object[] WornItem()
 	{
 		return new object[] { (ushort)0, (byte)0, (byte)0, (ushort)0, 0u, (ushort)0, (byte)0, (ushort)0, (ushort)0, (ushort)0 };
-	}
-
-	/// <summary>The next packet of this command (the client also asks for the info of roles it hears of: those are skipped).</summary>
-	internal static Sent ReceiveCommand(Peer peer, CommandCode command)
-	{
-		for (int i = 0; i < 5000; i++)
-		{
-			Sent sent = peer.Receive();
-			if (sent.Command == command) return sent;
-		}
-		throw new Xunit.Sdk.XunitException("no " + command + " from the client");
 	}
 
 	internal static object[] Values(params object[] parts)
@@ -204,16 +192,16 @@ public class SceneTests
 			Assert.True(IBaseUI<UIChat>.isSimpleShow());
 			// A first send within 5 s of the start is held back by the same cooldown: let the clock pass it.
 			Harness.FramesUntil(() => GameTime.realTime > ChatMng.SendCooldownSeconds, 1000);
-			UIChat.instance.m_input.text = "hi all";
+			Harness.Type(UIChat.instance, "offset/Input", "hi all");
 			Harness.Click(UIChat.instance, "offset/Send");
-			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
+			Sent sent = Harness.Next(peer, CommandCode.ChatSend);
 			Assert.Equal((byte)ChatChannelText.ChatChannel.Common, sent.Byte());   // opened without a channel: the common one
 			Assert.Equal("", sent.String());
 			Assert.Equal("hi all", sent.String());
 			Assert.Equal("", UIChat.instance.m_input.text);
 
 			// Within the 5 s cooldown nothing is sent and the text stays.
-			UIChat.instance.m_input.text = "again";
+			Harness.Type(UIChat.instance, "offset/Input", "again");
 			Harness.Click(UIChat.instance, "offset/Send");
 			Assert.Equal("again", UIChat.instance.m_input.text);
 		}
@@ -236,19 +224,19 @@ public class SceneTests
 			Harness.FramesUntil(() => UIShare.instance.m_whisperMsgSprite.gameObject.activeSelf);
 			Harness.Click(UIShare.instance, "Notices/WhisperMsg");
 			Assert.True(IBaseUI<UIChat>.isSimpleShow());
+			// The window's prefill "@Other " is the hidden format StringTable.Fs (blank): the player types it, then the text.
+			Harness.Type(UIChat.instance, "offset/Input", "@Other look ");
 
 			// The bag's item sent to the chat: the slot's tap (StringTable.GetString207) and its "send to chat" option
 			// (GetString221, UIBag.onItemSendChat) are hidden names, so the option's call is made here as UIShow would make it.
 			Harness.Click(UIScene.instance, "ChainBottom/Bag");
 			UIBag.instance.SendMessage("onItemSendChat", 3);
-			Assert.Equal("[Sword]", UIChat.instance.m_input.text);
-			// The window's prefill "@Other " is the hidden format StringTable.Fs: the player's text is written in front of the item.
-			UIChat.instance.m_input.text = "@Other look " + UIChat.instance.m_input.text;
+			Assert.Equal("@Other look [Sword]", UIChat.instance.m_input.text);
 			Harness.FramesUntil(() => GameTime.realTime > ChatMng.SendCooldownSeconds, 1000);
 			Harness.Click(UIChat.instance, "offset/Send");
 
 			// ChatSend(channel, target, content): the item is its link, as ChatMng reads one (Control, then the item's code).
-			Sent sent = ReceiveCommand(peer, CommandCode.ChatSend);
+			Sent sent = Harness.Next(peer, CommandCode.ChatSend);
 			Assert.Equal((byte)ChatChannelText.ChatChannel.Private, sent.Byte());
 			Assert.Equal("Other", sent.String());
 			string content = sent.String();
@@ -359,7 +347,7 @@ public class SceneTests
 			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(questId) == Ring.b);
 			Assert.Equal("ic_task_delivertask_normal", scene.m_mainMissionTraceBtn.normalSprite);
 			Harness.Click(scene, "MainMission/Trace");
-			Sent sent = ReceiveCommand(peer, (CommandCode)34);
+			Sent sent = Harness.Next(peer, (CommandCode)34);
 			Assert.Equal(questId, sent.UShort());
 			Assert.Equal(2, sent.Byte());
 
@@ -401,7 +389,7 @@ public class SceneTests
 			// gold, gems, attachments). Six mails: five on the first page.
 			Harness.Click(scene, "ChainRight/Mail");
 			Assert.True(IBaseUI<UIMail>.isSimpleShow());
-			Assert.Equal(CommandCode.bB, ReceiveCommand(peer, CommandCode.bB).Command);
+			Assert.Equal(CommandCode.bB, Harness.Next(peer, CommandCode.bB).Command);
 			var values = new List<object> { (byte)6 };
 			for (uint id = 1; id <= 6; id++)
 				values.AddRange(new object[] { id, "GM", "mail" + id, 0u, (byte)(id == 1 ? Lane.A : Lane.B), 0u, 0u, (byte)0 });
@@ -458,7 +446,7 @@ public class SceneTests
 			Harness.FramesUntil(() => GameTime.time - start > 3.1f, 1000);
 			Assert.True(UIScene.instance.transform.Find("ChainUp/Home").gameObject.activeInHierarchy);
 			Harness.Click(UIScene.instance, "ChainUp/Home");
-			Sent replay = ReceiveCommand(peer, CommandCode.eGC_RePlay);
+			Sent replay = Harness.Next(peer, CommandCode.eGC_RePlay);
 			Assert.Equal(0, replay.UShort());
 			Assert.Equal(0, replay.UShort());
 			Assert.True(replay.AtEnd);
@@ -471,7 +459,7 @@ public class SceneTests
 		using (Peer peer = EnterScene())
 		{
 			Assert.Equal("Scene1", UIScene.instance.m_sceneNameLabel.text);
-			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,scene2,,0,100,0,,map2,,,,0,,0,0,0,0,,,,,,,,0");
+			Tables.Scene(2, "map2");
 			peer.Reply(CommandCode.TransScn, (byte)2, (short)30, (short)0, (short)40);
 			// The scene change releases the scene's screens; UIScene is made again and reads the new scene.
 			Harness.FramesUntil(() => SceneMng.instance.m_curSceneID == 2 && IBaseUI<UIScene>.isSimpleShow());

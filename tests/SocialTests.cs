@@ -17,17 +17,13 @@ public class SocialTests
     const int PartnerId = 0x10002;
 
     /// <summary>
-    /// The way into the game (Harness.EnterGame) with the local role's id. The VIP and scene tables' file names are hidden
-    /// strings: the VIP row (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels, the scene row by its
-    /// row loader.
+    /// The way into the game (Harness.EnterGame) with the local role's id. The VIP table's file name is a hidden string: its row
+    /// (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels.
     /// </summary>
     static Peer EnterGame()
     {
         return Harness.EnterGame(peer =>
-        {
-            Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-            Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-        }, SelfId);
+            Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n")), SelfId);
     }
 
     /// <summary>
@@ -62,17 +58,6 @@ public class SocialTests
     static ItemSlot[] Slots(Component screen, string side)
     {
         return screen.transform.Find("offset/" + side + "/Items").GetComponentsInChildren<ItemSlot>(true);
-    }
-
-    /// <summary>
-    /// The next packet of the job: the local player's position report (C2GS_RQST_CACHE_MOVE, which Player sends every few seconds
-    /// of game time) is passed over, since how many seconds a test takes depends on the socket's pace.
-    /// </summary>
-    static Sent Next(Peer peer)
-    {
-        Sent s = peer.Receive();
-        while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
-        return s;
     }
 
     /// <summary>Opening a screen on another player asks the server for that player's latest info (SceneRoleManager.GetRoleEntry).</summary>

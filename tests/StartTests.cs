@@ -78,11 +78,8 @@ public class StartTests
     public void Job4_ReturnLoginUIWithoutPlatformMngStopsAtItsClear()
     {
         Harness.Boot();
-        var log = new System.IO.StringWriter();
-        var was = Console.Out;
-        Console.SetOut(log);
-        try { Harness.Frames(120); }
-        finally { Console.SetOut(was); }
+        var log = new LogCapture();
+        using (log) Harness.Frames(120);
         // Main.Awake never created PlatformMng (the AccountStore stop): returnLoginUI throws at MonoSingleton<PlatformMng>.A.clear(),
         // so the login scene is never asked for.
         Assert.True(WWWResourceMng.instance.getRes(WWWResourceMng.ConfigBundle) != null, "the resource load did not end");

@@ -33,6 +33,13 @@ public static class Tables
         return Load<SkillConfig>("loadSkillTable", $"{id},skill{id},{level},5,{requiredLevel},skill{id},,0,,,0,0,{cast},0,,{side},0,{area},1,{hits},{series},{cost},{vocation},,{passive},,");
     }
 
+    /// <summary>A scene table row (its file name, StringTable 1425, is hidden): name and resource "Scene{id}", side 100 (the
+    /// minimap's scale) and the minimap's sprite.</summary>
+    public static SceneConfig Scene(ushort id, string minimap = "")
+    {
+        return Load<SceneConfig>("loadSceneTable", $"{id},Scene{id},Scene{id},,0,100,0,,{minimap},,,,0,,0,0,0,0,,,,,,,,0");
+    }
+
     /// <summary>A state table row: icon and effect.</summary>
     public static BuffData Buff(ushort id, string icon, string effect = "")
     {
