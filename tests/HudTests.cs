@@ -18,12 +18,12 @@ public class HudTests
 	const int LocalId = 1001;
 	const int OtherId = 2002;
 
-	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, guide step, two times, level,
-	/// stage.</summary>
+	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, guide step, two times, level
+	/// (the role's own, 30, apart from the partner's levels that PetWhInf and PetSimInf give), stage.</summary>
 	internal static void RoleDetail(Peer peer, int id, string name, int gold, byte guideStep = 0)
 	{
 		peer.Reply(CommandCode.RoleDetailInfo, SceneTests.Values(id, name, (byte)SceneId, (byte)0, (byte)0,
-			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, guideStep, 0, 0, (byte)12, (byte)1));
+			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, guideStep, 0, 0, (byte)30, (byte)1));
 	}
 
 	/// <summary>PetWhInf (RoleAppearanceInfo) for a role's partner: id, vocation, stage, level, name, exp, stage exp, HP, MP, the
@@ -193,15 +193,16 @@ public class HudTests
 			peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(OtherId, (byte)Flags.MAGIC, (byte)Weight.STAGE_1, "", (byte)12,
 				SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.HasRoleInfo((PackedDbId)OtherId));
-			// RoleMov: within sight of the player (at 10, 0, 20), shown by name only (see SceneTests.ShowOtherRolesAsNames).
+			// RoleMov (level 31, the role's own, as RoleWhInf's 30): within sight of the player (at 10, 0, 20), shown by name only
+			// (see SceneTests.ShowOtherRolesAsNames).
 			SceneTests.ShowOtherRolesAsNames();
-			peer.Reply(CommandCode.RolePosition, OtherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)12);
+			peer.Reply(CommandCode.RolePosition, OtherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)31);
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)OtherId, false).Owner != null);
 			// Nothing in src opens the portrait for a role but a Physics pick of the role's collider in the scene (the engine
 			// stand-in has no physics); it is opened as that pick would open it, on the role's id.
 			IBaseUI<UITargetSceneInfo>.simpleShow(UITargetSceneInfo.TargetKind.RoleDbid, (PackedDbId)OtherId);
 			UITargetSceneInfo target = UITargetSceneInfo.instance;
-			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's.
+			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's, PetSimInf's 12.
 			Harness.FramesUntil(() => target.m_showName.text.Contains("Other"));
 			Assert.Equal("12", target.m_level.text);
 
@@ -214,19 +215,19 @@ public class HudTests
 			foreach (Transform option in menu.m_optionRoot) if (option.gameObject.activeSelf) shown++;
 			Assert.Equal(7, shown);
 			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam, Fw: onPrivateChat, Fx:
-			// onTradeRequest, Fy: onPKRequest, fb: onViewRole), all blank: a tap on the first option closes the menu and reaches nothing.
-			Harness.Click(menu, "offset/Options/Option(Clone)");
-			Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
-			// The options' calls, made as the taps would make them past Fv, Fx and Fy (to UIShare, with the role's id): a team
-			// request and, the role being within 10 m, a trade request and a PK challenge.
-			UIShare.instance.gameObject.SendMessage("onRequestTeam", (PackedDbId)OtherId);
+			// onTradeRequest, Fy: onPKRequest, fb: onViewRole), all blank: past Fv, Fx and Fy, the tapped option's own parameter
+			// goes to its handler (the menu reopened by the portrait's tap each time): a team request and, the role being within
+			// 10 m, a trade request and a PK challenge.
+			Harness.TapMenuOption(0, "onRequestTeam");
 			Sent team = Next(peer, CommandCode.TeamApplyRequest);
 			Assert.Equal(OtherId, team.Int());
-			UIShare.instance.gameObject.SendMessage("onTradeRequest", (PackedDbId)OtherId);
+			Harness.Click(target, "Photo");
+			Harness.TapMenuOption(2, "onTradeRequest");
 			Sent trade = Next(peer, CommandCode.TradeRequest);
 			Assert.Equal(0, trade.Byte());
 			Assert.Equal(OtherId, trade.Int());
-			UIShare.instance.gameObject.SendMessage("onPKRequest", (PackedDbId)OtherId);
+			Harness.Click(target, "Photo");
+			Harness.TapMenuOption(3, "onPKRequest");
 			Sent pk = Next(peer, CommandCode.PKRequest);
 			Assert.Equal(0, pk.Byte());
 			Assert.Equal(OtherId, pk.Int());

@@ -308,7 +308,8 @@ public class SceneTests
 		using (Peer peer = EnterScene())
 		{
 			const ushort questId = 10;
-			// RoleWhInf (the finished guide step leaves UIScene's buttons to the test); PetWhInf: the role's level, 12.
+			// RoleWhInf (the finished guide step leaves UIScene's buttons to the test; its level, 30, is the role's own); PetWhInf:
+			// the partner's level, 12, which the quests go by.
 			HudTests.RoleDetail(peer, (int)(uint)LocalId, "Hero", 0, GuideMng.CompleteStep);
 			peer.Reply(CommandCode.RoleAppearanceInfo, HudTests.PartnerInfo((int)(uint)LocalId, Flags.MAGIC, Weight.STAGE_1, 12, 0, 100, 50));
 			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_roleInfo.m_onlineData.m_level == 12);

@@ -27,7 +27,7 @@ public class SocialTests
     }
 
     /// <summary>
-    /// A second player 2 m away, from the server's packets: RoleWhInf (name, level 28, stage 1), PetSimInf and RoleMov. The
+    /// A second player 2 m away, from the server's packets: RoleWhInf (name, stage 1), PetSimInf and RoleMov (level 28). The
     /// player-count setting (UISystem's slider, dragged to its start) shows other roles as names only (SceneRoleManager.SpawnRole
     /// makes the role without a model: a full one stops at the role bundle's hidden names, as the local player's does).
     /// </summary>
