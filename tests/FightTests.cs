@@ -31,9 +31,9 @@ public class FightTests : IDisposable
         {
             // The VIP level table's first level (hidden file name), which UIScene reads, through LoadVipLevels.
             Singleton<ActivityRewards>.instance.LoadVipLevels(new System.IO.StringReader("head\n0,0,0,0,0,false,false,true,10,vip0\n"));
-            // The attack: an active skill of series 1 for COMMON partners that hits one enemy (shaking once); escape (3) is the
-            // fight's own skill (series 0: no partner learns it), on oneself.
-            Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy, hits: 1);
+            // The attack: an active skill of series 1 for COMMON partners that hits one enemy; escape (3) is the fight's own
+            // skill (series 0: no partner learns it), on oneself.
+            Tables.Skill(AttackSkill, 1, 1, area: (byte)Band.Enemy);
             Tables.Skill(EscapeSkill, 1, 0, cast: 0, side: (byte)Sort.self);
             Tables.Buff(PoisonBuff, "poison", "poison");
             Singleton<PlayerSkills>.instance.RefreshSkillLists();   // as LoadAllTables does after the skill table

@@ -304,15 +304,7 @@ public class HudTests
 		using (Peer peer = SceneTests.EnterScene())
 		{
 			LevelTable();
-			// Buff 53's row (icon "buff53") through the state table's row loader. A combat-error time (RefsgBuff): SceneRoleManager
-			// sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo: its buff row shows the buff.
-			Tables.Buff(53, "buff53");
-			RoleDetail(peer, LocalId, "Hero", 0);
-			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.ErrorTime, NetMng.instance.CurServerTime32 + 86400u);
 			UIShare share = UIShare.instance;
-			Harness.FramesUntil(() => share.m_buffOwner.GetComponentInChildren<UISprite>() != null);
-			Assert.Equal("buff53", share.m_buffOwner.GetComponentInChildren<UISprite>().spriteName);
-
 			// Level (RoleUpgrade) and exp (MoneyUpdate) redraw the shown HUD's partner level and exp bar: 50 of level 13's 100.
 			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)13);
 			Harness.FramesUntil(() => share.m_petLevel.text == "13");

@@ -25,12 +25,12 @@ public static class Tables
     }
 
     /// <summary>A skill table row: level, series (column 20), cast type (Hatch), target side (Sort), area (Band), targets,
-    /// hit count, cost ("money type:amount"), vocation (Flags), passive effects ("code:flags:amount:extra") and the role's
+    /// cost ("money type:amount"), vocation (Flags), passive effects ("code:flags:amount:extra") and the role's
     /// level it needs (column 4).</summary>
-    public static SkillConfig Skill(ushort id, byte level, ushort series, byte cast = 1, byte side = 2, byte area = 0, byte hits = 0,
+    public static SkillConfig Skill(ushort id, byte level, ushort series, byte cast = 1, byte side = 2, byte area = 0,
         string cost = "", byte vocation = 1, string passive = "", byte requiredLevel = 0)
     {
-        return Load<SkillConfig>("loadSkillTable", $"{id},skill{id},{level},5,{requiredLevel},skill{id},,0,,,0,0,{cast},0,,{side},0,{area},1,{hits},{series},{cost},{vocation},,{passive},,");
+        return Load<SkillConfig>("loadSkillTable", $"{id},skill{id},{level},5,{requiredLevel},skill{id},,0,,,0,0,{cast},0,,{side},0,{area},1,0,{series},{cost},{vocation},,{passive},,");
     }
 
     /// <summary>A scene table row (its file name, StringTable 1425, is hidden): name and resource "Scene{id}", side 100 (the
