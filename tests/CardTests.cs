@@ -206,15 +206,21 @@ public class CardTests
 			// Card rows whose attribute column carries the player-card entry the synthesis's filter asks for (Frame.PLAYER_CARD).
 			foreach (ushort id in new ushort[] { 530, 531 })
 				Tables.Load<ItemTemplate>("loadCardTable", $"{id},card{id},{id},0,0,0,0,1,0,1,0,0,0,,{(ushort)Frame.PLAYER_CARD}:0:0:0,0,0,");
-			SendBag(peer, BagItem(0, 530, 4), BagItem(1, 530, 1), BagItem(2, 531, 1));
+			// A bag of four slots, all filled (RefsBag, capacity 4); the five cards leave one card in each of their two slots.
+			peer.Reply(CommandCode.Bag, (byte)4, (byte)4, BagItem(0, 530, 5), BagItem(1, 530, 2), BagItem(2, 531, 1), BagItem(3, 531, 1));
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(3) != null);
 
 			Harness.Click(OpenForgeFromBag(), "offset/Tabs/Tab1");
 			UICardSynthesis synthesis = UICardSynthesis.instance;
 			Assert.Equal(synthesis.gameObject, UIBag.instance.m_bagLocker.OwnerObject);
 			for (int i = 0; i < 4; i++) PutFromBag(0);
-			Assert.Equal(0, Singleton<BagManager>.Instance.GetSlot(0).TempCount());
+			Assert.Equal(1, Singleton<BagManager>.Instance.GetSlot(0).TempCount());
 			Harness.Click(synthesis, "offset/OK"); // four cards: OK stays disabled (resetOther), nothing is sent
 			PutFromBag(1);
+			TapSendsNothing(peer, synthesis, "offset/OK");   // no slot free for the new card: BagManager.HasEnoughCost refuses
+			// The server empties slot 3 (RefseqBag): with a slot free, OK goes out.
+			peer.Reply(CommandCode.BagSlot, BagItem(3, 0, 0));
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.GetSlot(3) == null);
 			Harness.Click(synthesis, "offset/OK");
 
 			Sent sent = Next(peer, CommandCode.IM_CARD_COMPOSE);
@@ -222,8 +228,8 @@ public class CardTests
 			Assert.True(sent.AtEnd);
 
 			// The server used the five cards and made a 531 in slot 2: the reply lists what is left to show (255 = none).
-			peer.Reply(CommandCode.BagSlot, BagItem(0, 0, 0));
-			peer.Reply(CommandCode.BagSlot, BagItem(1, 0, 0));
+			peer.Reply(CommandCode.BagSlot, BagItem(0, 530, 1));
+			peer.Reply(CommandCode.BagSlot, BagItem(1, 530, 1));
 			peer.Reply(CommandCode.IM_CARD_COMPOSE, (byte)2, (byte)255, (byte)255, (byte)255, (byte)255, (byte)1);
 			Harness.FramesUntil(() => synthesis.m_stuffSlot[1].item == null);
 			Assert.Equal(531, synthesis.m_stuffSlot[0].item.ItemId);
