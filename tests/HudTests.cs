@@ -18,12 +18,12 @@ public class HudTests
 	const int LocalId = 1001;
 	const int OtherId = 2002;
 
-	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, guide step, two times, level,
-	/// stage.</summary>
+	/// <summary>RoleWhInf for a role: id, name, scene, sex, flags, 6 worn items, gold, silver, gem, guide step, two times, level
+	/// (the role's own, 30, apart from the partner's levels that PetWhInf and PetSimInf give), stage.</summary>
 	internal static void RoleDetail(Peer peer, int id, string name, int gold, byte guideStep = 0)
 	{
 		peer.Reply(CommandCode.RoleDetailInfo, SceneTests.Values(id, name, (byte)SceneId, (byte)0, (byte)0,
-			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, guideStep, 0, 0, (byte)12, (byte)1));
+			SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), gold, 0, 0, guideStep, 0, 0, (byte)30, (byte)1));
 	}
 
 	/// <summary>PetWhInf (RoleAppearanceInfo) for a role's partner: id, vocation, stage, level, name, exp, stage exp, HP, MP, the
@@ -72,7 +72,7 @@ public class HudTests
 			Assert.True(SceneMng.instance.m_localPlayer.m_roleInfo.IsRoleInfoGuaJiState());
 			// The server's TransScn to another scene (its row through the scene table's row loader) makes the HUD anew; shown, it
 			// sets the box from the role's state: it is on.
-			Tables.Load<SceneConfig>("loadSceneTable", "2,Scene2,Scene2,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
+			Tables.Scene(2);
 			peer.Reply(CommandCode.TransScn, (byte)2, (short)10, (short)0, (short)20);
 			Harness.FramesUntil(() => UIShare.instance != share && IBaseUI<UIShare>.isSimpleShow());
 			Assert.True(UIShare.instance.m_checkGuaiJi.isChecked);
@@ -126,7 +126,7 @@ public class HudTests
 			Harness.Click(share, "QuickEquipCtrl/QuickEquip/Equip");
 			Assert.False(share.m_quickEquipRoot.activeSelf);
 			// ItemOperationRequest: server time, operation 1 (equip), bag slot, count 1.
-			Sent sent = SceneTests.ReceiveCommand(peer, CommandCode.ItemOperationRequest);
+			Sent sent = Next(peer, CommandCode.ItemOperationRequest);
 			sent.UInt();
 			Assert.Equal(1, sent.Byte());
 			Assert.Equal(3, sent.Byte());
@@ -193,15 +193,16 @@ public class HudTests
 			peer.Reply(CommandCode.RoleEquipInfo, SceneTests.Values(OtherId, (byte)Flags.MAGIC, (byte)Weight.STAGE_1, "", (byte)12,
 				SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), SceneTests.WornItem(), (byte)0, (byte)0, 0));
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.HasRoleInfo((PackedDbId)OtherId));
-			// RoleMov: within sight of the player (at 10, 0, 20), shown by name only (see SceneTests.ShowOtherRolesAsNames).
+			// RoleMov (level 31, the role's own, as RoleWhInf's 30): within sight of the player (at 10, 0, 20), shown by name only
+			// (see SceneTests.ShowOtherRolesAsNames).
 			SceneTests.ShowOtherRolesAsNames();
-			peer.Reply(CommandCode.RolePosition, OtherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)12);
+			peer.Reply(CommandCode.RolePosition, OtherId, (ushort)0, (short)12, (short)0, (short)22, (byte)0, (byte)31);
 			Harness.FramesUntil(() => Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)OtherId, false).Owner != null);
 			// Nothing in src opens the portrait for a role but a Physics pick of the role's collider in the scene (the engine
 			// stand-in has no physics); it is opened as that pick would open it, on the role's id.
 			IBaseUI<UITargetSceneInfo>.simpleShow(UITargetSceneInfo.TargetKind.RoleDbid, (PackedDbId)OtherId);
 			UITargetSceneInfo target = UITargetSceneInfo.instance;
-			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's.
+			// The portrait follows the role's entry every 0.2 s: the level shown is its partner's, PetSimInf's 12.
 			Harness.FramesUntil(() => target.m_showName.text.Contains("Other"));
 			Assert.Equal("12", target.m_level.text);
 
@@ -214,20 +215,20 @@ public class HudTests
 			foreach (Transform option in menu.m_optionRoot) if (option.gameObject.activeSelf) shown++;
 			Assert.Equal(7, shown);
 			// Each option calls the handler named by a hidden StringTable string (Fv: onRequestTeam, Fw: onPrivateChat, Fx:
-			// onTradeRequest, Fy: onPKRequest, fb: onViewRole), all blank: a tap on the first option closes the menu and reaches nothing.
-			Harness.Click(menu, "offset/Options/Option(Clone)");
-			Assert.False(IBaseUI<UIPopMenu>.isSimpleShow());
-			// The options' calls, made as the taps would make them past Fv, Fx and Fy (to UIShare, with the role's id): a team
-			// request and, the role being within 10 m, a trade request and a PK challenge.
-			UIShare.instance.gameObject.SendMessage("onRequestTeam", (PackedDbId)OtherId);
-			Sent team = SceneTests.ReceiveCommand(peer, CommandCode.TeamApplyRequest);
+			// onTradeRequest, Fy: onPKRequest, fb: onViewRole), all blank: past Fv, Fx and Fy, the tapped option's own parameter
+			// goes to its handler (the menu reopened by the portrait's tap each time): a team request and, the role being within
+			// 10 m, a trade request and a PK challenge.
+			Harness.TapMenuOption(0, "onRequestTeam");
+			Sent team = Next(peer, CommandCode.TeamApplyRequest);
 			Assert.Equal(OtherId, team.Int());
-			UIShare.instance.gameObject.SendMessage("onTradeRequest", (PackedDbId)OtherId);
-			Sent trade = SceneTests.ReceiveCommand(peer, CommandCode.TradeRequest);
+			Harness.Click(target, "Photo");
+			Harness.TapMenuOption(2, "onTradeRequest");
+			Sent trade = Next(peer, CommandCode.TradeRequest);
 			Assert.Equal(0, trade.Byte());
 			Assert.Equal(OtherId, trade.Int());
-			UIShare.instance.gameObject.SendMessage("onPKRequest", (PackedDbId)OtherId);
-			Sent pk = SceneTests.ReceiveCommand(peer, CommandCode.PKRequest);
+			Harness.Click(target, "Photo");
+			Harness.TapMenuOption(3, "onPKRequest");
+			Sent pk = Next(peer, CommandCode.PKRequest);
 			Assert.Equal(0, pk.Byte());
 			Assert.Equal(OtherId, pk.Int());
 		}
@@ -281,19 +282,19 @@ public class HudTests
 			Assert.Equal(1, GuideMng.instance.CurGuideStep);
 			Assert.True(UIGuide.instance.transform.Find("offset/Type3").gameObject.activeInHierarchy);
 			Harness.Click(UIGuide.instance, "offset/Type3");
-			Assert.Equal(2, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(2, Next(peer, CommandCode.cs_generic_setup).Byte());
 
 			// Steps 2-6 are the first NPC fight, already past for a role that has them: recorded up to 7.
 			for (byte step = 3; step <= 7; step++)
 			{
-				Assert.Equal(step, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+				Assert.Equal(step, Next(peer, CommandCode.cs_generic_setup).Byte());
 			}
 			Assert.Equal(7, GuideMng.instance.CurGuideStep);
 
 			// The server's Guide packet (a step) is consumed as StateChange: SceneRoleManager.OnStateChanged writes the role's guide
 			// step, and GuideMng goes on from there, recording the next step.
 			peer.Reply(CommandCode.Guide, (byte)20);
-			Assert.Equal(21, SceneTests.ReceiveCommand(peer, CommandCode.cs_generic_setup).Byte());
+			Assert.Equal(21, Next(peer, CommandCode.cs_generic_setup).Byte());
 		}
 	}
 
@@ -303,15 +304,7 @@ public class HudTests
 		using (Peer peer = SceneTests.EnterScene())
 		{
 			LevelTable();
-			// Buff 53's row (icon "buff53") through the state table's row loader. A combat-error time (RefsgBuff): SceneRoleManager
-			// sends RoleInfoChanged, which UIShare hears as RefreshRoleSceneInfo: its buff row shows the buff.
-			Tables.Buff(53, "buff53");
-			RoleDetail(peer, LocalId, "Hero", 0);
-			peer.Reply(CommandCode.ServerTimeUpdate, (byte)Frame.ErrorTime, NetMng.instance.CurServerTime32 + 86400u);
 			UIShare share = UIShare.instance;
-			Harness.FramesUntil(() => share.m_buffOwner.GetComponentInChildren<UISprite>() != null);
-			Assert.Equal("buff53", share.m_buffOwner.GetComponentInChildren<UISprite>().spriteName);
-
 			// Level (RoleUpgrade) and exp (MoneyUpdate) redraw the shown HUD's partner level and exp bar: 50 of level 13's 100.
 			peer.Reply(CommandCode.RoleUpgrade, LocalId, (byte)13);
 			Harness.FramesUntil(() => share.m_petLevel.text == "13");

@@ -17,21 +17,17 @@ public class SocialTests
     const int PartnerId = 0x10002;
 
     /// <summary>
-    /// The way into the game (Harness.EnterGame) with the local role's id. The VIP and scene tables' file names are hidden
-    /// strings: the VIP row (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels, the scene row by its
-    /// row loader.
+    /// The way into the game (Harness.EnterGame) with the local role's id. The VIP table's file name is a hidden string: its row
+    /// (VIP 0, 4 bag pages, which the trade's bag reads) is read by LoadVipLevels.
     /// </summary>
     static Peer EnterGame()
     {
         return Harness.EnterGame(peer =>
-        {
-            Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n"));
-            Tables.Load<SceneConfig>("loadSceneTable", "1,Scene1,,,0,100,0,,,,,,0,,0,0,0,0,,,,,,,,0");
-        }, SelfId);
+            Singleton<ActivityRewards>.Instance.LoadVipLevels(new StringReader("kind,points,code,pages,slot,tab5,scroll,replenish,cost,tag\n0,0,0,4,0,1,1,0,0,\n")), SelfId);
     }
 
     /// <summary>
-    /// A second player 2 m away, from the server's packets: RoleWhInf (name, level 28, stage 1), PetSimInf and RoleMov. The
+    /// A second player 2 m away, from the server's packets: RoleWhInf (name, stage 1), PetSimInf and RoleMov (level 28). The
     /// player-count setting (UISystem's slider, dragged to its start) shows other roles as names only (SceneRoleManager.SpawnRole
     /// makes the role without a model: a full one stops at the role bundle's hidden names, as the local player's does).
     /// </summary>
@@ -62,17 +58,6 @@ public class SocialTests
     static ItemSlot[] Slots(Component screen, string side)
     {
         return screen.transform.Find("offset/" + side + "/Items").GetComponentsInChildren<ItemSlot>(true);
-    }
-
-    /// <summary>
-    /// The next packet of the job: the local player's position report (C2GS_RQST_CACHE_MOVE, which Player sends every few seconds
-    /// of game time) is passed over, since how many seconds a test takes depends on the socket's pace.
-    /// </summary>
-    static Sent Next(Peer peer)
-    {
-        Sent s = peer.Receive();
-        while (s.Command == CommandCode.C2GS_RQST_CACHE_MOVE) s = peer.Receive();
-        return s;
     }
 
     /// <summary>Opening a screen on another player asks the server for that player's latest info (SceneRoleManager.GetRoleEntry).</summary>
