@@ -131,12 +131,13 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
             m_localPlayer = Singleton<SceneRoleManager>.Instance.SpawnRole<Player>(roleData, 0u, true);
         }
 
-        // 场景就绪：显示场景主界面和头顶文字（战斗开始时关掉）
+        // 场景就绪：显示场景主界面、摇杆和头顶文字（战斗开始时关掉）
         if (m_curSceneID != LoginSceneID && m_localPlayer != null)
         {
             MonoSingleton<Text3DMng>.Instance.gameObject.SetActive(true);
             IBaseUI<UIScene>.simpleShow();
             IBaseUI<UIShare>.simpleShow();
+            IBaseUI<UIJoystick>.simpleShow();
         }
 
         if (callbackObj != null && !string.IsNullOrEmpty(callbackFun))

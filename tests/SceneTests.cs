@@ -55,6 +55,25 @@ public class SceneTests
 			Assert.Equal(10f, move.Float());
 			Assert.Equal(0f, move.Float());
 			Assert.Equal(20f, move.Float());
+
+			// The joystick, shown with the HUD: a drag up the screen on its compass walks the player (alive: HpMp) along the
+			// camera's forward, and the player tells the server where it is; the release stops it.
+			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
+			Harness.FramesUntil(() => player.m_couldOperating);
+			GameObject compass = UIJoystick.instance.m_compass.gameObject;
+			compass.SendMessage("OnPress", true);
+			compass.SendMessage("OnDrag", new Vector2(0f, 30f));
+			move = Harness.Next(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
+			move.UInt();
+			Vector3 sent = new Vector3(move.Float(), move.Float(), move.Float());
+			Vector3 forward = player.m_cameraFollowed.forward;
+			forward.y = 0f;
+			Assert.True(Vector3.Dot((sent - new Vector3(10, 0, 20)).normalized, forward.normalized) > 0.99f, sent.ToString());
+			compass.SendMessage("OnPress", false);
+			Harness.Frames(2);
+			Vector3 stopped = player.m_cachedTransform.position;
+			Harness.Frames(30);
+			Assert.Equal(stopped, player.m_cachedTransform.position);
 		}
 	}
 

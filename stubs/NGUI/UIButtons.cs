@@ -1,4 +1,4 @@
-// Stand-in for NGUI's button scripts UIButtonMessage, UIImageButton, UIButtonScale and UIButtonSound
+// Stand-in for NGUI's button scripts UIButtonMessage, UIImageButton, UIButtonScale, UIButtonSound and UIForwardEvents
 // (NGUI 2.x UI toolkit, with this project's functionParam and setButtonDisable). Nothing animates.
 using UnityEngine;
 
@@ -60,4 +60,15 @@ public class UIButtonScale : MonoBehaviour
 public class UIButtonSound : MonoBehaviour
 {
 	public float volume = 1f;
+}
+
+// Passes the press and drag its object gets on to target.
+public class UIForwardEvents : MonoBehaviour
+{
+	public GameObject target;
+	public bool onPress;
+	public bool onDrag;
+
+	void OnPress(bool isPressed) { if (onPress && target != null) target.SendMessage("OnPress", isPressed, SendMessageOptions.DontRequireReceiver); }
+	void OnDrag(Vector2 delta) { if (onDrag && target != null) target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver); }
 }
