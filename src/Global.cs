@@ -10,9 +10,9 @@ public static class Global
     public static string gs_UIComponentOnPressFalse = string.Empty;
     // 引导者身上播放的特效名
     public static string gs_mover_effect_12 = string.Empty;
-    // NPC 对话菜单项的回调名（接任务、技能兑换）。功能项（技能兑换在其中）点击时调 UINpcTalk.onClickFunction；
-    // 接任务没有单独的菜单回调，留空
-    public static string pMISSION_GET_FUN = string.Empty;
+    // NPC 对话菜单项的回调名（任务、技能兑换）。任务项点击时调 UINpcTalk.onClickMission 打开该任务的对话；
+    // 功能项（技能兑换在其中）点击时调 UINpcTalk.onClickFunction
+    public static string pMISSION_GET_FUN = "onClickMission";
     public static string pSKILL_EXCHANGE_FUN = "onClickFunction";
     // 其余：引导提示文字与不必关闭的界面对象名
     public static string Achievemend_Show = string.Empty;

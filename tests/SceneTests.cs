@@ -267,29 +267,41 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Job26_DynamicRefreshCreatesMovesAndRemovesAnNpc()
+	public void Job26_DynamicRefreshCreatesMovesAndRemovesAnNpcWhoseTalkListsItsFunctions()
 	{
 		using (Peer peer = EnterScene())
 		{
 			const ushort npcId = 500;
-			// The NPC's row as the NPC table would hold it: its row loader stops at the name's Replace (StringTable.GetString32/33
-			// are blank, TableLoader.loadNpcTable). Placed by the server, not by the table.
-			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[npcId] = new MissionTemplate { Id = npcId, Name = "Guard", SpawnMode = 1 };
 			SceneNpcManager npcs = Singleton<SceneNpcManager>.Instance;
 			Assert.Null(npcs.GetNpc(npcId));
 
-			// DynamicRefresh: npc id, state, scene, x, y, z.
-			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)Tap.Walk, (byte)SceneId, (short)40, (short)0, (short)50);
-			Harness.FramesUntil(() => npcs.GetNpc(npcId) != null);
-			NpcEntry npc = npcs.GetNpc(npcId);
-			Assert.Equal(new Vector3(40, 0, 50), npc.SpawnData.Position);
-			Assert.Equal(Tap.Walk, npc.SpawnData.State);
+			// DynamicRefresh (npc id, state, scene, x, y, z) places a trigger NPC with two functions (as the NPC table's column 12
+			// gives them) beside the player.
+			Npc npc = PlaceNpc(peer, npcId, "Guard", new Vector3(12, 0, 22), Count2.Trigger, ConditionFactory.Create("shop:Smith:500:3"), ConditionFactory.Create("transScene:Gate:2"));
+			NpcEntry entry = npcs.GetNpc(npcId);
+			Assert.Equal(new Vector3(12, 0, 22), entry.SpawnData.Position);
+			Assert.Equal(Tap.Walk, entry.SpawnData.State);
+
+			// The player (alive: HpMp) walks into its trigger, as the physics tells it: the talk lists both functions, and a tap on
+			// one closes the talk and runs it, which stops at ConditionFactory's action table (its names are hidden strings).
+			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_couldOperating);
+			SceneMng.instance.m_localPlayer.gameObject.SendMessage("OnTriggerEnter", npc.GetComponent<Collider>());
+			Harness.FramesUntil(() => IBaseUI<UINpcTalk>.isSimpleShow());
+			UINpcTalk talk = UINpcTalk.instance;
+			Assert.Equal(new[] { "Smith", "Gate" }, new[] { talk.m_listMenu[0].label.text, talk.m_listMenu[1].label.text });
+			using (var log = new LogCapture())
+			{
+				Harness.Click(talk.m_listMenu[1], ".");
+				Assert.Contains("ConditionFactory.Execute", log.ToString());
+			}
+			Assert.False(IBaseUI<UINpcTalk>.isSimpleShow());
 
 			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)Tap.Run, (byte)SceneId, (short)45, (short)0, (short)55);
-			Harness.FramesUntil(() => npc.SpawnData.Position.x == 45);
-			Assert.Equal(new Vector3(45, 0, 55), npc.SpawnData.Position);
-			Assert.Equal(Tap.Run, npc.SpawnData.State);
-			Assert.Same(npc, npcs.GetNpc(npcId));
+			Harness.FramesUntil(() => entry.SpawnData.Position.x == 45);
+			Assert.Equal(new Vector3(45, 0, 55), entry.SpawnData.Position);
+			Assert.Equal(Tap.Run, entry.SpawnData.State);
+			Assert.Same(entry, npcs.GetNpc(npcId));
 
 			// State 0 (or another scene) removes it.
 			peer.Reply(CommandCode.DynamicRefresh, npcId, (byte)0, (byte)SceneId, (short)45, (short)0, (short)55);
@@ -297,27 +309,66 @@ public class SceneTests
 		}
 	}
 
+	/// <summary>An NPC of this scene, placed by the server (DynamicRefresh) and made with its model. Its row as the NPC table would
+	/// hold it (the row loader stops at the name's Replace, whose arguments are hidden strings, StringTable.GetString32/33); its model
+	/// row, 900, through the model table's loader; the model's bundle is missing art: a blank file under the row's name.</summary>
+	internal static Npc PlaceNpc(Peer peer, ushort id, string name, Vector3 position, Count2 type = Count2.Primary, params ConditionFactory[] functions)
+	{
+		var row = new MissionTemplate { Id = id, Name = name, NpcType = type, ModelId = 900, SpawnMode = 1 };
+		row.Functions.AddRange(functions);
+		Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[id] = row;
+		Tables.Load<ModelData>("loadModelTable", "900,0,npc,npc.unity3d,npc,,1,0,0,0,0,0,0.5,2,3,6,360");
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.streamingAssetsPath, "npc.unity3d"), new byte[0]);
+		peer.Reply(CommandCode.DynamicRefresh, id, (byte)Tap.Walk, (byte)SceneId, (short)position.x, (short)position.y, (short)position.z);
+		Harness.FramesUntil(() => Singleton<SceneNpcManager>.Instance.GetNpc(id)?.NpcComponent != null);
+		return Singleton<SceneNpcManager>.Instance.GetNpc(id).NpcComponent;
+	}
+
 	[Fact]
-	public void Job18_AFinishedQuestWalksToItsHandInNpc()
+	public void Job18_QuestWalksEndInTheNpcTalkWhereTheQuestIsAcceptedAndHandedIn()
 	{
 		using (Peer peer = EnterScene())
 		{
-			// The giver (600) and the hand-in NPC (601) in this scene, as the NPC table would hold them: its row loader stops at
-			// the name's Replace, whose arguments are hidden strings (StringTable.GetString32/33).
-			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[600] = new MissionTemplate { Id = 600, Name = "Giver", SceneId = SceneId, Position = new Vector3(5, 0, 5) };
-			Singleton<TableLoader>.Instance.GetTable<MissionTemplate>()[601] = new MissionTemplate { Id = 601, Name = "Keeper", SceneId = SceneId, Position = new Vector3(30, 0, 30) };
-			// Quest 10 (id, name, type, giver, hand-in NPC, scene, chapter, levels, target kind:id:count, target, ...).
-			Tables.Load<MissionConfig>("loadMissionTable", $"10,Q10,0,600,601,{SceneId},0,1,99,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
+			// HpMp: a living player may walk. The giver (600) and the hand-in NPC (601) in this scene.
+			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
+			Harness.FramesUntil(() => SceneMng.instance.m_localPlayer.m_couldOperating);
+			Npc giver = PlaceNpc(peer, 600, "Giver", new Vector3(5, 0, 5));
+			Npc keeper = PlaceNpc(peer, 601, "Keeper", new Vector3(30, 0, 30));
+			// Quest 10 (id, name, type, giver, hand-in NPC, scene, chapter, levels, target kind:id:count, target, ..., the texts to
+			// accept, in progress and complete, ...).
+			Tables.Load<MissionConfig>("loadMissionTable", $"10,Q10,0,600,601,{SceneId},0,0,99,{(int)Tile.C}:0:1,open the bag,,,a,p,c,0");
 			Assert.Contains((ushort)10, Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(600).Missions);
 
-			// QryTask: the quest accepted; RefsgTask: its progress reaches the count, and the player sets off to hand it in.
-			peer.Reply(CommandCode.QryTask, (byte)0, (byte)1, (ushort)10, (ushort)0);
-			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(10) == Ring.B);
+			// QryTask: nothing accepted. Tracing the offered quest walks to its giver, whose talk lists it; its item opens the
+			// quest's talk, whose button accepts it: (CommandCode)34(quest, 0).
+			peer.Reply(CommandCode.QryTask, (byte)0, (byte)0);
+			Harness.FramesUntil(() => UIScene.instance.m_mainMissionGroup.activeSelf);
+			Harness.Click(UIScene.instance, "MainMission/Trace");
+			Harness.FramesUntil(() => IBaseUI<UINpcTalk>.isSimpleShow());
+			UINpcTalk talk = UINpcTalk.instance;
+			Assert.Same(giver, talk.getTrigerNpc());
+			Assert.Equal("Q10", talk.m_listMenu[0].label.text);
+			Harness.Click(talk.m_listMenu[0], ".");
+			Assert.Equal("a", talk.m_content.text);
+			Harness.Click(talk, "offset/MissionProcess");
+			Assert.False(IBaseUI<UINpcTalk>.isSimpleShow());
+			Sent sent = Harness.Next(peer, (CommandCode)34);
+			Assert.Equal(10, sent.UShort());
+			Assert.Equal(0, sent.Byte());
+
+			// HdlTask: accepted (operation 0). RefsgTask: the progress reaches the count, and the
+			// player walks to the hand-in NPC, whose talk lists it; its talk shows the complete text, the button hands it in (2).
+			peer.Reply(CommandCode.HdlTask, (ushort)10, (byte)Span.A);
+			Harness.FramesUntil(() => Singleton<MissionManager>.Instance.GetMissionState(10) == Ring.running);
 			peer.Reply(CommandCode.RefsgTask, (ushort)10, (ushort)1);
-			Harness.FramesUntil(() => SceneMng.instance.m_listScenePathPoint != null);
-			PetPlacement2 end = SceneMng.instance.m_listScenePathPoint[SceneMng.instance.m_listScenePathPoint.Count - 1];
-			Assert.Equal(601, end.Level);
-			Assert.Equal(new Vector3(30, 0, 30), end.Position);
+			Harness.FramesUntil(() => IBaseUI<UINpcTalk>.isSimpleShow());
+			Assert.Same(keeper, talk.getTrigerNpc());
+			Harness.Click(talk.m_listMenu[0], ".");
+			Assert.Equal("c", talk.m_content.text);
+			Harness.Click(talk, "offset/MissionProcess");
+			sent = Harness.Next(peer, (CommandCode)34);
+			Assert.Equal(10, sent.UShort());
+			Assert.Equal(2, sent.Byte());
 		}
 	}
 
@@ -375,6 +426,15 @@ public class SceneTests
 			// and with quest 11 above the role's level the trace hides.
 			peer.Reply(CommandCode.HdlTask, questId, (byte)Span.B);
 			Harness.FramesUntil(() => !scene.m_mainMissionGroup.activeSelf);
+
+			// Quest 12, whose target kind is G (a challenge), accepted: tracing it opens the challenge page, which its close hides.
+			Tables.Load<MissionConfig>("loadMissionTable", $"12,Q12,0,600,0,{SceneId},0,10,20,{(int)Tile.G}:0:1,challenge,,,a,p,c,0");
+			peer.Reply(CommandCode.QryTask, (byte)0, (byte)1, (ushort)12, (ushort)0);
+			Harness.FramesUntil(() => scene.m_mainMissionGroup.activeSelf);
+			Harness.Click(scene, "MainMission/Trace");
+			Assert.True(IBaseUI<UIChallengePower>.isSimpleShow());
+			Harness.Click(UIChallengePower.instance, "close");
+			Assert.False(IBaseUI<UIChallengePower>.isSimpleShow());
 		}
 	}
 
