@@ -61,13 +61,14 @@ public class SceneTests
 			peer.Reply(CommandCode.CounterUpdate, 500u, 500u);
 			Harness.FramesUntil(() => player.m_couldOperating);
 			GameObject compass = UIJoystick.instance.m_compass.gameObject;
+			// The player takes the camera's forward at the drag; the camera keeps settling behind it afterwards.
+			Vector3 forward = player.m_cameraFollowed.forward;
+			forward.y = 0f;
 			compass.SendMessage("OnPress", true);
 			compass.SendMessage("OnDrag", new Vector2(0f, 30f));
 			move = Harness.Next(peer, CommandCode.C2GS_RQST_CACHE_MOVE);
 			move.UInt();
 			Vector3 sent = new Vector3(move.Float(), move.Float(), move.Float());
-			Vector3 forward = player.m_cameraFollowed.forward;
-			forward.y = 0f;
 			Assert.True(Vector3.Dot((sent - new Vector3(10, 0, 20)).normalized, forward.normalized) > 0.99f, sent.ToString());
 			compass.SendMessage("OnPress", false);
 			Harness.Frames(2);
