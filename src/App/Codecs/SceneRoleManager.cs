@@ -123,6 +123,10 @@ namespace App.Codecs
 					{
 						Object.Destroy(role_data.Owner.m_pet.gameObject);
 					}
+					if (role_data.Owner.m_angel != null)
+					{
+						Object.Destroy(role_data.Owner.m_angel.gameObject);
+					}
 					Object.Destroy(role_data.Owner.gameObject);
 					role_data.Owner = null;
 				}
@@ -140,6 +144,14 @@ namespace App.Codecs
 				RoleInfoSync role_data = kvp.Value;
 				if (role_data.Owner != null)
 				{
+					if (role_data.Owner.m_pet != null)
+					{
+						Object.Destroy(role_data.Owner.m_pet.gameObject);
+					}
+					if (role_data.Owner.m_angel != null)
+					{
+						Object.Destroy(role_data.Owner.m_angel.gameObject);
+					}
 					Object.Destroy(role_data.Owner.gameObject);
 					role_data.Owner = null;
 				}
