@@ -572,6 +572,10 @@ public class AccountStore : Singleton<AccountStore> {
         // The JSON parser yields whole numbers as long and decimals as double, so values are
         // unboxed through those types before narrowing.
         Dictionary<string, object> dictionary = Json.Deserialize(text) as Dictionary<string, object>;
+        if (dictionary == null) {
+            Save();
+            return;
+        }
         if (dictionary.ContainsKey(StringTable.GetString112())) {
             List<object> list = (List<object>)dictionary[StringTable.GetString112()];
             foreach (object slotItem in list) {
