@@ -204,6 +204,7 @@ namespace App.Display
 				if (remaining == 0xFFFFFFFF)
 				{
 					entry.Label.text = StringTable.GetString147();
+					entry.Sprite.alpha = 1;
 				}
 				else
 				{
