@@ -47,7 +47,7 @@ namespace App.Net
 			
 			EndPoint remoteEndPoint = new IPEndPoint(ipAddress, remotePort);
 			
-			m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			m_socket = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 			m_socket.ReceiveBufferSize = 4096;
 			m_socket.SendBufferSize = 4096;
 			
@@ -360,6 +360,7 @@ namespace App.Net
 				{
 					Log.LogInfo(Rate.INFO, StringTable.PV() + e.ToString());
 				}
+				tmp.Close();
 			}
 		}
 
