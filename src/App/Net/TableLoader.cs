@@ -276,13 +276,14 @@ namespace App.Net
                         try
                         {
                             string[] strSplits = line.Split(new char[] { ',' });
-                            ushort index = (ushort)GameTime.ToInt(strSplits[0].Trim());
+                            int rawIndex = GameTime.ToInt(strSplits[0].Trim());
+                            ushort index = (ushort)rawIndex;
                             if (rejectZeroId && index == 0)
                             {
                                 Log.LogInfo(Rate.Config, string.Format(StringTable.GetString1465(), fileName, lineIndex, line));
                                 continue;
                             }
-                            else if (index > 65000)
+                            else if (rawIndex > 65000 || index > 65000)
                             {
                                 Log.LogInfo(Rate.Config, string.Format(StringTable.GetString1466(), fileName, lineIndex, line));
                                 continue;
@@ -499,6 +500,7 @@ namespace App.Net
                 {
                     ushort shopID = (ushort)GameTime.ToInt(shop.Trim());
                     ShopInfo tableShop = global::Game.Singleton<TableLoader>.Instance.GetRow<ShopInfo>(shopID);
+                    if (tableShop == null) continue;
                     res.Functions.Add(ConditionFactory.Create(StringTable.GetString88(), tableShop.Name, id, shopID));
                 }
             }
@@ -511,6 +513,7 @@ namespace App.Net
                 {
                     ushort destID = (ushort)GameTime.ToInt(transDest.Trim());
                     TransportPoint table = global::Game.Singleton<TableLoader>.Instance.GetRow<TransportPoint>(destID);
+                    if (table == null) continue;
                     res.Functions.Add(ConditionFactory.Create(StringTable.GetString86(), table.GetLabel(), destID));
                 }
             }
