@@ -16,6 +16,8 @@ public class FightObj : Mover
     private UInt16 m_baseModelID = 0;
 
     public GameObject m_baseEffect;
+    private GameObject m_scaledBaseEffect = null;
+    private float m_baseEffectScale = 1.0f;
 
     public StageInfo m_fightObjInfo;
 
@@ -287,14 +289,17 @@ public class FightObj : Mover
                     if (null != ab)
                     {
                         m_baseModel = Singleton<ModelLoader>.Instance.LoadModelFromBundle(ab, modelInfo.resourceName, modelInfo.extName);
-                        Transform tfModel = m_baseModel.transform;
-                        tfModel.parent = m_cachedTransform;
-                        tfModel.localPosition = Vector3.zero;
-                        tfModel.localRotation = Quaternion.identity;
-                        tfModel.localScale = new UnityEngine.Vector3(modelInfo.scale, modelInfo.scale, modelInfo.scale);
+                        if (null != m_baseModel)
+                        {
+                            Transform tfModel = m_baseModel.transform;
+                            tfModel.parent = m_cachedTransform;
+                            tfModel.localPosition = Vector3.zero;
+                            tfModel.localRotation = Quaternion.identity;
+                            tfModel.localScale = new UnityEngine.Vector3(modelInfo.scale, modelInfo.scale, modelInfo.scale);
 
-                        m_fixHeight = modelInfo.GetHeight();
-                        importModelAni(m_baseModelID);
+                            m_fixHeight = modelInfo.GetHeight();
+                            importModelAni(m_baseModelID);
+                        }
                     }
                 }
             }
@@ -889,7 +894,7 @@ public class FightObj : Mover
                         retStr = m_fightObjInfo.seed > newHP ? StringTable.GetString1291() : string.Empty;
                         break;
                     case Frame.PosiMp:
-                        retStr = m_fightObjInfo.seed > newHP ? StringTable.GetString1292() : string.Empty;
+                        retStr = m_fightObjInfo.offset > newMP ? StringTable.GetString1292() : string.Empty;
                         break;
                 }
             }
@@ -1048,10 +1053,19 @@ public class FightObj : Mover
         if (null != m_baseEffect)
         {
             float scaleParticleTime = averageRadius * UseItemTime;
-            UnityEngine.ParticleSystem[] arrParticle = m_baseEffect.GetComponentsInChildren<UnityEngine.ParticleSystem>();
-            foreach (var particle in arrParticle)
+            if (m_scaledBaseEffect != m_baseEffect)
             {
-                particle.startSize *= scaleParticleTime;
+                m_scaledBaseEffect = m_baseEffect;
+                m_baseEffectScale = 1.0f;
+            }
+            if (m_baseEffectScale != scaleParticleTime)
+            {
+                UnityEngine.ParticleSystem[] arrParticle = m_baseEffect.GetComponentsInChildren<UnityEngine.ParticleSystem>();
+                foreach (var particle in arrParticle)
+                {
+                    particle.startSize *= scaleParticleTime / m_baseEffectScale;
+                }
+                m_baseEffectScale = scaleParticleTime;
             }
         }
     }
