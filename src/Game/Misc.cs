@@ -326,7 +326,7 @@ namespace Game
                     addChatRecord(msg);
                     if (msg.channel == ChatChannelText.ChatChannel.Private)
                     {
-                        if (0L != msg.senderId && msg.senderId != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.dbId)
+                        if (0L != msg.senderId && msg.senderId != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.dbId && !MonoSingleton<SocialMng>.Instance.isBacklistByDbid(msg.senderId))
                         {
                             MonoSingleton<AudioMng>.Instance.playUISE(MonoSingleton<AudioMng>.Instance.m_acDefaultTip);
                         }
