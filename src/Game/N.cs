@@ -424,7 +424,7 @@ namespace Game
 				int count = (int)data[i++] - offset;
 				if (count > 0)
 				{
-					if (i + count * 2 >= length)
+					if (i + count * 2 > length)
 					{
 						return 0;
 					}
