@@ -1644,7 +1644,7 @@ public class GuideMng : MonoSingleton<GuideMng>
                 {
                     return false;
                 }
-                if (lowestCardSlot == null || slot.value > lowestCardSlot.value)
+                if (lowestCardSlot == null || slot.value < lowestCardSlot.value)
                 {
                     lowestCardSlot = slot;
                 }
