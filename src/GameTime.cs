@@ -35,7 +35,7 @@ public static class GameTime
     public static bool is10sTiming;
     public static bool is30sTiming;
 
-    // 帧率统计（每半秒）：etp 每帧平均耗时的倒数和，fps 帧率
+    // 帧率统计（每半秒）：etp 每帧平均耗时，fps 帧率
     public static float etp;
     public static float fps;
 

@@ -83,7 +83,7 @@ public class Main : MonoSingleton<Main>
     {
         // ETP
         m_fpsTimeLeft -= Time.deltaTime;
-        m_fpsTimeElapse += Time.timeScale / Time.deltaTime;
+        m_fpsTimeElapse += Time.deltaTime / Time.timeScale;
         ++m_fpsFrameElapse;
         if( m_fpsTimeLeft <= 0 )
         {
