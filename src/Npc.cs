@@ -164,6 +164,8 @@ public class Npc : Mover
 				follow(null, false, true, 1.3f);
 				moveTo(m_guard.m_cachedTransform.localPosition);
 			}
+		} else if (isExit) {
+			return;
 		} else if (m_followTarget == null) {
 			follow(target, false, false, averageRadius);
 		} else {
