@@ -577,7 +577,7 @@ public class Player : Role, IProtocolHandler
             }
             else
             {
-                text += string.Format(LanguageBase.lbPlayer0009, sceneInfo.name, (int)scenePathPoint.Position.x, (int)scenePathPoint.Position.y);
+                text += string.Format(LanguageBase.lbPlayer0009, sceneInfo.name, (int)scenePathPoint.Position.x, (int)scenePathPoint.Position.z);
             }
         }
         return text;
