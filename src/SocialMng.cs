@@ -460,7 +460,7 @@ public class SocialMng : MonoSingleton<SocialMng>, IProtocolHandler
     {
         if (isFriendByName(strPlayerName))
         {
-            MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.GetString1210(), strPlayerName), 28f);
+            MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.GetString1207(), strPlayerName), 28f);
             return;
         }
 
