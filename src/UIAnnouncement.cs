@@ -59,6 +59,8 @@ public class UIAnnouncement : IBaseUI<UIAnnouncement>
         {
             setJson(App.Levels.Json.Deserialize(www.text) as Dictionary<string, object>);
         }
+
+        www.Dispose();
     }
 
     void setJson(Dictionary<string, object> sourceJson)
