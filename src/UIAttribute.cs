@@ -528,7 +528,7 @@ public class UIAttribute : IBaseUI<UIAttribute>
             }
         }
 
-        index = Mathf.Clamp(index, 0, count);
+        index = Mathf.Clamp(index, 0, Mathf.Max(count - 1, 0));
         SkillMenuItem si = m_skillItems[index];
         if (si.skill == null)
         {
