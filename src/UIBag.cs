@@ -504,7 +504,7 @@ public class UIBag : IBaseUI<UIBag>
                                                     Singleton<LinkTextFormatter>.A.FormatTimedValue(Singleton<Stash>.A.PrimaryRates[bagPageCount], false));
             UIMsgbox.A.callbackObj = base.gameObject;
             UIMsgbox.A.callbackFun = StringTable.GetString225();
-            UIMsgbox.A.callbackParam = Singleton<Stash>.A.PrimaryRates[pageIndex];
+            UIMsgbox.A.callbackParam = Singleton<Stash>.A.PrimaryRates[bagPageCount];
             UIMsgbox.A.owner = base.gameObject;
             IBaseUI<UIMsgbox>.simpleShow();
 

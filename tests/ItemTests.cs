@@ -186,6 +186,9 @@ public class ItemTests
             Singleton<Stash>.instance.LoadRates(new StringReader("#page,price,price2\n1,1:100,3:10\n2,1:100,3:10\n3,1:200,3:20\n"));
             peer.Reply(CommandCode.Money, (byte)Priority2.Gold, 500u);
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Gold == 500);
+            // Page 4 opens only the next page: its box asks and checks page 3's price.
+            Harness.Click(bag, "offset/BagPage/Page3");
+            Assert.Same(Singleton<Stash>.instance.PrimaryRates[2], UIMsgbox.instance.callbackParam);
             Harness.Click(bag, "offset/BagPage/Page2");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal(Scope.R0, bag.m_curBagPage);
