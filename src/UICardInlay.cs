@@ -211,6 +211,7 @@ public class UICardInlay : IBaseUI<UICardInlay>
 		{
 			// 提示
 			MonoSingleton<Text2DMng>.instance.addText2DTip(StringTable.GetString253(), 28.0f);
+			resetOther();
 		}
 	}
 
@@ -240,6 +241,11 @@ public class UICardInlay : IBaseUI<UICardInlay>
 		{
 			// 显示卡牌
 			{
+				if(m_cardSlot.item != null)
+				{
+					MonoSingleton<UIBag>.instance.refreshItemSlotGlobalIndex(m_cardSlot.item.m_globalIndex, true);
+				}
+
 				// 从背包数据中排除此物品
 				_item.setAmount(_item.getAmount() - 1);
 				MonoSingleton<UIBag>.instance.refreshItemSlotGlobalIndex(_item.m_globalIndex, false);
@@ -251,6 +257,18 @@ public class UICardInlay : IBaseUI<UICardInlay>
 			}
 
 			// 显示宝石
+			if(m_gemSlot_1.item != null)
+			{
+				MonoSingleton<UIBag>.instance.refreshItemSlotGlobalIndex(m_gemSlot_1.item.m_globalIndex, true);
+			}
+			if(m_gemSlot_2.item != null)
+			{
+				MonoSingleton<UIBag>.instance.refreshItemSlotGlobalIndex(m_gemSlot_2.item.m_globalIndex, true);
+			}
+			if(m_gemSlot_3.item != null)
+			{
+				MonoSingleton<UIBag>.instance.refreshItemSlotGlobalIndex(m_gemSlot_3.item.m_globalIndex, true);
+			}
 			m_gemSlot_1.setData(null, null, (wUWItem.m_gemType1 == (byte)0) ? StringTable.GetString245() : StringTable.GetString254(), null, true);
 			m_gemSlot_2.setData(null, null, (wUWItem.m_gemType2 == (byte)0) ? StringTable.GetString245() : StringTable.GetString254(), null, true);
 			m_gemSlot_3.setData(null, null, (wUWItem.m_gemType3 == (byte)0) ? StringTable.GetString245() : StringTable.GetString254(), null, true);

@@ -181,6 +181,12 @@ public class CardTests
 			Assert.Equal(9, sent.Byte());          // the gem's bag slot
 			Assert.Equal(0, sent.Byte());          // hole 1
 			Assert.True(sent.AtEnd);
+			// A refusal (255) leaves card and gem in place and OK ready to ask again.
+			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)255);
+			peer.Reply(CommandCode.Money, (byte)Priority2.Gem, 7);
+			Harness.FramesUntil(() => Singleton<BagManager>.Instance.Gem == 7);
+			Harness.Click(inlay, "offset/OK");
+			Assert.Equal(9, Next(peer, CommandCode.ITEM_GEM_INLAY).Body[2]);
 
 			peer.Reply(CommandCode.BagSlot, BagItem(4, 520, 1, 0, 620));
 			peer.Reply(CommandCode.ITEM_GEM_INLAY, (byte)4);
