@@ -74,7 +74,7 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 	public static Endpoint getUseSafeScrollCost(ItemTemplate data)
 	{
 		Endpoint moneyData = new Endpoint();
-		moneyData.Group = Priority2.eCredits;
+		moneyData.Group = Priority2.eDiamonds;
 		if (data != null)
 		{
 			float num = 500f * Mathf.Pow(0.6f, (float)(10 - (byte)data.Element)) * getEquipUpgradeParam(data.Effect);
