@@ -964,7 +964,7 @@ public class UIMisc : IBaseUI<UIMisc>
         }
         else
         {
-            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.REQ_AUTHENTICATE, new object[] { m_inputPassword.text, m_inputAccount.text, GameTime.m_VersionNumber });
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.REQ_AUTHENTICATE, new object[] { m_inputAccount.text, m_inputPassword.text, GameTime.m_VersionNumber });
         }
         
         MonoSingleton<NetMng>.Instance.showWaitServerMsgbox(LocalString.GetString("LABEL_UIMISC_LABEL48"), false, gameObject);

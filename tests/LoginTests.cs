@@ -36,11 +36,11 @@ public class LoginTests
             Harness.Click(ui, "Pages/Login/Group/Login");
             peer.Accept();
 
-            // REQ_AUTHENTICATE in the code's order: password, account, version.
+            // REQ_AUTHENTICATE as the platform login sends it: account, password, version.
             Sent auth = peer.Receive();
             Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
-            Assert.Equal("secret", auth.String());
             Assert.Equal("player_1", auth.String());
+            Assert.Equal("secret", auth.String());
             Assert.Equal(GameTime.m_VersionNumber, auth.UShort());
             Assert.True(auth.AtEnd);
 
@@ -110,14 +110,14 @@ public class LoginTests
             Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN && !NetMng.instance.m_tcpSession.IsConnected());
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             Assert.Equal(ui.gameObject, UIMsgbox.instance.callbackObj);
-            // OK logs in with the new account: REQ_AUTHENTICATE(password, account, version).
+            // OK logs in with the new account: REQ_AUTHENTICATE(account, password, version).
             Harness.Click(UIMsgbox.instance, "offset/OK");
             Assert.False(ui.m_accountMngPanel.activeSelf);
             peer.Accept();
             Sent auth = peer.Receive();
             Assert.Equal(CommandCode.REQ_AUTHENTICATE, auth.Command);
-            Assert.Equal("pass123", auth.String());
             Assert.Equal("new_player", auth.String());
+            Assert.Equal("pass123", auth.String());
         }
     }
 
