@@ -147,7 +147,7 @@ public class UIRoleInfo : IBaseUI<UIRoleInfo>
 		if(isLocalPlayer() && !bShareAttr)
 		{
 			UIAttribute.AttributeTab selPanel = UIAttribute.AttributeTab.eAttr;
-			if(_params.Length>3)selPanel = (UIAttribute.AttributeTab)_params[3];
+			if(_params!=null && _params.Length>3)selPanel = (UIAttribute.AttributeTab)_params[3];
 			UIAttribute.simpleShow(m_roleInfo,selPanel);
 		}
 		else
