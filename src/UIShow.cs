@@ -60,7 +60,7 @@ public class UIShow : IBaseUI<UIShow>
     {
         this.m_delayFrameHide = -1;
         this.resetSubShow(this.m_mainTrans, this.m_mainImg, this.m_mainLabel, UIShow.Options.strContent, UIShow.Options.attachTarget, UIShow.Options.listMenuName, UIShow.Options.listCallbackObj, UIShow.Options.listCallbackFun, UIShow.Options.listCallbackParam, UIShow.Options.listEnable, this.m_listMenu, UIShow.Options.contentPivot, 0f, UIShow.Options.contentWidth);
-        this.resetSubShow(this.m_secondTrans, this.m_secondImg, this.m_secondLabel, UIShow.Options.strContent2, this.m_mainImg, null, null, null, null, null, null, UIShow.Options.contentPivot2, 0f, UIShow.Options.contentWidth);
+        this.resetSubShow(this.m_secondTrans, this.m_secondImg, this.m_secondLabel, UIShow.Options.strContent2, this.m_mainImg, null, null, null, null, null, null, UIShow.Options.contentPivot2, 0f, UIShow.Options.contentWidth2);
         Vector3 scale = this.m_secondImg.get_cachedTransform().localScale;
         this.m_secondFlag.localPosition = new Vector3((scale.x * 0.5f) - 1f, (scale.y * 0.5f) - 1f, 0f);
     }
