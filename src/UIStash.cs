@@ -116,7 +116,7 @@ public class UIStash : IBaseUI<UIStash>
         m_page.m_listItem[2].gameObject.SetActive(nGold > 2);
         m_page.m_listItem[3].gameObject.SetActive(nGold > 3);
 
-        if(nGold == 1)
+        if(nGold <= 1)
         {
             m_page.m_cachedTransform.localPosition = new Vector3(0f, -155f, 0f);
         }
@@ -250,7 +250,7 @@ public class UIStash : IBaseUI<UIStash>
                                                             .FormatTimedValue(Singleton<Stash>.instance.SecondaryRates[nHave], false));
             UIMsgbox.instance.callbackObj = gameObject;
             UIMsgbox.instance.callbackFun = StringTable.GetString610();
-            UIMsgbox.instance.callbackParam = Singleton<Stash>.instance.SecondaryRates[_iSelectIndex];
+            UIMsgbox.instance.callbackParam = Singleton<Stash>.instance.SecondaryRates[nHave];
             UIMsgbox.instance.owner = gameObject;
 
             IBaseUI<UIMsgbox>.simpleShow();

@@ -566,6 +566,8 @@ public class ItemTests
             // Unlock: locked page 3 asks in a message box. Its OK calls back StringTable 610 (hidden, blank): nothing is sent, and
             // callbackOnExtendStash, the handler that name stands for, gets the answer the box makes; it checks the price with
             // UIShare and sends SCStash 3.
+            Harness.Click(stash, "offset/Page/Page3");
+            Assert.Same(Singleton<Stash>.instance.SecondaryRates[2], UIMsgbox.instance.callbackParam);
             Harness.Click(stash, "offset/Page/Page2");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
             object price = UIMsgbox.instance.callbackParam;
