@@ -540,6 +540,7 @@ public class UITrade : IBaseUI<UITrade>
             return;
         }
 
+        UIInputNum.Options.reset();
         UIInputNum.Options.title = StringTable.GetString659(); // “设置金币数量”
         UIInputNum.Options.numMode = true;
         UIInputNum.Options.minVal = 0;
@@ -583,6 +584,7 @@ public class UITrade : IBaseUI<UITrade>
             return;
         }
 
+        UIInputNum.Options.reset();
         UIInputNum.Options.title = StringTable.GetString662(); // “设置银币数量”
         UIInputNum.Options.numMode = true;
         UIInputNum.Options.minVal = 0;
