@@ -30,7 +30,7 @@ public class AOIMng : MonoSingleton<AOIMng>
 	{
         if (SceneMng.instance.m_localPlayerActive && GameTime.is05sTiming)
         {
-            uint curTime32 = NetMng.instance.get_CurServerTime32();
+            uint curTime32 = NetMng.instance.CurServerTime32;
             Player owner = SceneMng.instance.m_localPlayer;
             Vector3 curRolePos = owner.m_cachedTransform.position;
             //

@@ -50,10 +50,6 @@ public class Mover : MonoBehaviour
 	private bool m_hasDestination;
 	private Vector3 m_destination;
 
-	public void set_BaseMoveSpeed(float speed) { BaseMoveSpeed = speed; }
-	public void set_CurMoveSpeed(float speed) { CurMoveSpeed = speed; }
-	public float get_CurMoveSpeed() { return CurMoveSpeed; }
-
 	// 正在走向目标点
 	public bool isNavMoving
 	{

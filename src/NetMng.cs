@@ -219,14 +219,11 @@ public class NetMng : MonoSingleton<NetMng>, IProtocolHandler
     //======================时间======================
     // 服务器时间（秒）；未同步前用本机 UTC 时间。每帧由 refreshTime 刷新
     public uint CurServerTime32;
-    public uint get_CurServerTime32() { return CurServerTime32; }
 
     // 服务器时间在本地时区当天已过的秒数
     public uint curServerDaySeconds;
-    public uint get_curServerDaySeconds() { return curServerDaySeconds; }
 
     public DayOfWeek curClientDayOfWeek;
-    public DayOfWeek get_curClientDayOfWeek() { return curClientDayOfWeek; }
 
     void refreshTime()
     {

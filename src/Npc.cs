@@ -177,9 +177,4 @@ public class Npc : Mover
 			}
 		}
 	}
-
-	public Transform get_m_cachedTransform()
-	{
-		return m_cachedTransform;
-	}
 }

@@ -22,7 +22,7 @@ public class Pet : Mover
     {
         m_owner = role;
         m_curModelID = m_owner.m_roleInfo.amf.b();
-        set_BaseMoveSpeed(3f);
-        set_CurMoveSpeed(m_owner.get_CurMoveSpeed());
+        BaseMoveSpeed = 3f;
+        CurMoveSpeed = m_owner.CurMoveSpeed;
     }
 }

@@ -1014,9 +1014,4 @@ public class Player : Role, IProtocolHandler
     {
     }
 
-
-    public Transform get_m_cachedTransform()
-    {
-        return m_cachedTransform;
-    }
 }

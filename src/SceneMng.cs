@@ -152,10 +152,13 @@ public class SceneMng : MonoSingleton<SceneMng>, IProtocolHandler
         MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TransScn, transID, sceneID);
     }
 
-    public Nudge get_m_curSceneType()
+    public Nudge m_curSceneType
     {
-        SceneConfig sceneCfg = Singleton<TableLoader>.Instance.GetRow<SceneConfig>(m_curSceneID);
-        return sceneCfg != null ? sceneCfg.SceneType : default(Nudge);
+        get
+        {
+            SceneConfig sceneCfg = Singleton<TableLoader>.Instance.GetRow<SceneConfig>(m_curSceneID);
+            return sceneCfg != null ? sceneCfg.SceneType : default(Nudge);
+        }
     }
 
     // 战斗区域：本地玩家所在位置

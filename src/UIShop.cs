@@ -25,7 +25,7 @@ public class UIShop : IBaseUI<UIShop>
         {
             int row = i / 5;
             int column = i % 5;
-            this.m_itemSlots[i] = ItemSlot.dynamicCreate(null, null, this.m_itemSlotBack.get_depth(), false, this.m_itemSlotParent, new Vector3((float) (2 * (column * 0x21)), (float) (-2 * (row * 0x21)), 0f), Vector3.one, base.gameObject, StringTable.GetString207(), null, null);
+            this.m_itemSlots[i] = ItemSlot.dynamicCreate(null, null, this.m_itemSlotBack.depth, false, this.m_itemSlotParent, new Vector3((float) (2 * (column * 0x21)), (float) (-2 * (row * 0x21)), 0f), Vector3.one, base.gameObject, StringTable.GetString207(), null, null);
         }
         this.m_selectedEffect = SelectedEffect.createParticle(null, StringTable.GetString183());
     }
@@ -55,7 +55,7 @@ public class UIShop : IBaseUI<UIShop>
                 this.m_itemSlots[i].setData(null, null, null, null, false);
             }
         }
-        this.m_title.set_text(this.m_shopInfo.A);
+        this.m_title.text = this.m_shopInfo.A;
         this.m_selectedEffect.reset(null, SelectedEffect.A.eNormal);
     }
 
@@ -69,7 +69,7 @@ public class UIShop : IBaseUI<UIShop>
         if (this.m_trigerNpcID != 0)
         {
             NpcEntry npc = Singleton<SceneNpcManager>.A.GetNpc(this.m_trigerNpcID);
-            if (((npc == null) || ((UnityEngine.Object) npc.NpcComponent == null)) || !GameTime.A(MonoSingleton<SceneMng>.A.m_localPlayer.get_m_cachedTransform().position, npc.NpcComponent.get_m_cachedTransform().position, 4f))
+            if (((npc == null) || ((UnityEngine.Object) npc.NpcComponent == null)) || !GameTime.A(MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, npc.NpcComponent.m_cachedTransform.position, 4f))
             {
                 this.hide(new object[0]);
             }

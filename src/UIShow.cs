@@ -61,7 +61,7 @@ public class UIShow : IBaseUI<UIShow>
         this.m_delayFrameHide = -1;
         this.resetSubShow(this.m_mainTrans, this.m_mainImg, this.m_mainLabel, UIShow.Options.strContent, UIShow.Options.attachTarget, UIShow.Options.listMenuName, UIShow.Options.listCallbackObj, UIShow.Options.listCallbackFun, UIShow.Options.listCallbackParam, UIShow.Options.listEnable, this.m_listMenu, UIShow.Options.contentPivot, 0f, UIShow.Options.contentWidth);
         this.resetSubShow(this.m_secondTrans, this.m_secondImg, this.m_secondLabel, UIShow.Options.strContent2, this.m_mainImg, null, null, null, null, null, null, UIShow.Options.contentPivot2, 0f, UIShow.Options.contentWidth2);
-        Vector3 scale = this.m_secondImg.get_cachedTransform().localScale;
+        Vector3 scale = this.m_secondImg.cachedTransform.localScale;
         this.m_secondFlag.localPosition = new Vector3((scale.x * 0.5f) - 1f, (scale.y * 0.5f) - 1f, 0f);
     }
 
@@ -74,8 +74,8 @@ public class UIShow : IBaseUI<UIShow>
         else
         {
             root.gameObject.SetActive(true);
-            label.set_text(content);
-            label.set_lineWidth(lineWidth);
+            label.text = content;
+            label.lineWidth = lineWidth;
             UISprite targetSprite = null;
             UILabel targetLabel = null;
             if (attachTarget != null)
@@ -91,7 +91,7 @@ public class UIShow : IBaseUI<UIShow>
                 }
             }
             int menuCount = (menuNames != null) ? menuNames.Count : 0;
-            Vector2 textSize = ((Vector2) label.get_relativeSize()) * label.get_cachedTransform().localScale.x;
+            Vector2 textSize = label.relativeSize * label.cachedTransform.localScale.x;
             float width = textSize.x + 15f;
             int rowCount = menuCount / 3;
             if ((menuCount % 3) != 0)
@@ -106,7 +106,7 @@ public class UIShow : IBaseUI<UIShow>
                 menuHeight = ((36f * rowCount) + rowGap) + 10f;
             }
             float height = textSize.y + menuHeight;
-            label.get_cachedTransform().localPosition = new Vector3((textSize.x * -0.5f), height * 0.5f, 0f);
+            label.cachedTransform.localPosition = new Vector3((textSize.x * -0.5f), height * 0.5f, 0f);
             float buttonWidth = (textSize.x / 3f) - 4f;
             Vector3 firstPos = new Vector3(textSize.x * -0.5f, (height * -0.5f) + ((36f * rowCount) - 18f) + rowGap - 4f, 0f);
             int missing = menuCount - ((menuEntries != null) ? menuEntries.Count : 0);
@@ -124,9 +124,9 @@ public class UIShow : IBaseUI<UIShow>
                     entry.Background = entry.Root.GetComponentInChildren<UISlicedSprite>();
                     entry.Label = entry.Root.GetComponentInChildren<UILabel>();
                     entry.ButtonMessage = entry.Root.GetComponentInChildren<UIButtonMessage>();
-                    entry.Background.set_depth(background.get_depth() + 1);
-                    entry.Label.set_depth(background.get_depth() + 2);
-                    entry.Background.get_cachedTransform().localScale = new Vector3(buttonWidth, 36f, 1f);
+                    entry.Background.depth = background.depth + 1;
+                    entry.Label.depth = background.depth + 2;
+                    entry.Background.cachedTransform.localScale = new Vector3(buttonWidth, 36f, 1f);
                     menuEntries.Add(entry);
                 }
             }
@@ -137,18 +137,18 @@ public class UIShow : IBaseUI<UIShow>
                 if (i < menuCount)
                 {
                     menuEntry.Root.SetActive(true);
-                    menuEntry.Label.set_text(menuNames[i]);
+                    menuEntry.Label.text = menuNames[i];
                     if (menuNames[i].Length >= 4)
                     {
-                        menuEntry.Label.get_cachedTransform().localScale = new Vector3(18f, 18f, 1f);
+                        menuEntry.Label.cachedTransform.localScale = new Vector3(18f, 18f, 1f);
                     }
                     else if (menuNames[i].Length >= 3)
                     {
-                        menuEntry.Label.get_cachedTransform().localScale = new Vector3(22f, 22f, 1f);
+                        menuEntry.Label.cachedTransform.localScale = new Vector3(22f, 22f, 1f);
                     }
                     else
                     {
-                        menuEntry.Label.get_cachedTransform().localScale = new Vector3(24f, 24f, 1f);
+                        menuEntry.Label.cachedTransform.localScale = new Vector3(24f, 24f, 1f);
                     }
                     menuEntry.ButtonMessage.target = callbackObjs[i];
                     menuEntry.ButtonMessage.functionName = callbackFuns[i];
@@ -157,7 +157,7 @@ public class UIShow : IBaseUI<UIShow>
                     int row = i / 3;
                     int column = i % 3;
                     menuEntry.Anchor.localPosition = new Vector3(firstPos.x + ((buttonWidth + 6f) * column), firstPos.y - (40f * row), 0f);
-                    menuEntry.Background.get_cachedTransform().localScale = new Vector3(buttonWidth, 36f, 1f);
+                    menuEntry.Background.cachedTransform.localScale = new Vector3(buttonWidth, 36f, 1f);
                     ColorUtil.a(menuEntry.Root);
                 }
                 else
@@ -166,24 +166,24 @@ public class UIShow : IBaseUI<UIShow>
                 }
             }
             Vector3 panelSize = new Vector3(width, height + 15f, 1f);
-            background.get_cachedTransform().localScale = panelSize;
+            background.cachedTransform.localScale = panelSize;
             Vector2 targetSize = Vector2.zero;
             Vector2 targetPos = Vector2.zero;
             if (targetSprite != null)
             {
-                targetSize = (Vector2) GameTime.A(targetSprite.get_cachedTransform(), this.get_m_cachedTransform().parent, true, false);
-                targetPos = GameTime.A(targetSprite.get_cachedTransform().position, UICamera.get_mainCamera());
+                targetSize = (Vector2) GameTime.A(targetSprite.cachedTransform, this.m_cachedTransform.parent, true, false);
+                targetPos = GameTime.A(targetSprite.cachedTransform.position, UICamera.mainCamera);
                 targetPos.y = GameTime.axe - targetPos.y;
-                Vector2 spriteOffset = Vector2.Scale(targetSize, targetSprite.get_pivotOffset());
+                Vector2 spriteOffset = Vector2.Scale(targetSize, targetSprite.pivotOffset);
                 targetPos.x += spriteOffset.x;
                 targetPos.y -= spriteOffset.y;
             }
             else if (targetLabel != null)
             {
-                targetSize.x = ((Vector2) targetLabel.get_relativeSize()).x * targetLabel.get_cachedTransform().localScale.x;
-                targetPos = GameTime.A(targetLabel.get_cachedTransform().position, UICamera.get_mainCamera());
+                targetSize.x = targetLabel.relativeSize.x * targetLabel.cachedTransform.localScale.x;
+                targetPos = GameTime.A(targetLabel.cachedTransform.position, UICamera.mainCamera);
                 targetPos.y = GameTime.A(true).y;
-                Vector2 labelOffset = Vector2.Scale(targetSize, targetLabel.get_pivotOffset());
+                Vector2 labelOffset = Vector2.Scale(targetSize, targetLabel.pivotOffset);
                 targetPos.x += labelOffset.x;
             }
             else

@@ -83,7 +83,7 @@ public class UISocial : IBaseUI<UISocial>
         {
             for (int j = 0; j < missing; j++)
             {
-                NormalMenuItem item = NormalMenuItem.dynamicCreate(string.Empty, this.m_back.get_depth(), true, this.m_memberListPanel.get_panel().get_cachedTransform(), Vector3.zero, new Vector2(310f, 40f), 20f, false, base.gameObject, StringTable.fL(), (PackedDbId) 0, string.Empty, string.Empty, string.Empty, string.Empty);
+                NormalMenuItem item = NormalMenuItem.dynamicCreate(string.Empty, this.m_back.depth, true, this.m_memberListPanel.panel.cachedTransform, Vector3.zero, new Vector2(310f, 40f), 20f, false, base.gameObject, StringTable.fL(), (PackedDbId) 0, string.Empty, string.Empty, string.Empty, string.Empty);
                 this.m_listMemberMenu.Add(item);
             }
         }
@@ -96,7 +96,7 @@ public class UISocial : IBaseUI<UISocial>
                 menuItem.gameObject.SetActive(true);
                 menuItem.cacheTrans.localPosition = new Vector3(0f, (float) (i * -42), 0f);
                 RoleInfoSync role = Singleton<SceneRoleManager>.A.GetRoleEntry(list[i], false);
-                menuItem.label.set_text(role.Data.A(true, false, true, false, StringTable.eN(), false, 1));
+                menuItem.label.text = role.Data.A(true, false, true, false, StringTable.eN(), false, 1);
                 menuItem.callBackParam = role.Data.alo;
             }
             else
@@ -116,7 +116,7 @@ public class UISocial : IBaseUI<UISocial>
         {
             capacityColor = StringTable.GetString213();
         }
-        this.m_capcityText.set_text(string.Format(StringTable.GetString214(), capacityColor, existedCount, maxCount));
+        this.m_capcityText.text = string.Format(StringTable.GetString214(), capacityColor, existedCount, maxCount);
         this.m_memberListPanel.SetDragAmountLate(0f, 0f, false);
     }
 

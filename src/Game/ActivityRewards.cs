@@ -117,7 +117,7 @@ namespace Game
 
 		public uint ErnieRemainingSeconds()
 		{
-			uint curServerTime = MonoSingleton<NetMng>.Instance.get_CurServerTime32();
+			uint curServerTime = MonoSingleton<NetMng>.Instance.CurServerTime32;
 			if (this.ernieEndTime > curServerTime)
 			{
 				return this.ernieEndTime - curServerTime;
@@ -363,7 +363,7 @@ namespace Game
 			this.checkDayAndWeekActivityCache();
 			int firstId = 101 + (dayOfWeek - 51) * 50;
 			int lastId = firstId + 50;
-			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.get_curServerDaySeconds();
+			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.curServerDaySeconds;
 			for (int i = 0, count = this.m_listDayAndWeekActivityCache.Count; i < count; i++)
 			{
 				ScheduleEntry entry = this.m_listDayAndWeekActivityCache[i];
@@ -385,7 +385,7 @@ namespace Game
 			int previousCount = this.pendingActivityCount;
 			this.pendingActivityCount = 0;
 			this.checkDayAndWeekActivityCache();
-			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.get_curServerDaySeconds();
+			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.curServerDaySeconds;
 			for (int i = 0, count = this.m_listDayAndWeekActivityCache.Count; i < count; i++)
 			{
 				ScheduleEntry entry = this.m_listDayAndWeekActivityCache[i];
@@ -508,8 +508,8 @@ namespace Game
 
 		private void checkDayAndWeekActivityCache()
 		{
-			DayOfWeek curClientDayOfWeek = MonoSingleton<NetMng>.Instance.get_curClientDayOfWeek();
-			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.get_curServerDaySeconds();
+			DayOfWeek curClientDayOfWeek = MonoSingleton<NetMng>.Instance.curClientDayOfWeek;
+			uint curServerDaySeconds = MonoSingleton<NetMng>.Instance.curServerDaySeconds;
 			if (this.m_listDayAndWeekActivityCache.Count > 0 && this.m_listDayAndWeekActivityCache[0].Weekday == curClientDayOfWeek)
 			{
 				return;

@@ -25,7 +25,7 @@ namespace Game
         {
             if (EndTime > StartTime)
             {
-                uint curTime32 = NetMng.instance.get_CurServerTime32();
+                uint curTime32 = NetMng.instance.CurServerTime32;
                 if (curTime32 >= StartTime && curTime32 < EndTime) return EndTime - curTime32;
             }
             return 0;

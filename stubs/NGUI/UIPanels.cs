@@ -62,8 +62,6 @@ public class UICamera : MonoBehaviour
 	public static MouseOrTouch sf = new MouseOrTouch();
 	public static Camera mainCamera;
 
-	public static Camera get_mainCamera() { return mainCamera; }
-
 	// Project extension: forgets every touch in progress.
 	public static void clearInputs(bool all)
 	{

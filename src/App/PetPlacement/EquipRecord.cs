@@ -116,7 +116,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		{
 			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString304(), 28f);
 		}
-		else if (MonoSingleton<SceneMng>.A.get_m_curSceneType() == Nudge.a)
+		else if (MonoSingleton<SceneMng>.A.m_curSceneType == Nudge.a)
 		{
 			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString305(), 28f);
 		}
@@ -141,7 +141,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	/// </summary>
 	public uint AbyssRemainingTime()
 	{
-		uint now = MonoSingleton<NetMng>.A.get_CurServerTime32();
+		uint now = MonoSingleton<NetMng>.A.CurServerTime32;
 		if (AbyssEndTime > now)
 		{
 			return AbyssEndTime - now;
