@@ -159,7 +159,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			ushort id = (ushort)m_groupTab.getItemUserData(i);
 			switch (id)
 			{
-			case 1: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.loginRewardClaimed ? StringTable.GetString152() : string.Empty); break;
+			case 1: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.loginRewardClaimable ? StringTable.GetString152() : string.Empty); break;
 			// For example, with onlineDaysState 3 and onlineDaysClaimed 2 the tab is flagged; once
 			// claimed reaches 3 it is not.
 			case 2: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.onlineDaysClaimed < Singleton<ActivityRewards>.A.onlineDaysState ? StringTable.GetString152() : string.Empty); break;
@@ -335,9 +335,9 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		resetCommonRewards(activity);
 
 		m_commonRewardBtn.gameObject.SetActive(true);
-		// The button is enabled only while loginRewardClaimed is true, the same condition that
+		// The button is enabled only while loginRewardClaimable is true, the same condition that
 		// flags the tab.
-		if (Singleton<ActivityRewards>.A.loginRewardClaimed == true)
+		if (Singleton<ActivityRewards>.A.loginRewardClaimable == true)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();

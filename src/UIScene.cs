@@ -254,7 +254,7 @@ public class UIScene : IBaseUI<UIScene> {
 
     public void resetActivityCount(){ //福利
         int rewardsCnt = 0;
-        if (Singleton<ActivityRewards>.Instance.loginRewardClaimed) {
+        if (Singleton<ActivityRewards>.Instance.loginRewardClaimable) {
             rewardsCnt += 1;
         }
         if (Singleton<ActivityRewards>.Instance.onlineDaysClaimed < Singleton<ActivityRewards>.Instance.onlineDaysState) {

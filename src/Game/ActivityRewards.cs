@@ -19,7 +19,7 @@ namespace Game
 		public ushort ernieResultCount;
 		public string[] rewardNames;
 		public byte loginRewardDay;
-		public bool loginRewardClaimed;
+		public bool loginRewardClaimable;
 		public int loginRewardDate;
 		public byte onlineDaysState;
 		public byte onlineDaysClaimed;
@@ -164,7 +164,7 @@ namespace Game
 		private void clearLoginReward()
 		{
 			this.loginRewardDay = 1;
-			this.loginRewardClaimed = false;
+			this.loginRewardClaimable = false;
 			this.loginRewardDate = -1;
 		}
 
@@ -182,7 +182,7 @@ namespace Game
 		private void recvLoginRewardInfo(object[] p)
 		{
 			this.loginRewardDay = (byte)p[0];
-			this.loginRewardClaimed = (bool)p[1];
+			this.loginRewardClaimable = (bool)p[1];
 			this.loginRewardDate = DateTime.Today.Day;
 			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.NormalActivity_LoginReward, new object[0]);
 		}
