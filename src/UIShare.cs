@@ -691,7 +691,7 @@ public class UIShare : IBaseUI<UIShare>
 			refreshRoleSceneInfo();
 			refreshCheckAvoidEnemy();
 			break;
-		case ResultCode.RefreshGuaJiStatus:
+		case ResultCode.TeamMemberChanged:
 			refreshTeamStatus();
 			break;
 		case ResultCode.RefreshSimpleChat:

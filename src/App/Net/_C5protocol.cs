@@ -126,7 +126,6 @@ namespace App.Net
 		RefreshNatualSkill = REFRESH_SKILL,
 		RefreshSkill = REFRESH_SKILL_ALL,
 		RefreshDaShiSkill = 56,
-		RefreshGuaJiStatus = TeamMemberChanged,
 		RefreshVIPBtn = NormalActivity_recvActivationRecords,
 		autoCheckLocalName = RoleInfoChanged,
 		ActivePointAwardState = NormalActivity_Blessing,
