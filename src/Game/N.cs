@@ -326,57 +326,57 @@ namespace Game
 		/// that field keeps its default. ExpireTime is passed through NetMng's amendWithTimeZone,
 		/// which TryDecode does not do.
 		/// </summary>
-		public static ItemInstance ReadFrom(L reader, Sequence mask)
+		public static ItemInstance ReadFrom(ItemFieldReader reader, Sequence mask)
 		{
 			ItemInstance item = new ItemInstance();
 			if ((mask & Sequence.B) == 0)
 			{
-				item.Grade = reader.A();
+				item.Grade = reader.ReadByte();
 			}
 			if ((mask & Sequence.a) == 0)
 			{
-				item.Level = (ushort)reader.a();
+				item.Level = reader.ReadUInt16();
 			}
 			if ((mask & Sequence.b) == 0)
 			{
-				item.IsLocked = (reader.A() > 0);
+				item.IsLocked = (reader.ReadByte() > 0);
 			}
 			if ((mask & Sequence.C) == 0)
 			{
 				// A count of 0 leaves Bonuses null rather than an empty array.
-				int count = (int)reader.A();
+				int count = reader.ReadByte();
 				if (count > 0)
 				{
 					item.Bonuses = new StatPair[count];
 					for (int i = 0; i < count; i++)
 					{
-						item.Bonuses[i] = new StatPair(reader.A(), (ushort)reader.a());
+						item.Bonuses[i] = new StatPair(reader.ReadByte(), reader.ReadUInt16());
 					}
 				}
 			}
 			if ((mask & Sequence.c) == 0)
 			{
-				item.Durability = (ushort)reader.a();
+				item.Durability = reader.ReadUInt16();
 			}
 			if ((mask & Sequence.D) == 0)
 			{
-				item.ExpireTime = MonoSingleton<NetMng>.A.amendWithTimeZone((uint)reader.B());
+				item.ExpireTime = MonoSingleton<NetMng>.A.amendWithTimeZone(reader.ReadUInt32());
 			}
 			if ((mask & Sequence.d) == 0)
 			{
 				// The temp count starts full, equal to the maximum just read.
-				item.MaxTempCount = (ushort)reader.a();
+				item.MaxTempCount = reader.ReadUInt16();
 				item.SetTempCount((int)item.MaxTempCount);
 			}
 			if ((mask & Sequence.E) == 0)
 			{
-				item.Tier = reader.A();
+				item.Tier = reader.ReadByte();
 			}
 			if ((mask & Sequence.e) == 0)
 			{
-				item.Strength = (ushort)reader.a();
-				item.Agility = (ushort)reader.a();
-				item.Intellect = (ushort)reader.a();
+				item.Strength = reader.ReadUInt16();
+				item.Agility = reader.ReadUInt16();
+				item.Intellect = reader.ReadUInt16();
 			}
 			return item;
 		}

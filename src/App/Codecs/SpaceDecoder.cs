@@ -7,7 +7,7 @@ using System.Text;
 
 namespace App.Codecs
 {
-	public class SpaceDecoder : L
+	public class SpaceDecoder : ItemFieldReader
 	{
 		public SpaceDecoder(byte[] buffer) : base(buffer)
 		{
@@ -20,27 +20,27 @@ namespace App.Codecs
 
 		public byte GetByte()
 		{
-			return A();
+			return ReadByte();
 		}
 
 		public float GetShort()
 		{
-			return (short)a();
+			return (short)ReadUInt16();
 		}
 
 		public int GetUShortValue()
 		{
-			return a();
+			return ReadUInt16();
 		}
 
 		public int GetInt()
 		{
-			return (int)B();
+			return (int)ReadUInt32();
 		}
 
 		public string GetString()
 		{
-			int count = a();
+			int count = ReadUInt16();
 			string value = Encoding.UTF8.GetString(m_buffer, m_position, count);
 			m_position += count;
 			return value;

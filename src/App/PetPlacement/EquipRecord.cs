@@ -32,7 +32,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	public int DefaultPageIndex = 1;
 	public Priority2 DefaultRewardType = Priority2.a;
 	public uint SeasonKey;
-	public List<N> TeamSlots = new List<N>();
+	public List<ArenaTeamSlot> TeamSlots = new List<ArenaTeamSlot>();
 	public ushort BattleWins;
 	public ushort BattleLosses;
 	public ushort RaidClears;
@@ -66,7 +66,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	public int SeasonRewards;
 	public byte AbyssRewardIndex = 0;
 	public bool AbyssCleared = false;
-	public List<m>[] RankPages;	//竞技场请求列表
+	public List<RankPage>[] RankPages;	//竞技场请求列表
 	public float LastRecordRequestTime = -999999;
 	#endregion
 	/// <summary>
@@ -85,10 +85,10 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	{
 		// Registers before any message can arrive; onNetProtocol is only called after this.
 		MonoSingleton<NetMng>.A.regeditNetEvent(this);
-		RankPages = new List<m>[8];
+		RankPages = new List<RankPage>[8];
 		for (int i = 0; i < 8; i++)
 		{
-			RankPages[i] = new List<m>();
+			RankPages[i] = new List<RankPage>();
 		}
 	}
 	#endregion
@@ -310,7 +310,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	#endregion
 	#region Function
 	/// <summary>
-	/// True only when the page exists in the list and its ahk flag has been set, which
+	/// True only when the page exists in the list and its Filled flag has been set, which
 	/// recvTopRequestList does for every page it fills.
 	/// </summary>
 	public bool IsPageUnlocked(Range2 type, int page)
@@ -321,14 +321,14 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		}
 		else
 		{
-			List<m> pages = RankPages[(int)type];
+			List<RankPage> pages = RankPages[(int)type];
 			if (page >= pages.Count)
 			{
 				return false;
 			}
 			else
 			{
-				return pages[page].ahk;
+				return pages[page].Filled;
 			}
 		}
 	}
@@ -363,7 +363,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		}
 		else
 		{
-			List<m> pages = RankPages[(int)type];
+			List<RankPage> pages = RankPages[(int)type];
 			int pageCount = pages.Count;
 			int maxPages = MaxPageCounts[(int)type];
 			if (pageCount >= maxPages)
@@ -372,14 +372,14 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			}
 			else if (pageCount > 0)
 			{
-				m lastPage = pages[pageCount - 1];
-				if (lastPage.A.Count < PageSizes[(int)type])
+				RankPage lastPage = pages[pageCount - 1];
+				if (lastPage.Entries.Count < PageSizes[(int)type])
 				{
 					return pageCount - 1;
 				}
 				else
 				{
-					foreach (TopEntry entry in lastPage.A)
+					foreach (TopEntry entry in lastPage.Entries)
 					{
 						if (entry == null)
 						{
@@ -433,18 +433,18 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		}
 		else
 		{
-			List<m> pages;
+			List<RankPage> pages;
 			pages = RankPages[(int)type];
 			int pageCount = pages.Count;
 			// With checkLoaded, a page past the end is not created or requested until the last
-			// existing page has its ahk flag set.
+			// existing page has its Filled flag set.
 			if (page >= pageCount)
 			{
 				if (checkLoaded)
 				{
 					if (pageCount > 0)
 					{
-						if (!pages[pageCount - 1].ahk)
+						if (!pages[pageCount - 1].Filled)
 						{
 							return null;
 						}
@@ -455,15 +455,15 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 				int missing = page - pageCount + 1;
 				for (int i = 0; i < missing; i++)
 				{
-					pages.Add(new m());
+					pages.Add(new RankPage());
 				}
 			}
-			m current = pages[page];
+			RankPage current = pages[page];
 			// The stored time is updated before sending, so repeated reads within RefreshIntervals
 			// return cached entries without new requests.
-			if (GameTime.awh - current.ahj > RefreshIntervals[(int)type])
+			if (GameTime.awh - current.RequestTime > RefreshIntervals[(int)type])
 			{
-				current.ahj = GameTime.awh;
+				current.RequestTime = GameTime.awh;
 				// Page 0 also sends a board-specific CommandCode.t request before the range
 				// request.
 				if (page == 0)
@@ -505,9 +505,9 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 				MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.H, new object[] { (byte)type, first, last });
 			}
 			// Returns null while the page is empty or still waiting for a reply.
-			if (slot < current.A.Count)
+			if (slot < current.Entries.Count)
 			{
-				return current.A[slot];
+				return current.Entries[slot];
 			}
 			else
 			{
@@ -680,7 +680,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			}
 			else
 			{
-				List<m> pages = RankPages[(int)type];
+				List<RankPage> pages = RankPages[(int)type];
 				int pageSize = PageSizes[(int)type];
 
 				// Example: start 5, 10 entries, 6 per page gives offset 4, firstPage 0, firstSlot
@@ -700,37 +700,37 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 					int missing = lastPage - pageCount + 1;
 					for (int i = 0; i < missing; i++)
 					{
-						pages.Add(new m());
+						pages.Add(new RankPage());
 					}
 				}
 
-				m first = pages[firstPage];
-				first.ahk = true;
+				RankPage first = pages[firstPage];
+				first.Filled = true;
 				// The first page is rebuilt whole, so slots before firstSlot become null even if
 				// they held entries. In the example, slots 0 to 3 are null and slots 4 and 5 take
 				// entries 0 and 1.
-				first.A.Clear();
+				first.Entries.Clear();
 				for (int slot = 0; slot < firstSlot; slot++)
 				{
-					first.A.Add(null);
+					first.Entries.Add(null);
 				}
 				for (int slot = firstSlot; slot < pageSize; slot++)
 				{
 					int entryIndex = slot - firstSlot;
 					if (entryIndex < count)
 					{
-						first.A.Add(entries[entryIndex]);
+						first.Entries.Add(entries[entryIndex]);
 					}
 					else
 					{
-						first.A.Add(null);
+						first.Entries.Add(null);
 					}
 				}
 				for (int pageIndex = firstPage + 1; pageIndex <= lastPage; pageIndex++)
 				{
-					m page = pages[pageIndex];
-					page.ahk = true;
-					page.A.Clear();
+					RankPage page = pages[pageIndex];
+					page.Filled = true;
+					page.Entries.Clear();
 					for (int slot = 0; slot < pageSize; slot++)
 					{
 						// Skips the entries used on the first page. In the example, page 1 takes
@@ -738,11 +738,11 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 						int entryIndex = (pageSize - firstSlot) + (pageIndex - (firstPage + 1)) * pageSize + slot;
 						if (entryIndex < count)
 						{
-							page.A.Add(entries[entryIndex]);
+							page.Entries.Add(entries[entryIndex]);
 						}
 						else
 						{
-							page.A.Add(null);
+							page.Entries.Add(null);
 						}
 					}
 				}

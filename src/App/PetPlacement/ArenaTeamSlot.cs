@@ -3,7 +3,7 @@
  */
 namespace App.PetPlacement
 {
-	public class N
+	public class ArenaTeamSlot
 	{
 	}
 }
