@@ -248,7 +248,7 @@ public class ItemTests
             peer.Reply(CommandCode.BagSlot, BagItem(1, 503, 1));
             Harness.FramesUntil(() => Singleton<BagManager>.instance.Slots[1] != null);
             // An NPC's command opens the stash through ConditionFactory.Execute, which stops first at its action table (its names,
-            // StringTable 85 and 86, are blank: App/Display/A.cs:111-112 adds one key twice): opened here as its openUI would.
+            // StringTable 85 and 86, are blank: App/Display/AccountStore.cs:111-112 adds one key twice): opened here as its openUI would.
             IBaseUI<UIStash>.simpleShow();
             Assert.Equal(CommandCode.GET_STASH_VOL, Next(peer).Command);
             Assert.NotNull(bag.m_bagLocker);
@@ -521,7 +521,7 @@ public class ItemTests
         {
             FillBag(peer);
             // An NPC's command opens the stash through ConditionFactory.Execute, which stops first at its action table (its names,
-            // StringTable 85 and 86, are blank: App/Display/A.cs:111-112 adds one key twice): opened here as its openUI would.
+            // StringTable 85 and 86, are blank: App/Display/AccountStore.cs:111-112 adds one key twice): opened here as its openUI would.
             IBaseUI<UIStash>.simpleShow();
             UIStash stash = UIStash.instance;
             Assert.True(IBaseUI<UIBag>.isSimpleShow());   // the stash opens the bag beside it, locked to itself

@@ -272,7 +272,7 @@ namespace Game
 		Evasion,
 		Luck,
 		CritRate,
-		// the weight table serves 0-9 (IconResolver.ComputeWeightedAttribute), the pet's ten stats (Creature.cs); the role's rates (N.cs) take the stat they rest on, and the two crit rates the first commit's eleventh value, which the table leaves at 0
+		// the weight table serves 0-9 (IconResolver.ComputeWeightedAttribute), the pet's ten stats (Creature.cs); the role's rates (ItemInstance.cs) take the stat they rest on, and the two crit rates the first commit's eleventh value, which the table leaves at 0
 		CritDamage = CritRate,
 		DodgeRate = Evasion,
 		HitRate = Accuracy,

@@ -20,7 +20,7 @@ using Game;
 using StringResources;
 using UnityEngine;
 
-#region A.cs
+#region ConditionFactory
 
 
 
@@ -249,7 +249,7 @@ public class ConditionFactory {
 
 #endregion
 
-#region G.cs
+#region SavedAccount
 
 
 
@@ -270,7 +270,7 @@ public class SavedAccount {
 
 #endregion
 
-#region H.cs
+#region ServerEntry
 
 
 
@@ -334,7 +334,7 @@ public class ServerEntry {
 
 #endregion
 
-#region I.cs
+#region AccountStore
 
 
 
@@ -886,7 +886,7 @@ public class AccountStore : Singleton<AccountStore> {
 
 #endregion
 
-#region J.cs
+#region LogEntry
 
 
 

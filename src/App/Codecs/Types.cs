@@ -43,7 +43,7 @@ namespace App.Codecs
 		g = 12,
 		H = 14,
 		h = 15,
-		// Special: parseChatContent's other answer than Normal (Misc.cs:179/265); Text/Activity: the announcement's and the replenish reward's links carry the data the server writes (JSON), which the link switch runs only under B (ConditionFactory)
+		// Special: parseChatContent's other answer than Normal (ChatMng.cs:179/265); Text/Activity: the announcement's and the replenish reward's links carry the data the server writes (JSON), which the link switch runs only under B (ConditionFactory)
 		Special = a,
 		Text = B,
 		Activity = B
