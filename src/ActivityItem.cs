@@ -15,7 +15,7 @@ public class ActivityItem : MonoBehaviour
 	public void setActivity(ushort id)
 	{
 		m_activityID = id;
-		ActivityConfig activity = Game.Singleton<TableLoader>.A.HasRow<ActivityConfig>(id) ? Game.Singleton<TableLoader>.A.GetRow<ActivityConfig>(id) : null;
+		ActivityConfig activity = Game.Singleton<TableLoader>.Instance.HasRow<ActivityConfig>(id) ? Game.Singleton<TableLoader>.Instance.GetRow<ActivityConfig>(id) : null;
 		gameObject.SetActive(activity != null);
 		if (activity == null) return;
 		if (m_name != null) m_name.text = activity.Name;

@@ -110,12 +110,12 @@ public class AudioMng : MonoSingleton<AudioMng>
 			return null;
 		}
 
-		if(!MonoSingleton<WWWResourceMng>.A.hasResByKey(WWWResourceMng.D))
+		if(!MonoSingleton<WWWResourceMng>.Instance.hasResByKey(WWWResourceMng.D))
 		{
 			return null;
 		}
 
-		var pBundleRes = MonoSingleton<WWWResourceMng>.A.getRes(WWWResourceMng.D);
+		var pBundleRes = MonoSingleton<WWWResourceMng>.Instance.getRes(WWWResourceMng.D);
 		if (pBundleRes != null)
 		{
 			UnityEngine.Object objTmp = pBundleRes.A.Load(sClipName, typeof(AudioClip));

@@ -4,7 +4,7 @@ public class EnvironmentSE : MonoBehaviour
 {
     private void Awake()
     {
-        MonoSingleton<AudioMng>.A.m_listEnvironmentSE.Add(base.gameObject);
-        base.gameObject.SetActive(MonoSingleton<AudioMng>.A.m_enableSE);
+        MonoSingleton<AudioMng>.Instance.m_listEnvironmentSE.Add(base.gameObject);
+        base.gameObject.SetActive(MonoSingleton<AudioMng>.Instance.m_enableSE);
     }
 }

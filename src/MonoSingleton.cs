@@ -8,9 +8,6 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     public static T instance;
 
     public static T Instance { get { return instance; } }
-    public static T A { get { return instance; } }
-    public static T Single { get { return instance; } }
-    public static T get { get { return instance; } }
 
     public Transform m_cachedTransform;
 

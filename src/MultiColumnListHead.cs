@@ -12,7 +12,7 @@ public class MultiColumnListHead : MonoBehaviour
 		GameObject go = new GameObject(typeof(MultiColumnListHead).ToString());
 		MultiColumnListHead head = go.AddComponent<MultiColumnListHead>();
 		head.m_label = go.AddComponent<UILabel>();
-		head.m_label.font = MonoSingleton<UIManager>.A.m_uiFont;
+		head.m_label.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 		return head;
 	}
 

@@ -40,7 +40,7 @@ public class MultiColumnListItem : MonoBehaviour
 			{
 				UILabel created = new GameObject("column" + i).AddComponent<UILabel>();
 				created.gameObject.layer = gameObject.layer;
-				created.font = MonoSingleton<UIManager>.A.m_uiFont;
+				created.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 				created.cachedTransform.parent = transform;
 				m_listLabel.Add(created);
 			}

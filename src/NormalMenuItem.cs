@@ -36,7 +36,7 @@ public class NormalMenuItem : MonoBehaviour
 
 		item.back = new GameObject("back").AddComponent<UISlicedSprite>();
 		item.back.gameObject.layer = go.layer;
-		item.back.atlas = MonoSingleton<UIManager>.A.m_uiAtlas;
+		item.back.atlas = MonoSingleton<UIManager>.Instance.m_uiAtlas;
 		item.back.depth = depth;
 		item.back.cachedTransform.parent = trans;
 		item.back.cachedTransform.localPosition = Vector3.zero;
@@ -44,7 +44,7 @@ public class NormalMenuItem : MonoBehaviour
 
 		item.label = new GameObject("label").AddComponent<UILabel>();
 		item.label.gameObject.layer = go.layer;
-		item.label.font = MonoSingleton<UIManager>.A.m_uiFont;
+		item.label.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 		item.label.depth = depth + 1;
 		item.label.text = text;
 		item.label.cachedTransform.parent = trans;
@@ -55,7 +55,7 @@ public class NormalMenuItem : MonoBehaviour
 		{
 			item.line = new GameObject("line").AddComponent<UISprite>();
 			item.line.gameObject.layer = go.layer;
-			item.line.atlas = MonoSingleton<UIManager>.A.m_uiAtlas;
+			item.line.atlas = MonoSingleton<UIManager>.Instance.m_uiAtlas;
 			item.line.depth = depth + 1;
 			item.line.cachedTransform.parent = trans;
 			item.line.cachedTransform.localPosition = new Vector3(0f, size.y * -0.5f, 0f);

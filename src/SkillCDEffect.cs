@@ -17,7 +17,7 @@ public class SkillCDEffect : MonoBehaviour
 		SkillCDEffect effect = go.AddComponent<SkillCDEffect>();
 		effect.m_cover = go.AddComponent<UIFilledSprite>();
 		UIAtlas atlas;
-		MonoSingleton<UIManager>.A.tryGetAtlas(atlasName, out atlas);
+		MonoSingleton<UIManager>.Instance.tryGetAtlas(atlasName, out atlas);
 		effect.m_cover.atlas = atlas;
 		effect.m_cover.color = new Color(0f, 0f, 0f, 0.6f);
 		effect.reset(target, cdTime, elapsed);

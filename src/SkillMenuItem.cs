@@ -18,7 +18,7 @@ public class SkillMenuItem : MonoBehaviour
 	public void setData(FightSkillEntry skill)
 	{
 		this.skill = skill;
-		SkillConfig config = (skill != null) ? Game.Singleton<TableLoader>.A.GetRow<SkillConfig>(skill.id) : null;
+		SkillConfig config = (skill != null) ? Game.Singleton<TableLoader>.Instance.GetRow<SkillConfig>(skill.id) : null;
 		if (icon != null)
 		{
 			icon.spriteName = (config != null) ? config.Icon : string.Empty;

@@ -30,7 +30,7 @@ public class SkillShortcut : MonoBehaviour
 		foreach (UISprite sprite in new UISprite[] { shortcut.back, shortcut.icon })
 		{
 			sprite.gameObject.layer = go.layer;
-			sprite.atlas = MonoSingleton<UIManager>.A.m_uiAtlas;
+			sprite.atlas = MonoSingleton<UIManager>.Instance.m_uiAtlas;
 			sprite.cachedTransform.parent = go.transform;
 			sprite.cachedTransform.localPosition = Vector3.zero;
 			sprite.cachedTransform.localScale = scale;
@@ -48,7 +48,7 @@ public class SkillShortcut : MonoBehaviour
 	public void setData(ushort skillID, uint value1, uint value2, uint value3, uint value4, uint gold, uint silver, uint gem)
 	{
 		this.skillID = skillID;
-		SkillConfig config = (skillID != 0) ? Game.Singleton<TableLoader>.A.GetRow<SkillConfig>(skillID) : null;
+		SkillConfig config = (skillID != 0) ? Game.Singleton<TableLoader>.Instance.GetRow<SkillConfig>(skillID) : null;
 		if (icon != null) icon.spriteName = (config != null) ? config.Icon : string.Empty;
 		consumeEnable = config != null && config.isAvailable(value1, value2, value3, value4, gold, silver, gem);
 	}

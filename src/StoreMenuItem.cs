@@ -43,7 +43,7 @@ public class StoreMenuItem : MonoBehaviour
 
 		item.back = new GameObject("back").AddComponent<UISlicedSprite>();
 		item.back.gameObject.layer = go.layer;
-		item.back.atlas = MonoSingleton<UIManager>.A.m_uiAtlas;
+		item.back.atlas = MonoSingleton<UIManager>.Instance.m_uiAtlas;
 		item.back.cachedTransform.parent = trans;
 		item.back.cachedTransform.localPosition = Vector3.zero;
 		item.back.cachedTransform.localScale = new Vector3(200f, 76f, 1f);
@@ -70,7 +70,7 @@ public class StoreMenuItem : MonoBehaviour
 	{
 		UILabel label = new GameObject(name).AddComponent<UILabel>();
 		label.gameObject.layer = gameObject.layer;
-		label.font = MonoSingleton<UIManager>.A.m_uiFont;
+		label.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 		label.depth = back.depth + 2;
 		label.pivot = UIWidget.WidgetPivot.Left;
 		label.cachedTransform.parent = cacheTrans;
@@ -84,16 +84,16 @@ public class StoreMenuItem : MonoBehaviour
 	public void setData(ushort id)
 	{
 		storeItemID = id;
-		StoreItemData storeItem = Game.Singleton<TableLoader>.A.GetRow<StoreItemData>(id);
+		StoreItemData storeItem = Game.Singleton<TableLoader>.Instance.GetRow<StoreItemData>(id);
 		bool exist = storeItem != null;
-		if (itemSlot != null) itemSlot.setData(null, exist ? Game.Singleton<TableLoader>.A.GetRow<ItemTemplate>(storeItem.ItemId) : null, null, null, false);
+		if (itemSlot != null) itemSlot.setData(null, exist ? Game.Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(storeItem.ItemId) : null, null, null, false);
 		if (m_name != null) m_name.text = exist ? storeItem.Name : string.Empty;
-		if (m_price != null) m_price.text = exist ? Game.Singleton<LinkTextFormatter>.A.FormatByUnit(storeItem.Currency, storeItem.Price, false) : string.Empty;
-		uint now = MonoSingleton<NetMng>.A.CurServerTime32;
+		if (m_price != null) m_price.text = exist ? Game.Singleton<LinkTextFormatter>.Instance.FormatByUnit(storeItem.Currency, storeItem.Price, false) : string.Empty;
+		uint now = MonoSingleton<NetMng>.Instance.CurServerTime32;
 		bool inTime = exist && (storeItem.StartTime == 0 || storeItem.StartTime <= now) && (storeItem.EndTime == 0 || now <= storeItem.EndTime);
 		isBuyEnable = inTime && storeItem.c > 0;
 		isPresentEnable = isBuyEnable;
-		isMatchVip = exist && Game.Singleton<ActivityRewards>.A.GetVipTier() >= storeItem.Limit;
+		isMatchVip = exist && Game.Singleton<ActivityRewards>.Instance.GetVipTier() >= storeItem.Limit;
 		isSellReady = inTime && (storeItem.StartTime != 0 || storeItem.EndTime != 0);
 	}
 

@@ -29,7 +29,7 @@ public class TeamPetViewItem : MonoBehaviour
 			m_model = null;
 		}
 		if (modelID == 0) return;
-		m_model = Game.Singleton<CompanionSpawner>.A.LoadModelPrefab((ushort)modelID);
+		m_model = Game.Singleton<CompanionSpawner>.Instance.LoadModelPrefab((ushort)modelID);
 		if (m_model != null)
 		{
 			m_model.transform.parent = (m_modelRoot != null) ? m_modelRoot : transform;

@@ -70,8 +70,8 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(gameObject);
-		MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 	}
 	
 	public override void reset(params object[] args)
@@ -109,7 +109,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		List<string> items = new List<string>();
 		List<object> itemsUserData = new List<object>();
 
-		Dictionary<ushort, ActivityConfig> activitys = Singleton<TableLoader>.A.GetTable<ActivityConfig>();
+		Dictionary<ushort, ActivityConfig> activitys = Singleton<TableLoader>.Instance.GetTable<ActivityConfig>();
 		foreach (KeyValuePair<ushort, ActivityConfig> kv in activitys)
 		{
 			if (kv.Key < m_startActivityID)
@@ -150,7 +150,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				tab.m_flag = new GameObject(StringTable.GetString151()).AddComponent<UILabel>();
 				tab.m_flag.gameObject.layer = tab.gameObject.layer;
 				tab.m_flag.cachedTransform.parent = tab.m_cachedTransform;
-				tab.m_flag.font = MonoSingleton<UIManager>.A.m_uiFont;
+				tab.m_flag.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 				tab.m_flag.depth = tab.m_text.depth + 1;
 				tab.m_flag.cachedTransform.localPosition = new Vector3(50, 17.5f, tab.m_text.cachedTransform.localPosition.z);
 				tab.m_flag.cachedTransform.localScale = new Vector3(20, 20, 1);
@@ -159,16 +159,16 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			ushort id = (ushort)m_groupTab.getItemUserData(i);
 			switch (id)
 			{
-			case 1: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.loginRewardClaimable ? StringTable.GetString152() : string.Empty); break;
+			case 1: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.Instance.loginRewardClaimable ? StringTable.GetString152() : string.Empty); break;
 			// For example, with onlineDaysState 3 and onlineDaysClaimed 2 the tab is flagged; once
 			// claimed reaches 3 it is not.
-			case 2: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.onlineDaysClaimed < Singleton<ActivityRewards>.A.onlineDaysState ? StringTable.GetString152() : string.Empty); break;
-			case 3: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.A.upgradeRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
-			case 4: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.A.powerRankRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
-			case 5: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.A.powerRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
+			case 2: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.Instance.onlineDaysClaimed < Singleton<ActivityRewards>.Instance.onlineDaysState ? StringTable.GetString152() : string.Empty); break;
+			case 3: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.Instance.upgradeRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
+			case 4: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.Instance.powerRankRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
+			case 5: m_groupTab.setItemFlag(i, (Singleton<ActivityRewards>.Instance.powerRewardState == 1 ? StringTable.GetString152() : string.Empty)); break;
 			// Tabs without a dedicated state are flagged when ActivityRewards counts at least one
 			// active activity for their id.
-			default: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.A.CountActiveActivities(id) > 0 ? StringTable.GetString152() : string.Empty); break;
+			default: m_groupTab.setItemFlag(i, Singleton<ActivityRewards>.Instance.CountActiveActivities(id) > 0 ? StringTable.GetString152() : string.Empty); break;
 			}
 		}
 	}
@@ -177,7 +177,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	{
 		m_groupTab.setSelectIndex(index);
 		ushort id = (ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex());
-		ActivityConfig activity = Singleton<TableLoader>.A.GetRow<ActivityConfig>(id);
+		ActivityConfig activity = Singleton<TableLoader>.Instance.GetRow<ActivityConfig>(id);
 		// Ids 1 to 7 share the common reward panel, 10 shows the activation code panel, 51 to 100
 		// show the paged day and week list, and any other id shows the plain description.
 		if (id == 1)
@@ -295,7 +295,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 				m_commonRewardTitles[i].text = array2[0];
 				// The second field passes through GameTime.F to give the ItemTemplate id whose
 				// effects list the items shown.
-				ItemTemplate rewardTemplate = Singleton<TableLoader>.A.GetRow<ItemTemplate>((ushort)GameTime.F(array2[1]));
+				ItemTemplate rewardTemplate = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>((ushort)GameTime.F(array2[1]));
 				List<ItemEffectEntry> list = rewardTemplate.GetEntries((Frame)47);
 				int count = list.Count;
 				// Up to five effects fill the group's slots from each effect's Amount and Extra;
@@ -305,7 +305,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 					if (j < count)
 					{
 						ItemInstance item = new ItemInstance();
-						ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>((ushort)list[j].Amount);
+						ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>((ushort)list[j].Amount);
 						item.Level = (ushort)list[j].Amount;
 						item.MaxTempCount = list[j].Extra;
 						item.SetTempCount((int)item.MaxTempCount);
@@ -327,9 +327,9 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	{
 		// The request goes out first, but the panel is drawn from the values ActivityRewards holds
 		// now; onLocalProtocol redraws this tab when its result code arrives.
-		Singleton<ActivityRewards>.A.RequestLoginReward();
+		Singleton<ActivityRewards>.Instance.RequestLoginReward();
 		// The day shown is clamped to 1 through 5, so a day of 8 shows as 5.
-		int selectIndex = Mathf.Clamp((int)Singleton<ActivityRewards>.A.loginRewardDay, 1, 5);
+		int selectIndex = Mathf.Clamp((int)Singleton<ActivityRewards>.Instance.loginRewardDay, 1, 5);
 		m_commonRewardName.text = string.Format(StringTable.GetString154(), selectIndex);
 		m_commonRewardDesc.text = StringTable.GetString155();
 		resetCommonRewards(activity);
@@ -337,7 +337,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		m_commonRewardBtn.gameObject.SetActive(true);
 		// The button is enabled only while loginRewardClaimable is true, the same condition that
 		// flags the tab.
-		if (Singleton<ActivityRewards>.A.loginRewardClaimable == true)
+		if (Singleton<ActivityRewards>.Instance.loginRewardClaimable == true)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
@@ -351,8 +351,8 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 
 	void resetOnlineDaysReward(ActivityConfig activity)
 	{
-		Singleton<ActivityRewards>.A.RequestOnlineDaysReward();
-		int selectIndex = Mathf.Clamp((int)Singleton<ActivityRewards>.A.onlineDaysState, 0, 7);
+		Singleton<ActivityRewards>.Instance.RequestOnlineDaysReward();
+		int selectIndex = Mathf.Clamp((int)Singleton<ActivityRewards>.Instance.onlineDaysState, 0, 7);
 		m_commonRewardName.text = string.Format(StringTable.GetString158(), selectIndex);
 		m_commonRewardDesc.text = StringTable.GetString159();
 		resetCommonRewards(activity);
@@ -360,12 +360,12 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		m_commonRewardBtn.gameObject.SetActive(true);
 		// There are three states: nothing reached disables the button, claimed below reached
 		// enables it, and claimed at or above reached disables it with the other label.
-		if (Singleton<ActivityRewards>.A.onlineDaysState == 0)
+		if (Singleton<ActivityRewards>.Instance.onlineDaysState == 0)
 		{
 			m_commonRewardBtn.setButtonDisable(true);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
 		}
-		else if (Singleton<ActivityRewards>.A.onlineDaysClaimed < Singleton<ActivityRewards>.A.onlineDaysState)
+		else if (Singleton<ActivityRewards>.Instance.onlineDaysClaimed < Singleton<ActivityRewards>.Instance.onlineDaysState)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
@@ -379,20 +379,20 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	
 	void resetUpgradeReward(ActivityConfig activity)
 	{
-		Singleton<ActivityRewards>.A.RequestUpgradeReward(false);
-		m_commonRewardName.text = string.Format(StringTable.GetString160(), MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.akx);
+		Singleton<ActivityRewards>.Instance.RequestUpgradeReward(false);
+		m_commonRewardName.text = string.Format(StringTable.GetString160(), MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.akx);
 		m_commonRewardDesc.text = StringTable.GetString159();
 		resetCommonRewards(activity);
 		
 		m_commonRewardBtn.gameObject.SetActive(true);
 		// State 0 and any value above 1 disable the button, and only 1 enables it, which matches
 		// the tab flag; the rank and power tabs follow the same scheme.
-		if (Singleton<ActivityRewards>.A.upgradeRewardState == 0)
+		if (Singleton<ActivityRewards>.Instance.upgradeRewardState == 0)
 		{
 			m_commonRewardBtn.setButtonDisable(true);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
 		}
-		else if (Singleton<ActivityRewards>.A.upgradeRewardState == 1)
+		else if (Singleton<ActivityRewards>.Instance.upgradeRewardState == 1)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
@@ -406,18 +406,18 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	
 	void resetPowerRankReward(ActivityConfig activity)
 	{
-		Singleton<ActivityRewards>.A.RequestPowerRankReward();
-		m_commonRewardName.text = string.Format(StringTable.GetString161(), Singleton<ActivityRewards>.A.powerRankRewardValue > 0 ? Singleton<ActivityRewards>.A.powerRankRewardValue.ToString() : StringTable.GetString162());
+		Singleton<ActivityRewards>.Instance.RequestPowerRankReward();
+		m_commonRewardName.text = string.Format(StringTable.GetString161(), Singleton<ActivityRewards>.Instance.powerRankRewardValue > 0 ? Singleton<ActivityRewards>.Instance.powerRankRewardValue.ToString() : StringTable.GetString162());
 		m_commonRewardDesc.text = StringTable.GetString163();
 		resetCommonRewards(activity);
 		
 		m_commonRewardBtn.gameObject.SetActive(true);
-		if (Singleton<ActivityRewards>.A.powerRankRewardState == 0)
+		if (Singleton<ActivityRewards>.Instance.powerRankRewardState == 0)
 		{
 			m_commonRewardBtn.setButtonDisable(true);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
 		}
-		else if (Singleton<ActivityRewards>.A.powerRankRewardState == 1)
+		else if (Singleton<ActivityRewards>.Instance.powerRankRewardState == 1)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
@@ -431,18 +431,18 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 	
 	void resetPowerReward(ActivityConfig activity)
 	{
-		Singleton<ActivityRewards>.A.RequestPowerReward(false);
-		m_commonRewardName.text = string.Format(StringTable.GetString164(), MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.z());
+		Singleton<ActivityRewards>.Instance.RequestPowerReward(false);
+		m_commonRewardName.text = string.Format(StringTable.GetString164(), MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.z());
 		m_commonRewardDesc.text = StringTable.GetString159();
 		resetCommonRewards(activity);
 		
 		m_commonRewardBtn.gameObject.SetActive(true);
-		if (Singleton<ActivityRewards>.A.powerRewardState == 0)
+		if (Singleton<ActivityRewards>.Instance.powerRewardState == 0)
 		{
 			m_commonRewardBtn.setButtonDisable(true);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
 		}
-		else if (Singleton<ActivityRewards>.A.powerRewardState == 1)
+		else if (Singleton<ActivityRewards>.Instance.powerRewardState == 1)
 		{
 			m_commonRewardBtn.setButtonDisable(false);
 			m_commonRewardBtnLabel.text = StringTable.GetString156();
@@ -456,14 +456,14 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 
 	void resetBlessingReward(ActivityConfig activity)
 	{
-		Singleton<ActivityRewards>.A.RequestBlessingReward(false);
-		m_commonRewardName.text = string.Format(StringTable.GetString165(), Singleton<ActivityRewards>.A.blessingState);
+		Singleton<ActivityRewards>.Instance.RequestBlessingReward(false);
+		m_commonRewardName.text = string.Format(StringTable.GetString165(), Singleton<ActivityRewards>.Instance.blessingState);
 		m_commonRewardDesc.text = StringTable.GetString166();
 		resetCommonRewards(activity);
 		
 		m_commonRewardBtn.gameObject.SetActive(true);
 		// Any nonzero blessingState enables the button; the label is the same either way.
-		if (Singleton<ActivityRewards>.A.blessingState == 0)
+		if (Singleton<ActivityRewards>.Instance.blessingState == 0)
 		{
 			m_commonRewardBtn.setButtonDisable(true);
 			m_commonRewardBtnLabel.text = StringTable.GetString167();
@@ -501,7 +501,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		// so a gap leaves everything after it out of the page count.
 		for (int i = startIndex; i < endindex; i++)
 		{
-			if (Singleton<TableLoader>.A.HasRow<ActivityConfig>((ushort)i) == false)
+			if (Singleton<TableLoader>.Instance.HasRow<ActivityConfig>((ushort)i) == false)
 			{
 				break;
 			}
@@ -569,7 +569,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 1)
 				{
-					resetLoginReward(Singleton<TableLoader>.A.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
+					resetLoginReward(Singleton<TableLoader>.Instance.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
 				}
 				resetTabFlags();
 			}
@@ -578,7 +578,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 2)
 				{
-					resetOnlineDaysReward(Singleton<TableLoader>.A.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
+					resetOnlineDaysReward(Singleton<TableLoader>.Instance.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
 				}
 				resetTabFlags();
 			}
@@ -587,7 +587,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 3)
 				{
-					resetUpgradeReward(Singleton<TableLoader>.A.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
+					resetUpgradeReward(Singleton<TableLoader>.Instance.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
 				}
 				resetTabFlags();
 			}
@@ -596,7 +596,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 4)
 				{
-					resetPowerRankReward(Singleton<TableLoader>.A.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
+					resetPowerRankReward(Singleton<TableLoader>.Instance.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
 				}
 				resetTabFlags();
 			}
@@ -605,7 +605,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 			{
 				if ((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex()) == 5)
 				{
-					resetPowerReward(Singleton<TableLoader>.A.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
+					resetPowerReward(Singleton<TableLoader>.Instance.GetRow<ActivityConfig>((ushort)m_groupTab.getItemUserData(m_groupTab.getCurSelectIndex())));
 				}
 				resetTabFlags();
 			}
@@ -631,11 +631,11 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		{
 		// Ids 1 to 5 send their own claim command with a byte of 1; every other id, such as 6 or
 		// 7, goes through the join checks instead.
-		case 1: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)99, (byte)1); break;
-		case 2: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)114, (byte)1); break;
-		case 3: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)115, (byte)1); break;
-		case 4: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)116, (byte)1); break;
-		case 5: MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)118, (byte)1); break;
+		case 1: MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)99, (byte)1); break;
+		case 2: MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)114, (byte)1); break;
+		case 3: MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)115, (byte)1); break;
+		case 4: MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)116, (byte)1); break;
+		case 5: MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)118, (byte)1); break;
 		default:onJoinDayAndWeekActivity(id); break;
 		}
 	}
@@ -645,7 +645,7 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		// Empty input sends nothing and shows no message.
 		if (string.IsNullOrEmpty(m_activationPackageInput.text) == false)
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)106, m_activationPackageInput.text);
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)106, m_activationPackageInput.text);
 		}
 	}
 
@@ -662,8 +662,8 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 
 	void onJoinDayAndWeekActivity(ushort id)
 	{
-		ActivityConfig activity = Singleton<TableLoader>.A.GetRow<ActivityConfig>(id);
-		RoleData role = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo;
+		ActivityConfig activity = Singleton<TableLoader>.Instance.GetRow<ActivityConfig>(id);
+		RoleData role = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo;
 		
 		// Zero bounds mean open: StartHour 0 becomes 1 and EndHour 0 becomes 99, and role.amf.akx
 		// must fall within them, inclusive.
@@ -672,13 +672,13 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		
 		if (role.amf.akx < minLevel || role.amf.akx > maxLevel)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString170(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString170(), 28f);
 			return;
 		}
 
 		// The money check runs only when Effect.avk is positive, and a failed check ends the join
 		// with nothing more done here.
-		if (activity.Effect.avk > 0 && MonoSingleton<UIShare>.A.checkMoneyCostEnough(activity.Effect.avj, activity.Effect.avk) == false)
+		if (activity.Effect.avk > 0 && MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(activity.Effect.avj, activity.Effect.avk) == false)
 		{
 			return;
 		}
@@ -696,16 +696,16 @@ public class UIActivityHelp : IBaseUI<UIActivityHelp>
 		if (slot.itemBase != null)
 		{
 			UIShow.Options.reset();
-			UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(slot.item, slot.itemBase, false, false, false);
+			UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(slot.item, slot.itemBase, false, false, false);
 			UIShow.Options.attachTarget = slot.quality;
 			// Two categories add a second content block from BagManager.
 			if (slot.itemBase.Category == Stage.F)
 			{
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(slot.itemBase.Effect, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(slot.itemBase.Effect, true);
 			}
 			else if (slot.itemBase.Category == Stage.e)
 			{
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(slot.item, slot.itemBase, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(slot.item, slot.itemBase, true);
 			}
 			UIShow.simpleShow();
 		}

@@ -91,9 +91,9 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(gameObject);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(gameObject);
 
-        MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+        MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
     }
     //--------------------------------
     public override void reset(params object[] param)
@@ -132,7 +132,7 @@ public class UIBag : IBaseUI<UIBag>
         refreshAllItemSlot(forceRefresh || m_bagLocker == null);
 
         if (m_bagLocker != null ||
-            MonoSingleton<FightMng>.A.IsFighting)
+            MonoSingleton<FightMng>.Instance.IsFighting)
         {
             m_sortoutBtn.setButtonDisable(true);
             m_cardUpgradeBtn.setButtonDisable(true);
@@ -143,9 +143,9 @@ public class UIBag : IBaseUI<UIBag>
             m_cardUpgradeBtn.setButtonDisable(false);
         }
 
-        m_checkAutoSaleSetting.setChecked(Singleton<BagManager>.A.AutoUseEnabled, false);
+        m_checkAutoSaleSetting.setChecked(Singleton<BagManager>.Instance.AutoUseEnabled, false);
 
-        int bagPageCountTemp = Singleton<BagManager>.A.GetKindPageCount(m_curBagType);
+        int bagPageCountTemp = Singleton<BagManager>.Instance.GetKindPageCount(m_curBagType);
         for (int i = 0; i < 4; i++)
         {
             m_bagPageLockFlag[i].SetActive(i >= bagPageCountTemp);
@@ -153,7 +153,7 @@ public class UIBag : IBaseUI<UIBag>
 
         int bagPageCount;
         if (m_curBagType == Route.cItem)
-            bagPageCount = (int)Singleton<ActivityRewards>.A.GetCurrentVipLevel().a;
+            bagPageCount = (int)Singleton<ActivityRewards>.Instance.GetCurrentVipLevel().a;
         else
             bagPageCount = 4;
 
@@ -195,12 +195,12 @@ public class UIBag : IBaseUI<UIBag>
 
         if (m_curBagType == Route.cFashion)
         {
-            Singleton<BagManager>.A.HasNewEquipment = false;
+            Singleton<BagManager>.Instance.HasNewEquipment = false;
             m_newFashionSprite.alpha = 0;
         }
         else
         {
-            if (Singleton<BagManager>.A.HasNewEquipment)
+            if (Singleton<BagManager>.Instance.HasNewEquipment)
             {
                 m_newFashionSprite.alpha = GameTime.aws + 0.3f;
             }
@@ -215,7 +215,7 @@ public class UIBag : IBaseUI<UIBag>
     {
         if (resetNumericalFormula)
         {
-            Singleton<BagManager>.A.RefreshDurability();
+            Singleton<BagManager>.Instance.RefreshDurability();
         }
 
         for (int i = 0; i < 20; i++)
@@ -231,7 +231,7 @@ public class UIBag : IBaseUI<UIBag>
         int localIndex;
         Route bagType;
         Scope bagPage;
-        if (Singleton<BagManager>.A.TryResolveIndex(Singleton<BagManager>.A.SelectedIndex,
+        if (Singleton<BagManager>.Instance.TryResolveIndex(Singleton<BagManager>.Instance.SelectedIndex,
                             out localIndex,
                             out bagType,
                             out bagPage))
@@ -240,8 +240,8 @@ public class UIBag : IBaseUI<UIBag>
                 bagPage == m_curBagPage)
             {
                 m_slotUnlockCDEffect.reset(m_listItemSlot[localIndex].icon,
-                                            Singleton<BagManager>.A.ExpireSeconds,
-                                            Singleton<BagManager>.A.ElapsedTime());
+                                            Singleton<BagManager>.Instance.ExpireSeconds,
+                                            Singleton<BagManager>.Instance.ElapsedTime());
             }
             else
             {
@@ -259,7 +259,7 @@ public class UIBag : IBaseUI<UIBag>
         int localIndex;
         Route bagType;
         Scope bagPage;
-        if (Singleton<BagManager>.A.TryResolveIndex(gridIndex,
+        if (Singleton<BagManager>.Instance.TryResolveIndex(gridIndex,
                             out localIndex,
                             out bagType,
                             out bagPage))
@@ -271,7 +271,7 @@ public class UIBag : IBaseUI<UIBag>
             }
             else if (resetNumericalFormula)
             {
-                ItemInstance bagItem = Singleton<BagManager>.A.GetSlot(gridIndex);
+                ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlot(gridIndex);
                 if (bagItem != null)
                 {
                     bagItem.A((int)bagItem.aag);
@@ -288,16 +288,16 @@ public class UIBag : IBaseUI<UIBag>
         ItemTemplate itemBase = null;
         string iconName = null;
 
-        if (Singleton<BagManager>.A.IsSlotUnlockedAt(localIndex, m_curBagType, m_curBagPage))
+        if (Singleton<BagManager>.Instance.IsSlotUnlockedAt(localIndex, m_curBagType, m_curBagPage))
         {
-            bagItem = Singleton<BagManager>.A.GetSlotAt(localIndex, m_curBagType, m_curBagPage);
+            bagItem = Singleton<BagManager>.Instance.GetSlotAt(localIndex, m_curBagType, m_curBagPage);
             if (bagItem != null)
             {
                 if (resetNumericalFormula)
                 {
                     bagItem.A((int)bagItem.aag);
                 }
-                itemBase = Singleton<TableLoader>.A.GetRow<ItemTemplate>(bagItem.aaa);
+                itemBase = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(bagItem.aaa);
             }
 
             iconName = StringTable.GetString210();
@@ -315,9 +315,9 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     public void resetOther()
     {
-        int currentCount = Singleton<BagManager>.A.CountFilledSlots(m_curBagType);
+        int currentCount = Singleton<BagManager>.Instance.CountFilledSlots(m_curBagType);
 
-        int maxCount = Singleton<BagManager>.A.GetKindCapacity(m_curBagType);
+        int maxCount = Singleton<BagManager>.Instance.GetKindCapacity(m_curBagType);
 
         string colorStr = StringTable.GetString211();
         float factor = (float)currentCount / (float)maxCount + float.Epsilon;
@@ -334,14 +334,14 @@ public class UIBag : IBaseUI<UIBag>
                                             currentCount,
                                             maxCount);
 
-        m_coinsText.text = Singleton<LinkTextFormatter>.A.FormatDate(Singleton<BagManager>.A.Gold, false);
+        m_coinsText.text = Singleton<LinkTextFormatter>.Instance.FormatDate(Singleton<BagManager>.Instance.Gold, false);
 
-        m_ingotGiftText.text = Singleton<LinkTextFormatter>.A.FormatRank(Singleton<BagManager>.A.Gem);
+        m_ingotGiftText.text = Singleton<LinkTextFormatter>.Instance.FormatRank(Singleton<BagManager>.Instance.Gem);
     }
     //--------------------------------
     public void selectItem(int localIndex)
     {
-        ItemInstance bagItem = Singleton<BagManager>.A.GetSlotAt(localIndex,
+        ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlotAt(localIndex,
                                     m_curBagType,
                                     m_curBagPage);
 
@@ -351,25 +351,25 @@ public class UIBag : IBaseUI<UIBag>
             {
                 m_selectedEffect.reset(m_listItemSlot[localIndex].icon, SelectedEffect.A.eNormal);
 
-                ItemTemplate itemBase = Singleton<TableLoader>.A.GetRow<ItemTemplate>(bagItem.aaa);
+                ItemTemplate itemBase = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(bagItem.aaa);
 
                 UIShow.Options.reset();
-                UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(bagItem, itemBase, false, false, false);
+                UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(bagItem, itemBase, false, false, false);
                 UIShow.Options.attachTarget = m_back;
 
                 if (itemBase.aov == Stage.F)
                 {
-                    UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(itemBase.apg, true);
+                    UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(itemBase.apg, true);
                 }
                 else if (itemBase.aov == Stage.e)
                 {
-                    UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(bagItem, itemBase, true);
+                    UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(bagItem, itemBase, true);
                 }
                 UIShow.Options.contentPivot2 = UIWidget.WidgetPivot.Left;
 
                 if (m_bagLocker == null)
                 {
-                    if (!MonoSingleton<FightMng>.A.IsFighting)
+                    if (!MonoSingleton<FightMng>.Instance.IsFighting)
                     {
                         if (itemBase.aov == Stage.F ||
                             itemBase.aov == Stage.e)
@@ -379,7 +379,7 @@ public class UIBag : IBaseUI<UIBag>
                                                 base.gameObject,
                                                 StringTable.GetString216(),
                                                 bagItem.aab,
-                                                Singleton<BagManager>.A.CanUse(bagItem));
+                                                Singleton<BagManager>.Instance.CanUse(bagItem));
                         }
                         else
                         {
@@ -388,7 +388,7 @@ public class UIBag : IBaseUI<UIBag>
                                                 base.gameObject,
                                                 StringTable.GetString216(),
                                                 bagItem.aab,
-                                                Singleton<BagManager>.A.CanUse(bagItem));
+                                                Singleton<BagManager>.Instance.CanUse(bagItem));
                         }
                         // 出售物品
                         UIShow.Options.addOption(StringTable.GetString218(),
@@ -481,31 +481,31 @@ public class UIBag : IBaseUI<UIBag>
         //如果道具背包被打开,但是当前的界面不是休息界面,则切换到休息界面
         if (m_curBagType == Route.cFashion &&
             IBaseUI<UIRoleInfo>.isSimpleShow() &&
-            MonoSingleton<UIRoleInfo>.A.m_curTab != UIRoleInfo.TabKind.RoleView)
+            MonoSingleton<UIRoleInfo>.Instance.m_curTab != UIRoleInfo.TabKind.RoleView)
         {
-            MonoSingleton<UIRoleInfo>.A.reset(MonoSingleton<UIRoleInfo>.A.m_roleInfo, UIRoleInfo.TabKind.RoleView, true);
+            MonoSingleton<UIRoleInfo>.Instance.reset(MonoSingleton<UIRoleInfo>.Instance.m_roleInfo, UIRoleInfo.TabKind.RoleView, true);
         }
         else if (m_curBagType == Route.cItem &&
                     IBaseUI<UIRoleInfo>.isSimpleShow() &&
-                    MonoSingleton<UIRoleInfo>.A.m_curTab != UIRoleInfo.TabKind.PetView)
+                    MonoSingleton<UIRoleInfo>.Instance.m_curTab != UIRoleInfo.TabKind.PetView)
         {
-            MonoSingleton<UIRoleInfo>.A.reset(MonoSingleton<UIRoleInfo>.A.m_roleInfo, UIRoleInfo.TabKind.PetView, true);
+            MonoSingleton<UIRoleInfo>.Instance.reset(MonoSingleton<UIRoleInfo>.Instance.m_roleInfo, UIRoleInfo.TabKind.PetView, true);
         }
     }
     //--------------------------------
     void onSelectPage(int pageIndex)
     {
-        int bagPageCount = Singleton<BagManager>.A.GetKindPageCount(m_curBagType);
+        int bagPageCount = Singleton<BagManager>.Instance.GetKindPageCount(m_curBagType);
         if (pageIndex >= bagPageCount)
         {
-            UIMsgbox.A.reset();
-            UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-            UIMsgbox.A.strContent = string.Format(StringTable.GetString224(),
-                                                    Singleton<LinkTextFormatter>.A.FormatTimedValue(Singleton<Stash>.A.PrimaryRates[bagPageCount], false));
-            UIMsgbox.A.callbackObj = base.gameObject;
-            UIMsgbox.A.callbackFun = StringTable.GetString225();
-            UIMsgbox.A.callbackParam = Singleton<Stash>.A.PrimaryRates[bagPageCount];
-            UIMsgbox.A.owner = base.gameObject;
+            UIMsgbox.Instance.reset();
+            UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+            UIMsgbox.Instance.strContent = string.Format(StringTable.GetString224(),
+                                                    Singleton<LinkTextFormatter>.Instance.FormatTimedValue(Singleton<Stash>.Instance.PrimaryRates[bagPageCount], false));
+            UIMsgbox.Instance.callbackObj = base.gameObject;
+            UIMsgbox.Instance.callbackFun = StringTable.GetString225();
+            UIMsgbox.Instance.callbackParam = Singleton<Stash>.Instance.PrimaryRates[bagPageCount];
+            UIMsgbox.Instance.owner = base.gameObject;
             IBaseUI<UIMsgbox>.simpleShow();
 
             m_bagPage.setSelectIndex((System.Byte)m_curBagPage, false);
@@ -520,13 +520,13 @@ public class UIBag : IBaseUI<UIBag>
     {
         if (result.bOK)
         {
-            if (!MonoSingleton<UIShare>.A.checkMoneyCostEnoughEx((Endpoint)result.callBackParam, string.Empty))
+            if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnoughEx((Endpoint)result.callBackParam, string.Empty))
             {
                 return;
             }
 
-            MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
-                                            MonoSingleton<NetMng>.A.CurServerTime32,
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ax,
+                                            MonoSingleton<NetMng>.Instance.CurServerTime32,
                                             (byte)4,
                                             (byte)0,
                                             (UInt16)0);
@@ -535,10 +535,10 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     void onUseItem(int gridIndex)
     {
-        ItemInstance bagItem = Singleton<BagManager>.A.GetSlot(gridIndex);
+        ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlot(gridIndex);
         if (bagItem == null) return;
 
-        ItemTemplate itemBase = Singleton<TableLoader>.A.GetRow<ItemTemplate>(bagItem.aaa);
+        ItemTemplate itemBase = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(bagItem.aaa);
         if (itemBase == null) return;
 
         if (bagItem.aag == 1)
@@ -553,33 +553,33 @@ public class UIBag : IBaseUI<UIBag>
         }
         else
         {
-            UIInputNum.A.reset();
-            UIInputNum.A.title = StringTable.GetString226();
-            UIInputNum.A.content = Singleton<BagManager>.A.BuildItemName(bagItem, itemBase, true);
-            UIInputNum.A.item = bagItem;
+            UIInputNum.Instance.reset();
+            UIInputNum.Instance.title = StringTable.GetString226();
+            UIInputNum.Instance.content = Singleton<BagManager>.Instance.BuildItemName(bagItem, itemBase, true);
+            UIInputNum.Instance.item = bagItem;
 
             int add, mul;
             itemBase.a(Frame.T, out add, out mul);
             if (add < 0)
             {
-                UIInputNum.A.useCostFlag = Priority2.a;
-                UIInputNum.A.useCostSinglePrice = (uint)-add;
+                UIInputNum.Instance.useCostFlag = Priority2.a;
+                UIInputNum.Instance.useCostSinglePrice = (uint)-add;
             }
 
             itemBase.a(Frame.U, out add, out mul);
             if (add < 0)
             {
-                UIInputNum.A.useCostFlag = Priority2.b;
-                UIInputNum.A.useCostSinglePrice = (uint)-add;
+                UIInputNum.Instance.useCostFlag = Priority2.b;
+                UIInputNum.Instance.useCostSinglePrice = (uint)-add;
             }
 
-            UIInputNum.A.minVal = 1;
-            UIInputNum.A.maxVal = bagItem.aag;
-            UIInputNum.A.startVal = 1;
-            UIInputNum.A.owner = base.gameObject;
-            UIInputNum.A.callbackObj = base.gameObject;
-            UIInputNum.A.callbackFun = StringTable.GetString227();
-            UIInputNum.A.callbackParam = gridIndex;
+            UIInputNum.Instance.minVal = 1;
+            UIInputNum.Instance.maxVal = bagItem.aag;
+            UIInputNum.Instance.startVal = 1;
+            UIInputNum.Instance.owner = base.gameObject;
+            UIInputNum.Instance.callbackObj = base.gameObject;
+            UIInputNum.Instance.callbackFun = StringTable.GetString227();
+            UIInputNum.Instance.callbackParam = gridIndex;
             IBaseUI<UIInputNum>.simpleShow();
         }
     }
@@ -589,14 +589,14 @@ public class UIBag : IBaseUI<UIBag>
         int gridIndex = (int)p[0];
         int itemCount = (int)p[1];
 
-        ItemInstance bagItem = Singleton<BagManager>.A.GetSlot(gridIndex);
-        if (!Singleton<BagManager>.A.HasEnoughMaterials(bagItem.aaa, itemCount, true))
+        ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlot(gridIndex);
+        if (!Singleton<BagManager>.Instance.HasEnoughMaterials(bagItem.aaa, itemCount, true))
         {
             return;
         }
 
-        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
-                                        MonoSingleton<NetMng>.A.CurServerTime32,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ax,
+                                        MonoSingleton<NetMng>.Instance.CurServerTime32,
                                         (byte)1,
                                         (byte)gridIndex,
                                         (UInt16)itemCount);
@@ -604,22 +604,22 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     void onSellItem(int gridIndex)
     {
-        ItemInstance bagItem = Singleton<BagManager>.A.GetSlot(gridIndex);
-        ItemTemplate itemBase = Singleton<TableLoader>.A.GetRow<ItemTemplate>(bagItem.aaa);
+        ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlot(gridIndex);
+        ItemTemplate itemBase = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(bagItem.aaa);
 
-        UIInputNum.A.reset();
-        UIInputNum.A.title = StringTable.GetString228();
+        UIInputNum.Instance.reset();
+        UIInputNum.Instance.title = StringTable.GetString228();
 
-        UIInputNum.A.content = Singleton<BagManager>.A.BuildItemName(bagItem, itemBase, true);
-        UIInputNum.A.item = bagItem;
-        UIInputNum.A.singlePrice = itemBase.ape;
-        UIInputNum.A.minVal = 1;
-        UIInputNum.A.maxVal = bagItem.aag;
-        UIInputNum.A.startVal = bagItem.aag;
-        UIInputNum.A.owner = base.gameObject;
-        UIInputNum.A.callbackObj = base.gameObject;
-        UIInputNum.A.callbackFun = StringTable.GetString229();
-        UIInputNum.A.callbackParam = gridIndex;
+        UIInputNum.Instance.content = Singleton<BagManager>.Instance.BuildItemName(bagItem, itemBase, true);
+        UIInputNum.Instance.item = bagItem;
+        UIInputNum.Instance.singlePrice = itemBase.ape;
+        UIInputNum.Instance.minVal = 1;
+        UIInputNum.Instance.maxVal = bagItem.aag;
+        UIInputNum.Instance.startVal = bagItem.aag;
+        UIInputNum.Instance.owner = base.gameObject;
+        UIInputNum.Instance.callbackObj = base.gameObject;
+        UIInputNum.Instance.callbackFun = StringTable.GetString229();
+        UIInputNum.Instance.callbackParam = gridIndex;
         IBaseUI<UIInputNum>.simpleShow();
     }
     //--------------------------------
@@ -628,8 +628,8 @@ public class UIBag : IBaseUI<UIBag>
         int gridIndex = (int)p[0];
         int itemCount = (int)p[1];
 
-        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
-                                        MonoSingleton<NetMng>.A.CurServerTime32,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ax,
+                                        MonoSingleton<NetMng>.Instance.CurServerTime32,
                                         (byte)2,
                                         (byte)gridIndex,
                                         (UInt16)itemCount);
@@ -637,14 +637,14 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     void onItemSendChat(int gridIndex)
     {
-        ItemInstance bagItem = Singleton<BagManager>.A.GetSlot(gridIndex);
+        ItemInstance bagItem = Singleton<BagManager>.Instance.GetSlot(gridIndex);
         if (bagItem != null)
         {
             if (!IBaseUI<UIChat>.isSimpleShow())
             {
                 IBaseUI<UIChat>.simpleShow();
             }
-            MonoSingleton<UIChat>.A.sendItemToChat(bagItem.A());
+            MonoSingleton<UIChat>.Instance.sendItemToChat(bagItem.A());
         }
     }
     //--------------------------------
@@ -652,7 +652,7 @@ public class UIBag : IBaseUI<UIBag>
     {
         if (m_bagLocker != null)
         {
-            m_bagLocker.Broadcast(Singleton<BagManager>.A.GetSlot(gridIndex));
+            m_bagLocker.Broadcast(Singleton<BagManager>.Instance.GetSlot(gridIndex));
         }
     }
     //--------------------------------
@@ -661,8 +661,8 @@ public class UIBag : IBaseUI<UIBag>
         if (m_sortoutCDEffect.getProcess() < 1.0f) return;
         m_sortoutCDEffect.reset(m_sortoutBtnBack, 30f, 0);
 
-        MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ax,
-                                        MonoSingleton<NetMng>.A.CurServerTime32,
+        MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ax,
+                                        MonoSingleton<NetMng>.Instance.CurServerTime32,
                                         (byte)0,
                                         (byte)0,
                                         (UInt16)0);
@@ -681,7 +681,7 @@ public class UIBag : IBaseUI<UIBag>
 
         if (item.item != null)
         {
-            if (Singleton<BagManager>.A.TryResolveIndex((int)item.item.aab,
+            if (Singleton<BagManager>.Instance.TryResolveIndex((int)item.item.aab,
                                 out gridIndex,
                                 out bagType,
                                 out bagPage))
@@ -697,22 +697,22 @@ public class UIBag : IBaseUI<UIBag>
     //--------------------------------
     void onCheckAutoSaleSetting(bool check)
     {
-        Singleton<BagManager>.A.AutoUseEnabled = check;
+        Singleton<BagManager>.Instance.AutoUseEnabled = check;
 
         if (check)
         {
             m_autoSaleSettingPanel.SetActive(true);
 
-            m_checkAutoSaleDebris.setChecked((Singleton<BagManager>.A.AutoUseFilter & Scale2.a) == Scale2.a, false);
-            m_checkAutoSaleMedicine.setChecked((Singleton<BagManager>.A.AutoUseFilter & Scale2.B) == Scale2.B, false);
-            m_checkAutoSaleNormalCard.setChecked((Singleton<BagManager>.A.AutoUseFilter & Scale2.b) == Scale2.b, false);
-            m_checkAutoSaleExcelCard.setChecked((Singleton<BagManager>.A.AutoUseFilter & Scale2.C) == Scale2.C, false);
+            m_checkAutoSaleDebris.setChecked((Singleton<BagManager>.Instance.AutoUseFilter & Scale2.a) == Scale2.a, false);
+            m_checkAutoSaleMedicine.setChecked((Singleton<BagManager>.Instance.AutoUseFilter & Scale2.B) == Scale2.B, false);
+            m_checkAutoSaleNormalCard.setChecked((Singleton<BagManager>.Instance.AutoUseFilter & Scale2.b) == Scale2.b, false);
+            m_checkAutoSaleExcelCard.setChecked((Singleton<BagManager>.Instance.AutoUseFilter & Scale2.C) == Scale2.C, false);
         }
         else
         {
             m_autoSaleSettingPanel.SetActive(false);
         }
-        Singleton<AccountStore>.A.B();
+        Singleton<AccountStore>.Instance.B();
     }
     //--------------------------------
     void onCloseAutoSaleSetting()
@@ -721,40 +721,40 @@ public class UIBag : IBaseUI<UIBag>
 
         if (m_checkAutoSaleDebris.isChecked)
         {
-            Singleton<BagManager>.A.AutoUseFilter |= Scale2.a;
+            Singleton<BagManager>.Instance.AutoUseFilter |= Scale2.a;
         }
         else
         {
-            Singleton<BagManager>.A.AutoUseFilter &= ~Scale2.a;
+            Singleton<BagManager>.Instance.AutoUseFilter &= ~Scale2.a;
         }
 
         if (m_checkAutoSaleMedicine.isChecked)
         {
-            Singleton<BagManager>.A.AutoUseFilter |= Scale2.B;
+            Singleton<BagManager>.Instance.AutoUseFilter |= Scale2.B;
         }
         else
         {
-            Singleton<BagManager>.A.AutoUseFilter &= ~Scale2.B;
+            Singleton<BagManager>.Instance.AutoUseFilter &= ~Scale2.B;
         }
 
         if (m_checkAutoSaleNormalCard.isChecked)
         {
-            Singleton<BagManager>.A.AutoUseFilter |= Scale2.b;
+            Singleton<BagManager>.Instance.AutoUseFilter |= Scale2.b;
         }
         else
         {
-            Singleton<BagManager>.A.AutoUseFilter &= ~Scale2.b;
+            Singleton<BagManager>.Instance.AutoUseFilter &= ~Scale2.b;
         }
 
         if (m_checkAutoSaleExcelCard.isChecked)
         {
-            Singleton<BagManager>.A.AutoUseFilter |= Scale2.C;
+            Singleton<BagManager>.Instance.AutoUseFilter |= Scale2.C;
         }
         else
         {
-            Singleton<BagManager>.A.AutoUseFilter &= ~Scale2.C;
+            Singleton<BagManager>.Instance.AutoUseFilter &= ~Scale2.C;
         }
 
-        Singleton<AccountStore>.A.B();
+        Singleton<AccountStore>.Instance.B();
     }
 }

@@ -110,8 +110,8 @@ public class UICardForge : IBaseUI<UICardForge>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
-		MonoSingleton<NetMng>.A.regeditNetEvent(this);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<NetMng>.Instance.regeditNetEvent(this);
 	}
 
 	public override void reset(params object[] param)
@@ -120,8 +120,8 @@ public class UICardForge : IBaseUI<UICardForge>
 		Scope bagPage = Scope.R0;
 		if (IBaseUI<UIBag>.isSimpleShow())
 		{
-			bagType = MonoSingleton<UIBag>.A.m_curBagType;
-			bagPage = MonoSingleton<UIBag>.A.m_curBagPage;
+			bagType = MonoSingleton<UIBag>.Instance.m_curBagType;
+			bagPage = MonoSingleton<UIBag>.Instance.m_curBagPage;
 		}
 		FilterGroup locker = new FilterGroup();
 		locker.OwnerObject = base.gameObject;
@@ -140,7 +140,7 @@ public class UICardForge : IBaseUI<UICardForge>
 		this.m_cardSlot.setData(null, null, StringTable.GetString230(), null, false);
 		this.resetOther();
 		this.m_groupTabs.setSelectIndex(2, false);
-		this.m_groupTabs.m_listItem[4].gameObject.SetActive(Singleton<ActivityRewards>.A.GetCurrentVipLevel().yg);
+		this.m_groupTabs.m_listItem[4].gameObject.SetActive(Singleton<ActivityRewards>.Instance.GetCurrentVipLevel().yg);
 		this.m_groupTabs.m_listItem[2].m_cachedTransform.localPosition = new Vector3(0f, 0f, 0f);
 		this.m_groupTabs.m_listItem[3].m_cachedTransform.localPosition = new Vector3(105f, 0f, 0f);
 		this.m_groupTabs.m_listItem[1].m_cachedTransform.localPosition = new Vector3(210f, 0f, 0f);
@@ -172,7 +172,7 @@ public class UICardForge : IBaseUI<UICardForge>
 					stuffItem.aaa = stuffId;
 					stuffItem.aag = UICardForge.getForgeStuffCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount);
 					stuffItem.A((int)stuffItem.aag);
-					this.m_stuffSlot.setData(stuffItem, Singleton<TableLoader>.A.GetRow<ItemTemplate>(stuffId), StringTable.GetString232(), null, false);
+					this.m_stuffSlot.setData(stuffItem, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(stuffId), StringTable.GetString232(), null, false);
 				}
 				else
 				{
@@ -183,14 +183,14 @@ public class UICardForge : IBaseUI<UICardForge>
 			{
 				this.m_stuffSlot.setData(null, null, StringTable.GetString233(), null, false);
 			}
-			text += Singleton<BagManager>.A.BuildItemName(item, itemBase, true);
+			text += Singleton<BagManager>.Instance.BuildItemName(item, itemBase, true);
 			text += StringTable.GetString234();
 			text += StringTable.GetString235();
 			text += string.Format(StringTable.GetString236(), forgeCount, maxForgeCount);
 			if (forgeCount < maxForgeCount)
 			{
 				text += StringTable.GetString237();
-				text += string.Format(StringTable.GetString238(), Singleton<LinkTextFormatter>.A.FormatTimedValue(UICardForge.getForgeCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount), false));
+				text += string.Format(StringTable.GetString238(), Singleton<LinkTextFormatter>.Instance.FormatTimedValue(UICardForge.getForgeCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount), false));
 			}
 			else
 			{
@@ -200,7 +200,7 @@ public class UICardForge : IBaseUI<UICardForge>
 		this.m_tip.text = text;
 		this.m_btnOK.setButtonDisable(!this.isCurCardCouldForge());
 		this.m_forgeAutoBuy.gameObject.SetActive(this.m_stuffSlot.item != null);
-		this.m_forgeAutoBuy.setChecked(Singleton<AccountStore>.A.tr, false);
+		this.m_forgeAutoBuy.setChecked(Singleton<AccountStore>.Instance.tr, false);
 	}
 
 	private bool isCurCardCouldForge()
@@ -227,14 +227,14 @@ public class UICardForge : IBaseUI<UICardForge>
 		if (result == 255)
 		{
 			this.resetOther();
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString242(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString242(), 28f);
 		}
 		else
 		{
-			this.putItem(Singleton<BagManager>.A.GetSlot((int)result));
-			MonoSingleton<EffectMng>.A.generateEffect(StringTable.GetString240(), this.m_cardSlot.cacheTrans, 3f);
-			MonoSingleton<AudioMng>.A.playUISE(MonoSingleton<AudioMng>.A.m_acDefaultSynthesis);
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString241(), 28f);
+			this.putItem(Singleton<BagManager>.Instance.GetSlot((int)result));
+			MonoSingleton<EffectMng>.Instance.generateEffect(StringTable.GetString240(), this.m_cardSlot.cacheTrans, 3f);
+			MonoSingleton<AudioMng>.Instance.playUISE(MonoSingleton<AudioMng>.Instance.m_acDefaultSynthesis);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString241(), 28f);
 		}
 	}
 
@@ -252,16 +252,16 @@ public class UICardForge : IBaseUI<UICardForge>
 	{
 		if (this.m_cardSlot.item != null)
 		{
-			MonoSingleton<UIBag>.A.refreshItemSlotGlobalIndex((int)this.m_cardSlot.item.aab, true);
+			MonoSingleton<UIBag>.Instance.refreshItemSlotGlobalIndex((int)this.m_cardSlot.item.aab, true);
 		}
 		if (bagItem != null)
 		{
 			bagItem.A((int)(bagItem.B() - 1));
-			MonoSingleton<UIBag>.A.refreshItemSlotGlobalIndex((int)bagItem.aab, false);
+			MonoSingleton<UIBag>.Instance.refreshItemSlotGlobalIndex((int)bagItem.aab, false);
 			ItemInstance card = bagItem.A();
 			card.aag = 1;
 			card.A(1);
-			this.m_cardSlot.setData(card, Singleton<TableLoader>.A.GetRow<ItemTemplate>(bagItem.aaa), StringTable.GetString230(), null, false);
+			this.m_cardSlot.setData(card, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(bagItem.aaa), StringTable.GetString230(), null, false);
 		}
 		else
 		{
@@ -286,31 +286,31 @@ public class UICardForge : IBaseUI<UICardForge>
 		int nextForgeCount = forgeCount + 1;
 		UInt16 stuffId = UICardForge.ForgeRecipes[(int)(itemBase.apb - 1)].ItemId;
 		UInt16 stuffCost = UICardForge.getForgeStuffCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount);
-		if (stuffId != 0 && Singleton<BagManager>.A.GetItemCount(stuffId) < stuffCost)
+		if (stuffId != 0 && Singleton<BagManager>.Instance.GetItemCount(stuffId) < stuffCost)
 		{
-			if (Singleton<AccountStore>.A.tr)
+			if (Singleton<AccountStore>.Instance.tr)
 			{
 				Endpoint price = UICardForge.ForgeRecipes[(int)(itemBase.apb - 1)].Cost;
-				if (!MonoSingleton<UIShare>.A.checkMoneyCostEnough(price.Group, price.Packed * stuffCost, StringTable.GetString243()))
+				if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(price.Group, price.Packed * stuffCost, StringTable.GetString243()))
 				{
 					return;
 				}
 			}
-			else if (!MonoSingleton<UIShare>.A.checkItemCostEnough(stuffId, stuffCost))
+			else if (!MonoSingleton<UIShare>.Instance.checkItemCostEnough(stuffId, stuffCost))
 			{
 				return;
 			}
 		}
-		if (!MonoSingleton<UIShare>.A.checkMoneyCostEnoughEx(UICardForge.getForgeCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount), string.Empty))
+		if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnoughEx(UICardForge.getForgeCost(itemBase.apb, itemBase.aow, itemBase.apg, nextForgeCount), string.Empty))
 		{
 			return;
 		}
-		if (!Singleton<BagManager>.A.HasEnoughCost(Route.cItem, 0, true))
+		if (!Singleton<BagManager>.Instance.HasEnoughCost(Route.cItem, 0, true))
 		{
 			return;
 		}
-		byte stuffSlot = Singleton<BagManager>.A.FindFirstSlot(stuffId);
-		MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.bn, new object[]
+		byte stuffSlot = Singleton<BagManager>.Instance.FindFirstSlot(stuffId);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.bn, new object[]
 		{
 			item.aab,
 			(byte)2,
@@ -322,8 +322,8 @@ public class UICardForge : IBaseUI<UICardForge>
 
 	private void onForgeAutoBuy(bool check)
 	{
-		Singleton<AccountStore>.A.tr = check;
-		Singleton<AccountStore>.A.B();
+		Singleton<AccountStore>.Instance.tr = check;
+		Singleton<AccountStore>.Instance.B();
 	}
 
 	private void onClickStuff(ItemSlot item)
@@ -331,15 +331,15 @@ public class UICardForge : IBaseUI<UICardForge>
 		if (item.itemBase != null)
 		{
 			UIShow.Options.reset();
-			UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(item.item, item.itemBase, false, false, false);
+			UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(item.item, item.itemBase, false, false, false);
 			UIShow.Options.attachTarget = item.quality;
 			if (item.itemBase.aov == Stage.F)
 			{
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(item.itemBase.apg, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(item.itemBase.apg, true);
 			}
 			else if (item.itemBase.aov == Stage.e)
 			{
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(item.item, item.itemBase, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(item.item, item.itemBase, true);
 			}
 			IBaseUI<UIShow>.simpleShow(new object[0]);
 		}

@@ -87,8 +87,8 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 	private void Start()
 	{
 		// Registering for net events is what routes server replies to onNetProtocol.
-		UIManager.get.regeditSceneReleaseUI(base.gameObject);
-		NetMng.get.regeditNetEvent(this);
+		UIManager.Instance.regeditSceneReleaseUI(base.gameObject);
+		NetMng.Instance.regeditNetEvent(this);
 	}
 
 	/// <summary>
@@ -102,8 +102,8 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 		Scope curBagPage = Scope.Equip;
 		if (IBaseUI<UIBag>.isSimpleShow())
 		{
-			curBagType = UIBag.get.m_curBagType;
-			curBagPage = UIBag.get.m_curBagPage;
+			curBagType = UIBag.Instance.m_curBagType;
+			curBagPage = UIBag.Instance.m_curBagPage;
 		}
 		FilterGroup bagLocker = new FilterGroup();
 		bagLocker.OwnerObject = base.gameObject;
@@ -230,7 +230,7 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 				// This reserves one unit the same way onRecvItemFromBag does, so the bag count
 				// matches the slot again.
 				simpleItem.SetTempCount(simpleItem.TempCount() - 1);
-				UIBag.get.refreshItemSlotGlobalIndex(simpleItem.Grade, false);
+				UIBag.Instance.refreshItemSlotGlobalIndex(simpleItem.Grade, false);
 				ItemInstance itemData = simpleItem.Clone();
 				itemData.MaxTempCount = 1;
 				itemData.SetTempCount(1);
@@ -244,13 +244,13 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 		bool flag = (bool)body[5];
 		if (flag)
 		{
-			EffectMng.get.generateEffect(StringTable.GetString240(), m_stuffSlot[0].cacheTrans, 3f);
-			AudioMng.get.playUISE(AudioMng.get.m_acDefaultSynthesis);
-			Text2DMng.get.addText2DTip(StringTable.GetString273(), 28f);
+			EffectMng.Instance.generateEffect(StringTable.GetString240(), m_stuffSlot[0].cacheTrans, 3f);
+			AudioMng.Instance.playUISE(AudioMng.Instance.m_acDefaultSynthesis);
+			Text2DMng.Instance.addText2DTip(StringTable.GetString273(), 28f);
 		}
 		else
 		{
-			Text2DMng.get.addText2DTip(StringTable.GetString274(), 28f);
+			Text2DMng.Instance.addText2DTip(StringTable.GetString274(), 28f);
 		}
 		// This also enables OK again when all five slots came back filled.
 		resetOther();
@@ -275,20 +275,20 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 			}
 			if (i > 0 && m_stuffSlot[0].itemBase != null && (byte)m_stuffSlot[0].itemBase.Material > 3)
 			{
-				Text2DMng.get.addText2DTip(StringTable.GetString275(), 28f);
+				Text2DMng.Instance.addText2DTip(StringTable.GetString275(), 28f);
 				return;
 			}
 			// One unit is taken from the bag's temp count, and the slot gets a clone holding
 			// exactly one.
 			simpleItem.SetTempCount(simpleItem.TempCount() - 1);
-			UIBag.get.refreshItemSlotGlobalIndex(simpleItem.Grade, false);
+			UIBag.Instance.refreshItemSlotGlobalIndex(simpleItem.Grade, false);
 			ItemInstance itemData = simpleItem.Clone();
 			itemData.MaxTempCount = 1;
 			itemData.SetTempCount(1);
 			m_stuffSlot[i].setData(itemData, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(simpleItem.Level), (i == 0) ? StringTable.GetString271() : StringTable.GetString272(), null, false);
 			resetOther();
 			// The bag filter is narrowed to items sharing the Effect of the item just placed.
-			UIBag.get.m_bagLocker.Clear();
+			UIBag.Instance.m_bagLocker.Clear();
 			ItemFilter item = new ItemFilter
 			{
 				CategoryFilter = Stage.Equip,
@@ -296,11 +296,11 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 				MaxRank = Width.Highest,
 				TemplateFilter = m_stuffSlot[i].itemBase.Effect
 			};
-			UIBag.get.m_bagLocker.Filters.Add(item);
-			UIBag.get.refreshAllItemSlot();
+			UIBag.Instance.m_bagLocker.Filters.Add(item);
+			UIBag.Instance.refreshAllItemSlot();
 			return;
 		}
-		Text2DMng.get.addText2DTip(StringTable.GetString263(), 28f);
+		Text2DMng.Instance.addText2DTip(StringTable.GetString263(), 28f);
 	}
 
 	private void onClickStuff(ItemSlot itemSlot)
@@ -334,7 +334,7 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 			if (bagWithGlobal != null)
 			{
 				bagWithGlobal.SetTempCount(bagWithGlobal.TempCount() + 1);
-				UIBag.get.refreshItemSlotGlobalIndex(bagWithGlobal.Grade, false);
+				UIBag.Instance.refreshItemSlotGlobalIndex(bagWithGlobal.Grade, false);
 			}
 			itemSlot.setData(null, null, (itemSlot.Equals(m_stuffSlot[0]) ? StringTable.GetString271() : StringTable.GetString272()), null, false);
 			resetOther();
@@ -346,15 +346,15 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 				}
 			}
 			// The open equip filter comes back only after every slot is empty.
-			UIBag.get.m_bagLocker.Clear();
+			UIBag.Instance.m_bagLocker.Clear();
 			ItemFilter item = new ItemFilter
 			{
 				CategoryFilter = Stage.Equip,
 				MinRank = Width.Lowest,
 				MaxRank = Width.Highest
 			};
-			UIBag.get.m_bagLocker.Filters.Add(item);
-			UIBag.get.refreshAllItemSlot();
+			UIBag.Instance.m_bagLocker.Filters.Add(item);
+			UIBag.Instance.refreshAllItemSlot();
 		}
 	}
 
@@ -370,13 +370,13 @@ public class UICardUpgrade : IBaseUI<UICardUpgrade>
 		{
 			return;
 		}
-		if (m_safeScroll.isChecked && !UIShare.get.checkMoneyCostEnoughEx(getUseSafeScrollCost(m_stuffSlot[0].itemBase), string.Empty))
+		if (m_safeScroll.isChecked && !UIShare.Instance.checkMoneyCostEnoughEx(getUseSafeScrollCost(m_stuffSlot[0].itemBase), string.Empty))
 		{
 			return;
 		}
 		// Grade is the bag index, which the reply sends back. All five items exist here because OK
 		// stays disabled until every slot is filled.
-		NetMng.get.m_tcpSession.Send(CommandCode.eCardUpgradeSend, m_stuffSlot[0].item.Grade, m_stuffSlot[1].item.Grade, m_stuffSlot[2].item.Grade, m_stuffSlot[3].item.Grade, m_stuffSlot[4].item.Grade, (byte)(m_safeScroll.isChecked ? 1 : 0));
+		NetMng.Instance.m_tcpSession.Send(CommandCode.eCardUpgradeSend, m_stuffSlot[0].item.Grade, m_stuffSlot[1].item.Grade, m_stuffSlot[2].item.Grade, m_stuffSlot[3].item.Grade, m_stuffSlot[4].item.Grade, (byte)(m_safeScroll.isChecked ? 1 : 0));
 		// The button stays disabled until recvResult calls resetOther.
 		m_btnOK.setButtonDisable(true);
 	}

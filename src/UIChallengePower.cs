@@ -6,7 +6,7 @@ public class UIChallengePower : IBaseUI<UIChallengePower>
 {
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public override void reset(params object[] param)

@@ -18,7 +18,7 @@ public class UIChat : IBaseUI<UIChat>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public override void reset(params object[] p)
@@ -43,7 +43,7 @@ public class UIChat : IBaseUI<UIChat>
 
 	string itemTag(ItemInstance item)
 	{
-		return Delimiters.OpenBracket + Singleton<BagManager>.A.BuildItemName(item, Singleton<TableLoader>.A.GetRow<ItemTemplate>(item.templateId), false) + Delimiters.CloseBracket;
+		return Delimiters.OpenBracket + Singleton<BagManager>.Instance.BuildItemName(item, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(item.templateId), false) + Delimiters.CloseBracket;
 	}
 
 	// 私聊以 "@名字 " 开头（UIShare 打开私聊时预填）：名字是对象，其余是内容；[物品名] 换成 Control + 物品编码（ChatMng 按此解析）
@@ -68,7 +68,7 @@ public class UIChat : IBaseUI<UIChat>
 			}
 		}
 		if (string.IsNullOrEmpty(text)) return;
-		if (Singleton<ChatMng>.A.SendChat(text, m_curChannel, target))
+		if (Singleton<ChatMng>.Instance.SendChat(text, m_curChannel, target))
 		{
 			m_input.text = string.Empty;
 			m_listSendItem.Clear();

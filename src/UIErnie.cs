@@ -57,7 +57,7 @@ public class UIErnie : IBaseUI<UIErnie>
 
 		for (int i = 0; i < 10; ++i)
 		{
-			m_prizeIcons[i].spriteName = Singleton<ActivityRewards>.Single.rewardNames[i];
+			m_prizeIcons[i].spriteName = Singleton<ActivityRewards>.Instance.rewardNames[i];
 			m_prizeIcons[i].MakePixelPerfect();
 		}
 	}
@@ -65,8 +65,8 @@ public class UIErnie : IBaseUI<UIErnie>
 	// Use this for initialization
 	void Start() 
 	{
-        MonoSingleton<UIManager>.Single.regeditSceneReleaseUI(gameObject);
-		MonoSingleton<UIManager>.Single.regeditLocalEvent(this);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 	}
 
     public override void reset(params object[] arg)
@@ -74,7 +74,7 @@ public class UIErnie : IBaseUI<UIErnie>
 		m_bStart = false;
         m_resultStartTime = -999f;
         m_resultRoot.gameObject.SetActive(false);
-		m_btnStart.setButtonDisable(!Singleton<ActivityRewards>.Single.IsErnieAvailable());
+		m_btnStart.setButtonDisable(!Singleton<ActivityRewards>.Instance.IsErnieAvailable());
     }
 
     public override void hide(params object[] arg)
@@ -83,13 +83,13 @@ public class UIErnie : IBaseUI<UIErnie>
 
 		if (m_bStart || m_resultStartTime > 0)
         {
-            Singleton<ActivityRewards>.Single.RequestErnieInfo();
+            Singleton<ActivityRewards>.Instance.RequestErnieInfo();
         }
     }
 
     private void resetDesc()
     {
-		m_labelDesc.text = string.Format(StringTable.GetString323(), Singleton<LinkTextFormatter>.Single.FormatClock(Singleton<ActivityRewards>.Single.ErnieRemainingSeconds(), 0), (int)Singleton<ActivityRewards>.Single.ernieState);
+		m_labelDesc.text = string.Format(StringTable.GetString323(), Singleton<LinkTextFormatter>.Instance.FormatClock(Singleton<ActivityRewards>.Instance.ErnieRemainingSeconds(), 0), (int)Singleton<ActivityRewards>.Instance.ernieState);
     }
 
 	void Update()
@@ -140,7 +140,7 @@ public class UIErnie : IBaseUI<UIErnie>
 					float fItemAngle = 28 + i * 36;
 					if ((fLastAngleZ > fItemAngle && fItemAngle > fAngleZ) || (fLastAngleZ < fItemAngle && fItemAngle < fAngleZ))
 					{
-						MonoSingleton<AudioMng>.Single.playUISE(MonoSingleton<AudioMng>.Single.m_acDefaultTab);
+						MonoSingleton<AudioMng>.Instance.playUISE(MonoSingleton<AudioMng>.Instance.m_acDefaultTab);
 						m_fLastSkipSum = m_fCurRotateSum;
 						break;
 					}
@@ -166,21 +166,21 @@ public class UIErnie : IBaseUI<UIErnie>
             if (!m_resultRoot.gameObject.activeSelf)
             {
                 m_resultRoot.gameObject.SetActive(true);
-                m_resultIcon.spriteName = Singleton<ActivityRewards>.Single.rewardNames[Singleton<ActivityRewards>.Single.ernieResultType];
+                m_resultIcon.spriteName = Singleton<ActivityRewards>.Instance.rewardNames[Singleton<ActivityRewards>.Instance.ernieResultType];
                 m_resultIcon.MakePixelPerfect();
-                switch (Singleton<ActivityRewards>.Single.ernieResultPrize)
+                switch (Singleton<ActivityRewards>.Instance.ernieResultPrize)
                 {
                 case Frame.Cash:
-	                m_resultLabel.text = string.Format(StringTable.GetString324(), Singleton<BagManager>.Single.BuildItemName(null, Singleton<TableLoader>.Single.GetRow<ItemTemplate>((ushort)Singleton<ActivityRewards>.Single.ernieResultValue), true), Singleton<ActivityRewards>.Single.ernieResultCount);
+	                m_resultLabel.text = string.Format(StringTable.GetString324(), Singleton<BagManager>.Instance.BuildItemName(null, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>((ushort)Singleton<ActivityRewards>.Instance.ernieResultValue), true), Singleton<ActivityRewards>.Instance.ernieResultCount);
 	                break;
                 case Frame.Item:
-	                m_resultLabel.text = string.Format(StringTable.GetString325(), Singleton<ActivityRewards>.Single.ernieResultValue);
+	                m_resultLabel.text = string.Format(StringTable.GetString325(), Singleton<ActivityRewards>.Instance.ernieResultValue);
 	                break;
                 case Frame.Ticket:
-                    m_resultLabel.text = string.Format(StringTable.GetString326(), Singleton<LinkTextFormatter>.Single.FormatDate(Singleton<ActivityRewards>.Single.ernieResultValue, false));
+                    m_resultLabel.text = string.Format(StringTable.GetString326(), Singleton<LinkTextFormatter>.Instance.FormatDate(Singleton<ActivityRewards>.Instance.ernieResultValue, false));
 	                break;
                 case Frame.Coin:
-                    m_resultLabel.text = string.Format(StringTable.GetString326(), Singleton<LinkTextFormatter>.Single.FormatRank(Singleton<ActivityRewards>.Single.ernieResultValue));
+                    m_resultLabel.text = string.Format(StringTable.GetString326(), Singleton<LinkTextFormatter>.Instance.FormatRank(Singleton<ActivityRewards>.Instance.ernieResultValue));
 	                break;
                 default:
                     break;
@@ -199,7 +199,7 @@ public class UIErnie : IBaseUI<UIErnie>
 			}
             else
 			{
-                Singleton<ActivityRewards>.Single.RequestErnieInfo();
+                Singleton<ActivityRewards>.Instance.RequestErnieInfo();
             }
 			
             m_resultWheel.Rotate(0, 0, 90 * Time.deltaTime, Space.Self);
@@ -250,7 +250,7 @@ public class UIErnie : IBaseUI<UIErnie>
 		}
 		case ResultCode.NormalActivity_ErnieResult:
 		{
-			ernieStart(Singleton<ActivityRewards>.Single.ernieResultType);
+			ernieStart(Singleton<ActivityRewards>.Instance.ernieResultType);
 			break;
 		}
 		default:
@@ -267,16 +267,16 @@ public class UIErnie : IBaseUI<UIErnie>
 
 	private void onStart()
 	{
-		if (!Singleton<ActivityRewards>.Single.IsErnieAvailable())
+		if (!Singleton<ActivityRewards>.Instance.IsErnieAvailable())
 		{
 			return;
 		}
-		if (!Singleton<BagManager>.Single.HasEnoughCost(Route.Default, (ushort)0, true))
+		if (!Singleton<BagManager>.Instance.HasEnoughCost(Route.Default, (ushort)0, true))
         {
 			return;
 		}
 
-		MonoSingleton<NetMng>.Single.m_tcpSession.Send(CommandCode.Ernie);
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.Ernie);
 		m_bWaitServer = true;
 		m_btnStart.setButtonDisable(true);
 	}

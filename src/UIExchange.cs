@@ -21,8 +21,8 @@ public class UIExchange : IBaseUI<UIExchange>
 	// Use this for initialization
 	void Start() 
 	{
-        MonoSingleton<UIManager>.Single.regeditSceneReleaseUI(gameObject);
-		MonoSingleton<UIManager>.Single.regeditLocalEvent(this);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 	}
 	
 	public override void reset(params object[] arg)
@@ -51,7 +51,7 @@ public class UIExchange : IBaseUI<UIExchange>
 		// Tab单依据兑换配置表
 		List<string> tabList = new List<string>();
 		List<object> tabParamList = new List<object>();
-        Dictionary<ushort, ExchangeConfig> itemMap = Singleton<TableLoader>.Single.GetTable<ExchangeConfig>();
+        Dictionary<ushort, ExchangeConfig> itemMap = Singleton<TableLoader>.Instance.GetTable<ExchangeConfig>();
 		foreach (var itemData in itemMap)
 		{
 			ExchangeConfig item = itemData.Value;
@@ -76,7 +76,7 @@ public class UIExchange : IBaseUI<UIExchange>
 				tabItem.m_flag = new GameObject("LabelFlag").AddComponent<UILabel>();
 				tabItem.m_flag.gameObject.layer = tabItem.gameObject.layer;
 				tabItem.m_flag.cachedTransform.parent = tabItem.m_cachedTransform;
-				tabItem.m_flag.font = MonoSingleton<UIManager>.Single.m_uiFont;
+				tabItem.m_flag.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 				tabItem.m_flag.depth = tabItem.m_text.depth + 1;
 				tabItem.m_flag.cachedTransform.localPosition = new Vector3(50, 8, tabItem.m_text.cachedTransform.localPosition.z);
 				tabItem.m_flag.cachedTransform.localScale = new Vector3(20, 20, 1);
@@ -87,11 +87,11 @@ public class UIExchange : IBaseUI<UIExchange>
 			List<ushort> exchangeIDList = filterExchangeID(tabType);
 			for (int j = 0, jLen = exchangeIDList.Count; j < jLen; j++)
 			{
-				ExchangeConfig item = Singleton<TableLoader>.Single.GetRow<ExchangeConfig>(exchangeIDList[j]);
+				ExchangeConfig item = Singleton<TableLoader>.Instance.GetRow<ExchangeConfig>(exchangeIDList[j]);
 				flag = true;
 				for (int k = 0, kLen = item.CostItemIds.Count; k < kLen; k++)
 				{
-					if (Singleton<BagManager>.Single.GetItemCount(item.CostItemIds[k]) < item.CostCounts[k])
+					if (Singleton<BagManager>.Instance.GetItemCount(item.CostItemIds[k]) < item.CostCounts[k])
 					{
 						flag = false;
 						break;
@@ -134,9 +134,9 @@ public class UIExchange : IBaseUI<UIExchange>
 			{
 				item.gameObject.SetActive(true);
 				ushort exchangeID = itemList[itemIndex];
-				ExchangeConfig exchangeItem = Singleton<TableLoader>.Single.GetRow<ExchangeConfig>(exchangeID);
+				ExchangeConfig exchangeItem = Singleton<TableLoader>.Instance.GetRow<ExchangeConfig>(exchangeID);
 				item.label.text = exchangeItem.Name;
-				item.callBackObj = MonoSingleton<UIShare>.Single.gameObject;
+				item.callBackObj = MonoSingleton<UIShare>.Instance.gameObject;
 				item.callBackFun = StringTable.GetString327();
 				item.callBackParam = new object[] { exchangeID, base.gameObject };
 				
@@ -146,18 +146,18 @@ public class UIExchange : IBaseUI<UIExchange>
 					item.m_flag = new GameObject("LabelFlag").AddComponent<UILabel>();
 					item.m_flag.gameObject.layer = item.gameObject.layer;
 					item.m_flag.cachedTransform.parent = item.cacheTrans;
-					item.m_flag.font = MonoSingleton<UIManager>.Single.m_uiFont;
+					item.m_flag.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 					item.m_flag.depth = item.label.depth + 1;
 					item.m_flag.pivot = UIWidget.WidgetPivot.TopRight;
 					item.m_flag.cachedTransform.localPosition = new Vector3(195, 24, item.label.cachedTransform.localPosition.z);
 					item.m_flag.cachedTransform.localScale = new Vector3(20, 20, 1);
 				}
 				
-				ExchangeConfig exchangeData = Singleton<TableLoader>.Single.GetRow<ExchangeConfig>(exchangeID);
+				ExchangeConfig exchangeData = Singleton<TableLoader>.Instance.GetRow<ExchangeConfig>(exchangeID);
 				int allCount = -1;
 				for (int j = 0, jLen = exchangeData.CostItemIds.Count; j < jLen; j++)
 				{
-					int itemRequireCount = Singleton<BagManager>.Single.GetItemCount(exchangeData.CostItemIds[j]);
+					int itemRequireCount = Singleton<BagManager>.Instance.GetItemCount(exchangeData.CostItemIds[j]);
 					int costItemCount = itemRequireCount / exchangeData.CostCounts[j];
 					if (allCount == -1 || allCount > costItemCount)
 					{
@@ -176,11 +176,11 @@ public class UIExchange : IBaseUI<UIExchange>
 	
 	private List<ushort> filterExchangeID(string tabType)
 	{
-		Flags myCareer = MonoSingleton<SceneMng>.Single.m_localPlayer.m_roleInfo.CareerInfo.Career;
-        Pad mySex = MonoSingleton<SceneMng>.Single.m_localPlayer.m_roleInfo.Sex;
+		Flags myCareer = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.CareerInfo.Career;
+        Pad mySex = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.Sex;
 		
 		List<ushort> exchangeIDList = new List<ushort>();
-        Dictionary<ushort, ExchangeConfig> itemMap = Singleton<TableLoader>.Single.GetTable<ExchangeConfig>();
+        Dictionary<ushort, ExchangeConfig> itemMap = Singleton<TableLoader>.Instance.GetTable<ExchangeConfig>();
 		foreach(var itemData in itemMap)
 		{
 			ExchangeConfig item = itemData.Value;
@@ -189,7 +189,7 @@ public class UIExchange : IBaseUI<UIExchange>
 				continue;
 			}
 			
-			ItemTemplate exchangeItem = Singleton<TableLoader>.Single.GetRow<ItemTemplate>(item.ItemId);
+			ItemTemplate exchangeItem = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(item.ItemId);
             if (exchangeItem.RequiredSex != Pad.Any && exchangeItem.RequiredSex != mySex)
 			{
 				continue;

@@ -6,7 +6,7 @@ public class UIFirstReplenish : IBaseUI<UIFirstReplenish>
 {
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public override void reset(params object[] param)

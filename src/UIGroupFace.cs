@@ -32,11 +32,11 @@ public class UIGroupFace : MonoBehaviour
             for (int column = 0; column < m_columnCount; ++column)
             {
                 ushort faceID = (ushort)(row * m_columnCount + column + m_minFaceID);
-                IconAnimRow facePrefab = Singleton<TableLoader>.A.GetRow<IconAnimRow>(faceID);
+                IconAnimRow facePrefab = Singleton<TableLoader>.Instance.GetRow<IconAnimRow>(faceID);
 
                 if (null != facePrefab)
                 {
-                    content += Singleton<LinkTextFormatter>.A.FormatLink(m_faceType, string.Format(StringTable.gb(), 
+                    content += Singleton<LinkTextFormatter>.Instance.FormatLink(m_faceType, string.Format(StringTable.gb(), 
                                                                     '/', faceID), facePrefab.a, string.Empty);
                 }
 

@@ -52,7 +52,6 @@ public class UIGuide : IBaseUI<UIGuide>
 	int m_dialogueLine;
 
 	// 调用者在 simpleShow 之前就设置字段：窗口不存在时先创建
-	public static new UIGuide A { get { return UIGuide.created(); } }
 	public static new UIGuide Instance { get { return UIGuide.created(); } }
 	public static new UIGuide instance { get { return UIGuide.created(); } }
 
@@ -101,7 +100,7 @@ public class UIGuide : IBaseUI<UIGuide>
 			if (m_content2 != null) m_content2.text = content_2;
 			break;
 		case GuideType.Type3:
-			m_dialogue = Game.Singleton<TableLoader>.A.GetRow<DialogueData>((ushort)dialogueID_3);
+			m_dialogue = Game.Singleton<TableLoader>.Instance.GetRow<DialogueData>((ushort)dialogueID_3);
 			m_dialogueLine = 0;
 			showDialogueLine();
 			break;

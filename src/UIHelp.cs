@@ -6,7 +6,7 @@ public class UIHelp : IBaseUI<UIHelp>
 {
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public override void reset(params object[] param)

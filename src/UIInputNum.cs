@@ -65,7 +65,6 @@ public class UIInputNum : IBaseUI<UIInputNum>
 	int m_curVal;
 
 	// 调用者在 simpleShow 之前就设置字段：窗口不存在时先创建
-	public static new UIInputNum A { get { return UIInputNum.created(); } }
 	public static new UIInputNum Instance { get { return UIInputNum.created(); } }
 	public static new UIInputNum instance { get { return UIInputNum.created(); } }
 
@@ -113,7 +112,7 @@ public class UIInputNum : IBaseUI<UIInputNum>
 			m_itemSlot.gameObject.SetActive(Options.showItem);
 			if (Options.showItem && Options.item != null)
 			{
-				m_itemSlot.setData(Options.item, Game.Singleton<TableLoader>.A.GetRow<App.PetPlacement.ItemTemplate>(Options.item.aaa), null, null, false);
+				m_itemSlot.setData(Options.item, Game.Singleton<TableLoader>.Instance.GetRow<App.PetPlacement.ItemTemplate>(Options.item.aaa), null, null, false);
 			}
 		}
 		setValue(Options.startVal);

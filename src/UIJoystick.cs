@@ -12,7 +12,7 @@ public class UIJoystick : IBaseUI<UIJoystick>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public override void reset(params object[] param)
@@ -23,18 +23,18 @@ public class UIJoystick : IBaseUI<UIJoystick>
 	private void OnPress(bool pressed)
 	{
 		m_dragOffset = Vector2.zero;
-		if (!pressed && MonoSingleton<SceneMng>.A.m_localPlayer != null)
+		if (!pressed && MonoSingleton<SceneMng>.Instance.m_localPlayer != null)
 		{
-			MonoSingleton<SceneMng>.A.m_localPlayer.SendMessage("onJoystickRelease", SendMessageOptions.DontRequireReceiver);
+			MonoSingleton<SceneMng>.Instance.m_localPlayer.SendMessage("onJoystickRelease", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
 	private void OnDrag(Vector2 delta)
 	{
 		m_dragOffset += delta;
-		if (m_dragOffset.sqrMagnitude > 0f && MonoSingleton<SceneMng>.A.m_localPlayer != null)
+		if (m_dragOffset.sqrMagnitude > 0f && MonoSingleton<SceneMng>.Instance.m_localPlayer != null)
 		{
-			MonoSingleton<SceneMng>.A.m_localPlayer.SendMessage("onJoystickChange", m_dragOffset.normalized, SendMessageOptions.DontRequireReceiver);
+			MonoSingleton<SceneMng>.Instance.m_localPlayer.SendMessage("onJoystickChange", m_dragOffset.normalized, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

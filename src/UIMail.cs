@@ -17,13 +17,13 @@ public class UIMail : IBaseUI<UIMail>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
-		MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 	}
 
 	public override void reset(params object[] param)
 	{
-		MailManager mail = Singleton<MailManager>.A;
+		MailManager mail = Singleton<MailManager>.Instance;
 		int pageSize = m_mailItems.Length;
 		int pageCount = mail.GetPageCount(pageSize);
 		m_curPage = Mathf.Clamp(m_curPage, 0, Mathf.Max(0, pageCount - 1));

@@ -82,7 +82,7 @@ public class UIManager : MonoSingleton<UIManager>
         {
             this.m_uiRoot.maximumHeight = (Mathf.CeilToInt(num9 * num11 + num10));
         }
-        GameTime.axc = (MonoSingleton<UIManager>.A.m_uiRoot.pixelSizeAdjustment);
+        GameTime.axc = (MonoSingleton<UIManager>.Instance.m_uiRoot.pixelSizeAdjustment);
         GameTime.axd = ((float)GameTime.axa * GameTime.axc);
         GameTime.axe = ((float)GameTime.axb * GameTime.axc);
     }
@@ -164,27 +164,27 @@ public class UIManager : MonoSingleton<UIManager>
     }
     public void returnLoginUI(UIMisc.PageTab tab = UIMisc.PageTab.Login, float delay = 0f)
     {
-        MonoSingleton<NetMng>.A.closeCurConnect();
-        MonoSingleton<SceneMng>.A.clear();
-        MonoSingleton<FightMng>.A.clear();
-        Singleton<MissionManager>.A.ResetMissions();
-        Singleton<BagManager>.A.ResetBag();
-        Singleton<Stash>.A.ResetStash();
-        MonoSingleton<TeamMng>.A.clear();
-        Singleton<ChatMng>.A.Clear();
-        MonoSingleton<Text2DMng>.A.clear();
-        MonoSingleton<Text3DMng>.A.clear();
-        MonoSingleton<SocialMng>.A.clear();
-        Singleton<EquipRecord>.A.c();
-        Singleton<StoreController>.A.ResetState();
-        MonoSingleton<PlatformMng>.A.clear();
-        Singleton<AccountStore>.A.A();
-        MonoSingleton<AudioMng>.A.clear();
-        MonoSingleton<GuideMng>.A.clear();
-        Singleton<ActivityRewards>.A.ResetAllActivities();
-        Singleton<MailManager>.A.ResetMailState();
+        MonoSingleton<NetMng>.Instance.closeCurConnect();
+        MonoSingleton<SceneMng>.Instance.clear();
+        MonoSingleton<FightMng>.Instance.clear();
+        Singleton<MissionManager>.Instance.ResetMissions();
+        Singleton<BagManager>.Instance.ResetBag();
+        Singleton<Stash>.Instance.ResetStash();
+        MonoSingleton<TeamMng>.Instance.clear();
+        Singleton<ChatMng>.Instance.Clear();
+        MonoSingleton<Text2DMng>.Instance.clear();
+        MonoSingleton<Text3DMng>.Instance.clear();
+        MonoSingleton<SocialMng>.Instance.clear();
+        Singleton<EquipRecord>.Instance.c();
+        Singleton<StoreController>.Instance.ResetState();
+        MonoSingleton<PlatformMng>.Instance.clear();
+        Singleton<AccountStore>.Instance.A();
+        MonoSingleton<AudioMng>.Instance.clear();
+        MonoSingleton<GuideMng>.Instance.clear();
+        Singleton<ActivityRewards>.Instance.ResetAllActivities();
+        Singleton<MailManager>.Instance.ResetMailState();
         this.m_sceneBtnsStretch = false;
-        MonoSingleton<SceneMng>.A.transScene(999, null, base.gameObject, StringTable.MJ(), tab, delay, false);
+        MonoSingleton<SceneMng>.Instance.transScene(999, null, base.gameObject, StringTable.MJ(), tab, delay, false);
     }
     private void callBackLoadLoginSceneDone(UIMisc.PageTab tab)
     {
@@ -202,12 +202,12 @@ public class UIManager : MonoSingleton<UIManager>
     {
         if (result.bOK)
         {
-            MonoSingleton<PlatformMng>.A.LoginOut();
+            MonoSingleton<PlatformMng>.Instance.LoginOut();
         }
     }
     public bool tryGetAtlas(string atlasName, out UIAtlas atlas)
     {
-        GameObject gameObject = MonoSingleton<WWWResourceMng>.A.getObjFromRes(WWWResourceMng.A, atlasName, typeof(GameObject)) as GameObject;
+        GameObject gameObject = MonoSingleton<WWWResourceMng>.Instance.getObjFromRes(WWWResourceMng.A, atlasName, typeof(GameObject)) as GameObject;
         if (gameObject != null)
         {
             atlas = gameObject.GetComponent<UIAtlas>();

@@ -56,7 +56,6 @@ public class UIMsgbox : IBaseUI<UIMsgbox>
 	float m_leftTime;
 
 	// 调用者在 simpleShow 之前就设置字段：窗口不存在时先创建
-	public static new UIMsgbox A { get { return UIMsgbox.created(); } }
 	public static new UIMsgbox Instance { get { return UIMsgbox.created(); } }
 	public static new UIMsgbox instance { get { return UIMsgbox.created(); } }
 

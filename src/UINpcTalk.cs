@@ -27,7 +27,7 @@ public class UINpcTalk : IBaseUI<UINpcTalk>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
 	}
 
 	public Npc getTrigerNpc()
@@ -40,8 +40,8 @@ public class UINpcTalk : IBaseUI<UINpcTalk>
 		m_trigerNpc = (p.Length > 0) ? p[0] as Npc : null;
 		m_sessionMissionID = (p.Length > 1 && p[1] is ushort) ? (ushort)p[1] : 0;
 		if (m_npcName != null) m_npcName.text = (m_trigerNpc != null) ? m_trigerNpc.m_npcInfo.GetDisplayName() : string.Empty;
-		MissionManager missionMng = Singleton<MissionManager>.A;
-		MissionConfig mission = Singleton<TableLoader>.A.GetRow<MissionConfig>((ushort)m_sessionMissionID);
+		MissionManager missionMng = Singleton<MissionManager>.Instance;
+		MissionConfig mission = Singleton<TableLoader>.Instance.GetRow<MissionConfig>((ushort)m_sessionMissionID);
 		Ring state = (mission != null) ? missionMng.GetMissionState(mission.Id) : Ring.A;
 		m_missionOperation = (byte)((state == Ring.ready) ? 2 : 0);
 		if (m_content != null) m_content.text = (mission == null) ? string.Empty : (state == Ring.Accept) ? mission.AcceptText : (state == Ring.ready) ? mission.CompleteText : mission.ProgressText;
@@ -57,7 +57,7 @@ public class UINpcTalk : IBaseUI<UINpcTalk>
 			{
 				if (missionMng.GetMissionState(id) == Ring.Accept) missions.Add(id);
 			}
-			foreach (MissionConfig config in Singleton<TableLoader>.A.GetTable<MissionConfig>().Values)
+			foreach (MissionConfig config in Singleton<TableLoader>.Instance.GetTable<MissionConfig>().Values)
 			{
 				Ring configState = missionMng.GetMissionState(config.Id);
 				if (config.SubmitNpcId == npc.Id && (configState == Ring.running || configState == Ring.ready)) missions.Add(config.Id);
@@ -78,7 +78,7 @@ public class UINpcTalk : IBaseUI<UINpcTalk>
 				item.gameObject.SetActive(true);
 				item.cacheTrans.localPosition = new Vector3(0f, (float)(i * -42), 0f);
 				bool isMission = i < missions.Count;
-				item.label.text = isMission ? Singleton<TableLoader>.A.GetRow<MissionConfig>(missions[i]).Name : functions[i - missions.Count].Target;
+				item.label.text = isMission ? Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missions[i]).Name : functions[i - missions.Count].Target;
 				item.callBackFun = isMission ? Global.pMISSION_GET_FUN : "onClickFunction";
 				item.callBackParam = isMission ? (object)missions[i] : functions[i - missions.Count];
 			}
@@ -107,7 +107,7 @@ public class UINpcTalk : IBaseUI<UINpcTalk>
 	// 任务按钮：接取或提交
 	void onClickMissionProcess()
 	{
-		MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)34, new object[]{ (ushort)m_sessionMissionID, m_missionOperation });
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)34, new object[]{ (ushort)m_sessionMissionID, m_missionOperation });
 		base.hide(new object[0]);
 	}
 

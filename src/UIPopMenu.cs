@@ -36,7 +36,6 @@ public class UIPopMenu : IBaseUI<UIPopMenu>
 	List<GameObject> m_listButton = new List<GameObject>();
 
 	// 调用者在 simpleShow 之前就设置字段：窗口不存在时先创建
-	public static new UIPopMenu A { get { return UIPopMenu.created(); } }
 	public static new UIPopMenu Instance { get { return UIPopMenu.created(); } }
 	public static new UIPopMenu instance { get { return UIPopMenu.created(); } }
 

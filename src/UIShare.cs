@@ -98,7 +98,7 @@ public class UIShare : IBaseUI<UIShare>
 		m_gotItemStartY = m_gotItemSlot.cacheTrans.localPosition.y;
 		m_quickEquipRoot.SetActive (false);
 
-		m_gotItemEffect = MonoSingleton<EffectMng>.A.generateEffect (StringTable.Fg(), null, -1);
+		m_gotItemEffect = MonoSingleton<EffectMng>.Instance.generateEffect (StringTable.Fg(), null, -1);
 		if (m_gotItemEffect != null) {
 			m_gotItemEffect.parent = m_gotItemSlot.cacheTrans;
 			m_gotItemEffect.localPosition = new Vector3 (0, 0, -0.1f);
@@ -106,7 +106,7 @@ public class UIShare : IBaseUI<UIShare>
 			m_gotItemEffect.localScale = Vector3.one;
 		}
 		Transform tempEffect;
-		tempEffect = MonoSingleton<EffectMng>.A.generateEffect ("ef_UIMySmile03", null, -1);
+		tempEffect = MonoSingleton<EffectMng>.Instance.generateEffect ("ef_UIMySmile03", null, -1);
 		if (tempEffect != null) {
 			tempEffect.parent = m_pkMsgSprite.cachedTransform;
 			tempEffect.localPosition = new Vector3 (0, 0, -0.1f);
@@ -114,7 +114,7 @@ public class UIShare : IBaseUI<UIShare>
 			Vector3 parentScale = m_pkMsgSprite.cachedTransform.localScale;
 			tempEffect.localScale = new Vector3 (1f / parentScale.x, 1f / parentScale.y, 1f / parentScale.z);
 		}
-		tempEffect = MonoSingleton<EffectMng>.A.generateEffect ("ef_UIMySmile03", null, -1);
+		tempEffect = MonoSingleton<EffectMng>.Instance.generateEffect ("ef_UIMySmile03", null, -1);
 		if (tempEffect != null) {
 			tempEffect.parent = m_whisperMsgSprite.cachedTransform;
 			tempEffect.localPosition = new Vector3 (0, 0, -0.1f);
@@ -122,7 +122,7 @@ public class UIShare : IBaseUI<UIShare>
 			Vector3 parentScale = m_whisperMsgSprite.cachedTransform.localScale;
 			tempEffect.localScale = new Vector3 (1f / parentScale.x, 1f / parentScale.y, 1f / parentScale.z);
 		}
-		tempEffect = MonoSingleton<EffectMng>.A.generateEffect ("ef_UIMySmile03", null, -1);
+		tempEffect = MonoSingleton<EffectMng>.Instance.generateEffect ("ef_UIMySmile03", null, -1);
 		if (tempEffect != null) {
 			tempEffect.parent = m_teamMsgSprite.cachedTransform;
 			tempEffect.localPosition = new Vector3 (0, 0, -0.1f);
@@ -130,7 +130,7 @@ public class UIShare : IBaseUI<UIShare>
 			Vector3 parentScale = m_teamMsgSprite.cachedTransform.localScale;
 			tempEffect.localScale = new Vector3 (1f / parentScale.x, 1f / parentScale.y, 1f / parentScale.z);
 		}
-		tempEffect = MonoSingleton<EffectMng>.A.generateEffect ("ef_UIMySmile03", null, -1);
+		tempEffect = MonoSingleton<EffectMng>.Instance.generateEffect ("ef_UIMySmile03", null, -1);
 		if (tempEffect != null) {
 			tempEffect.parent = m_tradeMsgSprite.cachedTransform;
 			tempEffect.localPosition = new Vector3 (0, 0, -0.1f);
@@ -151,8 +151,8 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void Start ()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI (base.gameObject);
-		MonoSingleton<UIManager>.A.regeditLocalEvent (this);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI (base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent (this);
 	}
 
 	public override void reset (params object[] objs)
@@ -164,12 +164,12 @@ public class UIShare : IBaseUI<UIShare>
 		refreshCheckGuaiJi ();
 		refreshCheckAvoidEnemy ();
 		resetSimpleChatParams ();
-		m_quickEquipRootCtrl.SetActive (!MonoSingleton<FightMng>.A.IsFighting);
+		m_quickEquipRootCtrl.SetActive (!MonoSingleton<FightMng>.Instance.IsFighting);
 	}
 	
 	public void refreshRoleSceneInfo ()
 	{
-		if (MonoSingleton<FightMng>.A.IsFighting)
+		if (MonoSingleton<FightMng>.Instance.IsFighting)
 		{
 			m_groupRoleSceneInfo.gameObject.SetActive (false);
 		}
@@ -177,79 +177,79 @@ public class UIShare : IBaseUI<UIShare>
 		{
 			m_groupRoleSceneInfo.gameObject.SetActive (true);
 			
-			RoleData info = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo;
+			RoleData info = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo;
 			// 显示角色信息
 			m_showName.text = info.A(false, false, false, false, StringTable.eN(), false, 0);
-			m_photo.spriteName = Singleton<IconResolver>.A.A(info.alv);
-			m_petElement.spriteName = Singleton<IconResolver>.A.A(info.amf.akn, false);
-			m_petStage.text = Singleton<IconResolver>.A.a(info.amf.ako);
+			m_photo.spriteName = Singleton<IconResolver>.Instance.A(info.alv);
+			m_petElement.spriteName = Singleton<IconResolver>.Instance.A(info.amf.akn, false);
+			m_petStage.text = Singleton<IconResolver>.Instance.a(info.amf.ako);
 			m_petLevel.text = info.amf.akx.ToString();
 			m_expSlider.sliderValue = GameTime.A((float)info.amf.akq, (float)info.amf.D());
 			m_expLabel.text = string.Format(StringTable.FH(), m_expSlider.sliderValue * 100f);
 			m_upgradeFlag.text = info.amf.y() || info.amf.Z() ? StringTable.GetString152() : string.Empty;
 			uint power = info.amf.z();
 			m_powerLabel.text = string.Format(StringTable.eP(), power);
-			if (MonoSingleton<SceneMng>.A.m_localPlayerDataReady)
+			if (MonoSingleton<SceneMng>.Instance.m_localPlayerDataReady)
 			{
 				if (m_lastPowerVal > 0)
 				{	// 发现战力变化了
 					if (m_lastPowerVal > power)
 					{
-						MonoSingleton<Text2DMng>.A.addText2DPower(string.Format(StringTable.Fh(), power, m_lastPowerVal - power));
+						MonoSingleton<Text2DMng>.Instance.addText2DPower(string.Format(StringTable.Fh(), power, m_lastPowerVal - power));
 					}
 					else if (m_lastPowerVal < power)
 					{
-						MonoSingleton<Text2DMng>.A.addText2DPower(string.Format(StringTable.FI(), power, power - m_lastPowerVal));
+						MonoSingleton<Text2DMng>.Instance.addText2DPower(string.Format(StringTable.FI(), power, power - m_lastPowerVal));
 					}
 				}
 				m_lastPowerVal = power;
 			}
 			
-			MonoSingleton<BuffListMng>.A.clear (m_buffOwner);
+			MonoSingleton<BuffListMng>.Instance.clear (m_buffOwner);
 			uint buffTime;
 			buffTime = info.a();
 			if (buffTime > 0)
 			{
-				MonoSingleton<BuffListMng>.A.addBuff(m_buffOwner, false, 48, buffTime);
+				MonoSingleton<BuffListMng>.Instance.addBuff(m_buffOwner, false, 48, buffTime);
 			}
 			buffTime = info.A();
 			if (buffTime > 0)
 			{
-				MonoSingleton<BuffListMng>.A.addBuff (m_buffOwner, false, 53, buffTime);
+				MonoSingleton<BuffListMng>.Instance.addBuff (m_buffOwner, false, 53, buffTime);
 			}
 			buffTime = info.B();
 			if (buffTime > 0)
 			{
-				MonoSingleton<BuffListMng>.A.addBuff(m_buffOwner, false, (ushort)info.amb, buffTime);
+				MonoSingleton<BuffListMng>.Instance.addBuff(m_buffOwner, false, (ushort)info.amb, buffTime);
 			}
-			ushort lifeTreeGrowLvl = Singleton<ActivityRewards>.A.InterpolateReward (info.amf.akx, info.amd);
+			ushort lifeTreeGrowLvl = Singleton<ActivityRewards>.Instance.InterpolateReward (info.amf.akx, info.amd);
 			if (lifeTreeGrowLvl > 0)
 			{
-				MonoSingleton<BuffListMng>.A.addBuff (m_buffOwner, false, 66, uint.MaxValue);
+				MonoSingleton<BuffListMng>.Instance.addBuff (m_buffOwner, false, 66, uint.MaxValue);
 			}
 		}
 	}
 
 	public void refreshTeamStatus ()
 	{
-		RoleData info = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo;
+		RoleData info = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo;
 		if (info.D())
 		{
 			m_teamFlag.spriteName = StringTable.Fi();
 			m_teamMemberCount.SetActive (true);
-			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.A.CurTeamMemberCount.ToString();
+			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.Instance.CurTeamMemberCount.ToString();
 		}
 		else if (info.E() && info.d())
 		{
 			m_teamFlag.spriteName = StringTable.FJ();
 			m_teamMemberCount.SetActive (true);
-			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.A.CurTeamMemberCount.ToString();
+			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.Instance.CurTeamMemberCount.ToString();
 		}
 		else if (info.E())
 		{
 			m_teamFlag.spriteName = StringTable.Fj();
 			m_teamMemberCount.SetActive (true);
-			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.A.CurTeamMemberCount.ToString();
+			m_teamMemberCountLabel.text = MonoSingleton<TeamMng>.Instance.CurTeamMemberCount.ToString();
 		}
 		else
 		{
@@ -260,7 +260,7 @@ public class UIShare : IBaseUI<UIShare>
 
 	public void refreshSimpleChatContent ()
 	{
-		int recordCount = Singleton<ChatMng>.A.messages.Count;
+		int recordCount = Singleton<ChatMng>.Instance.messages.Count;
 		switch (recordCount)
 		{
 		case 0:
@@ -268,15 +268,15 @@ public class UIShare : IBaseUI<UIShare>
 			m_simpleChatContent2.text = string.Empty;
 			break;
 		case 1:
-			m_simpleChatContent1.text = Singleton<LinkTextFormatter>.A.FormatMailContent(Singleton<ChatMng>.A.messages[0], true);
+			m_simpleChatContent1.text = Singleton<LinkTextFormatter>.Instance.FormatMailContent(Singleton<ChatMng>.Instance.messages[0], true);
 			m_simpleChatContent2.text = string.Empty;
 			break;
 		default:
-			m_simpleChatContent1.text = Singleton<LinkTextFormatter>.A.FormatMailContent(Singleton<ChatMng>.A.messages [recordCount - 2], true);
-			m_simpleChatContent2.text = Singleton<LinkTextFormatter>.A.FormatMailContent(Singleton<ChatMng>.A.messages [recordCount - 1], true);
+			m_simpleChatContent1.text = Singleton<LinkTextFormatter>.Instance.FormatMailContent(Singleton<ChatMng>.Instance.messages [recordCount - 2], true);
+			m_simpleChatContent2.text = Singleton<LinkTextFormatter>.Instance.FormatMailContent(Singleton<ChatMng>.Instance.messages [recordCount - 1], true);
 			break;
 		}
-		m_simpleChatSceneFaceBtn.setButtonDisable(MonoSingleton<FightMng>.A.IsFighting);
+		m_simpleChatSceneFaceBtn.setButtonDisable(MonoSingleton<FightMng>.Instance.IsFighting);
 	}
 
 	public void refreshWorldChatContent(ChatMessage msg)
@@ -284,7 +284,7 @@ public class UIShare : IBaseUI<UIShare>
 		m_worldMsgPanel.gameObject.SetActive (true);
 		if(msg.abs != (PackedDbId)0)
 		{		
-			m_listPlayerWorldMsg.Add (Singleton<LinkTextFormatter>.A.FormatMailContent(msg, false));
+			m_listPlayerWorldMsg.Add (Singleton<LinkTextFormatter>.Instance.FormatMailContent(msg, false));
 			if(m_listPlayerWorldMsg.Count > MaxPlayerWorldMsgCount)
 			{
 				m_worldMsgPlayerEnable = false;
@@ -293,7 +293,7 @@ public class UIShare : IBaseUI<UIShare>
 		}
 		else
 		{
-			m_listSystemWorldMsg.Add (Singleton<LinkTextFormatter>.A.FormatMailContent(msg, false));
+			m_listSystemWorldMsg.Add (Singleton<LinkTextFormatter>.Instance.FormatMailContent(msg, false));
 			if (m_listSystemWorldMsg.Count > MaxSystemWorldMsgCount) 
 			{
 				m_worldMsgSystemEnable = false;
@@ -304,20 +304,20 @@ public class UIShare : IBaseUI<UIShare>
 
 	public void refreshVIPBtn ()
 	{
-		StateRecord vipInfo = Singleton<ActivityRewards>.A.GetCurrentVipLevel();
+		StateRecord vipInfo = Singleton<ActivityRewards>.Instance.GetCurrentVipLevel();
 		if (vipInfo == null)
 		{
-			m_vipBtnFlag.spriteName = Singleton<ActivityRewards>.A.loginLabels [0];
+			m_vipBtnFlag.spriteName = Singleton<ActivityRewards>.Instance.loginLabels [0];
 		}
 		else
 		{
-			m_vipBtnFlag.spriteName = Singleton<ActivityRewards>.A.loginLabels [(int)vipInfo.Kind];
+			m_vipBtnFlag.spriteName = Singleton<ActivityRewards>.Instance.loginLabels [(int)vipInfo.Kind];
 		}
 	}
 
 	public void refreshCheckGuaiJi ()
 	{
-		if (MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.F ())
+		if (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.F ())
 		{
 			if (!m_checkGuaiJi.isChecked)
 			{
@@ -354,14 +354,14 @@ public class UIShare : IBaseUI<UIShare>
 		if (stretchTime <= m_simpleChatStretchSmoothTime + 1f)
 		{	// 1s wait for clicking SceneBtnForStretch if simple chat in fight
 			float t = Mathf.Min (1f, stretchTime / m_simpleChatStretchSmoothTime);
-			float endY = ((MonoSingleton<UIManager>.A.m_sceneBtnsStretch && !MonoSingleton<FightMng>.A.IsFighting) ? -50f : 0f);
+			float endY = ((MonoSingleton<UIManager>.Instance.m_sceneBtnsStretch && !MonoSingleton<FightMng>.Instance.IsFighting) ? -50f : 0f);
 			m_groupSimpleChat.localPosition = new Vector3 (0, Mathf.SmoothStep (m_simpleChatStartTempY, endY, t), 0);
 		}
 		
 		// scene face
 		if(m_groupSceneFaces.gameObject.activeSelf)
 		{
-			if(MonoSingleton<UIManager>.A.m_sceneBtnsStretch)
+			if(MonoSingleton<UIManager>.Instance.m_sceneBtnsStretch)
 			{	// hide directly if stretch
 				m_groupSceneFaces.gameObject.SetActive (false);
 			}
@@ -421,10 +421,10 @@ public class UIShare : IBaseUI<UIShare>
 					m_gotItemSlot.setData(null, null, null, null, false);
 				}
 			}
-			else if (Singleton<BagManager>.A.NewItems.Count > 0)
+			else if (Singleton<BagManager>.Instance.NewItems.Count > 0)
 			{
-				ItemNotice itemReceive = Singleton<BagManager>.A.NewItems [0];
-				Singleton<BagManager>.A.NewItems.RemoveAt (0);
+				ItemNotice itemReceive = Singleton<BagManager>.Instance.NewItems [0];
+				Singleton<BagManager>.Instance.NewItems.RemoveAt (0);
 				if (itemReceive.aal != null)
 				{
 					m_gotItemBegin = true;
@@ -434,30 +434,30 @@ public class UIShare : IBaseUI<UIShare>
 					m_gotItemXVelocity = 0f;
 					m_gotItemYVelocity = 0f;
 
-					ItemTemplate staticItem = Singleton<TableLoader>.A.GetRow<ItemTemplate> (itemReceive.aal.aaa);
+					ItemTemplate staticItem = Singleton<TableLoader>.Instance.GetRow<ItemTemplate> (itemReceive.aal.aaa);
 					m_gotItemSlot.setData (itemReceive.aal, staticItem, null, null, false);
 					m_gotItemSlot.cacheTrans.localPosition = new Vector3(m_gotItemX, m_gotItemY, 0f);
 					m_gotItemSlot.setAlpha(0f);
 
-					string chatContent = string.Format (StringTable.FK(), Singleton<LinkTextFormatter>.A.FormatItemLabel (itemReceive.aal, staticItem, false, true), itemReceive.aal.aag);
-					Singleton<ChatMng>.A.AddLocalMessage (ChatChannelText.ChatChannel.System, chatContent);
+					string chatContent = string.Format (StringTable.FK(), Singleton<LinkTextFormatter>.Instance.FormatItemLabel (itemReceive.aal, staticItem, false, true), itemReceive.aal.aag);
+					Singleton<ChatMng>.Instance.AddLocalMessage (ChatChannelText.ChatChannel.System, chatContent);
 
 					m_gotItemEffect.gameObject.SetActive((byte)staticItem.aow >= 1);
 				}
 			}
-			else if (Singleton<BagManager>.A.ImprovedItems.Count > 0)
+			else if (Singleton<BagManager>.Instance.ImprovedItems.Count > 0)
 			{
-				ItemNotice itemReceive = Singleton<BagManager>.A.ImprovedItems[0];
-				Singleton<BagManager>.A.ImprovedItems.RemoveAt(0);
+				ItemNotice itemReceive = Singleton<BagManager>.Instance.ImprovedItems[0];
+				Singleton<BagManager>.Instance.ImprovedItems.RemoveAt(0);
 				if(itemReceive.aal != null)
 				{
-					ItemTemplate staticItem = Singleton<TableLoader>.A.GetRow<ItemTemplate>(itemReceive.aal.aaa);
-					uint oldEquipImproveValue = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.alf [(byte)staticItem.apg].F (MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf);
-					uint newEquipImproveValue = itemReceive.aal.F(MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf);
+					ItemTemplate staticItem = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(itemReceive.aal.aaa);
+					uint oldEquipImproveValue = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.alf [(byte)staticItem.apg].F (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf);
+					uint newEquipImproveValue = itemReceive.aal.F(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf);
 					if (newEquipImproveValue > oldEquipImproveValue)
 					{
 						m_quickEquipRoot.SetActive (true);
-						m_quickEquipTitle.text = Singleton<BagManager>.A.BuildItemName (itemReceive.aal, staticItem, true);
+						m_quickEquipTitle.text = Singleton<BagManager>.Instance.BuildItemName (itemReceive.aal, staticItem, true);
 						m_quickEquipItemSlot.setData(itemReceive.aal, staticItem, null, null, false);
 						m_quickEquipDesc.text = string.Format(StringTable.Fk(), (int)(newEquipImproveValue - oldEquipImproveValue));
 						m_quickEquipBtn.functionParam = itemReceive;
@@ -467,7 +467,7 @@ public class UIShare : IBaseUI<UIShare>
 		}
 		
 		// team msg
-		int msgCount = MonoSingleton<TeamMng>.A.getTeamMsgCount ();
+		int msgCount = MonoSingleton<TeamMng>.Instance.getTeamMsgCount ();
 		if (msgCount > 0)
 		{
 			m_teamMsgSprite.gameObject.SetActive (true);
@@ -479,7 +479,7 @@ public class UIShare : IBaseUI<UIShare>
 		}
 		
 		// whisper msg
-		if (!string.IsNullOrEmpty (Singleton<ChatMng>.A.whisperName))
+		if (!string.IsNullOrEmpty (Singleton<ChatMng>.Instance.whisperName))
 		{
 			m_whisperMsgSprite.gameObject.SetActive (true);
 			m_whisperMsgSprite.alpha = Mathf.Min (1f, GameTime.aws + 0.5f);
@@ -583,20 +583,20 @@ public class UIShare : IBaseUI<UIShare>
 			}	
 		}
 
-		Singleton<ActivityRewards>.A.UpdateDayWeekActivities ();
+		Singleton<ActivityRewards>.Instance.UpdateDayWeekActivities ();
 	}
 
 	public bool checkItemElementSex(ushort staticID, string itemName)
 	{
-		ItemTemplate staticItem = Singleton<TableLoader>.A.GetRow<ItemTemplate> (staticID);
-		if ((byte)staticItem.apc != 0 && staticItem.apc != MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.akn)
+		ItemTemplate staticItem = Singleton<TableLoader>.Instance.GetRow<ItemTemplate> (staticID);
+		if ((byte)staticItem.apc != 0 && staticItem.apc != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.akn)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.FL(), itemName));
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.FL(), itemName));
 			return false;
 		}
-		if (staticItem.apd != Pad.All && staticItem.apd != MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.alv)
+		if (staticItem.apd != Pad.All && staticItem.apd != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.alv)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.Fl(), itemName));
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.Fl(), itemName));
 			return false;
 		}
 		return true;
@@ -609,23 +609,23 @@ public class UIShare : IBaseUI<UIShare>
 
 	public bool checkMoneyCostEnough (Priority2 type, uint cost, string itemName = "")
 	{
-		if (Singleton<BagManager>.A.GetCurrency (type) < cost)
+		if (Singleton<BagManager>.Instance.GetCurrency (type) < cost)
 		{
 			if (type == Priority2.GoldBind)
 			{
-				UIMsgbox.A.reset ();
-				UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-				UIMsgbox.A.strBtnOK = StringTable.FM();
-				UIMsgbox.A.strContent = string.Format (StringTable.Fm(), itemName, Singleton<BagManager>.A.GetCurrencyName (type));
-				UIMsgbox.A.callbackObj = base.gameObject;
-				UIMsgbox.A.callbackFun = StringTable.FN();
-				UIMsgbox.A.owner = base.gameObject;
-				UIMsgbox.A.contentLineWidth = 220;
+				UIMsgbox.Instance.reset ();
+				UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+				UIMsgbox.Instance.strBtnOK = StringTable.FM();
+				UIMsgbox.Instance.strContent = string.Format (StringTable.Fm(), itemName, Singleton<BagManager>.Instance.GetCurrencyName (type));
+				UIMsgbox.Instance.callbackObj = base.gameObject;
+				UIMsgbox.Instance.callbackFun = StringTable.FN();
+				UIMsgbox.Instance.owner = base.gameObject;
+				UIMsgbox.Instance.contentLineWidth = 220;
 				IBaseUI<UIMsgbox>.simpleShow ();
 			}
 			else
 			{
-				MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.Fm(), itemName, Singleton<BagManager>.A.GetCurrencyName (type)));
+				MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.Fm(), itemName, Singleton<BagManager>.Instance.GetCurrencyName (type)));
 			}
 			return false;
 		}
@@ -642,25 +642,25 @@ public class UIShare : IBaseUI<UIShare>
 	
 	public bool checkItemCostEnough (ushort itemCostStaticID, int costNum)
 	{
-		if (Singleton<BagManager>.A.GetItemCount (itemCostStaticID) < costNum)
+		if (Singleton<BagManager>.Instance.GetItemCount (itemCostStaticID) < costNum)
 		{
-			UIMsgbox.A.reset ();
-			UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+			UIMsgbox.Instance.reset ();
+			UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
 			if (costNum == 1)
 			{
-				UIMsgbox.A.strContent = string.Format (StringTable.Fn(), Singleton<LinkTextFormatter>.A.FormatRoleLabel (itemCostStaticID, false, true));
+				UIMsgbox.Instance.strContent = string.Format (StringTable.Fn(), Singleton<LinkTextFormatter>.Instance.FormatRoleLabel (itemCostStaticID, false, true));
 			}
 			else
 			{
-				UIMsgbox.A.strContent = string.Format (StringTable.FO(), Singleton<LinkTextFormatter>.A.FormatRoleLabel (itemCostStaticID, false, true));
+				UIMsgbox.Instance.strContent = string.Format (StringTable.FO(), Singleton<LinkTextFormatter>.Instance.FormatRoleLabel (itemCostStaticID, false, true));
 			}
-			UIMsgbox.A.callbackObj = base.gameObject;
-			UIMsgbox.A.callbackFun = StringTable.Fo();
-			UIMsgbox.A.callbackParam = itemCostStaticID;
-			UIMsgbox.A.owner = base.gameObject;
-			UIMsgbox.A.contentLineWidth = 220;
-			UIMsgbox.A.strBtnOK = StringTable.FP();
-			UIMsgbox.A.underUIShow = true;
+			UIMsgbox.Instance.callbackObj = base.gameObject;
+			UIMsgbox.Instance.callbackFun = StringTable.Fo();
+			UIMsgbox.Instance.callbackParam = itemCostStaticID;
+			UIMsgbox.Instance.owner = base.gameObject;
+			UIMsgbox.Instance.contentLineWidth = 220;
+			UIMsgbox.Instance.strBtnOK = StringTable.FP();
+			UIMsgbox.Instance.underUIShow = true;
 			IBaseUI<UIMsgbox>.simpleShow ();
 			return false;
 		}
@@ -671,7 +671,7 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if (answer.bOK)
 		{
-			IBaseUI<UIStore>.simpleShow(new object[]{Singleton<StoreController>.A.GetProductById((ushort)answer.callBackParam)});
+			IBaseUI<UIStore>.simpleShow(new object[]{Singleton<StoreController>.Instance.GetProductById((ushort)answer.callBackParam)});
 		}
 	}
 
@@ -710,7 +710,7 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onClickPhotoForSkill ()
 	{
-		RoleData roleInfo = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo;
+		RoleData roleInfo = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo;
 		if (!roleInfo.amf.y() && roleInfo.amf.Z())
 		{
 			IBaseUI<UIRoleInfo>.simpleShow(new object[]{roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eNatural});
@@ -738,31 +738,31 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onHandleTeamNotify ()
 	{
-		StoreSlot teamNotify = MonoSingleton<TeamMng>.A.dequeneTeamMsg ();
+		StoreSlot teamNotify = MonoSingleton<TeamMng>.Instance.dequeneTeamMsg ();
 		if (teamNotify != null)
 		{
-			if(!Singleton<SceneRoleManager>.A.HasRoleInfo(teamNotify.Currency))
+			if(!Singleton<SceneRoleManager>.Instance.HasRoleInfo(teamNotify.Currency))
 			{
 				onHandleTeamNotify();
 				return;
 			}
-			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (teamNotify.Currency, true);
-			UIMsgbox.A.reset ();
-			UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-			UIMsgbox.A.strBtnOK = StringTable.Fp();
-			UIMsgbox.A.strBtnCancel = StringTable.FQ();
-			UIMsgbox.A.callbackObj = base.gameObject;
+			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (teamNotify.Currency, true);
+			UIMsgbox.Instance.reset ();
+			UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+			UIMsgbox.Instance.strBtnOK = StringTable.Fp();
+			UIMsgbox.Instance.strBtnCancel = StringTable.FQ();
+			UIMsgbox.Instance.callbackObj = base.gameObject;
 			if (teamNotify.age == Spread.Request)
 			{
-				UIMsgbox.A.strContent = string.Format (StringTable.Fq(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
-				UIMsgbox.A.callbackFun = StringTable.FR();
-				UIMsgbox.A.callbackParam = teamNotify.Currency;
+				UIMsgbox.Instance.strContent = string.Format (StringTable.Fq(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
+				UIMsgbox.Instance.callbackFun = StringTable.FR();
+				UIMsgbox.Instance.callbackParam = teamNotify.Currency;
 			}
 			else if (teamNotify.age == Spread.Invite)
 			{
-				UIMsgbox.A.strContent = string.Format(StringTable.Fr(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
-				UIMsgbox.A.callbackFun = StringTable.FS();
-				UIMsgbox.A.callbackParam = teamNotify.ItemId;
+				UIMsgbox.Instance.strContent = string.Format(StringTable.Fr(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
+				UIMsgbox.Instance.callbackFun = StringTable.FS();
+				UIMsgbox.Instance.callbackParam = teamNotify.ItemId;
 			}
 			IBaseUI<UIMsgbox>.simpleShow ();
 		}
@@ -770,37 +770,37 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onRequestJoinRet (UIMsgbox.MsgboxResult answer)
 	{
-		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamResponseJoin, new object[]{(PackedDbId)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TeamResponseJoin, new object[]{(PackedDbId)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
 	}
 
 	private void onInviteJoinRet (UIMsgbox.MsgboxResult answer)
 	{
-		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamResponseInvitation, new object[]{(ushort)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TeamResponseInvitation, new object[]{(ushort)answer.callBackParam, (byte)(answer.bOK ? 0 : 1)});
 	}
 
 	private void onHandleWhisperNotify ()
 	{
-		IBaseUI<UIChat>.simpleShow (ChatChannelText.ChatChannel.Private, string.Format (StringTable.Fs(), '@', Singleton<ChatMng>.A.whisperName));
+		IBaseUI<UIChat>.simpleShow (ChatChannelText.ChatChannel.Private, string.Format (StringTable.Fs(), '@', Singleton<ChatMng>.Instance.whisperName));
 	}
 
 	private void onHandleTradeNotify ()
 	{
 		if(m_tradeMsg != null)
 		{
-			if(!Singleton<SceneRoleManager>.A.HasRoleInfo(m_tradeMsg.DbId))
+			if(!Singleton<SceneRoleManager>.Instance.HasRoleInfo(m_tradeMsg.DbId))
 			{
 				m_tradeMsg = null;
 				return;
 			}
-			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (m_tradeMsg.DbId, true);
-			UIMsgbox.A.reset ();
-			UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-			UIMsgbox.A.strBtnOK = StringTable.Fp();
-			UIMsgbox.A.strBtnCancel = StringTable.FQ();
-			UIMsgbox.A.callbackObj = base.gameObject;
-			UIMsgbox.A.strContent = string.Format (StringTable.FT(), otherInfo.Data.A (false, false, true, false, StringTable.eN(), false, 0));
-			UIMsgbox.A.callbackFun = StringTable.Ft();
-			UIMsgbox.A.callbackParam = m_tradeMsg.DbId;
+			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (m_tradeMsg.DbId, true);
+			UIMsgbox.Instance.reset ();
+			UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+			UIMsgbox.Instance.strBtnOK = StringTable.Fp();
+			UIMsgbox.Instance.strBtnCancel = StringTable.FQ();
+			UIMsgbox.Instance.callbackObj = base.gameObject;
+			UIMsgbox.Instance.strContent = string.Format (StringTable.FT(), otherInfo.Data.A (false, false, true, false, StringTable.eN(), false, 0));
+			UIMsgbox.Instance.callbackFun = StringTable.Ft();
+			UIMsgbox.Instance.callbackParam = m_tradeMsg.DbId;
 			IBaseUI<UIMsgbox>.simpleShow ();
 			m_tradeMsg = null;
 		}
@@ -810,11 +810,11 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if (answer.bOK)
 		{	// open it
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
 		}
 		else
 		{	// switch it off
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
 		}
 	}
 
@@ -822,20 +822,20 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if (m_pkMsg != null)
 		{
-			if(!Singleton<SceneRoleManager>.A.HasRoleInfo(m_pkMsg.RoleId))
+			if(!Singleton<SceneRoleManager>.Instance.HasRoleInfo(m_pkMsg.RoleId))
 			{
 				m_pkMsg = null;
 				return;
 			}
-			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (m_pkMsg.RoleId, true);
-			UIMsgbox.A.reset ();
-			UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-			UIMsgbox.A.strBtnOK = StringTable.Fp();
-			UIMsgbox.A.strBtnCancel = StringTable.FQ();
-			UIMsgbox.A.callbackObj = base.gameObject;
-			UIMsgbox.A.strContent = string.Format (StringTable.FU(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
-			UIMsgbox.A.callbackFun = StringTable.Fu();
-			UIMsgbox.A.callbackParam = m_pkMsg.RoleId;
+			RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (m_pkMsg.RoleId, true);
+			UIMsgbox.Instance.reset ();
+			UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+			UIMsgbox.Instance.strBtnOK = StringTable.Fp();
+			UIMsgbox.Instance.strBtnCancel = StringTable.FQ();
+			UIMsgbox.Instance.callbackObj = base.gameObject;
+			UIMsgbox.Instance.strContent = string.Format (StringTable.FU(), otherInfo.Data.A (true, false, true, false, StringTable.eN(), false, 0));
+			UIMsgbox.Instance.callbackFun = StringTable.Fu();
+			UIMsgbox.Instance.callbackParam = m_pkMsg.RoleId;
 			IBaseUI<UIMsgbox>.simpleShow ();
 			m_pkMsg = null;
 		}
@@ -845,20 +845,20 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		if(answer.bOK)
 		{	// open it
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)2, (PackedDbId)answer.callBackParam});
 		}
 		else
 		{	// switch it off
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)1, (PackedDbId)answer.callBackParam});
 		}
 	}
 
 	private void onClickQuickEquip(ItemNotice offLineGotItem)
 	{
-		ItemInstance itemReslt = Singleton<BagManager>.A.GetSlot ((int)offLineGotItem.aal.aab);
+		ItemInstance itemReslt = Singleton<BagManager>.Instance.GetSlot ((int)offLineGotItem.aal.aab);
 		if(itemReslt != null && itemReslt.aaa == offLineGotItem.aal.aaa)
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.ItemOperationRequest, new object[]{MonoSingleton<NetMng>.A.CurServerTime32, (byte)1, offLineGotItem.aal.aab, (ushort)1});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.ItemOperationRequest, new object[]{MonoSingleton<NetMng>.Instance.CurServerTime32, (byte)1, offLineGotItem.aal.aab, (ushort)1});
 		}
 		m_quickEquipRoot.SetActive(false);
 	}
@@ -870,35 +870,35 @@ public class UIShare : IBaseUI<UIShare>
 
 	public void popRoleNameMenus (string RoleName, PackedDbId AUID)
 	{
-		if(AUID != (PackedDbId)0 && AUID != MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.alo)
+		if(AUID != (PackedDbId)0 && AUID != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.alo)
 		{
-			UIPopMenu.A.reset();
-			UIPopMenu.A.titleText = RoleName;
-			UIPopMenu.A.addOption (StringTable.FV(), base.gameObject, StringTable.Fv(), AUID);
-			UIPopMenu.A.addOption (StringTable.FW(), base.gameObject, StringTable.Fw(), RoleName);
-			if(MonoSingleton<UIManager>.A.m_tradeEnable)
+			UIPopMenu.Instance.reset();
+			UIPopMenu.Instance.titleText = RoleName;
+			UIPopMenu.Instance.addOption (StringTable.FV(), base.gameObject, StringTable.Fv(), AUID);
+			UIPopMenu.Instance.addOption (StringTable.FW(), base.gameObject, StringTable.Fw(), RoleName);
+			if(MonoSingleton<UIManager>.Instance.m_tradeEnable)
 			{
-				UIPopMenu.A.addOption (StringTable.FX(), base.gameObject, StringTable.Fx(), AUID, !MonoSingleton<FightMng>.A.IsFighting);
+				UIPopMenu.Instance.addOption (StringTable.FX(), base.gameObject, StringTable.Fx(), AUID, !MonoSingleton<FightMng>.Instance.IsFighting);
 			}
-			UIPopMenu.A.addOption (StringTable.FY(), base.gameObject, StringTable.Fy(), AUID, !MonoSingleton<FightMng>.A.IsFighting);
-			UIPopMenu.A.addOption (StringTable.FZ(), MonoSingleton<SocialMng>.A.gameObject, StringTable.Fz(), RoleName);
-			UIPopMenu.A.addOption (StringTable.fA(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fa(), RoleName);
-			UIPopMenu.A.addOption (StringTable.fB(), base.gameObject, StringTable.fb(), AUID);
+			UIPopMenu.Instance.addOption (StringTable.FY(), base.gameObject, StringTable.Fy(), AUID, !MonoSingleton<FightMng>.Instance.IsFighting);
+			UIPopMenu.Instance.addOption (StringTable.FZ(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.Fz(), RoleName);
+			UIPopMenu.Instance.addOption (StringTable.fA(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.fa(), RoleName);
+			UIPopMenu.Instance.addOption (StringTable.fB(), base.gameObject, StringTable.fb(), AUID);
 			IBaseUI<UIPopMenu>.simpleShow ();
 		}
 	}
 
 	private void onRequestTeam (PackedDbId AUID)
 	{
-		if (MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.E () && !MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.D()) {
-			Singleton<ChatMng>.A.AddLocalMessage (ChatChannelText.ChatChannel.Team, StringTable.fC());
+		if (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.E () && !MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.D()) {
+			Singleton<ChatMng>.Instance.AddLocalMessage (ChatChannelText.ChatChannel.Team, StringTable.fC());
 			return;
 		}
-		if (MonoSingleton<TeamMng>.A.IsTeamFull) {
-			Singleton<ChatMng>.A.AddLocalMessage (ChatChannelText.ChatChannel.Team, StringTable.fc());
+		if (MonoSingleton<TeamMng>.Instance.IsTeamFull) {
+			Singleton<ChatMng>.Instance.AddLocalMessage (ChatChannelText.ChatChannel.Team, StringTable.fc());
 			return;
 		}
-		MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TeamApplyRequest, new object[]{AUID});
+		MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TeamApplyRequest, new object[]{AUID});
 	}
 
 	private void onPrivateChat (string RoleName)
@@ -908,40 +908,40 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onTradeRequest (PackedDbId AUID)
 	{
-		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (AUID, true);
-		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
+		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (AUID, true);
+		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)0, AUID});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.TradeRequest, new object[]{(byte)0, AUID});
 		} 
 		else 
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip (StringTable.fD());
+			MonoSingleton<Text2DMng>.Instance.addText2DTip (StringTable.fD());
 		}
 	}
 
 	private void onPKRequest (PackedDbId AUID)
 	{
-		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (AUID, true);
-		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
+		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (AUID, true);
+		if (otherInfo.Owner != null && GameTime.A (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_cachedTransform.position, otherInfo.Owner.m_cachedTransform.position, 10f)) 
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)0, AUID});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send (CommandCode.PKRequest, new object[]{(byte)0, AUID});
 		} 
 		else 
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip (StringTable.fd());
+			MonoSingleton<Text2DMng>.Instance.addText2DTip (StringTable.fd());
 		}
 	}
 
 	private void onViewRole (PackedDbId AUID)
 	{
-		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.A.GetRoleEntry (AUID, true);
+		RoleInfoSync otherInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry (AUID, true);
 		if(otherInfo.needsRefresh)
 		{
 			IBaseUI<UIRoleInfo>.simpleShow(otherInfo.Data);
 		}
 		else
 		{
-			Singleton<SceneRoleManager>.A.pendingInfoRoleKey = AUID;
+			Singleton<SceneRoleManager>.Instance.pendingInfoRoleKey = AUID;
 		}
 	}
 
@@ -953,7 +953,7 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onCheckGuaiJi (bool isChecked)
 	{
-		Player localPlayer = MonoSingleton<SceneMng>.A.m_localPlayer;
+		Player localPlayer = MonoSingleton<SceneMng>.Instance.m_localPlayer;
 		if (localPlayer != null)
 		{
 			if (isChecked)
@@ -972,7 +972,7 @@ public class UIShare : IBaseUI<UIShare>
 
 	private void onCheckAvoidEnemy (bool isChecked)
 	{
-		Player localPlayer = MonoSingleton<SceneMng>.A.m_localPlayer;
+		Player localPlayer = MonoSingleton<SceneMng>.Instance.m_localPlayer;
 		if (localPlayer != null)
 		{
 			if (isChecked)
@@ -993,59 +993,59 @@ public class UIShare : IBaseUI<UIShare>
 	{
 		ushort exchangeID = (ushort)args[0];
 		GameObject owner = (GameObject)args[1];
-		ExchangeConfig cfg = Singleton<TableLoader>.A.GetRow<ExchangeConfig>(exchangeID);
+		ExchangeConfig cfg = Singleton<TableLoader>.Instance.GetRow<ExchangeConfig>(exchangeID);
 		if(cfg == null)
 		{
 			return;
 		}
-		UIMsgbox.A.reset();
-		UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-		UIMsgbox.A.owner = owner;
-		UIMsgbox.A.callbackObj = base.gameObject;
-		UIMsgbox.A.callbackFun = StringTable.fE();
-		UIMsgbox.A.callbackParam = exchangeID;
-		UIMsgbox.A.contentLineWidth = 0;
-		UIMsgbox.A.contentLeft = true;
-		UIMsgbox.A.underUIShow = true;
+		UIMsgbox.Instance.reset();
+		UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+		UIMsgbox.Instance.owner = owner;
+		UIMsgbox.Instance.callbackObj = base.gameObject;
+		UIMsgbox.Instance.callbackFun = StringTable.fE();
+		UIMsgbox.Instance.callbackParam = exchangeID;
+		UIMsgbox.Instance.contentLineWidth = 0;
+		UIMsgbox.Instance.contentLeft = true;
+		UIMsgbox.Instance.underUIShow = true;
 
-		UIMsgbox.A.strContent = StringTable.fe();
-		UIMsgbox.A.strContent += StringTable.fF();
-		UIMsgbox.A.strContent += Singleton<LinkTextFormatter>.A.FormatRoleLabel(cfg.aqe, true, true);
-		UIMsgbox.A.strContent += string.Format(StringTable.ff(), Singleton<BagManager>.A.BuildItemName((ItemInstance)null, Singleton<TableLoader>.A.GetRow<ItemTemplate>(cfg.aqe), true), cfg.a);
-		UIMsgbox.A.strContent += StringTable.fG();
+		UIMsgbox.Instance.strContent = StringTable.fe();
+		UIMsgbox.Instance.strContent += StringTable.fF();
+		UIMsgbox.Instance.strContent += Singleton<LinkTextFormatter>.Instance.FormatRoleLabel(cfg.aqe, true, true);
+		UIMsgbox.Instance.strContent += string.Format(StringTable.ff(), Singleton<BagManager>.Instance.BuildItemName((ItemInstance)null, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(cfg.aqe), true), cfg.a);
+		UIMsgbox.Instance.strContent += StringTable.fG();
 
 		bool enough = true;
 		for (int i =0; i< cfg.aqh.Count;i++)
 		{
-			if(Singleton<BagManager>.A.GetItemCount(cfg.aqh[i]) < cfg.aqi[i])
+			if(Singleton<BagManager>.Instance.GetItemCount(cfg.aqh[i]) < cfg.aqi[i])
 			{
 				enough = false;
 				break;
 			}
 		}
-		UIMsgbox.A.strContent += enough ? StringTable.eN() : StringTable.GetString212();
+		UIMsgbox.Instance.strContent += enough ? StringTable.eN() : StringTable.GetString212();
 
-		UIMsgbox.A.strContent += StringTable.fg();
+		UIMsgbox.Instance.strContent += StringTable.fg();
 
 		for (int i =0; i< cfg.aqh.Count;i++)
 		{
 			if(i%2==0)
-				UIMsgbox.A.strContent += StringTable.fF();
+				UIMsgbox.Instance.strContent += StringTable.fF();
 
-			UIMsgbox.A.strContent += Singleton<LinkTextFormatter>.A.FormatRoleLabel(cfg.aqh[i], true, true);
-			UIMsgbox.A.strContent += string.Format(StringTable.ff(), Singleton<BagManager>.A.BuildItemName((ItemInstance)null, Singleton<TableLoader>.A.GetRow<ItemTemplate>(cfg.aqh[i]), true), cfg.aqi[i]);
+			UIMsgbox.Instance.strContent += Singleton<LinkTextFormatter>.Instance.FormatRoleLabel(cfg.aqh[i], true, true);
+			UIMsgbox.Instance.strContent += string.Format(StringTable.ff(), Singleton<BagManager>.Instance.BuildItemName((ItemInstance)null, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(cfg.aqh[i]), true), cfg.aqi[i]);
 
-			UIMsgbox.A.strContent += StringTable.GetString27();
+			UIMsgbox.Instance.strContent += StringTable.GetString27();
 		}
 		if(cfg.aqf != Priority2.Null)
 		{
-			UIMsgbox.A.strContent += StringTable.fG();
-			UIMsgbox.A.strContent += Singleton<BagManager>.A.GetCurrency(cfg.aqf) >= cfg.aqg ? StringTable.eN() : StringTable.GetString212();
-			UIMsgbox.A.strContent += StringTable.fH();
+			UIMsgbox.Instance.strContent += StringTable.fG();
+			UIMsgbox.Instance.strContent += Singleton<BagManager>.Instance.GetCurrency(cfg.aqf) >= cfg.aqg ? StringTable.eN() : StringTable.GetString212();
+			UIMsgbox.Instance.strContent += StringTable.fH();
 			
-			UIMsgbox.A.strContent += StringTable.fF();
-			UIMsgbox.A.strContent += StringTable.fh();
-			UIMsgbox.A.strContent += Singleton<LinkTextFormatter>.A.FormatByUnit(cfg.aqf, cfg.aqg, false);
+			UIMsgbox.Instance.strContent += StringTable.fF();
+			UIMsgbox.Instance.strContent += StringTable.fh();
+			UIMsgbox.Instance.strContent += Singleton<LinkTextFormatter>.Instance.FormatByUnit(cfg.aqf, cfg.aqg, false);
 		}
 
 		IBaseUI<UIMsgbox>.simpleShow ();
@@ -1056,16 +1056,16 @@ public class UIShare : IBaseUI<UIShare>
 		if (answer.bOK)
 		{	// exchange
 			ushort exchangeID = (ushort)answer.callBackParam;
-			ExchangeConfig cfg = Singleton<TableLoader>.A.GetRow<ExchangeConfig>(exchangeID);
+			ExchangeConfig cfg = Singleton<TableLoader>.Instance.GetRow<ExchangeConfig>(exchangeID);
 			if(cfg == null)
 			{
 				return;
 			}
-			if(!MonoSingleton<UIShare>.A.checkItemElementSex(cfg.aqe, StringTable.fI()))
+			if(!MonoSingleton<UIShare>.Instance.checkItemElementSex(cfg.aqe, StringTable.fI()))
 			{
 				return;
 			}
-			if(!MonoSingleton<UIShare>.A.checkMoneyCostEnough(
+			if(!MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(
 				cfg.aqf, cfg.aqg))
 			{	
 				return;
@@ -1080,7 +1080,7 @@ public class UIShare : IBaseUI<UIShare>
 				{
 					byte sectionIndex;
 					ushort itemNum;
-					if(Singleton<BagManager>.A.TryFindNthSlot(cfg.aqh[i], index, out sectionIndex, out itemNum))
+					if(Singleton<BagManager>.Instance.TryFindNthSlot(cfg.aqh[i], index, out sectionIndex, out itemNum))
 					{
 						if(remainNum > itemNum)
 						{
@@ -1096,7 +1096,7 @@ public class UIShare : IBaseUI<UIShare>
 					}
 					else
 					{
-						MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.fi() + Singleton<LinkTextFormatter>.A.FormatRoleLabel(cfg.aqh[i], false, true));
+						MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.fi() + Singleton<LinkTextFormatter>.Instance.FormatRoleLabel(cfg.aqh[i], false, true));
 						return;
 					}
 				}
@@ -1104,7 +1104,7 @@ public class UIShare : IBaseUI<UIShare>
 			
 			byte theNum = (byte)basksToClear.Count;
 			byte[] basks = basksToClear.ToArray ();
-			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.TidyAndLoseItemOrSkill, new object[]{(ushort)0, exchangeID, theNum, basks});
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.TidyAndLoseItemOrSkill, new object[]{(ushort)0, exchangeID, theNum, basks});
 		}
 	}
 
@@ -1114,16 +1114,16 @@ public class UIShare : IBaseUI<UIShare>
 		if (slot.itemBase != null)
 		{
 			UIShow.Options.reset();
-			UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(slot.item, slot.itemBase, false, false, false);
+			UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(slot.item, slot.itemBase, false, false, false);
 			UIShow.Options.attachTarget = slot.quality;
 			
 			if(slot.itemBase.aov == Stage.Pet)
 			{	// normal show equip attr
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(slot.itemBase.apg, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(slot.itemBase.apg, true);
 			}
 			else if(slot.itemBase.aov == Stage.ItemObject)
 			{
-				UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(slot.item, slot.itemBase, true);
+				UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(slot.item, slot.itemBase, true);
 			}
 			IBaseUI<UIShow>.simpleShow ();
 		}

@@ -32,14 +32,14 @@ public class UIShop : IBaseUI<UIShop>
 
     private void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
     }
 
     public override void reset(params object[] args)
     {
         this.m_trigerNpcID = (ushort) args[0];
         this.m_shopID = (ushort) args[1];
-        this.m_shopInfo = Singleton<TableLoader>.A.GetRow<ShopInfo>(this.m_shopID);
+        this.m_shopInfo = Singleton<TableLoader>.Instance.GetRow<ShopInfo>(this.m_shopID);
         int count = this.m_shopInfo.apq.Count;
         int slotCount = this.m_itemSlots.Length;
         for (int i = 0; i < slotCount; i++)
@@ -48,7 +48,7 @@ public class UIShop : IBaseUI<UIShop>
             {
                 ItemInstance item = new ItemInstance();
                 item.aaa = this.m_shopInfo.apq[i];
-                this.m_itemSlots[i].setData(item, Singleton<TableLoader>.A.GetRow<ItemTemplate>(item.aaa), null, null, false);
+                this.m_itemSlots[i].setData(item, Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(item.aaa), null, null, false);
             }
             else
             {
@@ -68,8 +68,8 @@ public class UIShop : IBaseUI<UIShop>
     {
         if (this.m_trigerNpcID != 0)
         {
-            NpcEntry npc = Singleton<SceneNpcManager>.A.GetNpc(this.m_trigerNpcID);
-            if (((npc == null) || ((UnityEngine.Object) npc.NpcComponent == null)) || !GameTime.A(MonoSingleton<SceneMng>.A.m_localPlayer.m_cachedTransform.position, npc.NpcComponent.m_cachedTransform.position, 4f))
+            NpcEntry npc = Singleton<SceneNpcManager>.Instance.GetNpc(this.m_trigerNpcID);
+            if (((npc == null) || ((UnityEngine.Object) npc.NpcComponent == null)) || !GameTime.A(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_cachedTransform.position, npc.NpcComponent.m_cachedTransform.position, 4f))
             {
                 this.hide(new object[0]);
             }
@@ -80,16 +80,16 @@ public class UIShop : IBaseUI<UIShop>
     {
         int index = (int) args[0];
         int count = (int) args[1];
-        if (Singleton<BagManager>.A.HasEnoughCost(default(Route), this.m_shopInfo.apq[index], true))
+        if (Singleton<BagManager>.Instance.HasEnoughCost(default(Route), this.m_shopInfo.apq[index], true))
         {
-            if (MonoSingleton<UIShare>.A.checkItemElementSex(this.m_itemSlots[index].itemBase.A, StringTable.fK()))
+            if (MonoSingleton<UIShare>.Instance.checkItemElementSex(this.m_itemSlots[index].itemBase.A, StringTable.fK()))
             {
                 Priority2 stype = this.m_shopInfo.apr[index];
                 uint unitPrice = this.m_shopInfo.aps[index];
                 uint totalPrice = (uint) (unitPrice * count);
-                if (MonoSingleton<UIShare>.A.checkMoneyCostEnough(stype, totalPrice, string.Empty))
+                if (MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(stype, totalPrice, string.Empty))
                 {
-                    MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.BuyShopItem, new object[] { this.m_trigerNpcID, (byte) this.m_shopID, (byte) index, (ushort) count });
+                    MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.BuyShopItem, new object[] { this.m_trigerNpcID, (byte) this.m_shopID, (byte) index, (ushort) count });
                 }
             }
         }
@@ -118,21 +118,21 @@ public class UIShop : IBaseUI<UIShop>
         ItemSlot slot = this.m_itemSlots[index];
         Priority2 flag = this.m_shopInfo.apr[index];
         uint price = this.m_shopInfo.aps[index];
-        UIInputNum.A.reset();
-        UIInputNum.A.title = StringTable.fJ();
-        UIInputNum.A.content = Singleton<BagManager>.A.BuildItemName(slot.item, slot.itemBase, true);
-        UIInputNum.A.item = slot.item;
-        UIInputNum.A.priceFlag = flag;
-        UIInputNum.A.singlePrice = price;
-        UIInputNum.A.minVal = 1;
-        UIInputNum.A.maxVal = slot.itemBase.b;
-        UIInputNum.A.startVal = 1;
-        UIInputNum.A.owner = base.gameObject;
-        UIInputNum.A.callbackObj = base.gameObject;
-        UIInputNum.A.callbackFun = StringTable.fj();
-        UIInputNum.A.callbackParam = index;
-        UIInputNum.A.monopolize = false;
-        UIInputNum.A.showItem = true;
+        UIInputNum.Instance.reset();
+        UIInputNum.Instance.title = StringTable.fJ();
+        UIInputNum.Instance.content = Singleton<BagManager>.Instance.BuildItemName(slot.item, slot.itemBase, true);
+        UIInputNum.Instance.item = slot.item;
+        UIInputNum.Instance.priceFlag = flag;
+        UIInputNum.Instance.singlePrice = price;
+        UIInputNum.Instance.minVal = 1;
+        UIInputNum.Instance.maxVal = slot.itemBase.b;
+        UIInputNum.Instance.startVal = 1;
+        UIInputNum.Instance.owner = base.gameObject;
+        UIInputNum.Instance.callbackObj = base.gameObject;
+        UIInputNum.Instance.callbackFun = StringTable.fj();
+        UIInputNum.Instance.callbackParam = index;
+        UIInputNum.Instance.monopolize = false;
+        UIInputNum.Instance.showItem = true;
         IBaseUI<UIInputNum>.simpleShow(new object[0]);
     }
 }

@@ -22,7 +22,6 @@ public class UIShow : IBaseUI<UIShow>
     public static ShowOptions Options = new ShowOptions();
 
     // 有的调用者在窗口实例上设置选项：与 Options 是同一份
-    public static new UIShow A { get { return UIShow.created(); } }
     public static new UIShow Instance { get { return UIShow.created(); } }
     public static new UIShow instance { get { return UIShow.created(); } }
 

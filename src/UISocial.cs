@@ -20,23 +20,23 @@ public class UISocial : IBaseUI<UISocial>
     {
         if (IBaseUI<UIShare>.isSimpleShow())
         {
-            RoleInfoSync role = Singleton<SceneRoleManager>.A.GetRoleEntry(roleId, true);
+            RoleInfoSync role = Singleton<SceneRoleManager>.Instance.GetRoleEntry(roleId, true);
             switch (this.m_curSocialType)
             {
                 case Switch.A:
-                    UIPopMenu.A.reset();
-                    UIPopMenu.A.addOption(StringTable.FV(), MonoSingleton<UIShare>.A.gameObject, StringTable.Fv(), roleId, true, true, false);
-                    UIPopMenu.A.addOption(StringTable.FW(), MonoSingleton<UIShare>.A.gameObject, StringTable.Fw(), role.Data.alp, true, true, false);
-                    UIPopMenu.A.addOption(StringTable.fl(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fM(), role.Data.alp, true, true, false);
-                    UIPopMenu.A.addOption(StringTable.fA(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fa(), role.Data.alp, true, true, false);
-                    UIPopMenu.A.addOption(StringTable.fB(), MonoSingleton<UIShare>.A.gameObject, StringTable.fb(), roleId, true, true, false);
+                    UIPopMenu.Instance.reset();
+                    UIPopMenu.Instance.addOption(StringTable.FV(), MonoSingleton<UIShare>.Instance.gameObject, StringTable.Fv(), roleId, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.FW(), MonoSingleton<UIShare>.Instance.gameObject, StringTable.Fw(), role.Data.alp, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.fl(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.fM(), role.Data.alp, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.fA(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.fa(), role.Data.alp, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.fB(), MonoSingleton<UIShare>.Instance.gameObject, StringTable.fb(), roleId, true, true, false);
                     IBaseUI<UIPopMenu>.simpleShow(new object[0]);
                     return;
 
                 case Switch.a:
-                    UIPopMenu.A.reset();
-                    UIPopMenu.A.addOption(StringTable.FZ(), MonoSingleton<SocialMng>.A.gameObject, StringTable.Fz(), role.Data.alp, true, true, false);
-                    UIPopMenu.A.addOption(StringTable.fl(), MonoSingleton<SocialMng>.A.gameObject, StringTable.fm(), role.Data.alp, true, true, false);
+                    UIPopMenu.Instance.reset();
+                    UIPopMenu.Instance.addOption(StringTable.FZ(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.Fz(), role.Data.alp, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.fl(), MonoSingleton<SocialMng>.Instance.gameObject, StringTable.fm(), role.Data.alp, true, true, false);
                     IBaseUI<UIPopMenu>.simpleShow(new object[0]);
                     return;
             }
@@ -76,7 +76,7 @@ public class UISocial : IBaseUI<UISocial>
             this.m_curSocialType = (Switch) ((byte) args[0]);
         }
         this.m_socialTab.setSelectIndex((byte) this.m_curSocialType, false);
-        List<PackedDbId> list = MonoSingleton<SocialMng>.A.checkSocialList(this.m_curSocialType, true);
+        List<PackedDbId> list = MonoSingleton<SocialMng>.Instance.checkSocialList(this.m_curSocialType, true);
         int count = list.Count;
         int missing = count - this.m_listMemberMenu.Count;
         if (missing > 0)
@@ -95,7 +95,7 @@ public class UISocial : IBaseUI<UISocial>
             {
                 menuItem.gameObject.SetActive(true);
                 menuItem.cacheTrans.localPosition = new Vector3(0f, (float) (i * -42), 0f);
-                RoleInfoSync role = Singleton<SceneRoleManager>.A.GetRoleEntry(list[i], false);
+                RoleInfoSync role = Singleton<SceneRoleManager>.Instance.GetRoleEntry(list[i], false);
                 menuItem.label.text = role.Data.A(true, false, true, false, StringTable.eN(), false, 1);
                 menuItem.callBackParam = role.Data.alo;
             }
@@ -104,8 +104,8 @@ public class UISocial : IBaseUI<UISocial>
                 menuItem.gameObject.SetActive(false);
             }
         }
-        int existedCount = MonoSingleton<SocialMng>.A.getExistedCount(this.m_curSocialType);
-        int maxCount = MonoSingleton<SocialMng>.A.getMaxCount(this.m_curSocialType);
+        int existedCount = MonoSingleton<SocialMng>.Instance.getExistedCount(this.m_curSocialType);
+        int maxCount = MonoSingleton<SocialMng>.Instance.getMaxCount(this.m_curSocialType);
         string capacityColor = StringTable.GetString211();
         float ratio = GameTime.A((float) existedCount, (float) maxCount);
         if (ratio >= 1f)
@@ -122,7 +122,7 @@ public class UISocial : IBaseUI<UISocial>
 
     private void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
-        MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
     }
 }

@@ -32,8 +32,8 @@ public class UIStore : IBaseUI<UIStore>
 
     private void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
-        MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
     }
 
     private void clearModels()
@@ -53,14 +53,14 @@ public class UIStore : IBaseUI<UIStore>
 
     private List<ushort> filterStoreID(Stride kind)
     {
-        Flags profession = MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.akn;
+        Flags profession = MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.akn;
         List<ushort> storeIds = new List<ushort>();
-        Dictionary<ushort, StoreItemData> storeItems = Singleton<TableLoader>.A.GetTable<StoreItemData>();
+        Dictionary<ushort, StoreItemData> storeItems = Singleton<TableLoader>.Instance.GetTable<StoreItemData>();
         foreach (KeyValuePair<ushort, StoreItemData> pair in storeItems)
         {
             if (pair.Value.apt == this.m_curStoreKind)
             {
-                ItemTemplate item = Singleton<TableLoader>.A.GetRow<ItemTemplate>(pair.Value.a);
+                ItemTemplate item = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(pair.Value.a);
                 if (item.aov == Stage.E && item.apc != 0 && item.apc != profession)
                 {
                     continue;
@@ -73,78 +73,78 @@ public class UIStore : IBaseUI<UIStore>
 
     private void onBuy(StoreMenuItem menuItem)
     {
-        StoreItemData storeItem = Singleton<TableLoader>.A.GetRow<StoreItemData>(menuItem.storeItemID);
+        StoreItemData storeItem = Singleton<TableLoader>.Instance.GetRow<StoreItemData>(menuItem.storeItemID);
         if (storeItem == null)
         {
             return;
         }
-        if (!Singleton<BagManager>.A.HasEnoughCost(default(Route), storeItem.a, true))
+        if (!Singleton<BagManager>.Instance.HasEnoughCost(default(Route), storeItem.a, true))
         {
             return;
         }
-        if (!MonoSingleton<UIShare>.A.checkItemElementSex(storeItem.a, StringTable.fK()))
+        if (!MonoSingleton<UIShare>.Instance.checkItemElementSex(storeItem.a, StringTable.fK()))
         {
             return;
         }
-        if (!MonoSingleton<UIShare>.A.checkMoneyCostEnough(storeItem.apu, storeItem.apv, string.Empty))
+        if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(storeItem.apu, storeItem.apv, string.Empty))
         {
             return;
         }
-        UIMsgbox.A.reset();
-        UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-        UIMsgbox.A.strContent = string.Format(StringTable.fZ(), storeItem.aqa, Singleton<LinkTextFormatter>.A.FormatByUnit(storeItem.apu, storeItem.apv, false));
-        UIMsgbox.A.callbackObj = base.gameObject;
-        UIMsgbox.A.callbackFun = StringTable.fz();
-        UIMsgbox.A.callbackParam = menuItem.storeItemID;
-        UIMsgbox.A.owner = base.gameObject;
-        UIMsgbox.A.contentLineWidth = 0;
-        UIMsgbox.A.contentLeft = true;
+        UIMsgbox.Instance.reset();
+        UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+        UIMsgbox.Instance.strContent = string.Format(StringTable.fZ(), storeItem.aqa, Singleton<LinkTextFormatter>.Instance.FormatByUnit(storeItem.apu, storeItem.apv, false));
+        UIMsgbox.Instance.callbackObj = base.gameObject;
+        UIMsgbox.Instance.callbackFun = StringTable.fz();
+        UIMsgbox.Instance.callbackParam = menuItem.storeItemID;
+        UIMsgbox.Instance.owner = base.gameObject;
+        UIMsgbox.Instance.contentLineWidth = 0;
+        UIMsgbox.Instance.contentLeft = true;
         IBaseUI<UIMsgbox>.simpleShow(new object[0]);
     }
 
     private void onPresent(StoreMenuItem menuItem)
     {
-        StoreItemData storeItem = Singleton<TableLoader>.A.GetRow<StoreItemData>(menuItem.storeItemID);
+        StoreItemData storeItem = Singleton<TableLoader>.Instance.GetRow<StoreItemData>(menuItem.storeItemID);
         if (storeItem == null)
         {
             return;
         }
-        if (!MonoSingleton<UIShare>.A.checkMoneyCostEnough(storeItem.apu, storeItem.apv, string.Empty))
+        if (!MonoSingleton<UIShare>.Instance.checkMoneyCostEnough(storeItem.apu, storeItem.apv, string.Empty))
         {
             return;
         }
-        UIPopMenu.A.reset();
-        UIPopMenu.A.titleText = StringTable.GA();
-        List<PackedDbId> friends = MonoSingleton<SocialMng>.A.checkSocialList(Switch.A, true);
+        UIPopMenu.Instance.reset();
+        UIPopMenu.Instance.titleText = StringTable.GA();
+        List<PackedDbId> friends = MonoSingleton<SocialMng>.Instance.checkSocialList(Switch.A, true);
         if (friends.Count > 0)
         {
             foreach (PackedDbId friendId in friends)
             {
-                RoleInfoSync entry = Singleton<SceneRoleManager>.A.GetRoleEntry(friendId, false);
+                RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(friendId, false);
                 if (!string.IsNullOrEmpty(entry.Data.alp))
                 {
-                    UIPopMenu.A.addOption(StringTable.fh() + entry.Data.alp, base.gameObject, StringTable.Ga(), new object[] { storeItem, entry.Data }, true, true, false);
+                    UIPopMenu.Instance.addOption(StringTable.fh() + entry.Data.alp, base.gameObject, StringTable.Ga(), new object[] { storeItem, entry.Data }, true, true, false);
                 }
             }
         }
         else
         {
-            UIPopMenu.A.addOption(StringTable.GB(), null, string.Empty, null, true, false, false);
+            UIPopMenu.Instance.addOption(StringTable.GB(), null, string.Empty, null, true, false, false);
         }
-        UIPopMenu.A.addOption(StringTable.Gb(), null, string.Empty, null, true, true, true);
-        UIPopMenu.A.rowCount = 8;
-        UIPopMenu.A.center = true;
+        UIPopMenu.Instance.addOption(StringTable.Gb(), null, string.Empty, null, true, true, true);
+        UIPopMenu.Instance.rowCount = 8;
+        UIPopMenu.Instance.center = true;
         IBaseUI<UIPopMenu>.simpleShow(new object[0]);
     }
 
     private void onClickStoreMenu(StoreMenuItem menuItem)
     {
-        StoreItemData storeItem = Singleton<TableLoader>.A.GetRow<StoreItemData>(menuItem.storeItemID);
+        StoreItemData storeItem = Singleton<TableLoader>.Instance.GetRow<StoreItemData>(menuItem.storeItemID);
         if (storeItem == null)
         {
             return;
         }
-        ItemTemplate item = Singleton<TableLoader>.A.GetRow<ItemTemplate>(storeItem.a);
+        ItemTemplate item = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(storeItem.a);
         if (item == null)
         {
             return;
@@ -157,7 +157,7 @@ public class UIStore : IBaseUI<UIStore>
             {
                 return;
             }
-            MonoSingleton<PlatformMng>.A.Buy(string.Format(StringTable.fV(), storeItem.A, item.aou));
+            MonoSingleton<PlatformMng>.Instance.Buy(string.Format(StringTable.fV(), storeItem.A, item.aou));
         }
         else
         {
@@ -179,7 +179,7 @@ public class UIStore : IBaseUI<UIStore>
                         if (effect.a() == Frame.u)
                         {
                             ushort effectItemId = (ushort)effect.aao;
-                            ItemTemplate effectItem = Singleton<TableLoader>.A.GetRow<ItemTemplate>(effectItemId);
+                            ItemTemplate effectItem = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(effectItemId);
                             if (effectItem != null)
                             {
                                 roleData.ame[(byte)effectItem.apg].aaa = effectItemId;
@@ -187,7 +187,7 @@ public class UIStore : IBaseUI<UIStore>
                         }
                     }
                 }
-                this.m_roleView = Singleton<RoleEquipTable>.A.CreateModel(roleData);
+                this.m_roleView = Singleton<RoleEquipTable>.Instance.CreateModel(roleData);
                 GameTime.A(this.m_roleView, this.m_roleViewParent.gameObject.layer);
                 this.m_roleViewTrans = this.m_roleView.transform;
                 this.m_roleViewTrans.parent = this.m_roleViewParent;
@@ -204,24 +204,24 @@ public class UIStore : IBaseUI<UIStore>
             UIShow.Options.attachTarget = this.m_posterBack;
             UIShow.Options.contentPivot = UIWidget.WidgetPivot.Left;
             UIShow.Options.contentPivot2 = UIWidget.WidgetPivot.Left;
-            UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(null, menuItem.itemSlot.itemBase, false, true, false);
+            UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(null, menuItem.itemSlot.itemBase, false, true, false);
             if (menuItem.isSellReady)
             {
-                UIShow.Options.strContent += string.Format(StringTable.fv(), MonoSingleton<NetMng>.A.secondsToDate(storeItem.apw, StringTable.fW()), MonoSingleton<NetMng>.A.secondsToDate(storeItem.apx, StringTable.fW()));
+                UIShow.Options.strContent += string.Format(StringTable.fv(), MonoSingleton<NetMng>.Instance.secondsToDate(storeItem.apw, StringTable.fW()), MonoSingleton<NetMng>.Instance.secondsToDate(storeItem.apx, StringTable.fW()));
             }
             else if (menuItem.isSellReady)
             {
-                UIShow.Options.strContent += string.Format(StringTable.fw(), MonoSingleton<NetMng>.A.secondsToDate(storeItem.apw, StringTable.fW()), MonoSingleton<NetMng>.A.secondsToDate(storeItem.apx, StringTable.fW()));
+                UIShow.Options.strContent += string.Format(StringTable.fw(), MonoSingleton<NetMng>.Instance.secondsToDate(storeItem.apw, StringTable.fW()), MonoSingleton<NetMng>.Instance.secondsToDate(storeItem.apx, StringTable.fW()));
             }
             if (menuItem.itemSlot.itemBase != null)
             {
                 if (menuItem.itemSlot.itemBase.aov == Stage.F)
                 {
-                    UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(menuItem.itemSlot.itemBase.apg, true);
+                    UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(menuItem.itemSlot.itemBase.apg, true);
                 }
                 else if (menuItem.itemSlot.itemBase.aov == Stage.e)
                 {
-                    UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(menuItem.itemSlot.item, menuItem.itemSlot.itemBase, true);
+                    UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(menuItem.itemSlot.item, menuItem.itemSlot.itemBase, true);
                 }
             }
             if (menuItem.isMatchVip)
@@ -254,7 +254,7 @@ public class UIStore : IBaseUI<UIStore>
 
     private void resetMonety()
     {
-        this.m_ingot.text = Singleton<LinkTextFormatter>.A.FormatRank(Singleton<BagManager>.A.Gem);
+        this.m_ingot.text = Singleton<LinkTextFormatter>.Instance.FormatRank(Singleton<BagManager>.Instance.Gem);
     }
 
     private void resetStoreList(List<ushort> storeIds)
@@ -299,7 +299,7 @@ public class UIStore : IBaseUI<UIStore>
         this.resetMonety();
         this.m_selectedEffect.reset(null, SelectedEffect.A.eNormal);
         this.clearModels();
-        if (Singleton<StoreController>.A.RefreshStoreIfNeeded())
+        if (Singleton<StoreController>.Instance.RefreshStoreIfNeeded())
         {
             this.m_storeItemListPanel.gameObject.SetActive(true);
             this.m_loadWait.gameObject.SetActive(false);
@@ -317,7 +317,7 @@ public class UIStore : IBaseUI<UIStore>
         }
         if (this.m_curStoreKind == Stride.c)
         {
-            MonoSingleton<PlatformMng>.A.EnterReplenishPage();
+            MonoSingleton<PlatformMng>.Instance.EnterReplenishPage();
         }
     }
 
@@ -325,7 +325,7 @@ public class UIStore : IBaseUI<UIStore>
     {
         if (result.bOK)
         {
-            MonoSingleton<NetMng>.A.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)1, (ushort)result.callBackParam });
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)1, (ushort)result.callBackParam });
         }
     }
 
@@ -335,15 +335,15 @@ public class UIStore : IBaseUI<UIStore>
         RoleData friend = (RoleData)args[1];
         if (!string.IsNullOrEmpty(friend.alp))
         {
-            UIMsgbox.A.reset();
-            UIMsgbox.A.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
-            UIMsgbox.A.strContent = string.Format(StringTable.GC(), storeItem.aqa, Singleton<LinkTextFormatter>.A.FormatByUnit(storeItem.apu, storeItem.apv, false), friend.alp);
-            UIMsgbox.A.callbackObj = base.gameObject;
-            UIMsgbox.A.callbackFun = StringTable.Gc();
-            UIMsgbox.A.callbackParam = args;
-            UIMsgbox.A.owner = base.gameObject;
-            UIMsgbox.A.contentLineWidth = 0;
-            UIMsgbox.A.contentLeft = true;
+            UIMsgbox.Instance.reset();
+            UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.OK_CANCEL_BTN;
+            UIMsgbox.Instance.strContent = string.Format(StringTable.GC(), storeItem.aqa, Singleton<LinkTextFormatter>.Instance.FormatByUnit(storeItem.apu, storeItem.apv, false), friend.alp);
+            UIMsgbox.Instance.callbackObj = base.gameObject;
+            UIMsgbox.Instance.callbackFun = StringTable.Gc();
+            UIMsgbox.Instance.callbackParam = args;
+            UIMsgbox.Instance.owner = base.gameObject;
+            UIMsgbox.Instance.contentLineWidth = 0;
+            UIMsgbox.Instance.contentLeft = true;
             IBaseUI<UIMsgbox>.simpleShow(new object[0]);
         }
     }
@@ -354,7 +354,7 @@ public class UIStore : IBaseUI<UIStore>
         {
             StoreItemData storeItem = (StoreItemData)(((object[])result.callBackParam)[0]);
             RoleData friend = (RoleData)(((object[])result.callBackParam)[1]);
-            MonoSingleton<NetMng>.A.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)2, storeItem.A, friend.alo });
+            MonoSingleton<NetMng>.Instance.m_tcpSession.Send(StoreBuyCommand, new object[] { (byte)2, storeItem.A, friend.alo });
         }
     }
 

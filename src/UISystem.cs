@@ -24,25 +24,25 @@ public class UISystem : IBaseUI<UISystem>
 
     private void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
     }
 
     private void onChangeRoleShowCount(float value)
     {
-        Singleton<AccountStore>.A.A(SceneRoleManager.MinRoleLimit + Mathf.RoundToInt(value * (SceneRoleManager.MidRoleLimit - SceneRoleManager.MinRoleLimit)), false);
-        this.m_roleShowCountLabel.text = Singleton<SceneRoleManager>.A.maxFullRoles.ToString();
+        Singleton<AccountStore>.Instance.A(SceneRoleManager.MinRoleLimit + Mathf.RoundToInt(value * (SceneRoleManager.MidRoleLimit - SceneRoleManager.MinRoleLimit)), false);
+        this.m_roleShowCountLabel.text = Singleton<SceneRoleManager>.Instance.maxFullRoles.ToString();
     }
 
     private void onCheckBG(bool isChecked)
     {
-        Singleton<AccountStore>.A.B(isChecked, false);
+        Singleton<AccountStore>.Instance.B(isChecked, false);
     }
 
     private void onCheckCamera30(bool isChecked)
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.a(30, false);
+            Singleton<AccountStore>.Instance.a(30, false);
         }
     }
 
@@ -50,7 +50,7 @@ public class UISystem : IBaseUI<UISystem>
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.a(45, false);
+            Singleton<AccountStore>.Instance.a(45, false);
         }
     }
 
@@ -58,21 +58,21 @@ public class UISystem : IBaseUI<UISystem>
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.a(0, false);
+            Singleton<AccountStore>.Instance.a(0, false);
         }
     }
 
     private void onCheckLessPowerMode(bool isChecked)
     {
-        Singleton<AccountStore>.A.tg = isChecked;
-        MonoSingleton<SceneMng>.A.updateLessPowerMode();
+        Singleton<AccountStore>.Instance.tg = isChecked;
+        MonoSingleton<SceneMng>.Instance.updateLessPowerMode();
     }
 
     private void onCheckQualityHigh(bool isChecked)
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.B(3, false);
+            Singleton<AccountStore>.Instance.B(3, false);
         }
     }
 
@@ -80,7 +80,7 @@ public class UISystem : IBaseUI<UISystem>
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.B(1, false);
+            Singleton<AccountStore>.Instance.B(1, false);
         }
     }
 
@@ -88,23 +88,23 @@ public class UISystem : IBaseUI<UISystem>
     {
         if (isChecked)
         {
-            Singleton<AccountStore>.A.B(2, false);
+            Singleton<AccountStore>.Instance.B(2, false);
         }
     }
 
     private void onCheckShowRoleName(bool isChecked)
     {
-        Singleton<AccountStore>.A.A(isChecked, false);
+        Singleton<AccountStore>.Instance.A(isChecked, false);
     }
 
     private void onCheckShowRolePet(bool isChecked)
     {
-        Singleton<AccountStore>.A.a(isChecked, false);
+        Singleton<AccountStore>.Instance.a(isChecked, false);
     }
 
     private void onCheckSE(bool isChecked)
     {
-        Singleton<AccountStore>.A.b(isChecked, false);
+        Singleton<AccountStore>.Instance.b(isChecked, false);
     }
 
     private void onClose()
@@ -114,30 +114,30 @@ public class UISystem : IBaseUI<UISystem>
 
     private void onReturnLogin()
     {
-        MonoSingleton<PlatformMng>.A.LoginOut();
+        MonoSingleton<PlatformMng>.Instance.LoginOut();
     }
 
     public override void reset(params object[] args)
     {
         this.m_roleShowCount.GetComponentInChildren<UILabel>().text = string.Format(StringTable.GD(), SceneRoleManager.MinRoleLimit, SceneRoleManager.MidRoleLimit);
-        this.m_roleShowCount.sliderValue = ((float)(Singleton<SceneRoleManager>.A.maxFullRoles - SceneRoleManager.MinRoleLimit)) / ((float)(SceneRoleManager.MidRoleLimit - SceneRoleManager.MinRoleLimit));
-        this.m_roleShowCountLabel.text = Singleton<SceneRoleManager>.A.maxFullRoles.ToString();
-        this.m_showRoleName.setChecked(Singleton<SceneRoleManager>.A.ShowRoleName, false);
-        this.m_showRolePet.setChecked(Singleton<SceneRoleManager>.A.keepCompanions, false);
-        this.m_BG.setChecked(MonoSingleton<AudioMng>.A.m_enableBG, false);
-        this.m_SE.setChecked(MonoSingleton<AudioMng>.A.m_enableSE, false);
-        this.m_cameraFree.setChecked(MonoSingleton<SceneMng>.A.m_cameraPitchSetting == 0, false);
-        this.m_camera30.setChecked(MonoSingleton<SceneMng>.A.m_cameraPitchSetting == 30, false);
-        this.m_camera45.setChecked(MonoSingleton<SceneMng>.A.m_cameraPitchSetting == 45, false);
+        this.m_roleShowCount.sliderValue = ((float)(Singleton<SceneRoleManager>.Instance.maxFullRoles - SceneRoleManager.MinRoleLimit)) / ((float)(SceneRoleManager.MidRoleLimit - SceneRoleManager.MinRoleLimit));
+        this.m_roleShowCountLabel.text = Singleton<SceneRoleManager>.Instance.maxFullRoles.ToString();
+        this.m_showRoleName.setChecked(Singleton<SceneRoleManager>.Instance.ShowRoleName, false);
+        this.m_showRolePet.setChecked(Singleton<SceneRoleManager>.Instance.keepCompanions, false);
+        this.m_BG.setChecked(MonoSingleton<AudioMng>.Instance.m_enableBG, false);
+        this.m_SE.setChecked(MonoSingleton<AudioMng>.Instance.m_enableSE, false);
+        this.m_cameraFree.setChecked(MonoSingleton<SceneMng>.Instance.m_cameraPitchSetting == 0, false);
+        this.m_camera30.setChecked(MonoSingleton<SceneMng>.Instance.m_cameraPitchSetting == 30, false);
+        this.m_camera45.setChecked(MonoSingleton<SceneMng>.Instance.m_cameraPitchSetting == 45, false);
         this.m_qualityHigh.setChecked(QualitySettings.GetQualityLevel() == 3, false);
         this.m_qualityMiddle.setChecked(QualitySettings.GetQualityLevel() == 2, false);
         this.m_qualityLow.setChecked(QualitySettings.GetQualityLevel() == 1, false);
-        this.m_lessPowerMode.setChecked(Singleton<AccountStore>.A.tg, false);
+        this.m_lessPowerMode.setChecked(Singleton<AccountStore>.Instance.tg, false);
     }
 
     public override void hide(params object[] args)
     {
         base.hide(args);
-        Singleton<AccountStore>.A.B();
+        Singleton<AccountStore>.Instance.B();
     }
 }

@@ -26,7 +26,7 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
         RoleData roleInfo = null;
         if (this.m_targetFlag == TargetKind.RoleDbid)
         {
-            roleInfo = Singleton<SceneRoleManager>.A.GetRoleEntry((PackedDbId)this.m_targetParam, true).Data;
+            roleInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)this.m_targetParam, true).Data;
         }
         else if (this.m_targetFlag == TargetKind.SceneCollider)
         {
@@ -41,11 +41,11 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
                 else if (layer == 16)
                 {
                     FightObj component = collider.GetComponent<FightObj>();
-                    if ((component != null) && (component.m_fightObjInfo.Config != MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.alo))
+                    if ((component != null) && (component.m_fightObjInfo.Config != MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.alo))
                     {
                         if ((component.m_fightObjInfo.Config.GetKind() == Stack.a) || (component.m_fightObjInfo.Config.GetKind() == Stack.C))
                         {
-                            roleInfo = Singleton<SceneRoleManager>.A.GetRoleEntry(component.m_fightObjInfo.Config, true).Data;
+                            roleInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry(component.m_fightObjInfo.Config, true).Data;
                         }
                     }
                 }
@@ -53,13 +53,13 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
         }
         if ((roleInfo != null) && IBaseUI<UIShare>.isSimpleShow())
         {
-            MonoSingleton<UIShare>.A.popRoleNameMenus(roleInfo.alp, roleInfo.alo);
+            MonoSingleton<UIShare>.Instance.popRoleNameMenus(roleInfo.alp, roleInfo.alo);
         }
     }
 
     private void Start()
     {
-        MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
+        MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
     }
 
     private void Update()
@@ -70,28 +70,28 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
         }
         if (this.m_targetFlag == TargetKind.RoleDbid)
         {
-            RoleData roleInfo = Singleton<SceneRoleManager>.A.GetRoleEntry((PackedDbId)this.m_targetParam, true).Data;
+            RoleData roleInfo = Singleton<SceneRoleManager>.Instance.GetRoleEntry((PackedDbId)this.m_targetParam, true).Data;
             this.m_showName.text = roleInfo.A(false, false, false, true, StringTable.eN(), false, 0);
-            this.m_photo.spriteName = Singleton<IconResolver>.A.a(roleInfo.amf.akn, false);
-            this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(roleInfo.amf.ako);
+            this.m_photo.spriteName = Singleton<IconResolver>.Instance.a(roleInfo.amf.akn, false);
+            this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(roleInfo.amf.ako);
             this.m_photo.MakePixelPerfect();
             this.m_level.text = roleInfo.amf.akx.ToString();
-            this.m_stage.text = Singleton<IconResolver>.A.a(roleInfo.amf.ako);
+            this.m_stage.text = Singleton<IconResolver>.Instance.a(roleInfo.amf.ako);
             return;
         }
         if (this.m_targetFlag == TargetKind.NpcID)
         {
-            NpcEntry npc = Singleton<SceneNpcManager>.A.GetOrCreateNpc((ushort)this.m_targetParam, false);
+            NpcEntry npc = Singleton<SceneNpcManager>.Instance.GetOrCreateNpc((ushort)this.m_targetParam, false);
             if (npc != null)
             {
                 NpcInfo npcInfo = npc.SpawnData;
-                MissionTemplate template = Singleton<TableLoader>.A.GetRow<MissionTemplate>(npcInfo.aki.anl);
+                MissionTemplate template = Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(npcInfo.aki.anl);
                 this.m_showName.text = template.A();
                 this.m_photo.spriteName = template.B();
-                this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(default(Weight));
+                this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(default(Weight));
                 this.m_photo.MakePixelPerfect();
                 this.m_level.text = StringTable.Gd();
-                this.m_stage.text = Singleton<IconResolver>.A.a(default(Weight));
+                this.m_stage.text = Singleton<IconResolver>.Instance.a(default(Weight));
                 return;
             }
         }
@@ -104,24 +104,24 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
                 if (layer == 10)
                 {
                     NpcInfo npcInfo = collider.GetComponent<Npc>().m_npcInfo;
-                    MissionTemplate template = Singleton<TableLoader>.A.GetRow<MissionTemplate>(npcInfo.aki.anl);
+                    MissionTemplate template = Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(npcInfo.aki.anl);
                     this.m_showName.text = template.A();
                     this.m_photo.spriteName = template.B();
-                    this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(default(Weight));
+                    this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(default(Weight));
                     this.m_photo.MakePixelPerfect();
                     this.m_level.text = StringTable.Gd();
-                    this.m_stage.text = Singleton<IconResolver>.A.a(default(Weight));
+                    this.m_stage.text = Singleton<IconResolver>.Instance.a(default(Weight));
                     return;
                 }
                 if (layer == 9)
                 {
                     RoleData roleInfo = collider.GetComponent<Role>().m_roleInfo;
                     this.m_showName.text = roleInfo.A(false, false, false, true, StringTable.eN(), false, 0);
-                    this.m_photo.spriteName = Singleton<IconResolver>.A.a(roleInfo.amf.akn, false);
-                    this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(roleInfo.amf.ako);
+                    this.m_photo.spriteName = Singleton<IconResolver>.Instance.a(roleInfo.amf.akn, false);
+                    this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(roleInfo.amf.ako);
                     this.m_photo.MakePixelPerfect();
                     this.m_level.text = roleInfo.amf.akx.ToString();
-                    this.m_stage.text = Singleton<IconResolver>.A.a(roleInfo.amf.ako);
+                    this.m_stage.text = Singleton<IconResolver>.Instance.a(roleInfo.amf.ako);
                     return;
                 }
                 if (layer == 16)
@@ -129,35 +129,35 @@ public class UITargetSceneInfo : IBaseUI<UITargetSceneInfo>
                     StageInfo fightObjInfo = collider.GetComponent<FightObj>().m_fightObjInfo;
                     if ((fightObjInfo.Config.GetKind() == Stack.a) || (fightObjInfo.Config.GetKind() == Stack.C))
                     {
-                        RoleInfoSync entry = Singleton<SceneRoleManager>.A.GetRoleEntry(fightObjInfo.Config, true);
+                        RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(fightObjInfo.Config, true);
                         this.m_showName.text = entry.Data.A(false, false, false, true, StringTable.eN(), false, 0);
-                        this.m_photo.spriteName = Singleton<IconResolver>.A.a(entry.Data.amf.akn, false);
-                        this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(entry.Data.amf.ako);
+                        this.m_photo.spriteName = Singleton<IconResolver>.Instance.a(entry.Data.amf.akn, false);
+                        this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(entry.Data.amf.ako);
                         this.m_photo.MakePixelPerfect();
                         this.m_level.text = entry.Data.amf.akx.ToString();
-                        this.m_stage.text = Singleton<IconResolver>.A.a(entry.Data.amf.ako);
+                        this.m_stage.text = Singleton<IconResolver>.Instance.a(entry.Data.amf.ako);
                         return;
                     }
                     if (fightObjInfo.Config.GetKind() == Stack.b)
                     {
-                        MonsterRow monster = Singleton<TableLoader>.A.GetRow<MonsterRow>(fightObjInfo.Config.GetIndex());
+                        MonsterRow monster = Singleton<TableLoader>.Instance.GetRow<MonsterRow>(fightObjInfo.Config.GetIndex());
                         this.m_showName.text = monster.a();
                         this.m_photo.spriteName = monster.b();
-                        this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(default(Weight));
+                        this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(default(Weight));
                         this.m_photo.MakePixelPerfect();
                         this.m_level.text = monster.aoj.ToString();
-                        this.m_stage.text = Singleton<IconResolver>.A.a(default(Weight));
+                        this.m_stage.text = Singleton<IconResolver>.Instance.a(default(Weight));
                         return;
                     }
                     if (fightObjInfo.Config.GetKind() == Stack.c)
                     {
-                        MercenaryRow mercenary = Singleton<TableLoader>.A.GetRow<MercenaryRow>(fightObjInfo.Config.GetIndex());
+                        MercenaryRow mercenary = Singleton<TableLoader>.Instance.GetRow<MercenaryRow>(fightObjInfo.Config.GetIndex());
                         this.m_showName.text = mercenary.a();
                         this.m_photo.spriteName = mercenary.B();
-                        this.m_photoFrame.spriteName = Singleton<IconResolver>.A.A(default(Weight));
+                        this.m_photoFrame.spriteName = Singleton<IconResolver>.Instance.A(default(Weight));
                         this.m_photo.MakePixelPerfect();
                         this.m_level.text = mercenary.aoq.ToString();
-                        this.m_stage.text = Singleton<IconResolver>.A.a(default(Weight));
+                        this.m_stage.text = Singleton<IconResolver>.Instance.a(default(Weight));
                         return;
                     }
                 }

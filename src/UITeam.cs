@@ -26,27 +26,27 @@ public class UITeam : IBaseUI<UITeam>
 	{
 		base.Awake();
 
-		m_btnCreate.target = TeamMng.A.gameObject;
-		m_btnLeave.target = TeamMng.A.gameObject;
-		m_btnFollow.target = TeamMng.A.gameObject;
-		m_btnFreeActivity.target = TeamMng.A.gameObject;
-		m_btnDisband.target = TeamMng.A.gameObject;
+		m_btnCreate.target = TeamMng.Instance.gameObject;
+		m_btnLeave.target = TeamMng.Instance.gameObject;
+		m_btnFollow.target = TeamMng.Instance.gameObject;
+		m_btnFreeActivity.target = TeamMng.Instance.gameObject;
+		m_btnDisband.target = TeamMng.Instance.gameObject;
 
-		UIManager.A.regeditSceneReleaseUI(gameObject);
-		UIManager.A.regeditLocalEvent(this);
+		UIManager.Instance.regeditSceneReleaseUI(gameObject);
+		UIManager.Instance.regeditLocalEvent(this);
 	}
 
 	public override void reset(params object[] arg)
 	{
 		//! 刷新队伍成员
-		int count = TeamMng.A.m_teamInfo.members.Count;
+		int count = TeamMng.Instance.m_teamInfo.members.Count;
 		for (int i = 0; i < 5; ++i)
 		{
 			TeamPetViewItem petView = m_teamPetViewItems[i];
 			if (i < count)
 			{
-				PackedDbId dbid = TeamMng.A.m_teamInfo.members[i];
-				RoleData attributeBase = Singleton<SceneRoleManager>.A.GetRoleEntry(dbid, true).roleAttribute;
+				PackedDbId dbid = TeamMng.Instance.m_teamInfo.members[i];
+				RoleData attributeBase = Singleton<SceneRoleManager>.Instance.GetRoleEntry(dbid, true).roleAttribute;
 
 				petView.memberDbid = dbid;
 				petView.setModelID(attributeBase.baseInfo.getCurModelID());
@@ -63,20 +63,20 @@ public class UITeam : IBaseUI<UITeam>
 		}
 
 		//! 刷新按钮
-		RoleData attributeLocal = SceneMng.A.m_localPlayer.m_roleInfo;
+		RoleData attributeLocal = SceneMng.Instance.m_localPlayer.m_roleInfo;
 
-		m_btnCreate.setButtonDisable(FightMng.A.IsFighting || (attributeLocal.inTeam()));
-		m_btnLeave.setButtonDisable(FightMng.A.IsFighting || !(attributeLocal.inTeam()));
-		m_btnFollow.setButtonDisable(FightMng.A.IsFighting || !(attributeLocal.inTeam()) || (attributeLocal.isLeader()) || (attributeLocal.hasEnterFreeActivity()));
-		m_btnFreeActivity.setButtonDisable(FightMng.A.IsFighting || !(attributeLocal.inTeam()) || (attributeLocal.isLeader()) || !(attributeLocal.hasEnterFreeActivity()));
-		m_btnDisband.setButtonDisable(FightMng.A.IsFighting || !(attributeLocal.inTeam()) || !(attributeLocal.isLeader()));
+		m_btnCreate.setButtonDisable(FightMng.Instance.IsFighting || (attributeLocal.inTeam()));
+		m_btnLeave.setButtonDisable(FightMng.Instance.IsFighting || !(attributeLocal.inTeam()));
+		m_btnFollow.setButtonDisable(FightMng.Instance.IsFighting || !(attributeLocal.inTeam()) || (attributeLocal.isLeader()) || (attributeLocal.hasEnterFreeActivity()));
+		m_btnFreeActivity.setButtonDisable(FightMng.Instance.IsFighting || !(attributeLocal.inTeam()) || (attributeLocal.isLeader()) || !(attributeLocal.hasEnterFreeActivity()));
+		m_btnDisband.setButtonDisable(FightMng.Instance.IsFighting || !(attributeLocal.inTeam()) || !(attributeLocal.isLeader()));
 
 		//! 更新自动开关状态
-		m_leaderAuto.setChecked(Singleton<AccountStore>.A.leaderAutoRefuse, false);
-		m_memberAuto.setChecked(Singleton<AccountStore>.A.memberAutoAgree, false);
-		m_followAuto.setChecked(Singleton<AccountStore>.A.followAutoAgree, false);
-		m_leaveAuto.setChecked(Singleton<AccountStore>.A.leaveAutoDelMember, false);
-		m_leaveAuto.gameObject.SetActive(!FightMng.A.IsFighting);
+		m_leaderAuto.setChecked(Singleton<AccountStore>.Instance.leaderAutoRefuse, false);
+		m_memberAuto.setChecked(Singleton<AccountStore>.Instance.memberAutoAgree, false);
+		m_followAuto.setChecked(Singleton<AccountStore>.Instance.followAutoAgree, false);
+		m_leaveAuto.setChecked(Singleton<AccountStore>.Instance.leaveAutoDelMember, false);
+		m_leaveAuto.gameObject.SetActive(!FightMng.Instance.IsFighting);
 	}
 
 	public override void onLocalProtocol(ResultCode cmd, params object[] arg)
@@ -102,53 +102,53 @@ public class UITeam : IBaseUI<UITeam>
 
 	private void onClickMember(PackedDbId dbid)
 	{
-		string roleName = Singleton<SceneRoleManager>.A.GetRoleName(dbid);
+		string roleName = Singleton<SceneRoleManager>.Instance.GetRoleName(dbid);
 
-		UIPopMenu.A.reset();
-		if (SceneMng.A.m_localPlayer.m_roleInfo.isLeader())
+		UIPopMenu.Instance.reset();
+		if (SceneMng.Instance.m_localPlayer.m_roleInfo.isLeader())
 		{
-			UIPopMenu.A.addOption(StringTable.GetString633(), TeamMng.A.gameObject, StringTable.GetString634(), dbid, !FightMng.A.IsFighting, true, true);
-			UIPopMenu.A.addOption(StringTable.GetString635(), TeamMng.A.gameObject, StringTable.GetString636(), dbid, !FightMng.A.IsFighting, true, true);
+			UIPopMenu.Instance.addOption(StringTable.GetString633(), TeamMng.Instance.gameObject, StringTable.GetString634(), dbid, !FightMng.Instance.IsFighting, true, true);
+			UIPopMenu.Instance.addOption(StringTable.GetString635(), TeamMng.Instance.gameObject, StringTable.GetString636(), dbid, !FightMng.Instance.IsFighting, true, true);
 		}
-		UIPopMenu.A.addOption(StringTable.GetString564(), UIShare.A.gameObject, StringTable.GetString565(), roleName, true, true, false);
-		UIPopMenu.A.addOption(StringTable.GetString570(), SocialMng.A.gameObject, StringTable.GetString571(), roleName, true, true, false);
-		UIPopMenu.A.addOption(StringTable.GetString572(), SocialMng.A.gameObject, StringTable.GetString573(), roleName, true, true, false);
-		UIPopMenu.A.addOption(StringTable.GetString574(), UIShare.A.gameObject, StringTable.GetString575(), dbid, true, true, false);
+		UIPopMenu.Instance.addOption(StringTable.GetString564(), UIShare.Instance.gameObject, StringTable.GetString565(), roleName, true, true, false);
+		UIPopMenu.Instance.addOption(StringTable.GetString570(), SocialMng.Instance.gameObject, StringTable.GetString571(), roleName, true, true, false);
+		UIPopMenu.Instance.addOption(StringTable.GetString572(), SocialMng.Instance.gameObject, StringTable.GetString573(), roleName, true, true, false);
+		UIPopMenu.Instance.addOption(StringTable.GetString574(), UIShare.Instance.gameObject, StringTable.GetString575(), dbid, true, true, false);
 		IBaseUI<UIPopMenu>.simpleShow();
 	}
 
 	private void onCheckLeaderAuto(bool isChecked)
 	{
-		Singleton<AccountStore>.A.setTeamLeaderAutoRefuse(isChecked, true);
+		Singleton<AccountStore>.Instance.setTeamLeaderAutoRefuse(isChecked, true);
 	}
 
 	private void onCheckMemberAuto(bool isChecked)
 	{
-		Singleton<AccountStore>.A.setTeamMemberAutoAgree(isChecked, true);
+		Singleton<AccountStore>.Instance.setTeamMemberAutoAgree(isChecked, true);
 	}
 
 	private void onCheckFollowAuto(bool isChecked)
 	{
-		Singleton<AccountStore>.A.setTeamFollowAutoAgree(isChecked, true);
+		Singleton<AccountStore>.Instance.setTeamFollowAutoAgree(isChecked, true);
 	}
 
 	private void onCheckLeaveAuto(bool isChecked)
 	{
-		Singleton<AccountStore>.A.setLeaveAutoDelTeamMember(isChecked, true);
-		if (TeamMng.A.m_teamInfo.leaderDbid == SceneMng.A.m_localPlayer.m_roleInfo.dbid &&
-			Singleton<AccountStore>.A.leaveAutoDelMember)
+		Singleton<AccountStore>.Instance.setLeaveAutoDelTeamMember(isChecked, true);
+		if (TeamMng.Instance.m_teamInfo.leaderDbid == SceneMng.Instance.m_localPlayer.m_roleInfo.dbid &&
+			Singleton<AccountStore>.Instance.leaveAutoDelMember)
 		{
-			NetMng.A.m_tcpSession.Send(CommandCode.SUB_CMD_TEAM_DISBAND, (byte)1, (PackedDbId)0);
+			NetMng.Instance.m_tcpSession.Send(CommandCode.SUB_CMD_TEAM_DISBAND, (byte)1, (PackedDbId)0);
 		}
 
 		if (isChecked)
 		{
-			UIMsgbox.A.reset();
-			UIMsgbox.A.style = UIMsgbox.MsgboxStyle.ONE_OK_BTN;
-			UIMsgbox.A.strContent = StringTable.GetString637();
-			UIMsgbox.A.owner = gameObject;
-			UIMsgbox.A.contentLineWidth = 220;
-			UIMsgbox.A.fCountdown = GameTime.MSGBOX_COUNTDOWN;
+			UIMsgbox.Instance.reset();
+			UIMsgbox.Instance.style = UIMsgbox.MsgboxStyle.ONE_OK_BTN;
+			UIMsgbox.Instance.strContent = StringTable.GetString637();
+			UIMsgbox.Instance.owner = gameObject;
+			UIMsgbox.Instance.contentLineWidth = 220;
+			UIMsgbox.Instance.fCountdown = GameTime.MSGBOX_COUNTDOWN;
 			IBaseUI<UIMsgbox>.simpleShow();
 		}
 	}

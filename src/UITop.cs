@@ -29,8 +29,8 @@ public class UITop : IBaseUI<UITop>
 
 	private void Start()
 	{
-		UIManager.A.regeditSceneReleaseUI(gameObject);
-		UIManager.A.regeditLocalEvent(this);
+		UIManager.Instance.regeditSceneReleaseUI(gameObject);
+		UIManager.Instance.regeditLocalEvent(this);
 	}
 
 	public override void reset(params object[] arg)
@@ -55,10 +55,10 @@ public class UITop : IBaseUI<UITop>
 		m_groupPower2.gameObject.SetActive(m_curTopType == Range2.POWER2);
 		m_groupPower.gameObject.SetActive(m_curTopType == Range2.POWER);
 		m_pageUp.setButtonDisable(m_curTopPage <= 0);
-		m_pageDown.setButtonDisable(!Singleton<EquipRecord>.A.isValidTopPage(m_curTopType, m_curTopPage + 1));
+		m_pageDown.setButtonDisable(!Singleton<EquipRecord>.Instance.isValidTopPage(m_curTopType, m_curTopPage + 1));
 
 		m_loadWait.cachedTransform.localPosition = new Vector3(70, 0, 0);
-		m_loadWait.gameObject.SetActive(!Singleton<EquipRecord>.A.isCached(m_curTopType, m_curTopPage));
+		m_loadWait.gameObject.SetActive(!Singleton<EquipRecord>.Instance.isCached(m_curTopType, m_curTopPage));
 
 		switch (m_curTopType)
 		{
@@ -88,19 +88,19 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetLevelPanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_levelPlayerCount > 0 ? Singleton<EquipRecord>.A.m_levelPlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_levelPlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_levelPlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.LEVEL];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.LEVEL];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.LEVEL, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.LEVEL, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
 				petView.labelName.text = string.Format(StringTable.GetString639(), member.getDisplayName(), member.roleLevel);
 				petView.setModelID(member.getCurModelID());
 			}
@@ -113,20 +113,20 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetCoinPanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_coinPlayerCount > 0 ? Singleton<EquipRecord>.A.m_coinPlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_coinPlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_coinPlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.COIN];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.COIN];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.COIN, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.COIN, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
-				petView.labelName.text = string.Format(StringTable.GetString640(), member.getDisplayName(), Singleton<LinkTextFormatter>.A.FormatDate(member.value, true));
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelName.text = string.Format(StringTable.GetString640(), member.getDisplayName(), Singleton<LinkTextFormatter>.Instance.FormatDate(member.value, true));
 				petView.setModelID(member.getCurModelID());
 			}
 			else
@@ -138,19 +138,19 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetIngotPanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_ingotPlayerCount > 0 ? Singleton<EquipRecord>.A.m_ingotPlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_ingotPlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_ingotPlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.INGOT];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.INGOT];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.INGOT, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.INGOT, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
 				petView.labelName.text = string.Format(StringTable.GetString641(), member.getDisplayName());
 				petView.setModelID(member.getCurModelID());
 			}
@@ -163,19 +163,19 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetAngelPanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_angelPlayerCount > 0 ? Singleton<EquipRecord>.A.m_angelPlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_angelPlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_angelPlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.ANGEL];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.ANGEL];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.ANGEL, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.ANGEL, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
 				petView.labelName.text = string.Format(StringTable.GetString642(), member.getDisplayName(), member.getAngelCoin());
 				petView.setModelID(member.getIdleModelID());
 			}
@@ -188,20 +188,20 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetStagePanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_stagePlayerCount > 0 ? Singleton<EquipRecord>.A.m_stagePlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_stagePlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_stagePlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.STAGE];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.STAGE];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.STAGE, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.STAGE, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
-				petView.labelName.text = string.Format(StringTable.GetString643(), member.getDisplayName(), Singleton<IconResolver>.A.getStageName(member.progStageID));
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelName.text = string.Format(StringTable.GetString643(), member.getDisplayName(), Singleton<IconResolver>.Instance.getStageName(member.progStageID));
 				petView.setModelID(member.getCurModelID());
 			}
 			else
@@ -213,19 +213,19 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetPower2Panel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_power2PlayerCount > 0 ? Singleton<EquipRecord>.A.m_power2PlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_power2PlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_power2PlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.POWER2];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.POWER2];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.POWER2, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.POWER2, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
 				petView.labelName.text = string.Format(StringTable.GetString642(), member.getDisplayName(), member.value);
 				petView.setModelID(member.getCurModelID());
 			}
@@ -238,19 +238,19 @@ public class UITop : IBaseUI<UITop>
 
 	private void resetPowerPanel()
 	{
-		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.A.m_powerPlayerCount > 0 ? Singleton<EquipRecord>.A.m_powerPlayerCount.ToString() : StringTable.GetString286());
+		m_curRank.text = string.Format(StringTable.GetString638(), Singleton<EquipRecord>.Instance.m_powerPlayerCount > 0 ? Singleton<EquipRecord>.Instance.m_powerPlayerCount.ToString() : StringTable.GetString286());
 
-		int pageSize = Singleton<EquipRecord>.A.m_pageSize[(int)Range2.POWER];
+		int pageSize = Singleton<EquipRecord>.Instance.m_pageSize[(int)Range2.POWER];
 		for (int i = 0; i < 6; ++i)
 		{
 			TopPetViewItem petView = m_petViewItems[i];
-			TopEntry member = Singleton<EquipRecord>.A.getTopMember(Range2.POWER, m_curTopPage, i, true);
+			TopEntry member = Singleton<EquipRecord>.Instance.getTopMember(Range2.POWER, m_curTopPage, i, true);
 			if (null != member)
 			{
 				petView.gameObject.SetActive(true);
 				petView.memberInfo = member;
 
-				petView.labelRank.text = Singleton<EquipRecord>.A.getRankText(m_curTopPage * pageSize + i + 1);
+				petView.labelRank.text = Singleton<EquipRecord>.Instance.getRankText(m_curTopPage * pageSize + i + 1);
 				petView.labelName.text = string.Format(StringTable.GetString644(), member.getDisplayName(), member.value);
 				petView.setModelID(member.getCurModelID());
 			}
@@ -314,17 +314,17 @@ public class UITop : IBaseUI<UITop>
 
 	private void onClickMember(TopEntry member)
 	{
-		if (member.dbid == SceneMng.A.m_localPlayer.m_roleInfo.dbid)
+		if (member.dbid == SceneMng.Instance.m_localPlayer.m_roleInfo.dbid)
 			return;
 
 		if (IBaseUI<UIShare>.isSimpleShow())
 		{
-			UIPopMenu.A.reset();
-			UIPopMenu.A.titleText = member.roleName;
-			UIPopMenu.A.addOption(StringTable.GetString564(), UIShare.A.gameObject, StringTable.GetString565(), member.roleName, true, true, false);
-			UIPopMenu.A.addOption(StringTable.GetString570(), SocialMng.A.gameObject, StringTable.GetString571(), member.roleName, true, true, false);
-			UIPopMenu.A.addOption(StringTable.GetString572(), SocialMng.A.gameObject, StringTable.GetString573(), member.roleName, true, true, false);
-			UIPopMenu.A.addOption(StringTable.GetString574(), UIShare.A.gameObject, StringTable.GetString575(), member.dbid, true, true, false);
+			UIPopMenu.Instance.reset();
+			UIPopMenu.Instance.titleText = member.roleName;
+			UIPopMenu.Instance.addOption(StringTable.GetString564(), UIShare.Instance.gameObject, StringTable.GetString565(), member.roleName, true, true, false);
+			UIPopMenu.Instance.addOption(StringTable.GetString570(), SocialMng.Instance.gameObject, StringTable.GetString571(), member.roleName, true, true, false);
+			UIPopMenu.Instance.addOption(StringTable.GetString572(), SocialMng.Instance.gameObject, StringTable.GetString573(), member.roleName, true, true, false);
+			UIPopMenu.Instance.addOption(StringTable.GetString574(), UIShare.Instance.gameObject, StringTable.GetString575(), member.dbid, true, true, false);
 			IBaseUI<UIPopMenu>.simpleShow();
 		}
 	}
@@ -343,15 +343,15 @@ public class UITop : IBaseUI<UITop>
 	{
 		if (null != itemSlot.itemBase)
 		{
-			UIShow.A.reset();
-			UIShow.A.strContent = Singleton<BagManager>.A.BuildDescription(itemSlot.item, itemSlot.itemBase, false, false, false);
-			UIShow.A.attachTarget = itemSlot.quality;
+			UIShow.Instance.reset();
+			UIShow.Instance.strContent = Singleton<BagManager>.Instance.BuildDescription(itemSlot.item, itemSlot.itemBase, false, false, false);
+			UIShow.Instance.attachTarget = itemSlot.quality;
 
 			//! @remark 目前只有宝石、装备，会装额外属性
 			if (itemSlot.itemBase.type == Stage.MATERIAL)
-				UIShow.A.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(itemSlot.itemBase.itemID, true);
+				UIShow.Instance.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(itemSlot.itemBase.itemID, true);
 			else if (itemSlot.itemBase.type == Stage.EQUIPMENT)
-				UIShow.A.strContent2 = Singleton<BagManager>.A.GetSlotDescription(itemSlot.item, itemSlot.itemBase, true);
+				UIShow.Instance.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(itemSlot.item, itemSlot.itemBase, true);
 
 			IBaseUI<UIShow>.simpleShow();
 		}

@@ -54,8 +54,8 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
 
     void Start() 
     {
-        UIManager.A.regeditSceneReleaseUI(gameObject);
-        UIManager.A.regeditLocalEvent(this);
+        UIManager.Instance.regeditSceneReleaseUI(gameObject);
+        UIManager.Instance.regeditLocalEvent(this);
     }
 
     public override void reset( params object[] values ) 
@@ -92,12 +92,12 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
     void resetSubMap()
     {
         //(sub map) self nav
-        Player localPlayer = SceneMng.A.m_localPlayer;
+        Player localPlayer = SceneMng.Instance.m_localPlayer;
 
-        SceneConfig combineScene = Singleton<TableLoader>.A.GetRow<SceneConfig>(m_viewSceneID);
+        SceneConfig combineScene = Singleton<TableLoader>.Instance.GetRow<SceneConfig>(m_viewSceneID);
         m_title.text = combineScene.arv;
         m_imgSubMap.spriteName = combineScene.b;
-        Vector3 worldPosIsoMetric = SceneMng.A.worldPosToUIPos(m_viewSceneID, localPlayer.m_cachedTransform.position, m_subMapWidth, m_subMapHeight);
+        Vector3 worldPosIsoMetric = SceneMng.Instance.worldPosToUIPos(m_viewSceneID, localPlayer.m_cachedTransform.position, m_subMapWidth, m_subMapHeight);
         worldPosIsoMetric.z = -0.01f;
         m_selfNav.MakePixelPerfect();
         m_selfNav.cachedTransform.localPosition = worldPosIsoMetric;
@@ -123,7 +123,7 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
 
                 UISprite nav = (new GameObject(StringTable.eY())).AddComponent<UISprite>();
                 nav.gameObject.layer = 8;
-                nav.atlas = UIManager.A.m_uiAtlas;
+                nav.atlas = UIManager.Instance.m_uiAtlas;
                 nav.spriteName = StringTable.eY();
                 nav.depth = m_imgSubMap.depth + 1;
                 nav.cachedTransform.parent = m_groupSubMap;
@@ -146,13 +146,13 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
                 
                 MissionTemplate combineNpc = combineScene.B()[i];
 
-                menuItem.label.text = Singleton<MissionManager>.A.GetMissionCategoryText(combineNpc.anl, false) + combineNpc.A();
+                menuItem.label.text = Singleton<MissionManager>.Instance.GetMissionCategoryText(combineNpc.anl, false) + combineNpc.A();
                 menuItem.callBackParam = combineNpc.anl;
 
                 //--nav
                 iconNav.gameObject.SetActive(true);
 
-                string iconName = Singleton<MissionManager>.A.GetMissionCategoryText(combineNpc.anl, true);
+                string iconName = Singleton<MissionManager>.Instance.GetMissionCategoryText(combineNpc.anl, true);
                 if(  string.IsNullOrEmpty(iconName) )
                 {
                     iconNav.spriteName = StringTable.eY();
@@ -170,7 +170,7 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
                     iconNav.cachedTransform.localScale = iconScale;
                 }
 
-                worldPosIsoMetric = SceneMng.A.worldPosToUIPos(m_viewSceneID, combineNpc.ant , m_subMapWidth, m_subMapHeight );
+                worldPosIsoMetric = SceneMng.Instance.worldPosToUIPos(m_viewSceneID, combineNpc.ant , m_subMapWidth, m_subMapHeight );
                 iconNav.cachedTransform.localPosition = worldPosIsoMetric;
             }
             else
@@ -182,20 +182,20 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
 
         m_npcListPanel.SetDragAmount( 0.5f, 0.0f, false );
 
-        m_selfNav.gameObject.SetActive( m_viewSceneID == SceneMng.A.m_curSceneID );
+        m_selfNav.gameObject.SetActive( m_viewSceneID == SceneMng.Instance.m_curSceneID );
     }
 
     void Update()
     {
         //updata self nav 
-        if (m_viewSceneID == SceneMng.A.m_curSceneID)
+        if (m_viewSceneID == SceneMng.Instance.m_curSceneID)
         {
-            Player localPlayer = SceneMng.A.m_localPlayer;
-            Vector3 worldPosIsoMetric = SceneMng.A.worldPosToUIPos( m_viewSceneID, localPlayer.m_cachedTransform.position , m_subMapWidth, m_subMapHeight );
+            Player localPlayer = SceneMng.Instance.m_localPlayer;
+            Vector3 worldPosIsoMetric = SceneMng.Instance.worldPosToUIPos( m_viewSceneID, localPlayer.m_cachedTransform.position , m_subMapWidth, m_subMapHeight );
             worldPosIsoMetric.z = -0.01f;
             m_selfNav.cachedTransform.localPosition = worldPosIsoMetric;
 
-            m_selfNav.cachedTransform.localRotation = SceneMng.A.worldDirToUIDir(localPlayer.m_cachedTransform.rotation);
+            m_selfNav.cachedTransform.localRotation = SceneMng.Instance.worldDirToUIDir(localPlayer.m_cachedTransform.rotation);
 
             //destinatio
             if(( null != localPlayer.m_curSubPathPoint )
@@ -207,7 +207,7 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
                 Vector3 finalDestWorldPos = localPlayer.m_curSubPathPoint.ali;
                 if( 0 != localPlayer.m_curSubPathPoint.B )
                 {
-                    NpcEntry destParackour = Singleton<SceneNpcManager>.A.GetOrCreateNpc(localPlayer.m_curSubPathPoint.B, false );
+                    NpcEntry destParackour = Singleton<SceneNpcManager>.Instance.GetOrCreateNpc(localPlayer.m_curSubPathPoint.B, false );
                     if( null != destParackour )
                     {
                         finalDestWorldPos = ( null != destParackour.NpcComponent ) ? destParackour.NpcComponent.m_cachedTransform.position : destParackour.SpawnData.akj;
@@ -215,7 +215,7 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
                     
                 }
 
-                Vector3 destDispPos = SceneMng.A.worldPosToUIPos( localPlayer.m_curSubPathPoint.a, finalDestWorldPos , m_subMapWidth, m_subMapHeight);
+                Vector3 destDispPos = SceneMng.Instance.worldPosToUIPos( localPlayer.m_curSubPathPoint.a, finalDestWorldPos , m_subMapWidth, m_subMapHeight);
                 m_selfNavDest.cachedTransform.localPosition = destDispPos;
             }
             else
@@ -260,9 +260,9 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
 
     void onOpenSubMap(ushort sceneID)
     {
-        if(!Singleton<TableLoader>.A.HasRow<SceneConfig>(sceneID))
+        if(!Singleton<TableLoader>.Instance.HasRow<SceneConfig>(sceneID))
         {
-            Text2DMng.A.addText2DTip(StringTable.gA(), 28);
+            Text2DMng.Instance.addText2DTip(StringTable.gA(), 28);
             return;
         }
 
@@ -271,12 +271,12 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
 
     void onReturnCurMap()
     {
-        reset( SceneMng.A.m_curSceneID );
+        reset( SceneMng.Instance.m_curSceneID );
     }
 
     void onClickFunNpcMenu(ushort npcOrHidden )
     {
-        SceneMng.A.m_localPlayer.findNpc(npcOrHidden, null, string.Empty, null, true);
+        SceneMng.Instance.m_localPlayer.findNpc(npcOrHidden, null, string.Empty, null, true);
     }
 
     void onClickSubMap()
@@ -312,19 +312,19 @@ public class UIWorldMap : IBaseUI<UIWorldMap>
                 listSearchResult.Add( normalMenu );
             }
 
-            UIPopMenu.A.reset();
+            UIPopMenu.Instance.reset();
 
             int searchCount = listSearchResult.Count;
             for (int i = 0; i < searchCount; ++i)
             {
                 NormalMenuItem normalMenu = listSearchResult[i];
                 ushort npcOrHidden = (ushort)normalMenu.callBackParam;
-                MissionTemplate combineNpc = Singleton<TableLoader>.A.GetRow<MissionTemplate>(npcOrHidden);
+                MissionTemplate combineNpc = Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(npcOrHidden);
                 if (null == combineNpc)
                 {
                     continue;
                 }
-                UIPopMenu.A.addOption( normalMenu.label.text, gameObject, StringTable.Gz(), (object)npcOrHidden, true, true,false );  
+                UIPopMenu.Instance.addOption( normalMenu.label.text, gameObject, StringTable.Gz(), (object)npcOrHidden, true, true,false );  
             }
 
             UIPopMenu.simpleShow( );

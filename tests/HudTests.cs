@@ -154,10 +154,10 @@ public class HudTests
 			// An OK/Cancel box on the exchange's id, answering UIShare: its OK goes to the callback named by StringTable.fE (hidden,
 			// blank; it stands for callbackExchange, which sends TidyAndLoseItemOrSkill): the exchange stops here. Cancel closes it.
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.A.style);
-			Assert.Equal(exchangeId, (ushort)UIMsgbox.A.callbackParam);
-			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
-			Harness.Click(UIMsgbox.A, "offset/Cancel");
+			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.Instance.style);
+			Assert.Equal(exchangeId, (ushort)UIMsgbox.Instance.callbackParam);
+			Assert.Same(share.gameObject, UIMsgbox.Instance.callbackObj);
+			Harness.Click(UIMsgbox.Instance, "offset/Cancel");
 			Assert.False(IBaseUI<UIMsgbox>.isSimpleShow());
 
 			// Short of bound gold at the store: a store row (its row loader) selling item 700 for 100 bound gold; the store asks
@@ -176,9 +176,9 @@ public class HudTests
 			// StringTable.FN (hidden, blank; it stands for callbackCheckMoneyCostLinkStore, which opens UIStore): the jump stops there.
 			UIStore.instance.SendMessage("onBuy", offer);
 			Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.A.style);
-			Assert.Same(share.gameObject, UIMsgbox.A.callbackObj);
-			Assert.Same(share.gameObject, UIMsgbox.A.owner);
+			Assert.Equal(UIMsgbox.MsgboxStyle.OK_CANCEL_BTN, UIMsgbox.Instance.style);
+			Assert.Same(share.gameObject, UIMsgbox.Instance.callbackObj);
+			Assert.Same(share.gameObject, UIMsgbox.Instance.owner);
 		}
 	}
 

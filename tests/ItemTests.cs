@@ -364,7 +364,7 @@ public class ItemTests
             // Without the stone (auto-buy off) the upgrade asks for it in a box and sends nothing.
             Harness.Click(info, "offset/AngelView/Upgrade");
             Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
-            Assert.Equal((ushort)250, UIMsgbox.A.callbackParam);
+            Assert.Equal((ushort)250, UIMsgbox.Instance.callbackParam);
             // The bag's sort, tapped next, is the next packet the server sees.
             Harness.Click(UIBag.instance, "offset/Sortout");
             Assert.Equal(CommandCode.ax, Next(peer).Command);

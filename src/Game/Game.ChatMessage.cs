@@ -26,7 +26,7 @@ namespace Game
 			// JU().
 			if ((PrimaryKind > 0))
 			{
-				return string.Format(StringResources.StringTable.JU(), Singleton<ActivityRewards>.A.powerLabels[PrimaryKind], PrimaryText);
+				return string.Format(StringResources.StringTable.JU(), Singleton<ActivityRewards>.Instance.powerLabels[PrimaryKind], PrimaryText);
 			}
 			return PrimaryText;
 		}
@@ -37,7 +37,7 @@ namespace Game
 			// Same rule as PrimaryLabel, for the secondary fields.
 			if ((SecondaryKind > 0))
 			{
-				return string.Format(StringResources.StringTable.JU(), Singleton<ActivityRewards>.A.powerLabels[SecondaryKind], this.SecondaryText);
+				return string.Format(StringResources.StringTable.JU(), Singleton<ActivityRewards>.Instance.powerLabels[SecondaryKind], this.SecondaryText);
 			}
 			return SecondaryText;
 		}

@@ -81,7 +81,7 @@ namespace Game
 		/// </summary>
 		public bool IsExpired()
 		{
-			return ExpireTime > 0 && ExpireTime < MonoSingleton<NetMng>.A.CurServerTime32;
+			return ExpireTime > 0 && ExpireTime < MonoSingleton<NetMng>.Instance.CurServerTime32;
 		}
 		public int TempCount()
 		{
@@ -123,16 +123,16 @@ namespace Game
 			ushort formId = creature.FormId();
 			if (formId > 0)
 			{
-				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				PetRow row = Singleton<TableLoader>.Instance.GetRow<PetRow>(formId);
 				if (row != null)
 				{
 					baseValue = (uint)row.anf;
 				}
 			}
-			baseValue += Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Attack);
+			baseValue += Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Attack);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.AttackPower, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.AttackPower, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			// The cast to ushort keeps only the low 16 bits of the sum.
 			return (ushort)total;
@@ -152,16 +152,16 @@ namespace Game
 			ushort formId = creature.FormId();
 			if (formId > 0)
 			{
-				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				PetRow row = Singleton<TableLoader>.Instance.GetRow<PetRow>(formId);
 				if (row != null)
 				{
 					baseValue = (uint)row.ang;
 				}
 			}
-			baseValue += Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Defense);
+			baseValue += Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Defense);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.DefensePower, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.DefensePower, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -177,12 +177,12 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritRate);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritRate);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.CritRate, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.CritRate, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
-			Singleton<BagManager>.A.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -196,12 +196,12 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.DodgeRate);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.DodgeRate);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.DodgeRate, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.DodgeRate, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
-			Singleton<BagManager>.A.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.AllRate, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -212,10 +212,10 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.HitRate);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.HitRate);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.HitRate, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.HitRate, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -226,10 +226,10 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Speed);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Speed);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.Speed, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.Speed, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -240,10 +240,10 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritDamage);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.CritDamage);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.CritDamage, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.CritDamage, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -254,10 +254,10 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.MoveSpeed);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.MoveSpeed);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.MoveSpeed, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.MoveSpeed, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -276,7 +276,7 @@ namespace Game
 			ushort formId = creature.FormId();
 			if (formId > 0)
 			{
-				PetRow row = Singleton<TableLoader>.A.GetRow<PetRow>(formId);
+				PetRow row = Singleton<TableLoader>.Instance.GetRow<PetRow>(formId);
 				if (row != null)
 				{
 					baseValue = (uint)row.anh;
@@ -284,7 +284,7 @@ namespace Game
 			}
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.AttackRange, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.AttackRange, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -295,10 +295,10 @@ namespace Game
 				this
 			};
 			uint total = 0u;
-			uint baseValue = Singleton<IconResolver>.A.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Accuracy);
+			uint baseValue = Singleton<IconResolver>.Instance.ComputeWeightedAttribute(creature.AttackStat(), creature.DefenseStat(), creature.SpeedStat(), creature.SpecialStat(), creature.SpecialDefenseStat(), Mask.Accuracy);
 			int flatBonus;
 			int percentBonus;
-			Singleton<BagManager>.A.SumStats(items, Frame.Accuracy, out flatBonus, out percentBonus);
+			Singleton<BagManager>.Instance.SumStats(items, Frame.Accuracy, out flatBonus, out percentBonus);
 			total += (uint)((int)(baseValue * percentBonus * 0.01 + float.Epsilon) + flatBonus);
 			return (ushort)total;
 		}
@@ -360,7 +360,7 @@ namespace Game
 			}
 			if ((mask & Sequence.D) == 0)
 			{
-				item.ExpireTime = MonoSingleton<NetMng>.A.amendWithTimeZone(reader.ReadUInt32());
+				item.ExpireTime = MonoSingleton<NetMng>.Instance.amendWithTimeZone(reader.ReadUInt32());
 			}
 			if ((mask & Sequence.d) == 0)
 			{
@@ -928,7 +928,7 @@ namespace Game
 		/// </summary>
 		public string GetDescription()
 		{
-			BuffData buff = Singleton<TableLoader>.A.GetRow<BuffData>((ushort)EffectId());
+			BuffData buff = Singleton<TableLoader>.Instance.GetRow<BuffData>((ushort)EffectId());
 			if (buff != null)
 			{
 				switch (Kind())

@@ -8,8 +8,6 @@ namespace Game
 		public static T instance;
 
 		public static T Instance { get { return instance; } }
-		public static T A { get { return instance; } }
-		public static T Single { get { return instance; } }
 
 		protected Singleton()
 		{

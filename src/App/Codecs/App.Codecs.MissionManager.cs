@@ -39,8 +39,8 @@ namespace App.Codecs
 			this.m_listLastMission = new List<RewardProgress>();
 
 			// add event listeners
-			MonoSingleton<NetMng>.A.regeditNetEvent(this);
-			MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+			MonoSingleton<NetMng>.Instance.regeditNetEvent(this);
+			MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 		}
 
 		public static int TrackLimit = 5;
@@ -56,7 +56,7 @@ namespace App.Codecs
 		// intro
 		public string GetTargetLabel(ushort missionId)
 		{
-			MissionConfig data = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionId);
+			MissionConfig data = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionId);
 			if (data != null)
 			{
 				switch (data.aqp)
@@ -72,7 +72,7 @@ namespace App.Codecs
 		// top name
 		public string GetCategoryLabel(ushort missionId)
 		{
-			return this.CategoryTexts[(int)((byte)((int)Singleton<MissionManager>.A.GetMissionState(missionId))) ];
+			return this.CategoryTexts[(int)((byte)((int)Singleton<MissionManager>.Instance.GetMissionState(missionId))) ];
 		}
 
 		// target
@@ -84,7 +84,7 @@ namespace App.Codecs
 		// detail
 		public string BuildMissionDescription(ushort missionId, bool alternateText, bool withProgress)
 		{
-			MissionConfig data = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionId);
+			MissionConfig data = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionId);
 
 			if (data == null)
 			{
@@ -120,12 +120,12 @@ namespace App.Codecs
 				stringBuilder.Append(StringTable.kk());
 				if (reward.rewardFlag == Priority2.c)
 				{
-					stringBuilder.Append(Singleton<LinkTextFormatter>.A.FormatRoleLabel(reward.rewardID, true, true));
+					stringBuilder.Append(Singleton<LinkTextFormatter>.Instance.FormatRoleLabel(reward.rewardID, true, true));
 					stringBuilder.AppendFormat(StringTable.kl(), reward.rewardNum);
 				}
 				else
 				{
-					stringBuilder.Append(Singleton<LinkTextFormatter>.A.FormatByUnit((Priority2)reward.rewardFlag, (uint)reward.rewardNum, false));
+					stringBuilder.Append(Singleton<LinkTextFormatter>.Instance.FormatByUnit((Priority2)reward.rewardFlag, (uint)reward.rewardNum, false));
 				}
 			}
 			return stringBuilder.ToString();
@@ -134,7 +134,7 @@ namespace App.Codecs
 		public ItemBuckets BuildMissionTree(ushort templateId)
 		{
 			ItemBuckets mission = new ItemBuckets();
-			MissionTemplate data = Singleton<TableLoader>.A.GetRow<MissionTemplate>(templateId);
+			MissionTemplate data = Singleton<TableLoader>.Instance.GetRow<MissionTemplate>(templateId);
 			if (data != null)
 			{
 				mission.Buckets = new List<ushort>[12];
@@ -146,7 +146,7 @@ namespace App.Codecs
 				this.FillCategorizedMissions(out types);
 				foreach(ushort missionID in data.aoc)
 				{
-					MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionID);
+					MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionID);
 					Bucket2 key = this.ClassifyMission(missionData, types);
 					if ((int)key >= 9 && (int)key <= 11)
 					{
@@ -161,7 +161,7 @@ namespace App.Codecs
 					{
 						for (int i = 0; i < missions.Count; ++i)
 						{
-							MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(missions[i]);
+							MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missions[i]);
 							if (missionData.B == templateId)
 							{
 								mission.Buckets[(int)key].Add(missions[i]);
@@ -175,8 +175,8 @@ namespace App.Codecs
 
 		public string GetMissionCategoryText(ushort templateId, bool idOnly = false)
 		{
-			ItemBuckets tree = Singleton<MissionManager>.A.BuildMissionTree(templateId);
-			return Singleton<MissionManager>.A.FormatCategoryIds(tree.GetHighestTier(), idOnly);
+			ItemBuckets tree = Singleton<MissionManager>.Instance.BuildMissionTree(templateId);
+			return Singleton<MissionManager>.Instance.FormatCategoryIds(tree.GetHighestTier(), idOnly);
 		}
 		
 
@@ -210,7 +210,7 @@ namespace App.Codecs
 			for (int i = 0, max = this.m_listLastMission.Count; i < max; i++)
 			{
 				RewardProgress lastMissionInfo = this.m_listLastMission[i];
-				MissionConfig tableData = Singleton<TableLoader>.A.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
+				MissionConfig tableData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
 				switch (lastMissionInfo.GetState())
 				{
 				case Ring.b:
@@ -253,14 +253,14 @@ namespace App.Codecs
 					}
 					list.Add(unfinish);
 					buckets[0].Add(unfinish);
-					unfinish = Singleton<TableLoader>.A.GetRow<MissionConfig>(unfinish).C;
+					unfinish = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(unfinish).C;
 				}
                 if (tableData.b != 0)
 				{
 					list.Add(tableData.b);
 					if (lastMissionInfo.GetState() == Ring.C)
 					{
-						MissionConfig block = Singleton<TableLoader>.A.GetRow<MissionConfig>(tableData.b);
+						MissionConfig block = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(tableData.b);
                         if (block.A())
 						{
 							if (block.aqp == Bit.A)
@@ -289,7 +289,7 @@ namespace App.Codecs
 				list.Add(lastMissionInfo.ConfigId);
 			}
 
-			Dictionary<ushort, MissionConfig> missions = Singleton<TableLoader>.A.GetTable<MissionConfig>();
+			Dictionary<ushort, MissionConfig> missions = Singleton<TableLoader>.Instance.GetTable<MissionConfig>();
 			foreach(KeyValuePair<ushort, MissionConfig> mission in missions)
 			{
 				MissionConfig data = mission.Value;
@@ -347,7 +347,7 @@ namespace App.Codecs
 		}
 		public Bucket2 ClassifyMissionById(ushort missionId, List<ushort>[] buckets)
 		{
-			return this.ClassifyMission(Singleton<TableLoader>.A.GetRow<MissionConfig>(missionId), buckets);
+			return this.ClassifyMission(Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionId), buckets);
 		}
 
 		// 获得任务类型
@@ -368,7 +368,7 @@ namespace App.Codecs
 					ushort first = this.CategoryGroups[(int)category].Codes[0];
 					return (first > 0) ? first.ToString() : string.Empty;
 				}
-				return Singleton<LinkTextFormatter>.A.FormatTokens(this.CategoryGroups[(int)category].Codes);
+				return Singleton<LinkTextFormatter>.Instance.FormatTokens(this.CategoryGroups[(int)category].Codes);
 			}
 			return string.Empty;
 		}
@@ -390,7 +390,7 @@ namespace App.Codecs
 			for (int i = 0, max = this.m_listLastMission.Count; i < max; ++i)
 			{
 				RewardProgress lastMissionInfo = this.m_listLastMission[i];
-				MissionConfig data = Singleton<TableLoader>.A.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
+				MissionConfig data = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
 				if (data == null)
 				{
 					continue;
@@ -475,7 +475,7 @@ namespace App.Codecs
 			for (int i = this.m_listLastMission.Count-1; i >= 0 ; i --)
 			{
 				RewardProgress lastMissionInfo = this.m_listLastMission[i];
-				MissionConfig table = Singleton<TableLoader>.A.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
+				MissionConfig table = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(lastMissionInfo.ConfigId);
 				if (table.aqp != Bit.A)
 				{
 					continue;
@@ -527,8 +527,8 @@ namespace App.Codecs
 				ushort mission2 = this.FindMissionIdAt(0, types, Bucket2.e, Bucket2.d);
 				if (mission2 != 0)
 				{
-					MissionConfig table = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission2);
-					MonoSingleton<SceneMng>.A.m_localPlayer.findNpc(table.a, null, string.Empty, null, true);
+					MissionConfig table = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission2);
+					MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc(table.a, null, string.Empty, null, true);
 					return true;
 				}
 			}
@@ -540,7 +540,7 @@ namespace App.Codecs
 		{
 			if (config == null)
 			{
-				config = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionId);
+				config = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionId);
 			}
 			if (config != null)
 			{
@@ -563,13 +563,13 @@ namespace App.Codecs
 										float x = GameTime.f(targetInfo[1].Trim());
 										float y = GameTime.f(targetInfo[2].Trim());
 										float z = GameTime.f(targetInfo[3].Trim());
-										MonoSingleton<SceneMng>.A.m_localPlayer.findScene(mapID, new Vector3(x, y, z),  config.aqx ? null : MonoSingleton<GuideMng>.A.gameObject, StringTable.kM(), missionId, true);
+										MonoSingleton<SceneMng>.Instance.m_localPlayer.findScene(mapID, new Vector3(x, y, z),  config.aqx ? null : MonoSingleton<GuideMng>.Instance.gameObject, StringTable.kM(), missionId, true);
 									}
 									else
 									{
 										// 交互
 										ushort npcID = (ushort)GameTime.F(targetInfo[0].Trim());
-										MonoSingleton<SceneMng>.A.m_localPlayer.findNpc(npcID, null, string.Empty, null, true);
+										MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc(npcID, null, string.Empty, null, true);
 									}
 								}
 								break;
@@ -591,15 +591,15 @@ namespace App.Codecs
 								break;
 
 							case Tile.e :
-								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eStage);
+								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eStage);
 								break;
 
 							case Tile.F :
-								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eSkill);
+								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eSkill);
 								break;
 
 							case Tile.f :
-								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eNatural);
+								IBaseUI<UIRoleInfo>.simpleShow(MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, false, UIAttribute.AttributeTab.eNatural);
 								break;
 
 							case Tile.G:
@@ -613,19 +613,19 @@ namespace App.Codecs
 						// NPC
 						if (config.B != 0)
 						{
-							MonoSingleton<SceneMng>.A.m_localPlayer.findNpc(config.B, null, string.Empty, null, true);
+							MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc(config.B, null, string.Empty, null, true);
 						}
 						else
 						{
 							// 自动领取
-							MonoSingleton<NetMng>.A.m_tcpSession.Send((CommandCode)34, new object[]{missionId, (byte) 2});
+							MonoSingleton<NetMng>.Instance.m_tcpSession.Send((CommandCode)34, new object[]{missionId, (byte) 2});
 						}
 						return true;
 
 					case Ring.a :
 						if (config.a != 0)
 						{
-							MonoSingleton<SceneMng>.A.m_localPlayer.findNpc(config.a, null, string.Empty, null, true);
+							MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc(config.a, null, string.Empty, null, true);
 						}
 						else
 						{
@@ -667,7 +667,7 @@ namespace App.Codecs
 		protected void addMission(RewardProgress progress)
 		{
 			this.m_cachePlayerMissionFilters = null;
-			MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(progress.ConfigId);
+			MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(progress.ConfigId);
 			for (int i = 0, max = this.m_listLastMission.Count; i < max; i ++)
 			{
 				RewardProgress mission = this.m_listLastMission[i];
@@ -698,7 +698,7 @@ namespace App.Codecs
 				RewardProgress mission = this.m_listLastMission[i];
 				if (mission.ConfigId == missionId)
 				{
-					MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission.ConfigId);
+					MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission.ConfigId);
 					if (missionData.C == 0)
 					{
 						this.m_listLastMission.RemoveAt(i);
@@ -720,7 +720,7 @@ namespace App.Codecs
 		public void onNetProtocol(int id, CommandCode code, object[] args)
 		{
 			// wait login
-			if (MonoSingleton<SceneMng>.A.m_localPlayer == null)
+			if (MonoSingleton<SceneMng>.Instance.m_localPlayer == null)
 			{
 				return;
 			}
@@ -766,19 +766,19 @@ namespace App.Codecs
 				mission2.ConfigId = missionID;
 				mission2.SetState(Ring.B);
 				this.addMission(mission2);
-				MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission2.ConfigId);
+				MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission2.ConfigId);
 				if (missionData != null)
 				{
-					MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.kN(), missionData.aqo), 36);
+					MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.kN(), missionData.aqo), 36);
 				}
 				break;
 
 			case Span.a :
 				this.removeMission(missionID);
-				MissionConfig missionData2 = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionID);
+				MissionConfig missionData2 = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionID);
 				if (missionData2 != null)
 				{
-					MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.kn(), missionData2.aqo), 36);
+					MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.kn(), missionData2.aqo), 36);
 				}
 				break;
 
@@ -787,25 +787,25 @@ namespace App.Codecs
 				mission3.ConfigId = missionID;
 				mission3.SetState(Ring.C);
 				this.addMission(mission3);
-				MissionConfig missionData3 = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission3.ConfigId);
+				MissionConfig missionData3 = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission3.ConfigId);
 				if (missionData3 != null)
 				{
-					MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.kO(), missionData3.aqo), 36);
+					MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.kO(), missionData3.aqo), 36);
 				}
 				break;
 
 			case Span.E :
 				this.removeMission(missionID);
-				MissionConfig missionData4 = Singleton<TableLoader>.A.GetRow<MissionConfig>(missionID);
+				MissionConfig missionData4 = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(missionID);
 				if (missionData4 != null)
 				{
-					MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.ko(), missionData4.aqo), 36);
+					MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.ko(), missionData4.aqo), 36);
 				}
 				break;
 			}
 
 			// update missiontext && set missiontarget
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.Refresh, new object[]{ missionID, type });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.Refresh, new object[]{ missionID, type });
 		}
 
 		// 收到玩家任务
@@ -827,7 +827,7 @@ namespace App.Codecs
 			}
 			
 			// update missiontext
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.RefreshAll, new object[0]);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.RefreshAll, new object[0]);
 		}
 
 		// 玩家任务刷新单个
@@ -839,13 +839,13 @@ namespace App.Codecs
 			this.addMission(mission);
 
 			// update missiontext
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.RefreshAlt, new object[0]);
-			MonoSingleton<Text2DMng>.A.addText2DTip(mission.GetRequirementText(), 28f);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.RefreshAlt, new object[0]);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(mission.GetRequirementText(), 28f);
 			// is can receive then guide
-			MissionConfig missionData = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission.ConfigId);
+			MissionConfig missionData = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission.ConfigId);
 			if (mission.GetState() == Ring.b && missionData.B != 0)
 			{
-				MonoSingleton<SceneMng>.A.m_localPlayer.findNpc(missionData.B, null, string.Empty, null, true);
+				MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc(missionData.B, null, string.Empty, null, true);
 			}
 		}
 
@@ -862,13 +862,13 @@ namespace App.Codecs
 				{
 					continue;
 				}
-				MissionConfig data = Singleton<TableLoader>.A.GetRow<MissionConfig>(mission.ConfigId);
+				MissionConfig data = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(mission.ConfigId);
 				if (data.aqr == Tile.B)
 				{
 					if (data.d == removeBagItem.aaa || data.d == addBagItem.aaa)
 					{
 						// update missiontext
-						MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.RefreshAlt, new object[0]);
+						MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.RefreshAlt, new object[0]);
 						break;
 					}
 				}

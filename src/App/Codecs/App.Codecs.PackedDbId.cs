@@ -32,7 +32,7 @@ namespace App.Codecs
 		{
 			if (this.GetKind() == Stack.a || this.GetKind() == Stack.C)
 			{
-				RoleInfoSync entry = Singleton<SceneRoleManager>.A.GetRoleEntry(this, true);
+				RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(this, true);
 				if (entry != null)
 				{
 					return entry.Data.amf.A();
@@ -45,7 +45,7 @@ namespace App.Codecs
 		{
 			if (this.GetKind() == Stack.a || this.GetKind() == Stack.C)
 			{
-				RoleInfoSync entry = Singleton<SceneRoleManager>.A.GetRoleEntry(this, true);
+				RoleInfoSync entry = Singleton<SceneRoleManager>.Instance.GetRoleEntry(this, true);
 				if (entry != null)
 				{
 					return entry.Data.amf.b();

@@ -25,16 +25,16 @@ namespace App.Codecs {
                     ConditionFactory.A(string.Format(StringTable.Kp(), parts[1])).a();
                     break;
                 case Rung.b:
-                    IBaseUI<UINpcTalk>.simpleShow(MonoSingleton<UINpcTalk>.A.getTrigerNpc(), (ushort)GameTime.F(parts[1]), false);
+                    IBaseUI<UINpcTalk>.simpleShow(MonoSingleton<UINpcTalk>.Instance.getTrigerNpc(), (ushort)GameTime.F(parts[1]), false);
                     break;
                 case Rung.C:
                     IBaseUI<UIMission>.simpleShow((UIMission.MissionKind)GameTime.F(parts[1]), (ushort)GameTime.F(parts[2]));
                     break;
                 case Rung.c:
-                    MonoSingleton<SceneMng>.A.m_localPlayer.findScene((ushort)GameTime.F(parts[1]), GameTime.c(parts[2]));
+                    MonoSingleton<SceneMng>.Instance.m_localPlayer.findScene((ushort)GameTime.F(parts[1]), GameTime.c(parts[2]));
                     break;
                 case Rung.D:
-                    MonoSingleton<SceneMng>.A.m_localPlayer.findNpc((ushort)GameTime.F(parts[1]));
+                    MonoSingleton<SceneMng>.Instance.m_localPlayer.findNpc((ushort)GameTime.F(parts[1]));
                     break;
                 case Rung.d:
                     Log.LogInfo(Rate.a, StringTable.KQ() + parts[1]);
@@ -45,15 +45,15 @@ namespace App.Codecs {
                 case Rung.e: {
                     ItemInstance item;
                     if (ItemInstance.A(parts[1], 0, Sequence.B, 127, out item) > 0) {
-                        ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(item.aaa);
+                        ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(item.aaa);
                         if (template != null) {
                             UIShow.Options.reset();
-                            UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(item, template, false, true, true);
+                            UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(item, template, false, true, true);
                             if (template.aov == Stage.F) {
-                                UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(template.apg, true);
+                                UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(template.apg, true);
                             }
                             else if (template.aov == Stage.e) {
-                                UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(item, template, true);
+                                UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(item, template, true);
                             }
                             IBaseUI<UIShow>.simpleShow();
                         }
@@ -63,15 +63,15 @@ namespace App.Codecs {
                 case Rung.F: {
                     ushort itemId = (ushort)GameTime.F(parts[1]);
                     if (itemId > 0) {
-                        ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(itemId);
+                        ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(itemId);
                         if (template != null) {
                             UIShow.Options.reset();
-                            UIShow.Options.strContent = Singleton<BagManager>.A.BuildDescription(null, template, false, true, true);
+                            UIShow.Options.strContent = Singleton<BagManager>.Instance.BuildDescription(null, template, false, true, true);
                             if (template.aov == Stage.F) {
-                                UIShow.Options.strContent2 = Singleton<BagManager>.A.GetEquippedDescription(template.apg, true);
+                                UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetEquippedDescription(template.apg, true);
                             }
                             else if (template.aov == Stage.e) {
-                                UIShow.Options.strContent2 = Singleton<BagManager>.A.GetSlotDescription(null, template, true);
+                                UIShow.Options.strContent2 = Singleton<BagManager>.Instance.GetSlotDescription(null, template, true);
                             }
                             IBaseUI<UIShow>.simpleShow();
                         }
@@ -79,19 +79,19 @@ namespace App.Codecs {
                 }
                 break;
                 case Rung.f:
-                    MonoSingleton<UIChat>.A.SendMessage(StringTable.KR(), parts[1], SendMessageOptions.DontRequireReceiver);
+                    MonoSingleton<UIChat>.Instance.SendMessage(StringTable.KR(), parts[1], SendMessageOptions.DontRequireReceiver);
                     break;
                 case Rung.G:
-                    Singleton<ChatMng>.A.SendChat(parts[1], ChatChannelText.ChatChannel.d5, string.Empty);
+                    Singleton<ChatMng>.Instance.SendChat(parts[1], ChatChannelText.ChatChannel.d5, string.Empty);
                     break;
                 case Rung.g:
-                    MonoSingleton<UIShare>.A.popRoleNameMenus(parts[1], (PackedDbId)GameTime.F(parts[2]));
+                    MonoSingleton<UIShare>.Instance.popRoleNameMenus(parts[1], (PackedDbId)GameTime.F(parts[2]));
                     break;
                 case Rung.H:
-                    MonoSingleton<PlatformMng>.A.gotoAppLink();
+                    MonoSingleton<PlatformMng>.Instance.gotoAppLink();
                     break;
                 case Rung.h:
-                    Singleton<EquipRecord>.A.BuyAbyssEntry(parts[1], (PackedDbId)GameTime.F(parts[2]));
+                    Singleton<EquipRecord>.Instance.BuyAbyssEntry(parts[1], (PackedDbId)GameTime.F(parts[2]));
                     break;
                 default:
                     Log.LogInfo(Rate.a, StringTable.Kr() + state.Text);
@@ -214,7 +214,7 @@ namespace App.Codecs {
         public string GetNameFromId(string id) {
             ushort rowId;
             if (id.Length > 1 && ushort.TryParse(id.Substring(1), out rowId)) {
-                IconAnimRow row = Singleton<TableLoader>.A.GetRow<IconAnimRow>(rowId);
+                IconAnimRow row = Singleton<TableLoader>.Instance.GetRow<IconAnimRow>(rowId);
                 if (row != null)
                     return row.a;
             }
@@ -259,21 +259,21 @@ namespace App.Codecs {
         }
 
         public string FormatRoleLabel(ushort itemId, bool plain, bool colored = true) {
-            ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(itemId);
+            ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(itemId);
             if (template == null)
                 return string.Empty;
             string result = string.Empty, text, prefix;
             if (plain) {
-                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
+                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.Instance.QualityLabels[(byte)template.aow]);
                 prefix = StringTable.fh();
             }
             else if (colored) {
-                text = string.Format(StringTable.KS(), Singleton<BagManager>.A.BuildItemName(null, template, false));
-                prefix = Singleton<BagManager>.A.RoleLabels[(byte)template.aow];
+                text = string.Format(StringTable.KS(), Singleton<BagManager>.Instance.BuildItemName(null, template, false));
+                prefix = Singleton<BagManager>.Instance.RoleLabels[(byte)template.aow];
             }
             else {
-                text = Singleton<BagManager>.A.BuildItemName(null, template, false);
-                prefix = Singleton<BagManager>.A.RoleLabels[(byte)template.aow];
+                text = Singleton<BagManager>.Instance.BuildItemName(null, template, false);
+                prefix = Singleton<BagManager>.Instance.RoleLabels[(byte)template.aow];
             }
 
             result += this.FormatLink(Rung.F, itemId.ToString(), text, prefix);
@@ -291,16 +291,16 @@ namespace App.Codecs {
 
             string data = ItemInstance.A(item, Sequence.B, 127), text, prefix;
             if (plain) {
-                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.A.QualityLabels[(byte)template.aow]);
+                text = string.Format(StringTable.kB(), template.Name, Singleton<BagManager>.Instance.QualityLabels[(byte)template.aow]);
                 prefix = StringTable.fh();
             }
             else if (colored) {
-                text = string.Format(StringTable.KS(), Singleton<BagManager>.A.BuildItemName(item, template, false));
-                prefix = Singleton<BagManager>.A.RoleLabels[(byte)template.aow];
+                text = string.Format(StringTable.KS(), Singleton<BagManager>.Instance.BuildItemName(item, template, false));
+                prefix = Singleton<BagManager>.Instance.RoleLabels[(byte)template.aow];
             }
             else {
-                text = Singleton<BagManager>.A.BuildItemName(item, template, false);
-                prefix = Singleton<BagManager>.A.RoleLabels[(byte)template.aow];
+                text = Singleton<BagManager>.Instance.BuildItemName(item, template, false);
+                prefix = Singleton<BagManager>.Instance.RoleLabels[(byte)template.aow];
             }
 
             result += this.FormatLink(Rung.e, data, text, prefix);
@@ -310,7 +310,7 @@ namespace App.Codecs {
         public string FormatPositionLink(ushort sceneId, Vector3 position, string sceneName) {
             string data = string.Format(StringTable.kb(), sceneId, position.x, position.y, position.z);
             string text = string.Format(StringTable.kC(), sceneName, (int)position.x, (int)position.z);
-            return Singleton<LinkTextFormatter>.A.FormatLink(Rung.c, data, text, StringTable.GetString213());
+            return Singleton<LinkTextFormatter>.Instance.FormatLink(Rung.c, data, text, StringTable.GetString213());
         }
     }
 }

@@ -24,7 +24,7 @@ namespace App.Codecs {
         private List<MailInfo> m_listMailInfo = new List<MailInfo>();
 
         public MailManager() {
-            MonoSingleton<NetMng>.A.regeditNetEvent(this);
+            MonoSingleton<NetMng>.Instance.regeditNetEvent(this);
         }
 
         public bool HasRequestList() {
@@ -68,7 +68,7 @@ namespace App.Codecs {
             if (!m_hasRequestList && GameTime.awh - m_lastRequestTime > 300f) {
                 m_lastRequestTime = GameTime.awh;
                 MonoSingleton<NetMng>
-                    .A
+                    .Instance
                     .m_tcpSession
                     .Send(CommandCode.bB);
             }
@@ -101,7 +101,7 @@ namespace App.Codecs {
         }
 
         public void onNetProtocol(int id, CommandCode code, object[] args) {
-            if (MonoSingleton<SceneMng>.A.m_localPlayer == null)
+            if (MonoSingleton<SceneMng>.Instance.m_localPlayer == null)
                 return;
 
             switch (code) {
@@ -127,7 +127,7 @@ namespace App.Codecs {
             m_hasRequestList = true;
             m_listMailInfo.Clear();
             m_listMailInfo.AddRange((MailInfo[])args[0]);
-            MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.r);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.r);
         }
 
         private void recvMailHandleList(object[] args) {
@@ -150,12 +150,12 @@ namespace App.Codecs {
                 }
             }
 
-            MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.r);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.r);
         }
 
         private void recvMailSimpleInfoList(object[] args) {
             m_notReadOrExtractMailCount = (byte)args[0];
-            MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.r);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.r);
         }
 
         private void recvMailRefreshSingleList(object[] args) {
@@ -174,7 +174,7 @@ namespace App.Codecs {
                 ++m_notReadOrExtractMailCount;
             }
 
-            MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.r);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.r);
         }
     }
 }

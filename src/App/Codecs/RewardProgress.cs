@@ -12,9 +12,9 @@ namespace App.Codecs {
 		public Ring GetState() {
 			if (_state == Ring.C)
 				return Ring.C;
-			MissionConfig config = Singleton<TableLoader>.A.GetRow<MissionConfig>(ConfigId);
+			MissionConfig config = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(ConfigId);
 			if (config.aqr == Tile.B) {
-				if (Singleton<BagManager>.A.GetComposedCount(config.d) < config.E)
+				if (Singleton<BagManager>.Instance.GetComposedCount(config.d) < config.E)
 					return Ring.B;
 			}
 			else if (Progress < config.E)
@@ -28,10 +28,10 @@ namespace App.Codecs {
 		}
 
 		public string GetRequirementText() {
-			MissionConfig config = Singleton<TableLoader>.A.GetRow<MissionConfig>(ConfigId);
+			MissionConfig config = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(ConfigId);
 			switch (config.aqr) {
 			    case Tile.B:
-				    return string.Format(StringTable.ke(), config.aqo, Singleton<BagManager>.A.GetComposedCount(config.d), config.E);
+				    return string.Format(StringTable.ke(), config.aqo, Singleton<BagManager>.Instance.GetComposedCount(config.d), config.E);
 			    case Tile.a:
 			    case Tile.b:
 			    case Tile.C:
@@ -51,10 +51,10 @@ namespace App.Codecs {
 		}
 
 		public string GetProgressLabel() {
-			MissionConfig config = Singleton<TableLoader>.A.GetRow<MissionConfig>(ConfigId);
+			MissionConfig config = Singleton<TableLoader>.Instance.GetRow<MissionConfig>(ConfigId);
 			switch (config.aqr) {
 				case Tile.B:
-					return string.Format(StringTable.kF(), Singleton<BagManager>.A.GetComposedCount(config.d), config.E);
+					return string.Format(StringTable.kF(), Singleton<BagManager>.Instance.GetComposedCount(config.d), config.E);
 				case Tile.a:
 				case Tile.b:
 				case Tile.C:

@@ -114,8 +114,8 @@ namespace App.Display
 			}
 			else {
 				this.Root.gameObject.SetActive(true);
-				this.Icon.spriteName = Singleton<BagManager>.A.GetItemName(id);
-				this.Label.text = Singleton<BagManager>.A.GetItemCount(id).ToString();
+				this.Icon.spriteName = Singleton<BagManager>.Instance.GetItemName(id);
+				this.Label.text = Singleton<BagManager>.Instance.GetItemCount(id).ToString();
 			}
 		}
 	}
@@ -190,8 +190,8 @@ public class UIFight : IBaseUI<UIFight>
 
 	private void Start()
 	{
-		MonoSingleton<UIManager>.A.regeditSceneReleaseUI(base.gameObject);
-		MonoSingleton<UIManager>.A.regeditLocalEvent(this);
+		MonoSingleton<UIManager>.Instance.regeditSceneReleaseUI(base.gameObject);
+		MonoSingleton<UIManager>.Instance.regeditLocalEvent(this);
 	}
 
 	public override void reset(params object[] args)
@@ -207,28 +207,28 @@ public class UIFight : IBaseUI<UIFight>
 		m_labelReadyTime.text = string.Empty;
 		resetSkillShortcuts();
 		resetItemShortcuts();
-		m_checkAutoFight.setChecked(MonoSingleton<FightMng>.A.m_autoFight, false);
-		SceneConfig sceneConfig = Singleton<TableLoader>.A.GetRow<SceneConfig>(MonoSingleton<SceneMng>.A.m_curSceneID);
-		MonoSingleton<AudioMng>.A.playBG(sceneConfig.c);
+		m_checkAutoFight.setChecked(MonoSingleton<FightMng>.Instance.m_autoFight, false);
+		SceneConfig sceneConfig = Singleton<TableLoader>.Instance.GetRow<SceneConfig>(MonoSingleton<SceneMng>.Instance.m_curSceneID);
+		MonoSingleton<AudioMng>.Instance.playBG(sceneConfig.c);
 	}
 
 	public void resetSkillShortcuts(bool resetDrag = true)
 	{
-		FightObj localPlayerFighter = MonoSingleton<FightMng>.A.LocalPlayerFighter;
-		MonoSingleton<FightMng>.A.m_fightSkillList.Clear();
+		FightObj localPlayerFighter = MonoSingleton<FightMng>.Instance.LocalPlayerFighter;
+		MonoSingleton<FightMng>.Instance.m_fightSkillList.Clear();
 		Glow val = (Glow)25;
-		MonoSingleton<FightMng>.A.m_fightSkillList.AddRange(Singleton<PlayerSkills>.A.GetVocationSkills((Flags)MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.amf.akn, val));
-		MonoSingleton<FightMng>.A.m_fightSkillList.AddRange(Singleton<PlayerSkills>.A.GetVocationSkills((Flags)0, val));
-		FightSkillEntry val2 = Singleton<PlayerSkills>.A.GetCurrentSkill();
+		MonoSingleton<FightMng>.Instance.m_fightSkillList.AddRange(Singleton<PlayerSkills>.Instance.GetVocationSkills((Flags)MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.amf.akn, val));
+		MonoSingleton<FightMng>.Instance.m_fightSkillList.AddRange(Singleton<PlayerSkills>.Instance.GetVocationSkills((Flags)0, val));
+		FightSkillEntry val2 = Singleton<PlayerSkills>.Instance.GetCurrentSkill();
 		if (val2 != null) {
-			MonoSingleton<FightMng>.A.m_fightSkillList.Add(val2);
+			MonoSingleton<FightMng>.Instance.m_fightSkillList.Add(val2);
 		}
-		int count = MonoSingleton<FightMng>.A.m_fightSkillList.Count;
+		int count = MonoSingleton<FightMng>.Instance.m_fightSkillList.Count;
 		int count2 = m_listSkillShortcut.Count;
 		int num = Mathf.Max(count, count2);
 		for (int num2 = 0; num2 < num; num2++) {
 			if (num2 >= count2) {
-				SkillShortcut item = SkillShortcut.dynamicCreate(1, true, m_skillShortcutListGroup, new Vector3((float)num2 * 70f, 0f, 0f), new Vector3(64f, 64f, 1f), base.gameObject, StringTable.GetString372(), MonoSingleton<FightMng>.A.m_fightSkillList[num2].A, localPlayerFighter.m_fightObjInfo.ajr, localPlayerFighter.m_fightObjInfo.ajs, localPlayerFighter.m_fightObjInfo.B, localPlayerFighter.m_fightObjInfo.b, Singleton<BagManager>.A.Gold, Singleton<BagManager>.A.Silver, Singleton<BagManager>.A.Gem);
+				SkillShortcut item = SkillShortcut.dynamicCreate(1, true, m_skillShortcutListGroup, new Vector3((float)num2 * 70f, 0f, 0f), new Vector3(64f, 64f, 1f), base.gameObject, StringTable.GetString372(), MonoSingleton<FightMng>.Instance.m_fightSkillList[num2].A, localPlayerFighter.m_fightObjInfo.ajr, localPlayerFighter.m_fightObjInfo.ajs, localPlayerFighter.m_fightObjInfo.B, localPlayerFighter.m_fightObjInfo.b, Singleton<BagManager>.Instance.Gold, Singleton<BagManager>.Instance.Silver, Singleton<BagManager>.Instance.Gem);
 				UIButtonScale val3 = item.gameObject.AddComponent<UIButtonScale>();
 				val3.hover = new Vector3(1.05f, 1.05f, 1.05f);
 				val3.pressed = new Vector3(0.95f, 0.95f, 0.95f);
@@ -239,20 +239,20 @@ public class UIFight : IBaseUI<UIFight>
 				m_listSkillShortcut[num2].setData(0, 0u, 0u, 0u, 0u, 0u, 0u, 0u);
 			}
 			else {
-				m_listSkillShortcut[num2].setData(MonoSingleton<FightMng>.A.m_fightSkillList[num2].A, localPlayerFighter.m_fightObjInfo.ajr, localPlayerFighter.m_fightObjInfo.ajs, localPlayerFighter.m_fightObjInfo.B, localPlayerFighter.m_fightObjInfo.b, Singleton<BagManager>.A.Gold, Singleton<BagManager>.A.Silver, Singleton<BagManager>.A.Gem);
+				m_listSkillShortcut[num2].setData(MonoSingleton<FightMng>.Instance.m_fightSkillList[num2].A, localPlayerFighter.m_fightObjInfo.ajr, localPlayerFighter.m_fightObjInfo.ajs, localPlayerFighter.m_fightObjInfo.B, localPlayerFighter.m_fightObjInfo.b, Singleton<BagManager>.Instance.Gold, Singleton<BagManager>.Instance.Silver, Singleton<BagManager>.Instance.Gem);
 			}
 		}
 		if (resetDrag) {
 			m_skillShortcutListPanel.SetDragAmountLate(0.5f, 0.5f, false);
 		}
 		if (count > 0) {
-			MonoSingleton<FightMng>.A.m_defaultFightSkillID = MonoSingleton<FightMng>.A.m_fightSkillList[0].A;
+			MonoSingleton<FightMng>.Instance.m_defaultFightSkillID = MonoSingleton<FightMng>.Instance.m_fightSkillList[0].A;
 		}
 	}
 
 	public void resetItemShortcuts(bool resetDrag = true)
 	{
-		List<ushort> val = (MonoSingleton<FightMng>.A.isCouldUseItem ? Singleton<BagManager>.A.GetOwnedItemIds() : new List<ushort>());
+		List<ushort> val = (MonoSingleton<FightMng>.Instance.isCouldUseItem ? Singleton<BagManager>.Instance.GetOwnedItemIds() : new List<ushort>());
 		int count = val.Count;
 		int count2 = m_listItemShortcut.Count;
 		int num = Mathf.Max(count, count2);
@@ -272,10 +272,10 @@ public class UIFight : IBaseUI<UIFight>
 				ushort aaa = val[i];
 				ItemInstance val3 = new ItemInstance();
 				val3.aaa = aaa;
-				val3.aag = (ushort)Singleton<BagManager>.A.GetItemCount(aaa);
+				val3.aag = (ushort)Singleton<BagManager>.Instance.GetItemCount(aaa);
 				val3.A(val3.aag);
 				val3.aab = (byte)i;
-				ItemTemplate item2 = Singleton<TableLoader>.A.GetRow<ItemTemplate>(aaa);
+				ItemTemplate item2 = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(aaa);
 				m_listItemShortcut[i].setData(val3, item2, null, null, false);
 			}
 		}
@@ -286,7 +286,7 @@ public class UIFight : IBaseUI<UIFight>
 
 	public void addSkillSelectEffect(ushort skillId)
 	{
-		ushort skillID = Singleton<PlayerSkills>.A.GetBestSkillId(skillId);
+		ushort skillID = Singleton<PlayerSkills>.Instance.GetBestSkillId(skillId);
 		using (List<SkillShortcut>.Enumerator enumerator = m_listSkillShortcut.GetEnumerator()) {
 			while (enumerator.MoveNext()) {
 				SkillShortcut current = enumerator.Current;
@@ -339,17 +339,17 @@ public class UIFight : IBaseUI<UIFight>
 		}));
 		m_abyssStartTime = GameTime.awg;
 		m_labelReadyTime.gameObject.SetActive(false);
-		MonoSingleton<FightMng>.A.m_overWaitTime = 4f;
+		MonoSingleton<FightMng>.Instance.m_overWaitTime = 4f;
 	}
 
 	private void Update()
 	{
-		if (m_lastRound != MonoSingleton<FightMng>.A.CurFightRounds) {
-			m_lastRound = MonoSingleton<FightMng>.A.CurFightRounds;
+		if (m_lastRound != MonoSingleton<FightMng>.Instance.CurFightRounds) {
+			m_lastRound = MonoSingleton<FightMng>.Instance.CurFightRounds;
 			m_labelRound.text = string.Format(StringTable.GetString373(), Mathf.Max(1, m_lastRound));
 		}
-		if (m_lastFrameFightStage != MonoSingleton<FightMng>.A.CurFightStage) {
-			m_lastFrameFightStage = MonoSingleton<FightMng>.A.CurFightStage;
+		if (m_lastFrameFightStage != MonoSingleton<FightMng>.Instance.CurFightStage) {
+			m_lastFrameFightStage = MonoSingleton<FightMng>.Instance.CurFightStage;
 			m_shortcutShowStartTime = GameTime.awg;
 			if (m_listItemShortcut.Count > 0) {
 				m_shortcutStartTempAlpha = m_listItemShortcut[0].icon.alpha;
@@ -409,19 +409,19 @@ public class UIFight : IBaseUI<UIFight>
 
 	private void onAutoFight(bool isChecked)
 	{
-		MonoSingleton<FightMng>.A.m_autoFight = isChecked;
+		MonoSingleton<FightMng>.Instance.m_autoFight = isChecked;
 	}
 
 	private void onEscape()
 	{
-		MonoSingleton<FightMng>.A.useSkillToSelectedFighter(3, null, true);
+		MonoSingleton<FightMng>.Instance.useSkillToSelectedFighter(3, null, true);
 	}
 
 	private void onOpenBagUI()
 	{
 		IBaseUI<UIBag>.simpleToggleShowHide(new object[0]);
 		if (IBaseUI<UIBag>.isSimpleShow()) {
-			IBaseUI<UIRoleInfo>.simpleToggleShowHide(new object[3] { MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, true });
+			IBaseUI<UIRoleInfo>.simpleToggleShowHide(new object[3] { MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo, UIRoleInfo.TabKind.PetView, true });
 		}
 	}
 
@@ -438,12 +438,12 @@ public class UIFight : IBaseUI<UIFight>
 	private void onClickSkillShortcut(SkillShortcut shortcut)
 	{
 		if (shortcut.consumeEnable) {
-			MonoSingleton<FightMng>.A.useSkillToSelectedFighter(shortcut.skillID, null, true);
+			MonoSingleton<FightMng>.Instance.useSkillToSelectedFighter(shortcut.skillID, null, true);
 		}
 	}
 
 	private void onClickItem(ItemSlot slot)
 	{
-		MonoSingleton<FightMng>.A.useItemToSelectedFighter(slot.item.aaa, null);
+		MonoSingleton<FightMng>.Instance.useItemToSelectedFighter(slot.item.aaa, null);
 	}
 }

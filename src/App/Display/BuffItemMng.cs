@@ -164,7 +164,7 @@ namespace App.Display
 			for (int i = 0, len = m_listBuff.Count; i < len; i++)
 			{
 				TimedEntry entry = m_listBuff[i];
-				BuffData data = Singleton<TableLoader>.A.GetRow<BuffData>(entry.Id);
+				BuffData data = Singleton<TableLoader>.Instance.GetRow<BuffData>(entry.Id);
 				// Widgets are built once per entry; later passes only move them and update their
 				// text.
 				if (entry.Sprite == null)
@@ -172,7 +172,7 @@ namespace App.Display
 					entry.Sprite = new GameObject(data.Name + StringTable.GetString144()).AddComponent<UISprite>();
 					entry.Sprite.gameObject.layer = Anchor.gameObject.layer;
 					entry.Sprite.cachedTransform.parent = Anchor;
-					entry.Sprite.atlas = MonoSingleton<UIManager>.A.m_uiAtlas;
+					entry.Sprite.atlas = MonoSingleton<UIManager>.Instance.m_uiAtlas;
 					entry.Sprite.spriteName = data.Title;
 					entry.Sprite.cachedTransform.localScale = new Vector3(32, 32, 1);
 					ColorUtil.a(entry.Sprite.gameObject);
@@ -180,14 +180,14 @@ namespace App.Display
 					// A click sends a message to the BuffListMng object, with the entry itself as
 					// the parameter.
 					UIButtonMessage message = entry.Sprite.gameObject.AddComponent<UIButtonMessage>();
-					message.target = MonoSingleton<BuffListMng>.A.gameObject;
+					message.target = MonoSingleton<BuffListMng>.Instance.gameObject;
 					message.functionName = StringTable.GetString145();
 					message.functionParam = entry;
 
 					entry.Label = new GameObject(data.Name + StringTable.GetString146()).AddComponent<UILabel>();
 					entry.Label.gameObject.layer = Anchor.gameObject.layer;
 					entry.Label.cachedTransform.parent = Anchor;
-					entry.Label.font = MonoSingleton<UIManager>.A.m_uiFont;
+					entry.Label.font = MonoSingleton<UIManager>.Instance.m_uiFont;
 					entry.Label.pivot = UIWidget.WidgetPivot.Top;
 					entry.Label.cachedTransform.localScale = new Vector3(16, 16, 1);
 				}
@@ -210,7 +210,7 @@ namespace App.Display
 				{
 					if (data.IsEnabled == true)
 					{
-						entry.Label.text = Singleton<LinkTextFormatter>.A.FormatDuration(remaining, true, true);
+						entry.Label.text = Singleton<LinkTextFormatter>.Instance.FormatDuration(remaining, true, true);
 						// At 10 remaining and below, the icon's alpha follows GameTime.aws instead
 						// of staying at 1.
 						entry.Sprite.alpha = remaining > 10 ? 1 : GameTime.aws;
@@ -229,7 +229,7 @@ namespace App.Display
 		private void processBuffDueEvent(TimedEntry entry)
 		{
 			// Due events are handled only while a local player exists.
-			if (MonoSingleton<SceneMng>.A.m_localPlayer == null)
+			if (MonoSingleton<SceneMng>.Instance.m_localPlayer == null)
 			{
 				return;
 			}
@@ -323,7 +323,7 @@ public class BuffListMng : MonoSingleton<BuffListMng>
 
 	private void onClickBuff(App.Display.TimedEntry entry)
 	{
-		BuffData data = Singleton<TableLoader>.A.GetRow<BuffData>(entry.Id);
+		BuffData data = Singleton<TableLoader>.Instance.GetRow<BuffData>(entry.Id);
 		UIShow.Options.reset();
 		UIShow.Options.strContent = data.StatusText;
 		// Remaining time is appended only for enabled buffs: permanent ones get a fixed string,
@@ -337,7 +337,7 @@ public class BuffListMng : MonoSingleton<BuffListMng>
 			}
 			else
 			{
-				UIShow.Options.strContent += string.Format(StringTable.GetString150(), Singleton<LinkTextFormatter>.A.FormatDuration(remaining, false, true));
+				UIShow.Options.strContent += string.Format(StringTable.GetString150(), Singleton<LinkTextFormatter>.Instance.FormatDuration(remaining, false, true));
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace App.Display {
         }
         
         public void SetEnd(UInt32 end) {
-            BuffData data = Singleton<TableLoader>.A.GetRow<BuffData>(Id);
+            BuffData data = Singleton<TableLoader>.Instance.GetRow<BuffData>(Id);
             if (data.ars) {
                 if (end == UInt32.MaxValue) {
                     m_end = UInt32.MaxValue;
@@ -36,7 +36,7 @@ namespace App.Display {
         }
         
         public UInt32 GetRemaining() {
-            BuffData data = Singleton<TableLoader>.A.GetRow<BuffData>(Id);
+            BuffData data = Singleton<TableLoader>.Instance.GetRow<BuffData>(Id);
             if (data.ars) {
                 if (m_end == UInt32.MaxValue) {
                     return UInt32.MaxValue;

@@ -84,7 +84,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	public EquipRecord()
 	{
 		// Registers before any message can arrive; onNetProtocol is only called after this.
-		MonoSingleton<NetMng>.A.regeditNetEvent(this);
+		MonoSingleton<NetMng>.Instance.regeditNetEvent(this);
 		RankPages = new List<RankPage>[8];
 		for (int i = 0; i < 8; i++)
 		{
@@ -102,8 +102,8 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		if (GameTime.awh - LastSyncTime > 60)
 		{
 			LastSyncTime = GameTime.awh;
-			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
-			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.ay, new object[0]);
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.ay, new object[0]);
 		}
 	}
 	/// <summary>
@@ -112,25 +112,25 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	/// </summary>
 	public void BuyAbyssEntry(string name, PackedDbId entryId)
 	{
-		if (MonoSingleton<SceneMng>.A.m_localPlayer.m_roleInfo.E())
+		if (MonoSingleton<SceneMng>.Instance.m_localPlayer.m_roleInfo.E())
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString304(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString304(), 28f);
 		}
-		else if (MonoSingleton<SceneMng>.A.m_curSceneType == Nudge.a)
+		else if (MonoSingleton<SceneMng>.Instance.m_curSceneType == Nudge.a)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString305(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString305(), 28f);
 		}
-		else if (EquipRecord.A.AbyssAttempts == 0)
+		else if (EquipRecord.Instance.AbyssAttempts == 0)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString306(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString306(), 28f);
 		}
-		else if (EquipRecord.A.AbyssRemainingTime() > 0)
+		else if (EquipRecord.Instance.AbyssRemainingTime() > 0)
 		{
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.GetString307(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.GetString307(), 28f);
 		}
 		else
 		{
-			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)9, (uint)entryId });
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)9, (uint)entryId });
 		}
 	}
 	#endregion
@@ -141,7 +141,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	/// </summary>
 	public uint AbyssRemainingTime()
 	{
-		uint now = MonoSingleton<NetMng>.A.CurServerTime32;
+		uint now = MonoSingleton<NetMng>.Instance.CurServerTime32;
 		if (AbyssEndTime > now)
 		{
 			return AbyssEndTime - now;
@@ -179,7 +179,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		if (GameTime.awh - LastRecordRequestTime > 3600)
 		{
 			LastRecordRequestTime = GameTime.awh;
-			MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.Z, new object[] { (byte)0, (byte)0 });
+			MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.Z, new object[] { (byte)0, (byte)0 });
 		}
 	}
 	#endregion
@@ -471,28 +471,28 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 					switch (type)
 					{
 					case Range2.A:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)4, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)4, (byte)0 });
 						break;
 					case Range2.a:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)5, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)5, (byte)0 });
 						break;
 					case Range2.B:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)6, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)6, (byte)0 });
 						break;
 					case Range2.b:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)0, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)0, (byte)0 });
 						break;
 					case Range2.C:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)7, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)7, (byte)0 });
 						break;
 					case Range2.c:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)8, (byte)0 });
 						break;
 					case Range2.D:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)12, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)12, (byte)0 });
 						break;
 					case Range2.d:
-						MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.t, new object[] { (byte)13, (byte)0 });
+						MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.t, new object[] { (byte)13, (byte)0 });
 						break;
 					}
 				}
@@ -502,7 +502,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 				// to 18; with 6 per page, only pages 0 to 41 stay within 255.
 				byte first = (byte)(page * pageSize + 1);
 				byte last = (byte)(first + pageSize - 1);
-				MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.H, new object[] { (byte)type, first, last });
+				MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.H, new object[] { (byte)type, first, last });
 			}
 			// Returns null while the page is empty or still waiting for a reply.
 			if (slot < current.Entries.Count)
@@ -546,23 +546,23 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 		{
 		case Level.A:
 			RaidClears = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.a:
 			RaidFails = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.B:
 			BattleWins = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.b:
 			BattleLosses = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.C:
 			HasPendingReward = value != 0;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.c:
 			ushort rank = (ushort)value;
@@ -570,96 +570,96 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			// before the suffix.
 			if (rank == 0)
 			{
-				MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.lX(), 36f);
+				MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.lX(), 36f);
 			}
 			else
 			{
-				MonoSingleton<Text2DMng>.A.addText2DTip(NumberFormatter.FormatNumber(rank, NumberFormatter.NumberWordsPrimary) + StringTable.lx(), 36f);
+				MonoSingleton<Text2DMng>.Instance.addText2DTip(NumberFormatter.FormatNumber(rank, NumberFormatter.NumberWordsPrimary) + StringTable.lx(), 36f);
 			}
 			break;
 		case Level.D:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.lY(), 36f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.lY(), 36f);
 			break;
 		case Level.d:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.ly(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.ly(), 28f);
 			break;
 		case Level.E:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.lZ(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.lZ(), 28f);
 			break;
 		case Level.e:
 			ArenaRank = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.b });
 			break;
 		case Level.F:
 			ChallengeCount = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.A });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.A });
 			break;
 		case Level.f:
 			ChallengeLeft = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.a });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.a });
 			break;
 		case Level.G:
 			GuildRank = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.B });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.B });
 			break;
 		case Level.g:
 			GuildLevel = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.C });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.C });
 			break;
 		case Level.H:
 			AbyssAttempts = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.h:
 			// Stored after amendWithTimeZone, so AbyssRemainingTime compares it against adjusted
 			// server time.
-			AbyssEndTime = MonoSingleton<NetMng>.A.amendWithTimeZone(value);
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+			AbyssEndTime = MonoSingleton<NetMng>.Instance.amendWithTimeZone(value);
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.I:
 			FreeSlotCount = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.i:
 			DungeonKeys = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.J:
 			ServerSyncTime = value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 			break;
 		case Level.j:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.lz(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.lz(), 28f);
 			break;
 		case Level.K:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.MA(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.MA(), 28f);
 			break;
 		case Level.k:
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.Ma(), 28f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.Ma(), 28f);
 			break;
 		case Level.L:
 			DungeonRevives = (ushort)value;
 			// A count above 1 is formatted into the tip; 0 or 1 shows the fixed string.
 			if (DungeonRevives > 1)
 			{
-				MonoSingleton<Text2DMng>.A.addText2DTip(string.Format(StringTable.MB(), DungeonRevives), 36f);
+				MonoSingleton<Text2DMng>.Instance.addText2DTip(string.Format(StringTable.MB(), DungeonRevives), 36f);
 			}
 			else
 			{
-				MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.Mb(), 36f);
+				MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.Mb(), 36f);
 			}
 			break;
 		case Level.l:
 			DungeonRevives = 0;
-			MonoSingleton<Text2DMng>.A.addText2DTip(StringTable.MC(), 36f);
+			MonoSingleton<Text2DMng>.Instance.addText2DTip(StringTable.MC(), 36f);
 			break;
 		case Level.M:
 			SeasonPoints = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.D });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.D });
 			break;
 		case Level.m:
 			SeasonRewards = (ushort)value;
-			MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.d });
+			MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.d });
 			break;
 		}
 	}
@@ -747,7 +747,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 					}
 				}
 				// Tells the UI which board changed, so only that board redraws.
-				MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { type });
+				MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { type });
 			}
 		}
 	}
@@ -768,7 +768,7 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 			AbyssRewardIndex = floor;
 			break;
 		case Pitch.B:
-			Singleton<ChatMng>.A.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.Mc(), EquipRecord.A.AbyssFloorNames[floor - 1]));
+			Singleton<ChatMng>.Instance.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.Mc(), EquipRecord.Instance.AbyssFloorNames[floor - 1]));
 			break;
 		case Pitch.b:
 			{
@@ -777,25 +777,25 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 				// are sent either way.
 				if (IBaseUI<UIFight>.isSimpleShow())
 				{
-					MonoSingleton<UIFight>.A.playAbyssResult(StringTable.MD(), floor, NumberFormatter.NumberWordsSecondary);
+					MonoSingleton<UIFight>.Instance.playAbyssResult(StringTable.MD(), floor, NumberFormatter.NumberWordsSecondary);
 				}
-				Singleton<ChatMng>.A.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.Md(), EquipRecord.A.AbyssFloorNames[floor - 1]));
-				MonoSingleton<AudioMng>.A.playSE(StringTable.ME(), Vector3.zero);
+				Singleton<ChatMng>.Instance.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.Md(), EquipRecord.Instance.AbyssFloorNames[floor - 1]));
+				MonoSingleton<AudioMng>.Instance.playSE(StringTable.ME(), Vector3.zero);
 			}
 			break;
 		case Pitch.C:
 			{
 				if (IBaseUI<UIFight>.isSimpleShow())
 				{
-					MonoSingleton<UIFight>.A.playAbyssResult(StringTable.Me(), floor, NumberFormatter.NumberWordsTertiary);
+					MonoSingleton<UIFight>.Instance.playAbyssResult(StringTable.Me(), floor, NumberFormatter.NumberWordsTertiary);
 				}
-				Singleton<ChatMng>.A.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.MF(), EquipRecord.A.AbyssFloorNames[floor - 1]));
-				MonoSingleton<AudioMng>.A.playSE(StringTable.Mf(), Vector3.zero);
+				Singleton<ChatMng>.Instance.AddLocalMessage(ChatChannelText.ChatChannel.A, string.Format(StringTable.MF(), EquipRecord.Instance.AbyssFloorNames[floor - 1]));
+				MonoSingleton<AudioMng>.Instance.playSE(StringTable.Mf(), Vector3.zero);
 			}
 			break;
 		}
 		// Posted after every kind, including ones that match no case.
-		MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.T, new object[] { });
+		MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.T, new object[] { });
 	}
 	/// <summary>
 	/// Replaces the whole list with the received array instead of merging.
@@ -804,13 +804,13 @@ public class EquipRecord : Singleton<EquipRecord>, IProtocolHandler
 	{
 		PowerRecords.Clear();
 		PowerRecords.AddRange((PowerRecord[])args[0]);
-		MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
+		MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.UPDATE_TOP, new object[] { Range2.c });
 	}
 	public void onNetProtocol(int code, CommandCode command, object[] args)
 	{
 		// Every message is dropped while there is no local player, so notices received then do not
 		// update any field.
-		if (MonoSingleton<SceneMng>.A.m_localPlayer == null)
+		if (MonoSingleton<SceneMng>.Instance.m_localPlayer == null)
 		{
 			return;
 		}

@@ -11,7 +11,7 @@ namespace App.PetPlacement
 	{
 		public GameObject LoadModelFromResource(string resourceName, string modelName, string materialName)
 		{
-			LoadedResource resource = MonoSingleton<WWWResourceMng>.A.getRes(resourceName);
+			LoadedResource resource = MonoSingleton<WWWResourceMng>.Instance.getRes(resourceName);
 			if (resource != null)
 			{
 				return this.LoadModelFromBundle(resource.Bundle, modelName, materialName);

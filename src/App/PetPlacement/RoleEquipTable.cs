@@ -86,7 +86,7 @@ namespace App.PetPlacement
 				ushort itemId = items[i].aaa;
 				if (itemId != 0)
 				{
-					ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(itemId);
+					ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(itemId);
 					if (template != null)
 					{
 						array[i] = template.C;
@@ -146,7 +146,7 @@ namespace App.PetPlacement
 					ushort modelId = array[i];
 					if (modelId != 0)
 					{
-						ModelData modelData = Singleton<TableLoader>.A.GetRow<ModelData>(modelId);
+						ModelData modelData = Singleton<TableLoader>.Instance.GetRow<ModelData>(modelId);
 						if (modelData != null)
 						{
 							list.Add(modelData.a);
@@ -157,10 +157,10 @@ namespace App.PetPlacement
 					ushort itemId = data.ame[i].aaa;
 					if (itemId != 0)
 					{
-						ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(itemId);
+						ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(itemId);
 						if (template != null && !string.IsNullOrEmpty(template.aph))
 						{
-							role.m_modelEffects[i] = Singleton<ModelLoader>.A.LoadModelFromResource(WWWResourceMng.c, template.aph, string.Empty);
+							role.m_modelEffects[i] = Singleton<ModelLoader>.Instance.LoadModelFromResource(WWWResourceMng.c, template.aph, string.Empty);
 							if (role.m_modelEffects[i] != null)
 							{
 								Transform transform = role.m_modelEffects[i].transform;
@@ -177,8 +177,8 @@ namespace App.PetPlacement
 				role.m_cachedTransform.parent = null;
 				bool activeSelf = role.gameObject.activeSelf;
 				role.gameObject.SetActive(true);
-				AssetBundle bundle = MonoSingleton<WWWResourceMng>.A.getRes((data.alv == Pad.a) ? WWWResourceMng.B : WWWResourceMng.b).A;
-				role.m_baseModel = Singleton<ModelLoader>.A.CombineSkinnedModel(role.m_baseModel, bundle, list.ToArray(), list2.ToArray());
+				AssetBundle bundle = MonoSingleton<WWWResourceMng>.Instance.getRes((data.alv == Pad.a) ? WWWResourceMng.B : WWWResourceMng.b).A;
+				role.m_baseModel = Singleton<ModelLoader>.Instance.CombineSkinnedModel(role.m_baseModel, bundle, list.ToArray(), list2.ToArray());
 				Transform transform2 = role.m_baseModel.transform;
 				transform2.parent = role.m_cachedTransform;
 				transform2.localPosition = Vector3.zero;
@@ -223,7 +223,7 @@ namespace App.PetPlacement
 				ushort modelId = array[i];
 				if (modelId != 0)
 				{
-					ModelData modelData = Singleton<TableLoader>.A.GetRow<ModelData>(modelId);
+					ModelData modelData = Singleton<TableLoader>.Instance.GetRow<ModelData>(modelId);
 					if (modelData != null)
 					{
 						list.Add(modelData.a);
@@ -231,8 +231,8 @@ namespace App.PetPlacement
 					}
 				}
 			}
-			AssetBundle bundle = MonoSingleton<WWWResourceMng>.A.getRes((data.alv == Pad.a) ? WWWResourceMng.B : WWWResourceMng.b).A;
-			return Singleton<ModelLoader>.A.CombineSkinnedModel(null, bundle, list.ToArray(), list_.ToArray());
+			AssetBundle bundle = MonoSingleton<WWWResourceMng>.Instance.getRes((data.alv == Pad.a) ? WWWResourceMng.B : WWWResourceMng.b).A;
+			return Singleton<ModelLoader>.Instance.CombineSkinnedModel(null, bundle, list.ToArray(), list_.ToArray());
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace App.PetPlacement {
 
 
         public StoreController() {
-            MonoSingleton<NetMng>.A.regeditNetEvent(this);
+            MonoSingleton<NetMng>.Instance.regeditNetEvent(this);
         }
 
         #region 销售相关
@@ -30,7 +30,7 @@ namespace App.PetPlacement {
                 m_lastRefreshStoreTime = GameTime.awh;
                 m_lastRequestDay = System.DateTime.Today.Day;
                 StoreReady = false;
-                MonoSingleton<NetMng>.A.m_tcpSession.Send(CommandCode.agH, (byte)0, (ushort)0);
+                MonoSingleton<NetMng>.Instance.m_tcpSession.Send(CommandCode.agH, (byte)0, (ushort)0);
             }
             return StoreReady;
         }
@@ -39,7 +39,7 @@ namespace App.PetPlacement {
         /// 通过商品ID获得商品剩余数量类型
         /// </summary>
         public Stride GetProductById(ushort productId) {
-            var products = Singleton<TableLoader>.A.GetTable<StoreItemData>();
+            var products = Singleton<TableLoader>.Instance.GetTable<StoreItemData>();
             foreach (var entry in products) {
                 if (entry.Value.a == productId) {
                     return entry.Value.apt;
@@ -53,9 +53,9 @@ namespace App.PetPlacement {
         /// 用在购买货币商品类型时的提示
         /// </summary>
         public Stride GetProductByTag(Frame frame) {
-            var products = Singleton<TableLoader>.A.GetTable<StoreItemData>();
+            var products = Singleton<TableLoader>.Instance.GetTable<StoreItemData>();
             foreach (var entry in products) {
-                ItemTemplate template = Singleton<TableLoader>.A.GetRow<ItemTemplate>(entry.Value.a);
+                ItemTemplate template = Singleton<TableLoader>.Instance.GetRow<ItemTemplate>(entry.Value.a);
                 if (template != null) {
                     foreach (var effect in template.aor) {
                         if (effect.a() == frame) {
@@ -73,7 +73,7 @@ namespace App.PetPlacement {
         public void onNetProtocol(int id, CommandCode code, object[] args) {
             var command = code;
 
-            if (MonoSingleton<SceneMng>.A.m_localPlayer == null) {
+            if (MonoSingleton<SceneMng>.Instance.m_localPlayer == null) {
                 return;
             }
 
@@ -94,14 +94,14 @@ namespace App.PetPlacement {
             var invalidIDs = (ushort[])args[0];
             var remainSells = (ushort[])args[1];
             for (int i = 0, length = invalidIDs.Length; i < length; i++) {
-                var info = Singleton<TableLoader>.A.GetRow<StoreItemData>(invalidIDs[i]);
+                var info = Singleton<TableLoader>.Instance.GetRow<StoreItemData>(invalidIDs[i]);
                 if (info != null) {
                     info.c = remainSells[i];
                 }
             }
             StoreReady = true;
 
-            MonoSingleton<UIManager>.A.sendLocalMsg(ResultCode.L);
+            MonoSingleton<UIManager>.Instance.sendLocalMsg(ResultCode.L);
         }
 
         #endregion
