@@ -141,6 +141,9 @@ public class LoginTests
         Type(ui, "Pages/Login/AccountMng/Input2", "pass");          // "newpass"
         Harness.Click(ui, "Pages/Login/AccountMng/OK");
         Assert.True(IBaseUI<UIMsgbox>.isSimpleShow());
+        // No account server listens here: the refusal replaces the wait box, so no connect is left in flight when the next test
+        // boots and closes the connection.
+        Harness.FramesUntil(() => UIMsgbox.instance.style == UIMsgbox.MsgboxStyle.ONE_OK_BTN);
     }
 
     // A tab of the account panel filled in and sent: the REQ_ACCOUNT_MANAGE that reaches the peer, answered with result.
