@@ -355,6 +355,7 @@ public class UIManager : MonoSingleton<UIManager>
                 {
                     num
                 });
+                this.m_touchsPos[this.m_touchsID[0] == UICamera.se ? 0 : 1] = UICamera.sf.pos;
                 return;
             }
             this.sendLocalMsg(ResultCode.SCENE_PINCH_DRAG, new object[]

@@ -75,7 +75,34 @@ public class SceneTests
 			Vector3 stopped = player.m_cachedTransform.position;
 			Harness.Frames(30);
 			Assert.Equal(stopped, player.m_cachedTransform.position);
+
+			// A pinch on the scene as UIManager takes it: finger 0 down, finger 1 down while 0 is held, then finger 1 dragged
+			// apart (the camera comes in) and back a step (it goes out again).
+			GameObject root = UIManager.Instance.gameObject;
+			Finger(root, 0, new Vector2(100f, 100f), "OnPress", true);
+			PlayerLoop.Touch(new Vector2(100f, 100f));
+			UIManager.Instance.StartCoroutine(SecondFingerDown(root));
+			Harness.Frames(1);
+			float distance = player.m_cameraDis;
+			Finger(root, 1, new Vector2(250f, 100f), "OnDrag", new Vector2(50f, 0f));
+			Assert.True(player.m_cameraDis < distance);
+			distance = player.m_cameraDis;
+			Finger(root, 1, new Vector2(230f, 100f), "OnDrag", new Vector2(-20f, 0f));
+			Assert.True(player.m_cameraDis > distance);
 		}
+	}
+
+	static void Finger(GameObject root, int id, Vector2 position, string message, object value)
+	{
+		UICamera.se = id;
+		UICamera.sf.pos = position;
+		root.SendMessage(message, value);
+	}
+
+	static System.Collections.IEnumerator SecondFingerDown(GameObject root)
+	{
+		yield return null;
+		Finger(root, 1, new Vector2(200f, 100f), "OnPress", true);
 	}
 
 	internal static bool Shown<T>() where T : MonoBehaviour
